@@ -1,0 +1,18 @@
+namespace SelleVan.EditingUI
+{
+    /// <summary>
+    /// Define the copy format.
+    /// </summary>
+    public enum CopyFormat
+    {
+        /// <summary>
+        /// Copy VisualItem
+        /// </summary>
+        VisualItem,
+
+        /// <summary>
+        /// Copy KeyFrame
+        /// </summary>
+        KeyFrame,
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Windows.Media.Animation;
+using System.Windows.Markup;
+
+namespace SelleVan.EditingUI
+{
+	public static class DoubleExtensions
+	{
+		public static bool IsInfinityOrNaN( this double value )
+		{
+			// True for NaN, positive infinity and negative infinity.
+			return Double.IsNaN( value ) || Double.IsInfinity( value );
+		}
+	}
+}

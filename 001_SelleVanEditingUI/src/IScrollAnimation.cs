@@ -1,0 +1,14 @@
+namespace SelleVan.EditingUI
+{
+    /// <summary>
+    /// Toggles animated scrolling.
+    /// </summary>
+    public interface IScrollAnimation
+    {
+        bool IsScrollAnimationEnabled
+        {
+            get;
+            set;
+        }
+    }
+}

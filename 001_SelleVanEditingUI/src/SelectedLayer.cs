@@ -1,0 +1,12 @@
+namespace SelleVan.EditingUI
+{
+    /// <summary>
+    /// The layer a timeline selection applies to.
+    /// </summary>
+    public enum SelectedLayer
+    {
+        VisualItem,
+        SubEffect,
+        Keyframe,
+    }
+}

@@ -1,0 +1,25 @@
+using System.Diagnostics.Contracts;
+
+namespace SelleVan.Common
+{
+    /// <summary>
+    /// support write AVCHD to removeable media
+    /// </summary>
+    public enum AVCHDMedium_Mode
+    {
+        /// <summary>
+        /// AVCHDMM_None (0) is the default; the write targets are 1 to 4.
+        /// </summary>
+        AVCHDMM_None = 0,
+
+        AVCHDMM_WriteToDisc = 1,
+
+
+        AVCHDMM_WriteToFolder = 2,
+
+        AVCHDMM_WriteToMemoryStick = 3,
+
+        AVCHDMM_WriteToSDCard = 4,
+    }
+
+}

@@ -1,0 +1,631 @@
+using System.Runtime.InteropServices;
+
+namespace SelleVan.Common
+{
+    /// <summary>
+    /// NTSC formats take 1 to 3 and PAL formats 4 to 6 in the same order, so a PAL value is its
+    /// NTSC counterpart plus 3. For example, NTSC_16X9_HD (3) maps to PAL_16X9_HD (6). Unknown (0)
+    /// is the default.
+    /// </summary>
+    public enum AssetFormat
+    {
+        Unknown = 0,
+        /// <summary>
+        /// NTSC 4:3
+        /// </summary>
+        NTSC_4X3 = 1,
+
+        /// <summary>
+        /// NTSC 16:9 SD
+        /// </summary>
+        NTSC_16X9_SD = 2,
+
+        /// <summary>
+        /// NTSC 16:9 HD
+        /// </summary>
+        NTSC_16X9_HD = 3,
+
+        /// <summary>
+        /// PAL 4:3
+        /// </summary>
+        PAL_4X3 = 4,
+
+        /// <summary>
+        /// PAL 16:9 SD
+        /// </summary>
+        PAL_16X9_SD = 5,
+
+        /// <summary>
+        /// PAL 16:9 HD
+        /// </summary>
+        PAL_16X9_HD = 6
+
+    }
+
+    /// <summary>
+    /// Timeline's VMDMediaStream has the AssetFormatFactor property to identify the asset format
+    /// </summary>
+    [System.Flags]
+    public enum AssetFormatFactor
+    {
+        /// <summary>
+        /// Unknown or no matter what this media is
+        /// </summary>
+        None    = 0x00,
+        /// <summary>
+        /// when set with IsSD | IsNTSC | Is4X3, indicating it's asset format (4X3 NTSC SD) is known
+        /// </summary>
+        Init    = 0x01,
+
+        /// <summary>
+        /// SD element, the most low level
+        /// </summary>
+        IsSD    = 0x02,
+        /// <summary>
+        /// NTSC element, the middle level
+        /// </summary>
+        IsNTSC  = 0x04,
+        /// <summary>
+        /// 4X3 element, the high level
+        /// </summary>
+        Is4X3   = 0x08
+    }
+    
+    /// <summary>
+    /// Numbers do not follow declaration order: AR_2_1 is 5, after Custom (4). Sorting by value
+    /// therefore puts AR_221x100 (3) before Custom and AR_2_1 last. Not interchangeable with
+    /// OptionsAspectRatio: casting AR_221x100 (3) lands on Aspect_Custom.
+    /// </summary>
+    public enum AspectRatio
+    {
+        /// <summary>
+        /// Unknown
+        /// </summary>
+        Unknown = 0x00,
+
+        /// <summary>
+        /// AR 4:3
+        /// </summary>
+        AR_4_3  = 0x01,
+
+        /// <summary>
+        /// AR 16:9
+        /// </summary>
+        AR_16_9 = 0x02,
+
+        /// <summary>
+        /// AR 2:1
+        /// </summary>
+        AR_2_1 = 0x05,
+
+        /// <summary>
+        /// AR 2.21:1
+        /// </summary>
+        AR_221x100 = 0x03,
+
+        /// <summary>
+        /// Custom
+        /// </summary>
+        Custom = 0x04
+
+    }
+
+    /// <summary>
+    /// Each value equals the total channel count, the LFE channel included, so CH_5_1 is 6. Apart
+    /// from Unknown (0), a value can be used directly as a channel count.
+    /// </summary>
+    public enum AudioChannel
+    {
+        /// <summary>
+        /// Unknown
+        /// </summary>
+        Unknown = 0x00,
+
+        /// <summary>
+        /// Mono
+        /// </summary>
+        Mono    = 0x01,
+
+        /// <summary>
+        /// Stereo
+        /// </summary>
+        Stereo  = 0x02,
+
+        /// <summary>
+        /// 3.0
+        /// </summary>
+        CH_3    = 0x03,
+        /// <summary>
+        /// 4.0
+        /// </summary>
+        CH_4_0  = 0x04,
+
+        /// <summary>
+        /// 5.0
+        /// </summary>
+        CH_5_0  = 0x05,
+
+        /// <summary>
+        /// 5.1
+        /// </summary>
+        CH_5_1  = 0x06
+        
+    }
+
+    public enum DropZoneProjectType
+    {
+        None = 0,
+        Editing = 1,
+        Authoring = 2,
+    }
+
+
+
+    /// <summary>
+    /// Not numbered like OptionsFrameRate, which inserts Automatic at 2. FR_25 is 4 here but 5
+    /// there, so a direct cast of FR_25 yields FrameRate_24. Convert member by member.
+    /// </summary>
+    public enum FrameRate
+    {
+        /// <summary>
+        /// Unknown
+        /// </summary>
+        Unknown     = 0x00,
+
+        /// <summary>
+        /// Custom
+        /// </summary>
+        Custom      = 0x01,
+
+        /// <summary>
+        /// 23.967 fps
+        /// </summary>
+        FR_23_976    = 0x02,
+
+        /// <summary>
+        /// 24 fps
+        /// </summary>
+        FR_24   = 0x03,
+
+        /// <summary>
+        /// 25 fps
+        /// </summary>
+        FR_25   = 0x04,
+
+        /// <summary>
+        /// 29.970 fsp
+        /// </summary>
+        FR_29_97 = 0x05,
+
+        /// <summary>
+        /// 50 fps
+        /// </summary>
+        FR_50   = 0x06,
+
+        /// <summary>
+        /// 59.940 fps
+        /// </summary>
+        FR_59_94  = 0x07
+
+        
+    }
+
+    public enum FrameStruct
+    {
+        /// <summary>
+        /// Unknown
+        /// </summary>
+        Unknown     = 0x00,
+
+        /// <summary>
+        /// Progressive
+        /// </summary>
+        Progressive = 0x01,
+
+        /// <summary>
+        /// Interlaced
+        /// </summary>
+        Interlaced  = 0x02
+    }
+
+    public enum FilterMode
+    {
+        /// <summary>
+        /// Unknown
+        /// </summary>
+        Unknown = 0x00,
+
+        /// <summary>
+        /// All
+        /// </summary>
+        All     = 0x01,
+        
+        /// <summary>
+        /// Last Imported
+        /// </summary>
+        LastImported = 0x02,
+
+        /// <summary>
+        /// Used
+        /// </summary>
+        Used     = 0x03,
+
+        /// <summary>
+        /// Unused
+        /// </summary>
+        Unused = 0x04,
+
+        /// <summary>
+        /// My Favorites
+        /// </summary>
+        MyFavorites = 0x05,
+
+        /// <summary>
+        /// Sample Music
+        /// </summary>
+        SampleMusic = 0x06,
+
+        /// <summary>
+        /// My Music
+        /// </summary>
+        MyMusic = 0x07,
+    }
+
+    /// <summary>
+    /// None is 0x0B, not zero, so default(GroupMode) is Unknown rather than None.
+    /// </summary>
+    public enum GroupMode
+    {
+        /// <summary>
+        /// The unknown
+        /// </summary>
+        Unknown     = 0x00,
+        /// <summary>
+        /// The name
+        /// </summary>
+        Name        = 0x01,
+        /// <summary>
+        /// The day
+        /// </summary>
+        Day         = 0x02,
+        /// <summary>
+        /// The month
+        /// </summary>
+        Month       = 0x03,
+        /// <summary>
+        /// The year
+        /// </summary>
+        Year        = 0x04,
+        /// <summary>
+        /// The duration
+        /// </summary>
+        Duration    = 0x05,
+        /// <summary>
+        /// The color label
+        /// </summary>
+        ColorLabel  = 0x06,
+        /// <summary>
+        /// The music attribute - My Audio
+        /// </summary>
+        MyAudio     = 0x07,
+        /// <summary>
+        /// The music attribute - Album
+        /// </summary>
+        Album       = 0x08,
+        /// <summary>
+        /// The music attribute - Artist
+        /// </summary>
+        Artist      = 0x09,
+        /// <summary>
+        /// The music attribute - Genre
+        /// </summary>
+        Genre       = 0x0A,
+        /// <summary>
+        /// The none
+        /// </summary>
+        None        = 0x0B
+    }
+
+    /// <summary>
+    /// Nation and Region match the Windows GEOCLASS_NATION (16) and GEOCLASS_REGION (14) values,
+    /// which is why they are not sequential.
+    /// </summary>
+    public enum GeoClass
+    {
+        None = 0,
+        Nation = 16,
+        Region = 14
+    }
+
+    public enum HorizontalRevealMode
+    {
+        None = 0,
+        FromLeftToRight = 1,
+        FromRightToLeft = 2,
+        FromCenterToEdge = 3,
+    }
+
+    /// <summary>
+    /// COM import of the DirectShow Sample Grabber interface. With InterfaceIsIUnknown the
+    /// declaration order is the vtable order, so methods must not be reordered, inserted or
+    /// removed. PreserveSig means failures come back as HRESULT return values instead of
+    /// exceptions, so callers must check them.
+    /// </summary>
+    [ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [Guid("6B652FFF-11FE-4FCE-92AD-0266B5D7C78F")]
+    internal interface ISampleGrabber
+    {
+        /// <summary>
+        /// When true, the graph stops after the first sample is delivered.
+        /// </summary>
+        [PreserveSig]
+        int SetOneShot([In, MarshalAs(UnmanagedType.Bool)] bool oneShot);
+
+        [PreserveSig]
+        int SetMediaType([In, MarshalAs(UnmanagedType.LPStruct)] Interop.AMMediaType mediaType);
+
+        [PreserveSig]
+        int GetConnectedMediaType([Out, MarshalAs(UnmanagedType.LPStruct)] Interop.AMMediaType mediaType);
+
+        [PreserveSig]
+        int SetBufferSamples([In, MarshalAs(UnmanagedType.Bool)] bool bufferThem);
+
+        /// <summary>
+        /// Samples are only kept after SetBufferSamples(true). Called with a null buffer, it writes
+        /// the needed size into bufferSize. The caller then allocates that many bytes, calls again,
+        /// and owns that memory.
+        /// </summary>
+        [PreserveSig]
+        int GetCurrentBuffer(ref int bufferSize, System.IntPtr buffer);
+
+        [PreserveSig]
+        int GetCurrentSample(System.IntPtr sample);
+
+        /// <summary>
+        /// whichMethodToCallback 0 selects SampleCB and 1 selects BufferCB on the callback object.
+        /// </summary>
+        [PreserveSig]
+        int SetCallback(ISampleGrabberCB callback, int whichMethodToCallback);
+    }
+
+    /// <summary>
+    /// These methods run on the DirectShow streaming thread, not the UI thread. The sample or
+    /// buffer pointer is only valid during the call, so copy what is needed before returning.
+    /// </summary>
+    [ComImport]
+    [Guid("0579154A-2B53-4994-B0D0-E773148EFF85")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    internal interface ISampleGrabberCB
+    {
+        [PreserveSig]
+        int SampleCB(double sampleTime, System.IntPtr sample);
+
+        [PreserveSig]
+        int BufferCB(double sampleTime, System.IntPtr buffer, int bufferLen);
+    }
+
+    public enum LinkedAudioBehavior
+    {
+        UnlinkAndMute = 0,
+        UnlinkAndDelete = 1
+    }
+
+    public enum OptionsAspectRatio
+    {
+        /// <summary>
+        /// Unknown
+        /// </summary>
+        Aspect_Unknown = 0x00,
+
+        /// <summary>
+        /// AR 4:3
+        /// </summary>
+        Aspect_4_3 = 0x01,
+
+        /// <summary>
+        /// AR 16:9
+        /// </summary>
+        Aspect_16_9 = 0x02,
+
+        
+
+        /// <summary>
+        /// Custom
+        /// </summary>
+        Aspect_Custom = 0x03,
+
+        /// <summary>
+        /// Automatic
+        /// </summary>
+        Aspect_Automatic = 0x04
+    }
+    /// <summary>
+    /// Automatic (4) sits between AC-3 2.0 (3) and AC-3 5.1 (5), so the codec cannot be told from a
+    /// numeric range.
+    /// </summary>
+    public enum OptionsAudioFormat
+    {
+        /// <summary>
+        /// Unknown
+        /// </summary>
+        Audio_Unknown = 0x00,
+
+        /// <summary>
+        /// Mpeg 2 Layer II
+        /// </summary>
+        Audio_MP2 = 0x01,
+
+        
+        /// <summary>
+        /// LPCM
+        /// </summary>
+        Audio_LPCM = 0x02,
+
+        /// <summary>
+        /// AC-3 2.0
+        /// </summary>
+        Audio_AC3_2_0 = 0x03,
+
+        /// <summary>
+        /// Automatic
+        /// </summary>
+        Audio_Automatic = 0x04,
+
+        /// <summary>
+        /// AC-3 5.1
+        /// </summary>
+        Audio_AC3_5_1 = 0x05,        
+
+        /// <summary>
+        /// AC-3 5.0
+        /// </summary>
+        Audio_AC3_5_0 = 0x06
+
+        
+    }
+    /// <summary>
+    /// The same rates as FrameRate, shifted up by one because Automatic takes 2. FrameRate_29_97 is
+    /// 6 here, while FR_29_97 is 5 there.
+    /// </summary>
+    public enum OptionsFrameRate
+    {
+        /// <summary>
+        /// Undefined
+        /// </summary>
+        FrameRate_Undefined = 0x00,
+
+        /// <summary>
+        /// Custom
+        /// </summary>
+        FrameRate_Custom = 0x01,
+
+        /// <summary>
+        /// Automatic
+        /// </summary>
+        FrameRate_Automatic = 0x02,
+
+        /// <summary>
+        /// 23.967 fps
+        /// </summary>
+        FrameRate_23_976 = 0x03,
+
+        /// <summary>
+        /// 24 fps
+        /// </summary>
+        FrameRate_24    = 0x04,
+
+        /// <summary>
+        /// 25 fps
+        /// </summary>
+        FrameRate_25    = 0x05,
+
+        /// <summary>
+        /// 29.970 fsp
+        /// </summary>
+        FrameRate_29_97 = 0x06,
+
+        /// <summary>
+        /// 50 fps
+        /// </summary>
+        FrameRate_50    = 0x07,
+
+        /// <summary>
+        /// 59.940 fps
+        /// </summary>
+        FrameRate_59_94  = 0x08
+        
+    }
+    /// <summary>
+    /// Values run 0x00 to 0x10 without gaps; a new type needs a value past 0x10 so existing ones
+    /// keep their numbers.
+    /// </summary>
+    public enum OptionsMovieType
+    {
+        /// <summary>
+        /// undefined
+        /// </summary>
+        Type_Undefined   = 0x00,
+
+        /// <summary>
+        /// AudioCD
+        /// </summary>
+        Type_AudioCD     = 0x01, 
+
+        /// <summary>
+        /// VCD 1.x or 2.x
+        /// </summary>
+        Type_VCD        = 0x02,
+
+        /// <summary>
+        /// SVCD
+        /// </summary>
+        Type_SVCD       = 0x03,
+
+        /// <summary>
+        /// DVD Video
+        /// </summary>
+        Type_DVDVideo   = 0x04,
+
+        /// <summary>
+        /// DVD Video VR ver.1.2
+        /// </summary>
+        Type_DVDPVRVideo = 0x05,            
+
+        /// <summary>
+        /// Mini DVD
+        /// </summary>
+        Type_MiniDVD     = 0x06,
+
+        /// <summary>
+        /// HD BURN
+        /// </summary>
+        Type_HDBurn      = 0x07 ,
+
+        /// <summary>
+        /// DVD Video VR ver.1.3
+        /// </summary>
+        Type_DVDMVRVideo =0x08,
+
+        /// <summary>
+        /// Movie
+        /// </summary>
+        Type_Movie = 0x09,
+
+        /// <summary>
+        /// DVD Video VFR
+        /// </summary>
+        Type_DVDVFRVideo = 0x0A,    
+
+        /// <summary>
+        /// BDMV
+        /// </summary>
+        Type_BDMV = 0x0B,           
+
+        /// <summary>
+        /// BDAV
+        /// </summary>
+        Type_BDAV = 0x0C,
+
+        /// <summary>
+        /// HD DVD Video
+        /// </summary>
+        Type_HDDVDVideo = 0x0D,     
+
+        /// <summary>
+        /// AVCHD
+        /// </summary>
+        Type_AVCHD = 0x0E,
+
+        /// <summary>
+        /// HD DVD VR
+        /// </summary>
+        Type_HDDVDVR = 0x0F,
+
+        /// <summary>
+        /// DVD3X
+        /// </summary>
+        Type_DVD3X = 0x10           
+        
+    };
+}

@@ -1,0 +1,3 @@
+namespace SelleVan.Common
+{
+}

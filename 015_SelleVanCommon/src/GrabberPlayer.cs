@@ -1,0 +1,284 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Interop;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using SelleVan.Common.Interop;
+using Ne = NEE;
+
+namespace SelleVan.Common
+{
+    /// <summary>
+    /// Player that shows frames grabbed into a bitmap. When IsKeepFrame is set, the last image
+    /// stays visible across reloads and closes until a new frame arrives.
+    /// </summary>
+    public class GrabberPlayer : BasePlayer
+    {
+        protected Border _border = null;
+        protected Image _videoImage = null;
+        protected BitmapSource _bitmapSouce = null;
+        protected bool _isUpdated = false;
+
+        public bool IsKeepFrame
+        {
+            get;
+            set;
+        }
+
+        public GrabberContainer Container
+        {
+            private set;
+            get;
+        }
+
+        public GrabberPlayer()
+            : base()
+        {
+            IsKeepFrame = false;
+
+            _videoImage = new Image();
+            _videoImage.RenderTransformOrigin = new Point(0.5, 0.5);
+            // Grabbed frames are bottom-up, so the image is flipped vertically. The horizontal
+            // factor is later set to the pixel aspect correction.
+            _videoImage.LayoutTransform = new ScaleTransform(1, -1);
+            _border = new Border();
+            _border.ClipToBounds = true;
+            _border.Child = _videoImage;
+            base.AddVisualChild(_border);
+            Container = new GrabberContainer();
+        }
+
+        protected override void Init()
+        {
+            base.Init();
+
+            if (_builder == null && _source != null)
+            {
+                if (_source.Type == PlayBackSourceType.MediaFile)
+                {
+                    _builder = DirectShowBuilder.CreateHandler<GrabberMediaFileBuilder>(true);
+                }
+                else
+                {
+                    _builder = DirectShowBuilder.CreateHandler<GrabberTimelineBuilder>(true);
+                }
+                _builder.MediaEventHappened += new EventHandler<PlaybackEventArgs>(HandlePlaybackEvent);
+            }
+        }
+
+        protected override void Uninit()
+        {
+            base.Uninit();
+            if (_bitmapSouce != null)
+            {
+                _bitmapSouce = null;
+            }
+            if (_videoImage != null)
+            {
+                _videoImage.Source = null;
+            }
+            if (Container != null)
+            {
+                Container.Uninit();
+            }
+        }
+
+        protected override Size MeasureOverride(Size availableSize)
+        {
+            _border.Measure(availableSize);
+            return _border.DesiredSize;
+        }
+
+        protected override Size ArrangeOverride(Size finalSize)
+        {
+            _border.Arrange(new Rect(finalSize));
+            return finalSize;
+        }
+
+        protected override int VisualChildrenCount
+        {
+            get
+            {
+                return 1;
+            }
+        }
+
+        protected override Visual GetVisualChild(int index)
+        {
+            if (index > 0)
+            {
+                throw new IndexOutOfRangeException();
+            }
+            return _border;
+        }
+
+        #region interface IPlayer
+        /// <summary>
+        /// A timeline whose first group's video format differs from the current one, or a first or
+        /// empty timeline, is flagged for a graph rebuild.
+        /// </summary>
+        public override void OpenSource(PlayBackSource source)
+        {
+            if (source != null && source.Timeline != null)
+            {
+                bool isVideoChanged = CompareVideoFormat(_source == null ? null : _source.Timeline, source.Timeline);
+                if (isVideoChanged)
+                {
+                    source.IsRebuild = true;
+                }
+            }
+
+            base.OpenSource(source);
+        }
+
+        /// <summary>
+        /// Returns true when the format changed. As a side effect it always forces t2's first group
+        /// output to RGB32 for the grabber, so formats are compared before that write. Group 0 is
+        /// assumed to be video.
+        /// </summary>
+        private bool CompareVideoFormat(Ne.NeTimeline t1, Ne.NeTimeline t2)
+        {
+            if (t2 == null || t2.Duration <= 0)
+            {
+                return true;
+            }
+            bool result = true;
+
+            // tv1 is a copy of the format (it is written back through ot below), so the colour
+            // change only lands once it is assigned back.
+            Ne.TLVideoFormat tv1 = t2.GetGroup(0).OutputFormat.VideoFormat;
+            if (t1 != null && t1.Duration > 0)
+            {
+                Ne.TLVideoFormat tv0 = t1.GetGroup(0).OutputFormat.VideoFormat;
+
+                if (tv0.AspectRatio == tv1.AspectRatio
+                    && tv0.Height == tv1.Height
+                    && tv0.Width == tv1.Width
+                    && tv0.PreviewQuality == tv1.PreviewQuality
+                    && tv0.FrameDuration == tv1.FrameDuration
+                    )
+                {
+                    result = false;
+                }
+            }
+
+            Ne.TLOutputFormat ot = t2.GetGroup(0).OutputFormat;
+            tv1.Color = Ne.TLColorSpace.RGB32;
+            ot.VideoFormat = tv1;
+            t2.GetGroup(0).OutputFormat = ot;
+
+            return result;
+        }
+
+        protected override void OnPlaybackEvent(object sender, PlaybackEventArgs e)
+        {
+            base.OnPlaybackEvent(sender, e);
+            if (e.Event == PlaybackEvent.MediaOpened)
+            {
+                if (_builder == null)
+                {
+                    return;
+                }
+                // MediaOpened data carries the frame size and display aspect. A new bitmap is made
+                // for each open, and a zero size leaves no bitmap.
+                PresentHelper helper = e.Data as PresentHelper;
+                if (helper != null)
+                {
+                    Size size = helper.Resolution;
+                    Size aspectRatio = helper.AspectRatio;
+
+                    int width = (int)size.Width;
+                    int height = (int)size.Height;
+
+                    if (_bitmapSouce != null)
+                    {
+                        _bitmapSouce = null;
+                    }
+                    if (_bitmapSouce == null)
+                    {
+                        if (width <= 0 || height <= 0)
+                        {
+                            return;
+                        }
+
+                        _bitmapSouce = helper.CreateBitmap(size);
+
+                        double ratio = 1;
+                        if (_source != null && aspectRatio != Size.Empty)
+                        {
+                            // The horizontal scale turns pixel ratio into display ratio. Example:
+                            // 720x576 at 16:9 gives 576*16/(9*720) ≈ 1.42.
+                            ratio = height * aspectRatio.Width / (aspectRatio.Height * width);
+                        }
+                        _videoImage.LayoutTransform = new ScaleTransform(ratio, -1);
+                        if (Container != null)
+                        {
+                            Container.VideoImage.LayoutTransform = new ScaleTransform(ratio, -1);
+                        }
+
+                        // With IsKeepFrame the old image stays shown until the first new frame
+                        // fills the bitmap.
+                        if (IsKeepFrame)
+                        {
+                            _isUpdated = true;//需要直到刷新了位图才更新
+                        }
+                        else
+                        {
+                            _videoImage.Source = _bitmapSouce;
+                            if (Container != null)
+                            {
+                                Container.VideoImage.Source = _bitmapSouce;
+                            }
+                        }
+                    }
+                }
+            }
+            else if (e.Event == PlaybackEvent.ImageUpdated)
+            {
+                try
+                {
+                    if (_bitmapSouce != null)
+                    {
+                        // An interop bitmap shares memory with the grabber, so Invalidate makes
+                        // WPF pick up the new pixels.
+                        if (_bitmapSouce is InteropBitmap)
+                        {
+                            (_bitmapSouce as InteropBitmap).Invalidate();
+                        }
+
+                        if (IsKeepFrame && _isUpdated)
+                        {//视频会闪，但是音频文件却需要这个
+
+                            _videoImage.Source = _bitmapSouce;
+                            if (Container != null)
+                            {
+                                Container.VideoImage.Source = _bitmapSouce;
+                            }
+                            _isUpdated = false;
+                        }
+                    }
+                }
+                catch { }
+            }
+            else if (e.Event == PlaybackEvent.MediaClosed)
+            {
+                if (_bitmapSouce != null)
+                {
+                    _bitmapSouce = null;
+                }
+                // With IsKeepFrame the last frame stays on screen after closing, and only the
+                // bitmap reference is dropped.
+                if (!IsKeepFrame && _videoImage != null)
+                {
+                    _videoImage.Source = null;
+                    if (Container != null)
+                    {
+                        Container.VideoImage.Source = null;
+                    }
+                }
+            }
+        }
+        #endregion
+    }
+}
