@@ -211,6 +211,22 @@ namespace SelleVan.NVResources
             }
         }
 
+        public static string EditingSubtitle
+        {
+            get
+            {
+                return GetString("Editing.Subtitle");
+            }
+        }
+
+        public static string EditingSubtitleSampleText
+        {
+            get
+            {
+                return GetString("Editing.SubtitleSampleText");
+            }
+        }
+
         public static string EditingVideo
         {
             get
@@ -3247,6 +3263,14 @@ namespace SelleVan.NVResources
             }
         }
 
+        public static string AssetsManagerUnnamed
+        {
+            get
+            {
+                return GetString("AssetsManager.Unnamed");
+            }
+        }
+
         public static string AssetsEffectName
         {
             get
@@ -3686,6 +3710,14 @@ namespace SelleVan.NVResources
             get
             {
                 return GetString("EditingUI.ShorterWarningSolution");
+            }
+        }
+
+        public static string ShorterWarningReplace
+        {
+            get
+            {
+                return GetString("EditingUI.ShorterWarningReplace");
             }
         }
 
@@ -4557,6 +4589,38 @@ namespace SelleVan.NVResources
             get
             {
                 return GetString("EditingUI.AssetMenuOpenWithExplorer");
+            }
+        }
+
+        public static string AssetMenuOpenWithMT
+        {
+            get
+            {
+                return GetString("EditingUI.AssetMenuOpenWithMT");
+            }
+        }
+
+        public static string EditImageWithPSN
+        {
+            get
+            {
+                return GetString("EditingUI.EditImageWithPSN");
+            }
+        }
+
+        public static string EditingUIMotionTracker
+        {
+            get
+            {
+                return GetString("EditingUI.MotionTracker");
+            }
+        }
+
+        public static string EditingUIOpenProjectWithLegacyMotionTracker
+        {
+            get
+            {
+                return GetString("EditingUI.OpenProjectWithLegacyMotionTracker");
             }
         }
 
