@@ -8,7 +8,7 @@ namespace MITETOR.WebCommunity.Core.Model
     /// <summary>
     /// Wraps the caller's list without copying it, so later changes to that list show through.
     /// </summary>
-    public class MediaItemCollection : IMediaItemSource
+    public class MediaItemCollection : IMediaItemCollection<IMediaItem>
     {
         private IList<IMediaItem> MediaItems { get; set; }
 

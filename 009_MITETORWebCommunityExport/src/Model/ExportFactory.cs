@@ -40,6 +40,15 @@ namespace MITETOR.WebCommunity.Export.Model
         private static readonly string ResourcesFile = "/ValbeNix.Core;component/Resources/Export.xaml";
         private readonly IValidator _connectionValidator;
 
+        /// <summary>
+        /// The address the connection probe asks: the host's setting MITETOR.WebCommunity.ServicesUri,
+        /// else the community services.
+        /// </summary>
+        private static string ServicesUri
+        {
+            get { return System.Configuration.ConfigurationManager.AppSettings["MITETOR.WebCommunity.ServicesUri"] ?? "http://services.example"; }
+        }
+
         public ExportFactory(ICoreFactory coreFactory)
         {
             _coreFactory = coreFactory;
@@ -49,7 +58,7 @@ namespace MITETOR.WebCommunity.Export.Model
 
             // The connection probe sends a HEAD request with a 5000 ms timeout, so an offline
             // machine is reported within about five seconds.
-            _connectionValidator = new InternetConnectionValidator("http://services.example", "HEAD", 5000);
+            _connectionValidator = new InternetConnectionValidator(ServicesUri, "HEAD", 5000);
         }
 
 

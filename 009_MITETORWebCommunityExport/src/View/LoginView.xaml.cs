@@ -19,5 +19,14 @@ namespace MITETOR.WebCommunity.Export.View
     {
       InitializeComponent();
     }
+
+    /// <summary>
+    /// A PasswordBox does not bind its password, so it is handed to the view model here.
+    /// </summary>
+    private void Password_Changed(object sender, RoutedEventArgs e)
+    {
+      var viewModel = DataContext as MITETOR.WebCommunity.Export.ViewModel.Interfaces.ILoginViewModel;
+      if (viewModel != null) viewModel.Password = pwdPassword.Password;
+    }
   }
 }

@@ -189,6 +189,8 @@ namespace MITETOR.WebCommunity.Export.ViewModel
                     // Privacy is sent only when true, as "1". When false the key is absent.
                     dictionary[UploadProperty.Privacy] = "1";
                 }
+                // The choice is also given as a setting, which YouTube requires before upload.
+                dictionary[UploadProperty.PrivacySetting] = Privacy ? "private" : "public";
                 return dictionary;
             }
         }

@@ -1,0 +1,7 @@
+namespace MITETOR.WebCommunity.Core.Interfaces
+{
+    public interface IStreamProvider
+    {
+        ITransferStream ConvertToStream(IMediaItem mediaItem);
+    }
+}

@@ -1,0 +1,9 @@
+namespace MITETOR.WebCommunity.Export.Model.Interfaces
+{
+    public interface IExportFactory
+    {
+        ICommunityExportDirector CreateDirector();
+        ICommunityExportCommunicator CreateCommunicator();
+        IExportMediaItemFactory CreateMediaItemFactory();
+    }
+}

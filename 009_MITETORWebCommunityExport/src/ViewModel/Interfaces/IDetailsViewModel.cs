@@ -1,0 +1,14 @@
+using System.Collections.ObjectModel;
+using System.Windows.Input;
+using MITETOR.Utils.Client.Interface;
+using MITETOR.WebCommunity.Core.Interfaces;
+
+namespace MITETOR.WebCommunity.Export.ViewModel.Interfaces
+{
+    public interface IDetailsViewModel : IViewModel
+    {
+        ObservableCollection<IMediaItemResult> MediaItemResults { get; }
+        string Message { get; set; }
+        ICommand CloseCommand { get; }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Windows.Media.Imaging;
+using MITETOR.Utils.Client.Interface;
+
+namespace MITETOR.WebCommunity.Export.ViewModel.Interfaces
+{
+    public interface IProviderViewModel : IViewModel
+    {
+        string Id { get; }
+        string Name { get; }
+        BitmapFrame Logo { get; }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the DirectShow seeking capabilities.
+using System;
+
+namespace SelleVan.Common.Interop
+{
+    [Flags]
+    public enum AMSeekingSeekingCapabilities
+    {
+        None = 0,
+        CanSeekAbsolute = 0x001,
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the DirectShow graph event codes.
+namespace SelleVan.Common.Interop
+{
+    public enum EventCode
+    {
+        Complete = 0x01,
+        UserAbort = 0x02,
+        ErrorAbort = 0x03,
+        Paused = 0x0E,
+    }
+}

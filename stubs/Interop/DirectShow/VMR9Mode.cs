@@ -1,0 +1,10 @@
+// Stand-in for the DirectShow VMR-9 rendering modes.
+namespace SelleVan.Common.Interop
+{
+    public enum VMR9Mode
+    {
+        Windowed = 0x1,
+        Windowless = 0x2,
+        Renderless = 0x4,
+    }
+}

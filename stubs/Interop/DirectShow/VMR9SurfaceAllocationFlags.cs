@@ -1,0 +1,12 @@
+// Stand-in for the DirectShow VMR-9 surface allocation flags.
+using System;
+
+namespace SelleVan.Common.Interop
+{
+    [Flags]
+    public enum VMR9SurfaceAllocationFlags
+    {
+        None = 0,
+        TextureSurface = 0x0008,
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the editing engine's timeline aspect ratios (NEE type library).
+namespace NEE
+{
+    public enum TLAspectRatio
+    {
+        W_4_3 = 0,
+        W_16_9 = 1,
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the analytics library's event item: keeps the category, action and label set on it.
+namespace NeGA
+{
+    public class TrackEvent : TrackItem
+    {
+        public string Category { get; set; }
+        public string Action { get; set; }
+        public string Label { get; set; }
+    }
+}

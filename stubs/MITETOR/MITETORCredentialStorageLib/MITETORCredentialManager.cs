@@ -1,0 +1,7 @@
+// Stand-in for the credential storage COM coclass interface.
+namespace MITETORCredentialStorageLib
+{
+    public interface MITETORCredentialManager : INOSCredentialManager
+    {
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the web plug-in's upload interface.
+namespace MITETORWebDSPluginLib
+{
+    using System.Runtime.InteropServices.ComTypes;
+
+    public interface INOSWebUpload
+    {
+        bool UploadStream(IStream stream, string fileName);
+        bool Upload(string fileName);
+    }
+}
