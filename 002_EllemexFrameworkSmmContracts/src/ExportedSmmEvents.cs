@@ -102,6 +102,16 @@ namespace Ellemex.Framework.SmmContracts
         SharedDataStoreIndexedFolderSettingsN11CommonChanged = 262,
 
         /// <summary>
+        /// The value 263 is 256 plus SharedIndexedFolderSettings, which is 7.
+        /// </summary>
+        SharedSettingsIndexedFolderChanged = 263,
+
+        /// <summary>
+        /// The metadata store's change index moved on.
+        /// </summary>
+        IndexChanged = 21,
+
+        /// <summary>
         /// From 1024 on, each value is a single bit, 0x400, 0x800, 0x4000 and 0x8000, so these can
         /// be tested as flags.
         /// </summary>

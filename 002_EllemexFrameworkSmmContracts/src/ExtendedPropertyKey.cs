@@ -88,6 +88,11 @@ namespace Ellemex.Framework.SmmContracts
 
         [MetadataIdMapping(@"NMDS.MetaData.Person.PersonEmailDigest", ExtractionLevel.Fast)]
         PersonEmailDigest,
+
+        /// <summary>
+        /// Marks a key that is neither predefined nor one of the keys above.
+        /// </summary>
+        NotSpecified = -1,
         // ReSharper restore InconsistentNaming
     }
 }

@@ -23,6 +23,11 @@ namespace Ellemex.Framework.SmmContracts
         /// <summary>
         /// Most thorough mode, all data exposed in the SMM Contract will typically be extracted if available.
         /// </summary>
-        Thorough 
+        Thorough, 
+
+        /// <summary>
+        /// Thorough extraction plus the data of the file's streams.
+        /// </summary>
+        Extended
     }
 }

@@ -12,5 +12,7 @@ namespace Ellemex.Framework.SmmContracts
     {
         None = 0, 
         Extraction = 0x1,
+        WriteToDB = 0x2,
+        Nothing = None,
     }
 }

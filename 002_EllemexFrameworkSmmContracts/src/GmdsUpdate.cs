@@ -28,5 +28,15 @@ namespace Ellemex.Framework.SmmContracts
         /// returned. You can register for change notification events to notice when new meta data are available.
         /// </summary>
         Lazy = 1, 
+
+        /// <summary>
+        /// The data are written or extracted in a new background thread; the call returns at once.
+        /// </summary>
+        NewThread = 2,
+
+        /// <summary>
+        /// The data are written or extracted synchronously in the calling thread.
+        /// </summary>
+        SyncAsync = 3,
     }
 }

@@ -9,6 +9,7 @@ namespace Ellemex.Framework.SmmContracts
 	[ComVisible(true)]
 	public enum MatchingScore
 	{
+		Full = 4,
 		PerfectMatch = 3,
 		ProbableMatch = 2,
 		MightMatch = 1,

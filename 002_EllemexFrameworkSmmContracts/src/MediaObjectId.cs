@@ -152,7 +152,7 @@ namespace Ellemex.Framework.SmmContracts
         {
             get
             {
-                return FolderId == (long)MediaObjectIdType.EllemexConnect;
+                return FolderId == (long)MediaObjectIdType.EllemexConnectFileId;
             }
         }
 

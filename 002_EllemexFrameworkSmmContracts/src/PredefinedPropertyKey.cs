@@ -462,5 +462,43 @@ namespace Ellemex.Framework.SmmContracts
         // ##Team KETCHUP owns this entry. Please be careful when modifying it.
         [MetadataIdMapping("NMDS.MetaData.MediaType", ExtractionLevel.Fast)]
         MediaType = 180,
+
+        /// <summary>
+        /// Keys used by the metadata provider and the transcoder. NotSpecified marks a key that is
+        /// known by its property name only.
+        /// </summary>
+        NotSpecified = -1,
+        [MetadataIdMapping("NMDS.MetaData.ObjectFileSize", ExtractionLevel.Fast)]
+        ObjectFileSize = 181,
+        [MetadataIdMapping("NMDS.MetaData.GPSLatitude", ExtractionLevel.Fast)]
+        GPSLatitude = 182,
+        [MetadataIdMapping("NMDS.MetaData.GPSLatitudeRef", ExtractionLevel.Fast)]
+        GPSLatitudeRef = 183,
+        [MetadataIdMapping("NMDS.MetaData.GPSLongitude", ExtractionLevel.Fast)]
+        GPSLongitude = 184,
+        [MetadataIdMapping("NMDS.MetaData.GPSLongitudeRef", ExtractionLevel.Fast)]
+        GPSLongitudeRef = 185,
+        [MetadataIdMapping("NMDS.MetaData.StreamCodec", ExtractionLevel.Fast)]
+        StreamCodec = 186,
+        [MetadataIdMapping("NMDS.MetaData.StreamBitRate", ExtractionLevel.Fast)]
+        StreamBitRate = 187,
+        [MetadataIdMapping("NMDS.MetaData.StreamFrameRate", ExtractionLevel.Fast)]
+        StreamFrameRate = 188,
+        [MetadataIdMapping("NMDS.MetaData.StreamResolution", ExtractionLevel.Fast)]
+        StreamResolution = 189,
+        [MetadataIdMapping("NMDS.MetaData.StreamVideoAspectRatio", ExtractionLevel.Fast)]
+        StreamVideoAspectRatio = 190,
+        [MetadataIdMapping("NMDS.MetaData.StreamVideoFps", ExtractionLevel.Thorough)]
+        StreamVideoFps = 191,
+        [MetadataIdMapping("NMDS.MetaData.StreamVideoScanType", ExtractionLevel.Fast)]
+        StreamVideoScanType = 192,
+        [MetadataIdMapping("NMDS.MetaData.NMTAcdLCP2.AudioFormat", ExtractionLevel.Fast)]
+        NMTAcdLCP2AudioFormat = 193,
+        [MetadataIdMapping("NMDS.MetaData.NMTAcdLCP2.BitRate", ExtractionLevel.Fast)]
+        NMTAcdLCP2BitRate = 194,
+        [MetadataIdMapping("NMDS.MetaData.NMTAcdLCP2.ChannelNumber", ExtractionLevel.Fast)]
+        NMTAcdLCP2ChannelNumber = 195,
+        [MetadataIdMapping("NMDS.MetaData.NMTAcdLCP2.SampleRate", ExtractionLevel.Fast)]
+        NMTAcdLCP2SampleRate = 196,
     }
 }

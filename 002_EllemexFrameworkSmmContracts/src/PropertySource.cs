@@ -16,6 +16,8 @@ namespace Ellemex.Framework.SmmContracts
         /// </summary>
         ExtractedFromFile,
         Independent,
-        Unknown
+        Unknown,
+        Application,
+        Gmdp
     };
 }

@@ -31,5 +31,7 @@ namespace Ellemex.Framework.SmmContracts
         /// Number 6 pairs with SharedDataStoreIndexedFolderSettingsN11CommonChanged, which is 262.
         /// </summary>
         IndexedFolderSettingsN11Common = 6,
+
+        SharedIndexedFolderSettings = 7,
     }
 }

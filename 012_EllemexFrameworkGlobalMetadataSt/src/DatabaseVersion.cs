@@ -1,6 +1,6 @@
 using System.ComponentModel.Composition;
 
-using Elterix.SmmBasics;
+using Ellemex.Framework.SmmBasics;
 
 namespace Ellemex.Framework.GlobalMetadataStore
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Data.Common;
 
-using Elterix.Toolkit;
+using Ellemex.Framework.Toolkit;
 
 namespace Ellemex.Framework.GlobalMetadataStore
 {

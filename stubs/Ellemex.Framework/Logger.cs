@@ -9,5 +9,15 @@ namespace Ellemex.Framework.Toolkit
         {
             Trace.WriteLine(message, "Debug");
         }
+
+        public static void DebugFormat(string format, params object[] args)
+        {
+            Trace.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, format, args), "Debug");
+        }
+
+        public static void Error(object message)
+        {
+            Trace.WriteLine(message, "Error");
+        }
     }
 }
