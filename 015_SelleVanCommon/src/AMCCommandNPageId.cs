@@ -150,6 +150,70 @@ namespace SelleVan.Common
         /// editing page was loaded
         /// </summary>
         EditingPageLoaded,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        BURN = 38,
+        CAPTURE = 39,
+        CMD_AddPage = 40,
+        CMD_EditingPageBurnDisc = 41,
+        CMD_EditingPageHome = 42,
+        CMD_RemovePage = 43,
+        CMD_ToolBar_Redo = 44,
+        CMD_ToolBar_Save = 45,
+        CMD_ToolBar_SaveAs = 46,
+        CMD_ToolBar_Undo = 47,
+        CanAutoSaveProject = 48,
+        ControlCreated = 49,
+        ControlDestroyed = 50,
+        CreateEditableDVDProject = 51,
+        CreateNewProject = 52,
+        DIRECTTODISC = 53,
+        DVDVREXPORT = 54,
+        DropZoneOptionUpdated = 55,
+        EXPORT = 56,
+        HomeAdd = 57,
+        HomeEdit = 58,
+        IDAMCCMD_EDIT_UPDATE_DB = 59,
+        IMPORT = 60,
+        MENU_LEAVE_CREATE_AUTHOR = 61,
+        MainEditRedo = 62,
+        MainEditUndo = 63,
+        MainMenuSave = 64,
+        MainMenuSaveAs = 65,
+        NEW = 66,
+        OPEN = 67,
+        OpenFile = 68,
+        OpenProject = 69,
+        OriginalAvailable = 70,
+        REQUEST_IS_FOLDERS_INSTALLED = 71,
+        SAVE = 72,
+        SAVEAS = 73,
+        SHOW_AUTHORING = 74,
+        SHOW_CAPTURE = 75,
+        SHOW_RECORDER = 76,
+        TOOLBOX = 77,
+        UnInit = 78,
+        UnInitPre = 79,
+        UninitUI = 80,
+        VIDEOEDITING = 81,
+        WPF_ABORT_RECORD = 82,
+        WPF_LOAD_PAGE = 83,
+        WPF_REDO = 84,
+        WPF_SAVE = 85,
+        WPF_SAVE_AS = 86,
+        WPF_SWITCH_DISC_FORMAT = 87,
+        WPF_UNDO = 88,
+        WPF_UNLOAD_PAGE = 89,
+        ctCancelRequest = 90,
+        ctCreatePage = 91,
+        ctDefaultCommand = 92,
+        ctDefaultCommand2 = 93,
+        ctDestroyPage = 94,
+        ctDiscFormatOptionRequest = 95,
+        ctExportRequest = 96,
+        ctLoadStatusChanged = 97,
+        ctRedoRequest = 98,
+        ctUndoRequest = 99,
+        ctUploadRequest = 100,
     }
 
     /// <summary>
@@ -178,7 +242,9 @@ namespace SelleVan.Common
         
         RecordingFormatDlg, // 13054
  
-        KwikMediaDlg
+        KwikMediaDlg,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        msgInformation = 10,
     }
 
     public enum AMCPageCmdId
@@ -199,5 +265,7 @@ namespace SelleVan.Common
         PreviousPage,          
 
         GetStartPageType,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        OnPageSwitch = 7,
     }
 }

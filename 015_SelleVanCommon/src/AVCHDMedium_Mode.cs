@@ -20,6 +20,12 @@ namespace SelleVan.Common
         AVCHDMM_WriteToMemoryStick = 3,
 
         AVCHDMM_WriteToSDCard = 4,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        HDD = 5,
+        HardDrive = 6,
+        Memory_Stick = 7,
+        SD_Card = 8,
+        USB_Stick = 9,
     }
 
 }

@@ -445,7 +445,7 @@ namespace SelleVan.Common
             }
         }
 
-        private static SelleVan.NEE.NBR_CODEC ConvertToNeCodec(BGRenderingCodec codec)
+        private static NBR_CODEC ConvertToNeCodec(BGRenderingCodec codec)
         {
             switch (codec)
             {
@@ -459,7 +459,7 @@ namespace SelleVan.Common
             }
         }
 
-        private static SelleVan.NEE.NBR_MODE ConvertToNeMode(BGRenderingMode mode)
+        private static NBR_MODE ConvertToNeMode(BGRenderingMode mode)
         {
             switch (mode)
             {

@@ -39,6 +39,12 @@ namespace SelleVan.Common
         /// PPM format
         /// </summary>
         Ppm,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        BMP = 7,
+        GIF = 8,
+        JPG = 9,
+        PNG = 10,
+        TIF = 11,
     }
 
     /// <summary>
@@ -114,6 +120,43 @@ namespace SelleVan.Common
         /// 4096 * 2304
         /// </summary>
         Res_4096_2304=16,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        Commercial_1 = 17,
+        Commercial_1_1 = 18,
+        Commercial_1_2 = 19,
+        Commercial_1_3 = 20,
+        Commercial_1_4 = 21,
+        DV25_1_4 = 22,
+        DV50 = 23,
+        DV50_1_4 = 24,
+        ResolutionCinemaHDui7 = 25,
+        ResolutionCinemaHDui8 = 26,
+        ResolutionCinemaHDui9 = 27,
+        ResolutionHD1080i = 28,
+        ResolutionHD1080p = 29,
+        ResolutionHD720p = 30,
+        ResolutionStandard = 31,
+        ResolutionUHD_4K = 32,
+        ResolutionWidescreen = 33,
+        Resolution_1280x720 = 34,
+        Resolution_1440x1080 = 35,
+        Resolution_1920x1080 = 36,
+        Resolution_1_2 = 37,
+        Resolution_1_4 = 38,
+        Resolution_2_3 = 39,
+        Resolution_3840x2160 = 40,
+        Resolution_4096x2048 = 41,
+        Resolution_4096x2160 = 42,
+        Resolution_4096x2304 = 43,
+        Resolution_704_576 = 44,
+        Resolution_720_576 = 45,
+        Resolution_720x576 = 46,
+        Resolution_BasicHD = 47,
+        Resolution_FullHD = 48,
+        Resolution_NoneComputerAspectRatio = 49,
+        Resolution_NormalHD = 50,
+        Video_1 = 51,
+        Video_1_4 = 52,
 
     }
     /// <summary>
@@ -173,6 +216,10 @@ namespace SelleVan.Common
         /// SECAM
         /// </summary>
         VideoMode_SECAM= 6,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        HDMI = 7,
+        NTSC = 8,
+        PAL = 9,
     }
     /// <summary>
     /// Supported project type
@@ -275,7 +322,13 @@ namespace SelleVan.Common
         /// <summary>
         /// custom
         /// </summary>
-        CUSTOM
+        CUSTOM,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        Custom = 5,
+        CustomFormat = 6,
+        MPEG4 = 7,
+        PAL_NTSC = 8,
+        Unknown = 9,
     }
     
     /// <summary>
@@ -332,7 +385,12 @@ namespace SelleVan.Common
         /// <summary>
         /// Media is running, playing or buffering.
         /// </summary>
-        Running
+        Running,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        None = 3,
+        // A playing player reports Running; Playing names the same state.
+        Playing = Running,
+        Recording = 4,
     }
 
      /// <summary>
@@ -392,6 +450,23 @@ namespace SelleVan.Common
         /// ctrl render background state has been changed.
         /// </summary>
         BGRenderingState,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        CurrentPositionUpdated = 13,
+        CurrentTimeChanged = 14,
+        EOS = 15,
+        EOS_JUMP = 16,
+        EndOfStream = 17,
+        GraphLoaded = 18,
+        Invalidated = 19,
+        MediaError = 20,
+        MediaOpend = 21,
+        PlaybackStateChanged = 22,
+        Position = 23,
+        Progress = 24,
+        StateChagned = 25,
+        StatsChanged = 26,
+        Stop = 27,
+        VideoFormatConfiged = 28,
     }
     /// <summary>
     /// The definition of Stretch option
@@ -413,7 +488,16 @@ namespace SelleVan.Common
         /// <summary>
         /// to detect whether there is space to stretch asset or not.
         /// </summary>
-        UseGap
+        UseGap,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        Fill = 4,
+        FillGap = 5,
+        InGap = 6,
+        InsertNewMode = 7,
+        MoveNeighboringItems = 8,
+        OverWrite = 9,
+        OverwriteMode = 10,
+        UseGapMode = 11,
     }
     /// <summary>
     /// The definition of type of title regarding title type dialog
@@ -432,6 +516,10 @@ namespace SelleVan.Common
         /// Create a movie title
         /// </summary>
         Movie,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        TITLE_TYPE_AUDIO = 3,
+        TITLE_TYPE_MOVIE = 4,
+        TITLE_TYPE_PHOTO = 5,
     }
 
     /// <summary>
@@ -559,6 +647,8 @@ namespace SelleVan.Common
         /// render mode is Grabber
         /// </summary>
         Grabber,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        Adv = 4,
     }
     ///<summary>
     //preview frame size definition
@@ -581,6 +671,11 @@ namespace SelleVan.Common
         /// Full HD frame size
         /// </summary>
         QualityVeryHigh = 4,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        Size100 = 5,
+        Size33 = 6,
+        Size50 = 7,
+        Size66 = 8,
     }
 
     /// <summary>
@@ -596,6 +691,43 @@ namespace SelleVan.Common
         Standard,
         Shift,
         Overwrite = 3,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        Add = 4,
+        Allfollow = 5,
+        Auto = 6,
+        CanEnableGap = 7,
+        CloseGap = 8,
+        Default = 9,
+        DeleteAndClosGap = 10,
+        Insert = 11,
+        InsertAt = 12,
+        InsertMode = 13,
+        Jump = 14,
+        KeepGapWithDestroyStructure = 15,
+        Magnet = 16,
+        Magnetic = 17,
+        MoveRight = 18,
+        None = 19,
+        Normal = 20,
+        NormalDel = 21,
+        OVERWRITE = 22,
+        OverWrite = 23,
+        Overlap = 24,
+        OverrideAndEnableGap = 25,
+        OverwriteMode = 26,
+        REPLACE = 27,
+        Replace = 28,
+        ReplaceAt = 29,
+        Ripple = 30,
+        RippleAll = 31,
+        SHIFT = 32,
+        ShiftAndInsert = 33,
+        ShiftAndReplace = 34,
+        ShiftTrack = 35,
+        Split = 36,
+        TrackOperateMode_DeleteItemFromUI = 37,
+        UseGapsToFill = 38,
+        UsingGap = 39,
     }
 
     /// <summary>
@@ -637,7 +769,12 @@ namespace SelleVan.Common
         /// <summary>
         /// Stretch by adding gap to fill in the space to make the remaining assets to adjust the start time to fill up the gap when decreasing the length of this clip.
         /// </summary>
-        AutoFillGap
+        AutoFillGap,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        AutoFillTheGap = 3,
+        ClipOrPadTemplate = 4,
+        FillMarkedRange = 5,
+        TrimEnd = 6,
     }
 
 
@@ -683,6 +820,26 @@ namespace SelleVan.Common
         /// Slip  is selected
         /// </summary>
         Slip = 0x80,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        AllTracks = 256,
+        Blade = 512,
+        Cutter = 1024,
+        Edit = 2048,
+        Extend = 4096,
+        None = 8192,
+        Pan = 16384,
+        Push = 32768,
+        RangeGapLeft = 65536,
+        RangeGapRight = 131072,
+        Reduce = 262144,
+        Select = 524288,
+        SelectRectangular = 1048576,
+        SelectTool = 2097152,
+        Split = 4194304,
+        Texture = 8388608,
+        ToolButtonValueCut = 16777216,
+        ToolButtonValueSelect = 33554432,
+        Tool_Edit = 67108864,
     }
     /// <summary>
     /// Sort mode of the track sortable asset
@@ -732,7 +889,22 @@ namespace SelleVan.Common
         /// <summary>
         /// Sort MyMusic asset by Genre.
         /// </summary>
-        Genre
+        Genre,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        Newest = 11,
+        Oldest = 12,
+        Shortest = 13,
+        SortByAudioAlbum = 14,
+        SortByAudioArtist = 15,
+        SortByAudioColorLabel = 16,
+        SortByAudioDuration = 17,
+        SortByAudioGenre = 18,
+        SortByColorLabel = 19,
+        SortByCreateDate = 20,
+        SortByDuration = 21,
+        SortByModifyDate = 22,
+        SortByName = 23,
+        SortByRecordDate = 24,
     }
 
     /// <summary>
@@ -767,6 +939,9 @@ namespace SelleVan.Common
         /// advanced mode
         /// </summary>
         AdvancedMode,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        Advance = 3,
+        BasicMode = 4,
     }
     /// <summary>
     /// The definition of how to proccess the specified thread
@@ -858,6 +1033,12 @@ namespace SelleVan.Common
         Ratio_16_9,
         Ratio_2_1,
         CustomDefined,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        Ratio_16x9 = 5,
+        VR_16_9 = 6,
+        VR_2_1 = 7,
+        VR_4_3 = 8,
+        VR_9_16 = 9,
      }
 
     /// <summary>
@@ -907,7 +1088,52 @@ namespace SelleVan.Common
         /// UHDTV_4K Resolution 4096X2304
         /// </summary>
         UHDTV_4K_4096x2304,
-       CustomDefined
+       CustomDefined,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        Custom = 11,
+        FullHd_PortraitVideo = 12,
+        Full_D1_16_9 = 13,
+        Full_D1_4_3 = 14,
+        HighDef_BD = 15,
+        HighDef_BD_Basic = 16,
+        HighDef_BD_Full = 17,
+        Invalid = 18,
+        ResolutionCinemaHDui7 = 19,
+        ResolutionCinemaHDui8 = 20,
+        ResolutionCinemaHDui9 = 21,
+        ResolutionCustom = 22,
+        ResolutionHD1080i = 23,
+        ResolutionHD1080p = 24,
+        ResolutionHD720p = 25,
+        ResolutionStandard = 26,
+        ResolutionUHD_4K = 27,
+        ResolutionUniversalFormat = 28,
+        ResolutionUnknown = 29,
+        ResolutionWidescreen = 30,
+        Resolution_1080i = 31,
+        Resolution_1080p = 32,
+        Resolution_1080p_9_16 = 33,
+        Resolution_2048p24 = 34,
+        Resolution_2160p24 = 35,
+        Resolution_2160p30 = 36,
+        Resolution_2304p24 = 37,
+        Resolution_480p = 38,
+        Resolution_576p = 39,
+        Resolution_720p = 40,
+        Unknown = 41,
+        V_D1_1_2 = 42,
+        V_D1_1_4 = 43,
+        V_D1_1_8 = 44,
+        V_DVD10 = 45,
+        V_EMPTY = 46,
+        V_H264_HD1080 = 47,
+        V_HD1080I = 48,
+        V_HD1080_INTERNET = 49,
+        V_Mobile_NTSC = 50,
+        V_Mobile_PAL = 51,
+        V_ONE_HD = 52,
+        V_PS3 = 53,
+        V_SCREEN_HD = 54,
     }
     #endregion
 }

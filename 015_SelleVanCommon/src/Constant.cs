@@ -106,7 +106,40 @@ namespace SelleVan.Common
         /// <summary>
         /// Custom
         /// </summary>
-        Custom = 0x04
+        Custom = 0x04,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        AR_16X9 = 6,
+        AR_18X9 = 7,
+        AR_4X3 = 8,
+        AR_Free = 9,
+        AspectRatio_16x9 = 10,
+        AspectRatio_221x100 = 11,
+        AspectRatio_2x1 = 12,
+        AspectRatio_4x3 = 13,
+        AspectRatio_9x16 = 14,
+        AspectRatio_Auto = 15,
+        AspectRatio_Custom = 16,
+        AspectRatio_SourceRatio = 17,
+        Aspect_16x9 = 18,
+        Aspect_4x3 = 19,
+        HD = 20,
+        Horizontal = 21,
+        ImaxDigial = 22,
+        Ratio16to9 = 23,
+        Ratio4to3 = 24,
+        SD = 25,
+        Screen_16_9 = 26,
+        _16x9 = 27,
+        _4x3 = 28,
+        _Anamorphic = 29,
+        _Original = 30,
+        _Wide = 31,
+        aspect_16_9 = 32,
+        aspect_221_100 = 33,
+        aspect_2_1 = 34,
+        aspect_4_3 = 35,
+        aspect_9_16 = 36,
+        aspect_default = 37,
 
     }
 
@@ -148,7 +181,17 @@ namespace SelleVan.Common
         /// <summary>
         /// 5.1
         /// </summary>
-        CH_5_1  = 0x06
+        CH_5_1  = 0x06,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        Auto = 7,
+        Channel_Five = 8,
+        Channel_Five_One = 9,
+        Channel_Four = 10,
+        Channel_Normal = 11,
+        Channel_Stereo = 12,
+        Channel_Three = 13,
+        Surround = 14,
+        Surround51 = 15,
         
     }
 
@@ -225,7 +268,10 @@ namespace SelleVan.Common
         /// <summary>
         /// Interlaced
         /// </summary>
-        Interlaced  = 0x02
+        Interlaced  = 0x02,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        FieldBased = 3,
+        Interlace = 4,
     }
 
     public enum FilterMode
@@ -269,6 +315,20 @@ namespace SelleVan.Common
         /// My Music
         /// </summary>
         MyMusic = 0x07,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        AddedWithinWeek = 8,
+        Favorite = 9,
+        FavoriteMedia = 10,
+        Favorites = 11,
+        FavoritesOnly = 12,
+        IsFavorite = 13,
+        LastImport = 14,
+        NameFilter = 15,
+        NoFilter = 16,
+        NotUsed = 17,
+        Sample = 18,
+        TypeFilter = 19,
+        WasUsed = 20,
     }
 
     /// <summary>
@@ -323,7 +383,37 @@ namespace SelleVan.Common
         /// <summary>
         /// The none
         /// </summary>
-        None        = 0x0B
+        None        = 0x0B,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        AITag = 12,
+        AllLabel = 13,
+        ByDuration = 14,
+        ContentNameFromFileAnalysis = 15,
+        Date = 16,
+        Face = 17,
+        Flat = 18,
+        GroupByAITag = 19,
+        GroupByAlbum = 20,
+        GroupByAlphabet = 21,
+        GroupByArtist = 22,
+        GroupByDate = 23,
+        GroupByDay = 24,
+        GroupByDuration = 25,
+        GroupByGenre = 26,
+        GroupByLabel = 27,
+        GroupByLocation = 28,
+        GroupByMonth = 29,
+        GroupByNone = 30,
+        GroupByPerson = 31,
+        GroupByType = 32,
+        GroupByYear = 33,
+        GroupOfFacesMode = 34,
+        GroupOfLocationMode = 35,
+        GroupOfPictureMode = 36,
+        GroupOfTagMode = 37,
+        Label = 38,
+        MassChange = 39,
+        Place = 40,
     }
 
     /// <summary>
@@ -438,7 +528,12 @@ namespace SelleVan.Common
         /// <summary>
         /// Automatic
         /// </summary>
-        Aspect_Automatic = 0x04
+        Aspect_Automatic = 0x04,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        AspectRatio_16x9 = 5,
+        Wide = 6,
+        _16_9 = 7,
+        _4_3 = 8,
     }
     /// <summary>
     /// Automatic (4) sits between AC-3 2.0 (3) and AC-3 5.1 (5), so the codec cannot be told from a
@@ -480,7 +575,12 @@ namespace SelleVan.Common
         /// <summary>
         /// AC-3 5.0
         /// </summary>
-        Audio_AC3_5_0 = 0x06
+        Audio_AC3_5_0 = 0x06,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        Stereo = 7,
+        Surround = 8,
+        Surround5_1 = 9,
+        Unknown = 10,
 
         
     }
@@ -533,7 +633,23 @@ namespace SelleVan.Common
         /// <summary>
         /// 59.940 fps
         /// </summary>
-        FrameRate_59_94  = 0x08
+        FrameRate_59_94  = 0x08,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        AutoFrameRate = 9,
+        ForceFrameRate29_97 = 10,
+        ForceFrameRate30 = 11,
+        ForceFrameRate59_94 = 12,
+        ForceFrameRate60 = 13,
+        FrameRateSource = 14,
+        NTSC = 15,
+        NTSC_P24 = 16,
+        NTSC_P30 = 17,
+        OriginalFrameRate = 18,
+        OriginalFrameRate_2997_PULLUP = 19,
+        OriginalFrameRate_29_97 = 20,
+        PAL = 21,
+        PAL_P24 = 22,
+        PAL_P25 = 23,
         
     }
     /// <summary>
@@ -625,7 +741,25 @@ namespace SelleVan.Common
         /// <summary>
         /// DVD3X
         /// </summary>
-        Type_DVD3X = 0x10           
+        Type_DVD3X = 0x10,           
+        // Members the callers use, added after the existing ones with values that do not collide.
+        AVCHD = 17,
+        BDMovie = 18,
+        BluRay = 19,
+        DESIGNEDBLURAY = 20,
+        DVD = 21,
+        DVDVideo = 22,
+        DVDVideoFRExp = 23,
+        DVDVideoVRExp = 24,
+        MiniDVD = 25,
+        NVPC_HDVideo = 26,
+        Philips = 27,
+        ProfessionalBluRayInterIlaced = 28,
+        ProfessionalBluRayProgressive = 29,
+        SVCD = 30,
+        TVStandard = 31,
+        TimelineMovie = 32,
+        VCD = 33,
         
     };
 }

@@ -47,7 +47,7 @@ namespace SelleVan.Common
             // another type reuses it.
             if (_builder == null && _source != null)
             {
-                if (_source.Type == PlaybackType.File)
+                if (_source.Type == PlayBackSourceType.MediaFile)
                 {
                     _builder = DirectShowBuilder.CreateHandler<D3DImageMediaFileBuilder>(true);
                 }

@@ -115,6 +115,70 @@ namespace SelleVan.Common
             }
         }
 
+        public string CompanyAddress
+        {
+            get
+            {
+                return _companyAddress;
+            }
+        }
+
+        public string Copyright
+        {
+            get
+            {
+                return _copyRight;
+            }
+        }
+
+        public string TradeMark
+        {
+            get
+            {
+                return _tradeMark;
+            }
+        }
+
+        /// <summary>
+        /// Not known to the installation explorer here; empty.
+        /// </summary>
+        public string BasicBackgroundImageInstallationPath
+        {
+            get
+            {
+                return string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// The installation folder of another application of the suite; empty when it is not installed
+        /// or the installation explorer cannot tell.
+        /// </summary>
+        public string GetEllemexApplicationPath(EllemexApplicationId applicationId)
+        {
+            try
+            {
+                SolutionExplorer se = SEFactory.CreateSolutionExplorerInstance(173);
+                if (se.IsInstalledApp((int)applicationId))
+                {
+                    return se[(int)applicationId].InstallationPath;
+                }
+            }
+            catch (SEGenericException ex)
+            {
+                NVTrace.ExceptionOutput(ex);
+            }
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// Opens the download page of a content package.
+        /// </summary>
+        public static void DownloadContent(WebLinkId linkId)
+        {
+            LicenseHelper.OpenWebLink(linkId);
+        }
+
         private void GetMediaHubPath(SolutionExplorer solutionExplorer)
         {
             // Reset first so that a failure leaves "not installed" and a null path.

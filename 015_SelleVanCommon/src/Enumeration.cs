@@ -14,6 +14,9 @@ namespace SelleVan.Common
     {
         AscendingDir,
         DescendingDir,
+        // The callers' names for the same two directions.
+        Ascending = AscendingDir,
+        Descending = DescendingDir,
     }
 
     /// <summary>
@@ -31,5 +34,8 @@ namespace SelleVan.Common
         MenuItemID_ImportDVDVR,
         MenuItemID_CaptureToDisc,
         MenuItemID_ImportBDRE,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        BLU_RAY = 10,
+        EXP_DVD_VR = 11,
     }
 }

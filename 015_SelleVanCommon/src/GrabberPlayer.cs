@@ -174,6 +174,7 @@ namespace SelleVan.Common
         protected override void OnPlaybackEvent(object sender, PlaybackEventArgs e)
         {
             base.OnPlaybackEvent(sender, e);
+            OnTwinPlaybackEvent(e);
             if (e.Event == PlaybackEvent.MediaOpened)
             {
                 if (_builder == null)
@@ -279,6 +280,99 @@ namespace SelleVan.Common
                 }
             }
         }
+        #endregion
+
+        #region Twin preview
+
+        private Image _leftImage;
+        private Image _rightImage;
+        private long[] _twinPositions;
+        private int _twinIndex = -1;
+
+        /// <summary>
+        /// The frame grabbed at the start position by GrabberTwin.
+        /// </summary>
+        public Image LeftImage
+        {
+            get
+            {
+                if (_leftImage == null)
+                {
+                    _leftImage = CreateTwinImage();
+                }
+                return _leftImage;
+            }
+        }
+
+        /// <summary>
+        /// The frame grabbed at the stop position by GrabberTwin.
+        /// </summary>
+        public Image RightImage
+        {
+            get
+            {
+                if (_rightImage == null)
+                {
+                    _rightImage = CreateTwinImage();
+                }
+                return _rightImage;
+            }
+        }
+
+        /// <summary>
+        /// Grabs the frames at startPos and stopPos of the opened media into LeftImage and
+        /// RightImage, one after the other: each seek's next frame is copied into its image.
+        /// </summary>
+        public void GrabberTwin(long startPos, long stopPos)
+        {
+            _twinPositions = new long[] { startPos, stopPos };
+            _twinIndex = 0;
+            Seek(startPos, false);
+        }
+
+        private Image CreateTwinImage()
+        {
+            Image image = new Image();
+            image.RenderTransformOrigin = new Point(0.5, 0.5);
+            image.LayoutTransform = _videoImage.LayoutTransform;
+            return image;
+        }
+
+        private void OnTwinPlaybackEvent(PlaybackEventArgs e)
+        {
+            if (_twinPositions == null || _twinIndex < 0)
+            {
+                return;
+            }
+            if (e.Event == PlaybackEvent.MediaOpened)
+            {
+                // The graph was still being built when the first seek was asked for.
+                Seek(_twinPositions[_twinIndex], false);
+            }
+            else if (e.Event == PlaybackEvent.ImageUpdated && _bitmapSouce != null)
+            {
+                Image target = _twinIndex == 0 ? LeftImage : RightImage;
+                WriteableBitmap frame = new WriteableBitmap(_bitmapSouce);
+                frame.Freeze();
+                target.LayoutTransform = _videoImage.LayoutTransform;
+                target.Source = frame;
+
+                _twinIndex++;
+                if (_twinIndex < _twinPositions.Length)
+                {
+                    Seek(_twinPositions[_twinIndex], false);
+                }
+                else
+                {
+                    _twinIndex = -1;
+                }
+            }
+            else if (e.Event == PlaybackEvent.MediaClosed)
+            {
+                _twinIndex = -1;
+            }
+        }
+
         #endregion
     }
 }

@@ -83,6 +83,11 @@ namespace SelleVan.Common
         /// Capture Device (including HDD)
         /// </summary>
         Capture = 2,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        AmCmExEllemexDeviceCDR = 5,
+        PATH_Hardware_DVD = 6,
+        Reader = 4,
+        Recorder = 3,
     }
 
     /// <summary>
@@ -125,6 +130,12 @@ namespace SelleVan.Common
         Commercial,
 
         Beat,
+        // Members the callers use, added after the existing ones with values that do not collide.
+        CommericalDetect = 4,
+        ExtDetectionTypeAssetSpotter = 5,
+        ScSongDetect = 6,
+        SceneDetect = 7,
+        extdtSceneDetect = 8,
     };
 
     /// <summary>

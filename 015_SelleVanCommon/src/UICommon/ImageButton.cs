@@ -1,4 +1,4 @@
-namespace SelleVan.UICommon
+namespace SelleVan.Common
 {
 	using System.Windows;
 	using System.Windows.Controls;

@@ -6,7 +6,7 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Shapes;
 
-namespace SelleVan.UICommon
+namespace SelleVan.Common
 {
     /// <summary>
     /// Draws a half-transparent copy of a visual over the adorned element while dragging. It joins

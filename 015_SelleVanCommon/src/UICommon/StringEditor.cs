@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace SelleVan.UICommon
+namespace SelleVan.Common
 {
     /// <summary>
     /// Text box that edits a numeric Value within Minimum..Maximum. Keys, wheel and commits go

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 
-namespace SelleVan.UICommon
+namespace SelleVan.Common
 {
     /// <summary> 
     /// Base class for all ViewModel classes displayed by TreeViewItems.   

@@ -1,10 +1,9 @@
-namespace SelleVan.UICommon
+namespace SelleVan.Common
 {
     using System;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Data;
-    using SelleVan.Utilities;
 
     /// <summary>
     /// Attached behaviour that refreshes command CanExecute states of context-menu items when the

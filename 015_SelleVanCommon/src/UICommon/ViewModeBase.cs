@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 
-namespace SelleVan.UICommon
+namespace SelleVan.Common
 {
     /// <summary>
     /// Implements a base Model for the wpf frontend

@@ -1,7 +1,6 @@
-namespace SelleVan.UICommon
+namespace SelleVan.Common
 {
     using System.Windows;
-    using SelleVan.Utilities;
 using System.Windows.Controls;
 
     /// <summary>

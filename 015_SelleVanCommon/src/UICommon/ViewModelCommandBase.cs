@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 
-namespace SelleVan.UICommon
+namespace SelleVan.Common
 {
     /// <summary>
     /// Base for commands bound to a view model; subclasses supply Execute and may narrow

@@ -1,0 +1,9 @@
+namespace SelleVan.Common
+{
+    /// <summary>
+    /// The position slider of the detection dialogs.
+    /// </summary>
+    public class DetectPlayerSlider : PlayerSlider
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the NMTTranscoder COM type library: the callback the transcoder calls when a target file can't be written.
+namespace NMTTranscoderLib
+{
+    public interface INMTCallbackTargetFileError
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the NMTTranscoder COM type library: the option whether an item is transcoded.
+namespace NMTTranscoderLib
+{
+    public interface INMTranscoderOptionUseItem
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the NMTTranscoder COM type library: the progress of a transcoding run and of its items.
+namespace NMTTranscoderLib
+{
+    public interface INMTranscoderProgress
+    {
+    }
+}
