@@ -1,4 +1,7 @@
 using System;
+using System.Configuration;
+using System.Net;
+using System.Threading;
 using System.Windows;
 using MITETOR.WebCommunity.Export.Interop.CoClasses;
 using MITETOR.WebCommunity.Export.Interop.Interfaces;
@@ -7,13 +10,31 @@ namespace CommunityExportHost
 {
     /// <summary>
     /// Creates the export, hands it two files, shows it and answers its events, then prints the
-    /// results: CommunityExportHost [file1 [file2]].
+    /// results: CommunityExportHost [file1 [file2]]. The communities are the web plug-in's local
+    /// replacement (App.config: community/providers.xml; sign in to YouTube as anna/secret); the
+    /// uploads land in community/uploads.
     /// </summary>
     public static class Program
     {
         [STAThread]
         public static int Main(string[] args)
         {
+            // The export asks its services address before it shows anything: the host answers it
+            // (and the local sign-in pages) on this machine.
+            var services = new HttpListener();
+            services.Prefixes.Add(ConfigurationManager.AppSettings["MITETOR.WebCommunity.ServicesUri"]);
+            services.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true) services.GetContext().Response.Close();
+                }
+                catch (HttpListenerException)
+                {
+                }
+            }) { IsBackground = true }.Start();
+
             var app = new Application { ShutdownMode = ShutdownMode.OnExplicitShutdown };
             var export = new CommunityExport();
             bool closed = false;

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
-using System.Runtime.InteropServices.ComTypes;
+using System.Xml.Linq;
 using MITETOR.Utils.Client.IO;
 using MITETOR.Utils.Client.NotificationCenter;
 using MITETOR.Utils.Client.NotificationCenter.Interfaces;
@@ -18,7 +18,6 @@ using MITETOR.WebCommunity.Export.Interop.Interfaces;
 using MITETOR.WebCommunity.Export.Model;
 using MITETORCredentialStorageLib;
 using MITETORWebDSPluginLib;
-using NMCoFoundationLib;
 using Xunit;
 
 namespace MediaSuite.Tests
@@ -28,146 +27,30 @@ namespace MediaSuite.Tests
     /// the director, view models and these model classes. WPF does not run here, so the tests
     /// drive the model classes the way the export's view models do: validation against a
     /// community's limits, sign-in with kept credentials, web sign-in, upload through the web
-    /// plug-in with a transfer stream, and the results and progress the host is told of.
+    /// plug-in with a transfer stream, and the results and progress the host is told of. The web
+    /// plug-in is its local replacement, pointed by the setting MITETOR.WebCommunity.CommunitiesFolder
+    /// at a folder of each test with the communities and accounts below.
     /// </summary>
     public class WebCommunityTests : IDisposable
     {
         #region Test doubles
 
         /// <summary>
-        /// A community server for the tests: one account, scripted upload answers, and the bytes
-        /// and properties it was sent.
-        /// </summary>
-        private sealed class ScriptedWeb : INOSWeb, INOSWebLogin, INOSWebUpload, INOSWebErrorInfo,
-            INOSWebAuthorization, INOSWebAuthorization2, INOSWebUpdate, INOSWebInfo
-        {
-            private readonly Dictionary<string, object> _property = new Dictionary<string, object>();
-
-            public string Provider { get; set; }
-            public IDictionary<string, object> Property { get { return _property; } }
-            public MITETORAuthType AuthType { get { return MITETORAuthType.AuthTypeLogin; } }
-            public string AccessTokenParameterName { get { return "token"; } }
-            public INMCFStringEnumerator EnumProviderIds(MITETORUsageType usageType) { throw new COMException("not scripted"); }
-
-            public string AccountUser = "anna";
-            public string AccountPassword = "secret";
-            public int LoginCalls;
-            public bool LoggedIn { get; private set; }
-            public string UserName { get { return LoggedIn ? AccountUser : string.Empty; } }
-
-            public bool Login()
-            {
-                LoginCalls++;
-                LoggedIn = Equals(_property["login"], AccountUser) && Equals(_property["password"], AccountPassword);
-                return LoggedIn;
-            }
-
-            public bool Logout()
-            {
-                LoggedIn = false;
-                return true;
-            }
-
-            public bool AcceptUpload = true;
-            public string ServerMessage;
-            public string ErrorMessage { get; private set; }
-            public byte[] ReceivedBytes;
-            public string ReceivedName;
-            public Dictionary<string, object> ReceivedProperties;
-
-            public bool UploadStream(IStream stream, string fileName)
-            {
-                var received = new MemoryStream();
-                var buffer = new byte[4];
-                IntPtr readPtr = Marshal.AllocCoTaskMem(sizeof(int));
-                try
-                {
-                    while (true)
-                    {
-                        stream.Read(buffer, buffer.Length, readPtr);
-                        int read = Marshal.ReadInt32(readPtr);
-                        if (read == 0) break;
-                        received.Write(buffer, 0, read);
-                    }
-                }
-                finally
-                {
-                    Marshal.FreeCoTaskMem(readPtr);
-                }
-                ReceivedBytes = received.ToArray();
-                ReceivedName = fileName;
-                ReceivedProperties = new Dictionary<string, object>(_property);
-                ErrorMessage = AcceptUpload ? null : ServerMessage;
-                return AcceptUpload;
-            }
-
-            public bool Upload(string fileName) { return AcceptUpload; }
-
-            public bool AuthorizationRequired = true;
-            public string FinishedWith;
-
-            public bool IsAuthorizationRequired() { return AuthorizationRequired; }
-            public string GetAuthorizationUrl() { return "http://localhost/authorize?app=export"; }
-            public void FinishAuthorization() { AuthorizationRequired = false; }
-            public bool ResetAuthorization() { AuthorizationRequired = true; return true; }
-            public void ProcessAuthResponseUrlTitle(string url, string title) { FinishedWith = url + " | " + title; }
-
-            public bool IsUpdateAvailable { get { return false; } }
-            public bool Update() { return false; }
-
-            public string[] MediaTypes = new string[0];
-            public string[][] Categories = new string[0][];
-            public Dictionary<string, object> Restrictions = new Dictionary<string, object>();
-            public Dictionary<MITETORInfoLinkType, string> Links = new Dictionary<MITETORInfoLinkType, string>();
-
-            public INMCFConstStringStringDictionary AvailableCategories { get { return new ScriptedPairs(Categories); } }
-            public INMCFConstStringList SupportedMediaTypes { get { return new ScriptedStrings(MediaTypes); } }
-            public object GetRestriction(string name) { return Restrictions[name]; }
-
-            public string GetLink(MITETORInfoLinkType linkType)
-            {
-                if (!Links.ContainsKey(linkType)) throw new COMException("no such link");
-                return Links[linkType];
-            }
-        }
-
-        private sealed class ScriptedStrings : INMCFConstStringList, INMCFStringEnumerator
-        {
-            private readonly string[] _items;
-            private int _index = -1;
-            public ScriptedStrings(string[] items) { _items = items; }
-            public INMCFStringEnumerator GetEnumerator() { return new ScriptedStrings(_items); }
-            public bool MoveNext() { return ++_index < _items.Length; }
-            public string GetCurrent() { return _items[_index]; }
-        }
-
-        private sealed class ScriptedPairs : INMCFConstStringStringDictionary, INMCFStringStringDictionaryEnumerator
-        {
-            private readonly string[][] _pairs;
-            private int _index = -1;
-            public ScriptedPairs(string[][] pairs) { _pairs = pairs; }
-            public INMCFStringStringDictionaryEnumerator GetEnumerator() { return new ScriptedPairs(_pairs); }
-            public bool MoveNext() { return ++_index < _pairs.Length; }
-            public string GetKey() { return _pairs[_index][0]; }
-            public string GetValue() { return _pairs[_index][1]; }
-        }
-
-        /// <summary>
-        /// Hands out one web object for every interface, as WebInstancePool does per thread.
+        /// Hands out one web plug-in object for every interface, as WebInstancePool does per thread.
         /// </summary>
         private sealed class OnePool : IWebInstancePool
         {
-            public OnePool(object web) { Web = web; }
-            public object Web { get; private set; }
+            public OnePool(MITETORWebClass web) { Web = web; }
+            public MITETORWebClass Web { get; private set; }
             public int Cleared;
-            public INOSWebUpload MITETORWebUpload { get { return (INOSWebUpload)Web; } }
-            public INOSWebUpdate MITETORWebUpdate { get { return (INOSWebUpdate)Web; } }
-            public INOSWebAuthorization MITETORWebAuthorization { get { return (INOSWebAuthorization)Web; } }
-            public INOSWebAuthorization2 MITETORWebAuthorization2 { get { return (INOSWebAuthorization2)Web; } }
-            public INOSWebLogin MITETORWebLogin { get { return (INOSWebLogin)Web; } }
-            public INOSWeb MITETORWeb { get { return (INOSWeb)Web; } }
-            public INOSWebInfo MITETORWebInfo { get { return (INOSWebInfo)Web; } }
-            public INOSWebErrorInfo MITETORWebErrorInfo { get { return (INOSWebErrorInfo)Web; } }
+            public INOSWebUpload MITETORWebUpload { get { return Web; } }
+            public INOSWebUpdate MITETORWebUpdate { get { return Web; } }
+            public INOSWebAuthorization MITETORWebAuthorization { get { return Web; } }
+            public INOSWebAuthorization2 MITETORWebAuthorization2 { get { return Web; } }
+            public INOSWebLogin MITETORWebLogin { get { return Web; } }
+            public INOSWeb MITETORWeb { get { return Web; } }
+            public INOSWebInfo MITETORWebInfo { get { return Web; } }
+            public INOSWebErrorInfo MITETORWebErrorInfo { get { return Web; } }
             public void Clear() { Cleared++; }
         }
 
@@ -207,17 +90,72 @@ namespace MediaSuite.Tests
 
         #endregion
 
+        private const string CommunitiesFolderSetting = "MITETOR.WebCommunity.CommunitiesFolder";
+
         private readonly string _folder;
 
         public WebCommunityTests()
         {
             _folder = Path.Combine(Path.GetTempPath(), "WebCommunityTests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(_folder);
+            new XElement("communities",
+                new XElement("provider", new XAttribute("id", Community.Youtube), new XAttribute("usage", "Upload"), new XAttribute("auth", "Login"),
+                    new XElement("mediaType", "video/mp4"), new XElement("mediaType", "video/mpeg"),
+                    new XElement("restriction", new XAttribute("name", "MITETOR.WebDSPlugin.MaxMediaSize"), "1000"),
+                    new XElement("restriction", new XAttribute("name", "MITETOR.WebDSPlugin.MaxMediaDuration"), "600"),
+                    new XElement("category", new XAttribute("id", "10"), "Music"), new XElement("category", new XAttribute("id", "22"), "People"),
+                    new XElement("link", new XAttribute("type", "LINK_REGISTER"), "http://localhost/register"),
+                    new XElement("account", new XAttribute("user", "anna"), new XAttribute("password", "secret"))),
+                new XElement("provider", new XAttribute("id", Community.Kwick), new XAttribute("auth", "Login"),
+                    new XElement("account", new XAttribute("user", "anna"), new XAttribute("password", "secret"))),
+                new XElement("provider", new XAttribute("id", Community.MySpace),
+                    new XElement("restriction", new XAttribute("name", "MITETOR.WebDSPlugin.MaxMediaSize"), "90MB")),
+                new XElement("provider", new XAttribute("id", Community.Flickr), new XAttribute("auth", "Authorization")),
+                new XElement("provider", new XAttribute("id", Community.Facebook), new XAttribute("auth", "Authorization2")))
+                .Save(Path.Combine(_folder, "providers.xml"));
+            SetCommunitiesFolder(_folder);
         }
 
         public void Dispose()
         {
+            SetCommunitiesFolder(null);
             Directory.Delete(_folder, true);
+        }
+
+        /// <summary>
+        /// Sets the program's setting as a host's App.config would.
+        /// </summary>
+        private static void SetCommunitiesFolder(string folder)
+        {
+            var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            config.AppSettings.Settings.Remove(CommunitiesFolderSetting);
+            if (folder != null) config.AppSettings.Settings.Add(CommunitiesFolderSetting, folder);
+            config.Save(ConfigurationSaveMode.Modified);
+            ConfigurationManager.RefreshSection("appSettings");
+        }
+
+        /// <summary>
+        /// A service CoreFactory builds on the pool, through its own test hook (the real
+        /// WebInstancePool needs a named system event, which only Windows has).
+        /// </summary>
+        private static T FromCoreFactory<T>(IWebInstancePool pool, Func<CoreFactory, T> create)
+        {
+            CoreFactory.TestFakeCommunityProvider = true;
+            CoreFactory.TestFakeWebInstancePool = pool;
+            try
+            {
+                return create(new CoreFactory());
+            }
+            finally
+            {
+                CoreFactory.TestFakeCommunityProvider = false;
+                CoreFactory.TestFakeWebInstancePool = null;
+            }
+        }
+
+        private static Dictionary<string, string> Credentials(string password)
+        {
+            return new Dictionary<string, string> { { "username", "anna" }, { "password", password } };
         }
 
         private string WriteFile(string name, byte[] content)
@@ -265,14 +203,7 @@ namespace MediaSuite.Tests
         public void WebCommunityInfoProvider_ReportsTheCommunitysLimitsAndLinks()
         {
             // CommunityProvider fills each community from this provider.
-            var web = new ScriptedWeb
-            {
-                MediaTypes = new[] { "video/mp4", "", "video/mpeg" },
-                Categories = new[] { new[] { "10", "Music" }, new[] { "22", "People" }, new[] { "10", "Music videos" } }
-            };
-            web.Restrictions["MITETOR.WebDSPlugin.MaxMediaSize"] = "1000";
-            web.Restrictions["MITETOR.WebDSPlugin.MaxMediaDuration"] = "600";
-            web.Links[MITETORInfoLinkType.LINK_REGISTER] = "http://localhost/register";
+            var web = new MITETORWebClass();
             var info = new WebCommunityInfoProvider(new OnePool(web), new MITETOR.Utils.Client.Tools.NMCoFoundationConverter());
 
             info.SetCommunity(Community.Youtube);
@@ -282,32 +213,29 @@ namespace MediaSuite.Tests
             Assert.Equal(600, info.MaxAllowedDuration);
             Assert.Equal(new Uri("http://localhost/register"), info.CreateAccountURL);
             Assert.Equal(new Uri("http://youtube.com"), info.TermsOfUseURL);
-            Assert.Equal("Music videos", info.SupportedCategories["10"]);
-            Assert.Equal(2, info.SupportedCategories.Count);
+            Assert.Equal(new Dictionary<string, string> { { "10", "Music" }, { "22", "People" } }, info.SupportedCategories);
             Assert.Equal(Community.Youtube, web.Provider);
         }
 
         [Fact]
-        public void WebCommunityInfoProvider_WithTheServiceUnreachableReportsNoLimits()
+        public void WebCommunityInfoProvider_ACommunityNotOfferedReportsNoLimits()
         {
             var info = new WebCommunityInfoProvider(new OnePool(new MITETORWebClass()), new MITETOR.Utils.Client.Tools.NMCoFoundationConverter());
 
-            info.SetCommunity(Community.Kwick);
+            info.SetCommunity(Community.MyEllemex);
 
             Assert.Empty(info.AcceptedMediaTypes);
             Assert.Empty(info.SupportedCategories);
             Assert.Equal(0, info.MaxAllowedSize);
             Assert.Equal(0, info.MaxAllowedDuration);
-            Assert.Equal(new Uri("http://kwick.com"), info.CreateAccountURL);
+            Assert.Equal(new Uri("http://mynero.com"), info.CreateAccountURL);
         }
 
         [Fact]
         public void WebCommunityInfoProvider_AMalformedLimitIsAnError()
         {
-            var web = new ScriptedWeb();
-            web.Restrictions["MITETOR.WebDSPlugin.MaxMediaSize"] = "90MB";
-            var info = new WebCommunityInfoProvider(new OnePool(web), new MITETOR.Utils.Client.Tools.NMCoFoundationConverter());
-            info.SetCommunity(Community.Youtube);
+            var info = new WebCommunityInfoProvider(new OnePool(new MITETORWebClass()), new MITETOR.Utils.Client.Tools.NMCoFoundationConverter());
+            info.SetCommunity(Community.MySpace);
 
             Assert.Throws<FormatException>(() => info.MaxAllowedSize);
         }
@@ -317,7 +245,7 @@ namespace MediaSuite.Tests
         [InlineData(Community.Youtube, new[] { "ENG", "ESP", "JPN", "DEU", "FRA", "ITA" })]
         public void WebCommunityInfoProvider_OffersTheCommunitysLanguages(string communityId, string[] languages)
         {
-            var info = new WebCommunityInfoProvider(new OnePool(new ScriptedWeb()), new MITETOR.Utils.Client.Tools.NMCoFoundationConverter());
+            var info = new WebCommunityInfoProvider(new OnePool(new MITETORWebClass()), new MITETOR.Utils.Client.Tools.NMCoFoundationConverter());
 
             info.SetCommunity(communityId);
 
@@ -387,14 +315,14 @@ namespace MediaSuite.Tests
         public void WebLogin_GoodCredentialsSignInAndAreKeptForTheNextSession()
         {
             var persistence = CreatePersistence();
-            var login = new WebLogin(Community.Kwick, new OnePool(new ScriptedWeb())) { LoginPersistence = persistence };
+            var login = new WebLogin(Community.Kwick, new OnePool(new MITETORWebClass())) { LoginPersistence = persistence };
 
-            login.StartAuthentication(new Dictionary<string, string> { { "username", "anna" }, { "password", "secret" } });
+            login.StartAuthentication(Credentials("secret"));
 
             Assert.Equal("secret", persistence.LoadAuthenticationData(Community.Kwick)["password"]);
 
-            // A new session against a server that has not seen the user signs in from the store.
-            var nextWeb = new ScriptedWeb();
+            // A new session, not signed in yet, signs in from the store.
+            var nextWeb = new MITETORWebClass();
             var nextLogin = new WebLogin(Community.Kwick, new OnePool(nextWeb)) { LoginPersistence = CreatePersistence() };
             Assert.True(nextLogin.IsAuthenticated);
             Assert.True(nextWeb.LoggedIn);
@@ -405,10 +333,9 @@ namespace MediaSuite.Tests
         public void WebLogin_WrongPasswordIsRefusedAndNotKept()
         {
             var persistence = CreatePersistence();
-            var login = new WebLogin(Community.Kwick, new OnePool(new ScriptedWeb())) { LoginPersistence = persistence };
+            var login = new WebLogin(Community.Kwick, new OnePool(new MITETORWebClass())) { LoginPersistence = persistence };
 
-            Assert.Throws<ApplicationException>(() =>
-                login.StartAuthentication(new Dictionary<string, string> { { "username", "anna" }, { "password", "wrong" } }));
+            Assert.Throws<ApplicationException>(() => login.StartAuthentication(Credentials("wrong")));
 
             Assert.Null(persistence.LoadAuthenticationData(Community.Kwick));
             Assert.False(login.IsAuthenticated);
@@ -419,25 +346,12 @@ namespace MediaSuite.Tests
         {
             // CommunityPlaceholderViewModel.ChangeUserCommand calls CloseAuthentication.
             var persistence = CreatePersistence();
-            var web = new ScriptedWeb();
-            var login = new WebLogin(Community.Kwick, new OnePool(web)) { LoginPersistence = persistence };
-            login.StartAuthentication(new Dictionary<string, string> { { "username", "anna" }, { "password", "secret" } });
+            var login = new WebLogin(Community.Kwick, new OnePool(new MITETORWebClass())) { LoginPersistence = persistence };
+            login.StartAuthentication(Credentials("secret"));
 
             login.CloseAuthentication();
 
             Assert.Null(persistence.LoadAuthenticationData(Community.Kwick));
-            web.LoginCalls = 0;
-            Assert.False(login.IsAuthenticated);
-            Assert.Equal(0, web.LoginCalls);
-        }
-
-        [Fact]
-        public void WebLogin_TheUnreachableServiceRefusesTheSignIn()
-        {
-            var login = new WebLogin(Community.Kwick, new OnePool(new MITETORWebClass())) { LoginPersistence = CreatePersistence() };
-
-            Assert.Throws<ApplicationException>(() =>
-                login.StartAuthentication(new Dictionary<string, string> { { "username", "anna" }, { "password", "secret" } }));
             Assert.False(login.IsAuthenticated);
         }
 
@@ -456,41 +370,35 @@ namespace MediaSuite.Tests
         #region Job 3: sign in through a web page
 
         [Theory]
-        [InlineData(AuthType.Token, false)]
-        [InlineData(AuthType.Any, true)]
-        public void WebAuthorization_SignsInWithThePageTheBrowserEndedOn(AuthType authType, bool pageHandedOn)
+        [InlineData(Community.Flickr, AuthType.Token, "http://localhost/done", true)]
+        [InlineData(Community.Facebook, AuthType.Any, "http://localhost/done#access_token=a1b2", true)]
+        [InlineData(Community.Facebook, AuthType.Any, "http://localhost/done?error=access_denied", false)]
+        public void WebAuthorization_SignsInWithThePageTheBrowserEndedOn(string communityId, AuthType authType, string endPage, bool signedIn)
         {
-            var web = new ScriptedWeb();
-            var factoryPool = new OnePool(web);
-            CoreFactory.TestFakeCommunityProvider = true;
-            CoreFactory.TestFakeWebInstancePool = factoryPool;
-            IWebAuthentication authorization;
-            try
-            {
-                // MainExportViewModel shows the web sign-in for Token and Any, which CoreFactory
-                // builds from the plug-in's Authorization and Authorization2.
-                authorization = new CoreFactory().CreateWebAuthentication(Community.Facebook, authType);
-            }
-            finally
-            {
-                CoreFactory.TestFakeCommunityProvider = false;
-                CoreFactory.TestFakeWebInstancePool = null;
-            }
+            // MainExportViewModel shows the web sign-in for Token and Any, which CoreFactory
+            // builds from the plug-in's Authorization and Authorization2; AuthorizationViewModel
+            // opens the page, then commits with the page the browser ended on.
+            var authorization = FromCoreFactory(new OnePool(new MITETORWebClass()), factory => factory.CreateWebAuthentication(communityId, authType));
             Assert.IsType<WebAuthorization>(authorization);
             Assert.False(authorization.IsAuthenticated);
 
             var response = authorization.StartAuthentication(null);
-            authorization.CommitAuthentication("http://localhost/done?token=1", "Done");
+            Exception refused = Record.Exception(() => authorization.CommitAuthentication(endPage, "Done"));
 
-            Assert.Equal("http://localhost/authorize?app=export", response["url"]);
-            Assert.True(authorization.IsAuthenticated);
-            Assert.Equal(pageHandedOn ? "http://localhost/done?token=1 | Done" : null, web.FinishedWith);
+            Assert.StartsWith("http://localhost/", response["url"]);
+            Assert.Equal(signedIn, refused == null);
+            Assert.Equal(signedIn, authorization.IsAuthenticated);
+            if (!signedIn) Assert.IsType<ApplicationException>(refused);
+
+            // Changing the user signs out.
+            authorization.CloseAuthentication();
+            Assert.False(authorization.IsAuthenticated);
         }
 
         [Fact]
-        public void WebAuthorization_TheUnreachableServiceGivesNoSignInPage()
+        public void WebAuthorization_ACommunityNotOfferedGivesNoSignInPage()
         {
-            var authorization = new WebAuthorization(Community.Facebook, new OnePool(new MITETORWebClass()), AuthType.Authorization);
+            var authorization = new WebAuthorization(Community.MyEllemex, new OnePool(new MITETORWebClass()), AuthType.Authorization);
 
             Assert.Throws<ApplicationException>(() => authorization.StartAuthentication(null));
             Assert.False(authorization.IsAuthenticated);
@@ -500,21 +408,25 @@ namespace MediaSuite.Tests
 
         #region Job 6: upload with progress
 
-        private Community SignedInCommunity(ScriptedWeb web, OnePool pool)
+        private static Community SignedInCommunity(IWebInstancePool pool)
         {
             var login = new WebLogin(Community.Youtube, pool);
-            login.StartAuthentication(new Dictionary<string, string> { { "username", "anna" }, { "password", "secret" } });
+            login.StartAuthentication(Credentials("secret"));
             var community = VideoCommunity();
             community.AuthenticationManager = login;
             return community;
         }
 
+        private string UploadsFolder
+        {
+            get { return Path.Combine(_folder, "uploads", Community.Youtube); }
+        }
+
         [Fact]
         public void Upload_SendsTheWholeFileWithItsPropertiesAndReportsProgress()
         {
-            var web = new ScriptedWeb();
-            var pool = new OnePool(web);
-            var community = SignedInCommunity(web, pool);
+            var pool = new OnePool(new MITETORWebClass());
+            var community = SignedInCommunity(pool);
             byte[] content = Enumerable.Range(0, 10).Select(i => (byte)i).ToArray();
             var item = Item("clip", "video/mp4", content.Length, 5);
             item.URI = WriteFile("clip.mp4", content);
@@ -531,38 +443,54 @@ namespace MediaSuite.Tests
                 { UploadProperty.PrivacySetting, "public" }
             };
 
-            new WebUploadManager(pool).Upload(community, stream, item.URI, properties);
+            FromCoreFactory(pool, factory => factory.CreateWebUploadManager()).Upload(community, stream, item.URI, properties);
 
-            Assert.Equal(content, web.ReceivedBytes);
-            Assert.Equal("clip.mp4", stream.StreamName);
-            Assert.Equal("Title clip", web.ReceivedProperties["title"]);
-            Assert.Equal("public", web.ReceivedProperties["privacysetting"]);
+            Assert.Equal(content, File.ReadAllBytes(Path.Combine(UploadsFolder, "clip.mp4")));
+            var sent = XElement.Load(Path.Combine(UploadsFolder, "clip.mp4.xml")).Elements("property")
+                .ToDictionary(property => (string)property.Attribute("name"), property => property.Value);
+            Assert.Equal("Title clip", sent["title"]);
+            Assert.Equal("public", sent["privacysetting"]);
+            Assert.False(sent.ContainsKey("password"));
             Assert.Equal(100, calculator.PercentageTransfered);
         }
 
-        [Theory]
-        [InlineData("Quota exceeded", typeof(ServerResponseErrorException))]
-        [InlineData(null, typeof(ApplicationException))]
-        public void Upload_ARefusedUploadRaisesTheServersMessage(string serverMessage, Type expected)
+        [Fact]
+        public void Upload_ARefusedUploadRaisesTheServersMessage()
         {
-            var web = new ScriptedWeb { AcceptUpload = false, ServerMessage = serverMessage };
-            var pool = new OnePool(web);
-            var community = SignedInCommunity(web, pool);
-            var item = Item("clip", "video/mp4", 3, 5);
-            item.URI = WriteFile("clip.mp4", new byte[] { 1, 2, 3 });
+            // The community takes at most 1000 bytes.
+            var pool = new OnePool(new MITETORWebClass());
+            var community = SignedInCommunity(pool);
+            var item = Item("clip", "video/mp4", 1001, 5);
+            item.URI = WriteFile("clip.mp4", new byte[1001]);
 
-            var error = Assert.ThrowsAny<ApplicationException>(() =>
+            var error = Assert.Throws<ServerResponseErrorException>(() =>
                 new WebUploadManager(pool).Upload(community, new StreamProvider().ConvertToStream(item), item.URI));
 
-            Assert.IsType(expected, error);
-            if (serverMessage != null) Assert.Equal(serverMessage, error.Message);
+            Assert.Contains("larger", error.Message);
+            Assert.Empty(Directory.GetFiles(UploadsFolder));
+        }
+
+        [Fact]
+        public void Upload_ACancelledUploadFailsAndLeavesNoFile()
+        {
+            // UploadViewModel.CancelUpload sets CanDoTransfer to false on the stream in progress,
+            // and takes the ApplicationException as the cancel.
+            var pool = new OnePool(new MITETORWebClass());
+            var community = SignedInCommunity(pool);
+            var item = Item("clip", "video/mp4", 3, 5);
+            item.URI = WriteFile("clip.mp4", new byte[] { 1, 2, 3 });
+            var stream = new StreamProvider().ConvertToStream(item);
+            stream.CanDoTransfer = obj => false;
+
+            Assert.Throws<ApplicationException>(() => new WebUploadManager(pool).Upload(community, stream, item.URI));
+
+            Assert.Empty(Directory.GetFiles(UploadsFolder));
         }
 
         [Fact]
         public void Upload_NothingIsSentWhenTheUserIsNotSignedIn()
         {
-            var web = new ScriptedWeb();
-            var pool = new OnePool(web);
+            var pool = new OnePool(new MITETORWebClass());
             var community = VideoCommunity();
             community.AuthenticationManager = new WebLogin(Community.Youtube, pool);
             var item = Item("clip", "video/mp4", 3, 5);
@@ -570,7 +498,7 @@ namespace MediaSuite.Tests
 
             new WebUploadManager(pool).Upload(community, new StreamProvider().ConvertToStream(item), item.URI);
 
-            Assert.Null(web.ReceivedBytes);
+            Assert.False(Directory.Exists(UploadsFolder));
         }
 
         [Fact]
@@ -624,16 +552,6 @@ namespace MediaSuite.Tests
             Assert.Equal(100, reported);
         }
 
-        [Fact]
-        public void TransferStream_ACancelledTransferStopsReading()
-        {
-            // UploadViewModel.CancelUpload sets CanDoTransfer to false on the stream in progress.
-            var transfer = new TransferStream(Item("clip", "video/mp4", 3, 5), new MemoryStream(new byte[] { 1, 2, 3 }));
-            transfer.CanDoTransfer = obj => false;
-
-            Assert.ThrowsAny<ExternalException>(() => new ComStream(transfer).ReadByte());
-        }
-
         #endregion
 
         #region Job 6 and 4: what the host is told through CommunityExportCommunicator
@@ -647,7 +565,7 @@ namespace MediaSuite.Tests
         public void Communicator_HandsUploadProgressToTheHost()
         {
             var center = new ImmediateNotificationCenter();
-            var communicator = new CommunityExportCommunicator(center, new NotificationDataConverter(), ExportItemFactory(), new OnePool(new ScriptedWeb()));
+            var communicator = new CommunityExportCommunicator(center, new NotificationDataConverter(), ExportItemFactory(), new OnePool(new MITETORWebClass()));
             IUploadProgressInfo progress = null;
             int started = 0, finished = 0;
             communicator.DoWhenUploadProgressIsAvailable += info => progress = info;
@@ -679,7 +597,7 @@ namespace MediaSuite.Tests
         public void Communicator_AsksTheHostToTranscodeAndUploadsAfterwards()
         {
             var center = new ImmediateNotificationCenter();
-            var communicator = new CommunityExportCommunicator(center, new NotificationDataConverter(), ExportItemFactory(), new OnePool(new ScriptedWeb()));
+            var communicator = new CommunityExportCommunicator(center, new NotificationDataConverter(), ExportItemFactory(), new OnePool(new MITETORWebClass()));
             string transcoded = WriteFile("clip.mp4", new byte[] { 1, 2, 3, 4, 5 });
             var needsIt = Item("avi", null, 0, 5, true);
             needsIt.URI = transcoded;
@@ -705,7 +623,7 @@ namespace MediaSuite.Tests
         public void Communicator_AFileLostInTranscodingIsMarkedFailed()
         {
             var center = new ImmediateNotificationCenter();
-            var communicator = new CommunityExportCommunicator(center, new NotificationDataConverter(), ExportItemFactory(), new OnePool(new ScriptedWeb()));
+            var communicator = new CommunityExportCommunicator(center, new NotificationDataConverter(), ExportItemFactory(), new OnePool(new MITETORWebClass()));
             var lost = Item("avi", null, 0, 5, true);
             lost.URI = Path.Combine(_folder, "never-written.mp4");
             communicator.RegisterMediaItems(new List<IMediaItem> { lost });
@@ -719,7 +637,7 @@ namespace MediaSuite.Tests
         public void Communicator_ClosingTheDialogsReleasesTheWebAndTellsTheHost()
         {
             var center = new ImmediateNotificationCenter();
-            var pool = new OnePool(new ScriptedWeb());
+            var pool = new OnePool(new MITETORWebClass());
             var communicator = new CommunityExportCommunicator(center, new NotificationDataConverter(), ExportItemFactory(), pool);
             var thumbnail = new MemoryStream(new byte[] { 1 });
             var item = Item("a", "video/mp4", 1, 1);
