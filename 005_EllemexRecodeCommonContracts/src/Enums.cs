@@ -43,6 +43,7 @@ namespace Ellemex.Recode.CommonContracts
         MainMovies = 2,
         Extras = 3,
         Unreferenced = 4,
+        TopLevel = 5,
     }
 
     /// <summary>
@@ -61,6 +62,30 @@ namespace Ellemex.Recode.CommonContracts
         AudioFile = 32,
         BD_AVCHD = 12,
         Any = 63,
+        // Names the Recode program uses for the same kinds, and kinds outside Any.
+        Dvd = DVD,
+        Video_DVD = DVD,
+        BluRay = BD,
+        DiscBd = BD,
+        DiscBdRE = BD,
+        CD = AudioCD,
+        Video = VideoFile,
+        VIDEO = VideoFile,
+        LocalVideo = VideoFile,
+        MediaFile = VideoFile,
+        Movie = VideoFile,
+        Audio = AudioFile,
+        LocalAudio = AudioFile,
+        MusicOnly = AudioFile,
+        Folder = 64,
+        Unsupported = 128,
+        LiveDevice = 256,
+        Disc = 512,
+        PhysicalDrive = 1024,
+        File = 2048,
+        PTO = 4096,
+        POL = 8192,
+        BluRayVideo = 16384,
     }
 
     /// <summary>
@@ -122,6 +147,11 @@ namespace Ellemex.Recode.CommonContracts
         Draft = 5,
         Stopped = 6,
         New = 7,
+        Preparing = 8,
+        ReadyToStart = 9,
+        ReadyToProcess = 10,
+        ImportingMediaFinished = 11,
+        WaitingForResourcesInQueue = 12,
     }
 
     public enum RecodeLimitationState
@@ -129,6 +159,13 @@ namespace Ellemex.Recode.CommonContracts
         LimNoHidden = 0,
         LimNo = 1,
         LimOK = 2,
+        Disabled = LimNoHidden,
+        Denied = LimNo,
+        NotAllowedError = LimNo,
+        Granted = LimOK,
+        Allowed = LimOK,
+        Available = LimOK,
+        Advertise = 3,
     }
 
     public enum SubtitleExtension
@@ -144,6 +181,7 @@ namespace Ellemex.Recode.CommonContracts
         DirectorsCommentNormal = 8,
         DirectorsCommentBig = 9,
         DirectorsCommentChildren = 10,
+        None = Unknown,
     }
 
     public enum VideoScanType

@@ -93,7 +93,7 @@ namespace Ellemex.Recode
 
             // The handle can only be read once the main window exists, so it is captured when
             // loading completes rather than here.
-            MainWindow.LoadingCompleted += (sender, e) =>
+            Ellemex.Recode.MainWindow.LoadingCompleted += (sender, e) =>
             {
                 var windowInteropHelper = new WindowInteropHelper(Application.Current.MainWindow);
                 if (windowInteropHelper != null)

@@ -19,5 +19,10 @@ namespace Ellemex.Framework.Toolkit
         {
             Trace.WriteLine(message, "Error");
         }
+
+        public static void Warn(object message)
+        {
+            Trace.WriteLine(message, "Warning");
+        }
     }
 }

@@ -14,6 +14,22 @@ namespace Ellemex.License
         {
         }
 
+        /// <summary>
+        /// Whether the licensed picture-in-picture content pack is missing: no pack is installed here.
+        /// </summary>
+        public bool IsPiPMissing()
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Download link of the missing pack; none is known (WebLinkId.None).
+        /// </summary>
+        public int MissingPiPId
+        {
+            get { return (int)WebLinkId.None; }
+        }
+
         /// <summary>Ends the content checks at program exit; none is running.</summary>
         public void DeInit()
         {

@@ -4,5 +4,8 @@ namespace NMCoFoundationLib
     public interface INMCFConstStringVariantDictionary
     {
         INMCFStringVariantDictionaryEnumerator GetEnumerator();
+
+        /// <summary>The value stored under the key; null when there is none.</summary>
+        object GetValue(string key);
     }
 }

@@ -16,6 +16,12 @@ namespace NMCoFoundationLib
                 _entries.Add(new KeyValuePair<string, object>(key, value));
         }
 
+        public object GetValue(string key)
+        {
+            int index = _entries.FindIndex(entry => entry.Key == key);
+            return index >= 0 ? _entries[index].Value : null;
+        }
+
         public INMCFStringVariantDictionaryEnumerator GetEnumerator()
         {
             return new NMCFStringVariantDictionaryEnumeratorClass(_entries.ToArray());

@@ -7,5 +7,8 @@ namespace Ellemex.Framework.UXLibrary.Controls
     {
         /// <summary>The standard buttons the window shows; kept as set.</summary>
         public Ellemex.Framework.UXLibrary.Dialogs.PredefinedButtonId[] PredefinedButtons { get; set; }
+
+        /// <summary>Whether the window shows its resize border; kept as set.</summary>
+        public bool HasResizeBorder { get; set; }
     }
 }

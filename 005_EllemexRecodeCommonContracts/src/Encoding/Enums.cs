@@ -16,6 +16,9 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         LetterBox = 2,
         [LocalizableDescription("idsAR_Stretch")]
         Stretch = 3,
+        SourcePAR = BestFit,
+        [LocalizableDescription("idsAR_KeepOriginalCropped")]
+        SourcePARWithCropping = 4,
     }
 
     /// <summary>
@@ -58,6 +61,10 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         BitRate_320000 = 320000,
         [Description("448")]
         BitRate_448000 = 448000,
+        IdenticalAsSource = KeepOriginal,
+        AbrBitRate128 = BitRate_128000,
+        AbrBitRate256 = BitRate_256000,
+        AbrBitRate320 = BitRate_320000,
     }
 
     /// <summary>
@@ -78,6 +85,12 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         Channel_Stereo = 2,
         [LocalizableDescription("idsMono")]
         Channel_Mono = 1,
+        OriginalFromMedia = KeepOriginal,
+        SourceNumChannels = KeepOriginal,
+        Mono = Channel_Mono,
+        Stereo = Channel_Stereo,
+        Surround5_1 = Channel_5_1,
+        Surround7_1 = Channel_8,
     }
 
     public enum AudioEncoding
@@ -124,6 +137,21 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         Wave = 19,
         [Description("WMA")]
         Wma = 20,
+        [Description("DTS")]
+        Dts = 21,
+        [Description("MPEG-4 SLS")]
+        SLS = 22,
+        Unset = Unknown,
+        SourceEncoder = SelectedAudio,
+        AAC = Aac,
+        LcAac = LCAac,
+        HeAac = HEAac,
+        PsAac = AacParametricStereo,
+        MP3 = Mp3,
+        MP3Pro = Mp3Pro,
+        MonkeysAudio = Ape,
+        Ogg = Vorbis,
+        WindowsMedia = Wma,
     }
 
     /// <summary>
@@ -139,6 +167,7 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         SamplingRate_44100 = 44100,
         [Description("48.0")]
         SamplingRate_48000 = 48000,
+        IdenticalAsSource = KeepOriginal,
     }
 
     public enum BitrateMode
@@ -153,6 +182,10 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         VBR = 3,
         [LocalizableDescription("idsQualityBased")]
         QualityBased = 4,
+        [LocalizableDescription("idsCQP")]
+        CQP = 5,
+        Vbr = VBR,
+        VBR1 = VBR,
     }
 
     public enum ContainerFormats
@@ -189,6 +222,11 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         Wmv = 14,
         [Description("WMA")]
         Wma = 15,
+        [Description("MOV")]
+        NMMOV = 16,
+        MP4_MPEG4 = Mp4,
+        MPEG2_PS = Mpg,
+        MPEGPS = Mpg,
     }
 
     public enum Deinterlacing
@@ -209,6 +247,12 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         MotionAdaptive = 6,
         [LocalizableDescription("idsAutomatic")]
         Automatic = 7,
+        AutoDetect = Automatic,
+        AdaptiveHQ = MotionAdaptive,
+        [LocalizableDescription("idsInterlace")]
+        Interlace = 8,
+        [LocalizableDescription("idsFrame2Field")]
+        Frame2Field = 9,
     }
 
     public enum EncodingPassValues
@@ -257,6 +301,7 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         FrameRate_50000 = 50000,
         [Description("60.000")]
         FrameRate_60000 = 60000,
+        OriginalFromMedia = KeepOriginal,
     }
 
     /// <summary>
@@ -272,6 +317,7 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         [Description("AMD AppSDK")]
         ATI = 3,
         Any = 4,
+        Default = 5,
     }
 
     /// <summary>
@@ -301,6 +347,10 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         OneTwoEight_MB = 128,
         [Description("64 MB")]
         SixFour_MB = 64,
+        [Description("CD-R 74 (14,7 MB)")]
+        T14_7MB = 14,
+        Min = None,
+        ProfileMin = Unknown,
     }
 
     public enum OutputSizeTypes
@@ -319,6 +369,16 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         Low = 5,
         [LocalizableDescription("idsSetQuality")]
         SetQuality = 6,
+        FitToMaxSize = 7,
+        FitToCdSize = 8,
+        CustomDisc = 9,
+        UserDefined = 10,
+        MinMovieSize = 11,
+        HighMovieSize = 12,
+        Film = 13,
+        MaxMovieSize = 14,
+        FitToTargetSize = FitToTarget,
+        Quality = SetQuality,
     }
 
     /// <summary>
@@ -342,6 +402,10 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         One_GB = 1024,
         [Description("CD-R 80 (700 MB)")]
         CDR_80 = 700,
+        [LocalizableDescription("idsDoNotSplit")]
+        DoNotSplit = -2,
+        DVDDL = DVD9,
+        Min = DoNotSplit,
     }
 
     /// <summary>
@@ -353,6 +417,9 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         List = 0,
         Range = 1,
         Infinite = 2,
+        Discrete = List,
+        Free = Infinite,
+        None = 3,
     }
 
     public enum ResizingMethod

@@ -60,5 +60,6 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         Res_1440x1080 = 1440 * 10000 + 1080,
         [Description("1920 x 1080")]
         HDTV = 1920 * 10000 + 1080,
+        SourceResolution = KeepOriginal,
     }
 }

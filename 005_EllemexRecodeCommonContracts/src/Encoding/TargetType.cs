@@ -15,6 +15,10 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         [LocalizableDescription("idsJobTargetHDD")]
         SaveToHDD,
         [LocalizableDescription("idsJobTargetISO")]
-        SaveToIso
+        SaveToIso,
+        MediaBurnerJewelcaseInlay,
+        DVD = BurnToDisc,
+        VideoTS = SaveToHDD,
+        ISO = SaveToIso
     }
 }

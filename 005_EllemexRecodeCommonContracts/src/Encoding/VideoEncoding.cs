@@ -26,5 +26,23 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         VC_1,
         [Description("WMV9")]
         WMV9,
+        NoVideo,
+        [Description("DVD-Video")]
+        Dvd,
+        [Description("MPEG-1")]
+        MpegPart1,
+        MpegVideoStream,
+        EllemexDigital,
+        [Description("SVCD")]
+        SVCD,
+        [Description("Video CD")]
+        VideoCD,
+        None = NoVideo,
+        DVDVideo = Dvd,
+        AVC = H_264,
+        H263 = H_263,
+        MpegPart2 = Mpeg4,
+        WMV = VC_1,
+        WMV9Main = WMV9,
     }
 }

@@ -12,5 +12,6 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         Passthrough,
         BottomFieldFirst,
         TopFieldFirst,
+        Interlaced = TopFieldFirst,
     }
 }

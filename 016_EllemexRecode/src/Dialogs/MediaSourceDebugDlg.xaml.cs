@@ -11,8 +11,6 @@ namespace Ellemex.Recode.Dialogs
     /// </summary>
     public partial class MediaSourceDebugDlg : Window
     {
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal System.Windows.Controls.Grid grid;
         
         public MediaSourceDebugDlg()
         {

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Diagnostics.CodeAnalysis;
 using Ellemex.Recode.Resources;
 using Ellemex.Recode.Recorder;
-using Ellemex.Recode.Framework;
 using Ellemex.Recode.Helper;
 
 namespace Ellemex.Recode.Dialogs
@@ -13,8 +12,6 @@ namespace Ellemex.Recode.Dialogs
     /// </summary>
     public partial class WaitForDiscDialog : Ellemex.Framework.UXLibrary.Controls.ToolWindow
     {
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal System.Windows.Controls.Button btnCancel;
 
         /// <summary>
         /// Every change of Recorder rebuilds the window title from the localized format string.

@@ -354,6 +354,11 @@ namespace Ellemex.Recode.Encoding
         public CommonContracts.CropAspectRatio CropAspect { get; set; }
         public CommonContracts.CropMode CropMode { get; set; }
         public int Rotate { get; set; }
+        public bool IsSpliteByChapter { get; set; }
+
+        public void Dispose()
+        {
+        }
 
         /// <summary>
         /// Called after construction so overrides of GetItemDisplayName can use state that subclass

@@ -123,7 +123,7 @@ namespace Ellemex.Recode.ViewModels
         /// </summary>
         private void OnImportScanFinished(object sender, PathScanFinishedArgs e)
         {
-            if (e.ScanResult == PathScanResult.Finished)
+            if (e.ScanResult == FileScanResult.Success)
             {
                 Dispatcher.BeginInvoke(new Action(() =>
                 {

@@ -984,7 +984,7 @@ namespace Ellemex.Recode.ViewModels
 						PttEncoder titleEncoder = Encoder[title] as PttEncoder;
 						if (titleEncoder != null && titleEncoder.Profile != null)
 						{
-							EncoderFactory.SetEncoderProperties(titleEncoder, baseProfile, title, false);
+							EncoderFactory.SetEncoderProperties(titleEncoder, baseProfile, title as IStreamContainer, false);
 						}
 					}
 

@@ -1,5 +1,6 @@
 using System.Windows.Threading;
 using Ellemex.Recode.Encoding;
+using Ellemex.Recode.Helper;
 using Ellemex.Recode.CommonContracts.Encoding;
 using Ellemex.Recode.CommonContracts;
 using Ellemex.Recode.JobManager;
@@ -108,7 +109,7 @@ namespace Ellemex.Recode.ViewModels
             return ProfileInfo;
         }
 
-        public ProfilePresenter(RecodeBaseProfile profileInfo, RecodeBaseProfile masterProfileInfo, bool customMode)
+        public ProfilePresenter(RecodeBaseProfile profileInfo, RecodeBaseProfile masterProfileInfo, bool customMode = false)
         {
             ProfileInfo = profileInfo;
             // CustomMode is set before the licence check, so it uses the profile name alone.

@@ -32,7 +32,7 @@ namespace Ellemex.Recode.Views
             
             Loaded += delegate
             {
-                JobListScrollViewer = UIHelper.Utils.FindChild<ScrollViewer>((FindName("JobsList") as Visual) ?? this);
+                JobListScrollViewer = Helper.UIHelper.Utils.FindChild<ScrollViewer>((FindName("JobsList") as Visual) ?? this);
                 // The view model is taken from DataContext only once at load; a later change of
                 // context is not followed.
                 ViewModel = DataContext as T;

@@ -11,8 +11,6 @@ namespace Ellemex.Recode.Views
     /// </summary>
     public partial class TranscodeVideoJobView : UserControl
     {
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal Expander VideoDisclosure;
 
         public TranscodeVideoJobView()
         {

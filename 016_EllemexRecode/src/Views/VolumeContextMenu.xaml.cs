@@ -10,8 +10,6 @@ namespace Ellemex.Recode.Views
     /// </summary>
     public partial class VolumeContextMenu : MouseWheelSliderContextMenu
     {
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        internal SmallVolumeBar volumeBar;
 
         static VolumeContextMenu()
         {

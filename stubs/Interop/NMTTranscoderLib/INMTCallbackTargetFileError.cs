@@ -3,5 +3,6 @@ namespace NMTTranscoderLib
 {
     public interface INMTCallbackTargetFileError
     {
+        void OnTargetFileError(NMT_ErrorCode eErrorCode, string bstrSourceFile, string bstrCurrTargetFile, out NMT_TranscoderAction peAction, out string pbstrNewTargetFile);
     }
 }

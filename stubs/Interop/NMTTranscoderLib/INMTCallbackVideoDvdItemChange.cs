@@ -3,5 +3,6 @@ namespace NMTTranscoderLib
 {
     public interface INMTCallbackVideoDvdItemChange
     {
+        void OnVideoDvdItemChange(string bstrItemId);
     }
 }

@@ -3,5 +3,6 @@ namespace NMTTranscoderLib
 {
     public interface INMTranscoderOptionUseItem
     {
+        void SetUseItem(NMT_OPTION_USEITEM_STATE state);
     }
 }

@@ -3,5 +3,10 @@ namespace NMTTranscoderLib
 {
     public interface INMTranscoderProgress
     {
+        double GetProgress();
+        NMT_PROGRESS_JOBSTATE GetJobState();
+        int GetChildProgressCount();
+        INMTranscoderProgress GetChildProgress(int index);
+        INMTranscoderOptions GetProgressOptions();
     }
 }

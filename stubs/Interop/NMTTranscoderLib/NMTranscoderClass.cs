@@ -9,7 +9,21 @@ namespace NMTTranscoderLib
 
         public NMTranscoderClass()
         {
-            throw new COMException("The transcoder engine (NMTTranscoder) is not installed.", REGDB_E_CLASSNOTREG);
+            throw NotInstalled();
         }
+
+        private static COMException NotInstalled()
+        {
+            return new COMException("The transcoder engine (NMTTranscoder) is not installed.", REGDB_E_CLASSNOTREG);
+        }
+
+        public INMTranscoderItemConfigurator GetRootItemConfigurator() { throw NotInstalled(); }
+        public INMTranscoderOptions GetTranscoderOptions() { throw NotInstalled(); }
+        public INMTranscoderProgress GetTranscoderProgress() { throw NotInstalled(); }
+        public void StartTranscoder() { throw NotInstalled(); }
+        public void CancelTranscoder() { throw NotInstalled(); }
+        public bool CanPauseTranscoder() { throw NotInstalled(); }
+        public void PauseTranscoder() { throw NotInstalled(); }
+        public void ResumeTranscoder() { throw NotInstalled(); }
     }
 }

@@ -1,0 +1,38 @@
+using NMTTranscoderLib;
+
+namespace Ellemex.Recode.Encoding
+{
+    /// <summary>
+    /// An item of a DVD the transcoder reads (title, menu, stream).
+    /// </summary>
+    public class PttDvdItem : PttItem
+    {
+        public PttDvdItem(INMTranscoderItemConfigurator configurator, PttItem parent, PttItem previous)
+            : base(configurator, parent, previous)
+        {
+        }
+
+        public double Quality { get; set; }
+        public bool CanSetQuality { get; protected set; }
+        public bool IsCompressable { get; protected set; }
+        public double MinQuality { get; protected set; }
+        public double MaxQuality { get; protected set; }
+        public long CompressedSize { get; protected set; }
+
+        /// <summary>
+        /// Compressed size relative to the item's size (1 when the size is not known).
+        /// </summary>
+        public double CompressionRatio
+        {
+            get { return Size > 0 ? (double)CompressedSize / Size : 1.0; }
+        }
+
+        /// <summary>
+        /// Reads the item's values again after the DVD reader reported a change.
+        /// </summary>
+        public virtual void Update(bool updateSize, bool updateChildren)
+        {
+            ReportPropertyChanged(string.Empty);
+        }
+    }
+}

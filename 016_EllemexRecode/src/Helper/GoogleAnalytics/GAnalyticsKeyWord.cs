@@ -1,0 +1,9 @@
+namespace Ellemex.Recode.Helper.GoogleAnalytics
+{
+    /// <summary>
+    /// Key words of the analytics events.
+    /// </summary>
+    public static class GAnalyticsKeyWord
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace Ellemex.Recode.Helper
+{
+    /// <summary>
+    /// Why the preview stopped with an error.
+    /// </summary>
+    public enum PlaybackError
+    {
+        None,
+        PlaybackRunningFileCorrupt,
+        PlaybackRunningInsufficientVideoMemory,
+    }
+}

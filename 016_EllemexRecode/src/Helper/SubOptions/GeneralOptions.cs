@@ -1,0 +1,11 @@
+namespace Ellemex.Recode.Helper.SubOptions
+{
+    /// <summary>
+    /// The autoplay player and whether the computer may sleep while jobs run.
+    /// </summary>
+    public class GeneralOptions
+    {
+        public string SelectedMediaPlayer;
+        public bool PreventSleepMode = true;
+    }
+}

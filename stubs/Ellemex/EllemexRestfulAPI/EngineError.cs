@@ -1,0 +1,17 @@
+// Stand-in for the AI service client's EngineError: an error the recognition engine returned (its code and text).
+
+namespace EllemexRestfulAPI.NET.AI.Executer
+{
+    public struct EngineError
+    {
+        public EngineError(string code, string error)
+        {
+            Code = code;
+            Error = error;
+        }
+
+        public string Code;
+
+        public string Error;
+    }
+}

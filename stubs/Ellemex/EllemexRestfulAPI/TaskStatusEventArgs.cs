@@ -1,0 +1,16 @@
+// Stand-in for the AI service client's TaskStatusEventArgs: the server reported a task status.
+
+using System;
+
+namespace EllemexRestfulAPI.NET.AI.Task
+{
+    public class TaskStatusEventArgs : EventArgs
+    {
+        public TaskStatusEventArgs(DefaultTaskResult defaultTaskResult)
+        {
+            DefaultTaskResult = defaultTaskResult;
+        }
+
+        public DefaultTaskResult DefaultTaskResult { get; private set; }
+    }
+}

@@ -1,0 +1,23 @@
+// Stand-in for the asset library's AssetDeleteEventArgs: which assets of which library were deleted, and why.
+
+using System;
+using System.Collections.Generic;
+
+namespace SelleVan.Assets.Interface
+{
+    public class AssetDeleteEventArgs : EventArgs
+    {
+        public AssetDeleteEventArgs(AssetDeleteActions deletedActions, Guid libraryId, IList<AssetId> assetIdList)
+        {
+            DeletedActions = deletedActions;
+            LibraryId = libraryId;
+            AssetIdList = assetIdList ?? new List<AssetId>();
+        }
+
+        public AssetDeleteActions DeletedActions { get; private set; }
+
+        public Guid LibraryId { get; private set; }
+
+        public IList<AssetId> AssetIdList { get; private set; }
+    }
+}

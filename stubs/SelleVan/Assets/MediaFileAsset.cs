@@ -1,0 +1,106 @@
+// Stand-in for the asset library's media asset of a file: keeps the file name and what the user sets; the media format is not read here (no media-info engine), so it stays unknown (zero).
+
+using System.Collections.Generic;
+using SelleVan.Common;
+
+namespace SelleVan.Assets.Interface
+{
+    public class MediaFileAsset : IMediaAsset
+    {
+        private readonly string _fullName;
+        private readonly List<int> _audioStreams = new List<int>();
+
+        private readonly List<AssetId> _slides = new List<AssetId>();
+
+        public MediaFileAsset(AssetId id, string fullName)
+        {
+            ID = id;
+            _fullName = fullName;
+        }
+
+        public AssetId ID { get; private set; }
+
+        public string Name
+        {
+            get { return System.IO.Path.GetFileName(_fullName); }
+        }
+
+        public AssetType Type
+        {
+            get { return ID == null ? AssetType.None : ID.Type; }
+        }
+
+        public LabelType Label2 { get; set; }
+
+        public VMDFrameStruct FrameStruct { get; set; }
+
+        public long MediaDuration { get; set; }
+
+        public long Duration
+        {
+            get { return MediaDuration; }
+        }
+
+        public long VideoStreamDuration { get; set; }
+
+        public long AudioStreamDuration { get; set; }
+
+        public long MarkIn { get; set; }
+
+        public long MarkOut { get; set; }
+
+        public int AudioStreamIndex { get; set; }
+
+        public bool IsSlideShow
+        {
+            get { return _slides.Count > 0; }
+        }
+
+        public List<AssetId> SlidesList
+        {
+            get { return _slides; }
+        }
+
+        public string FullName
+        {
+            get { return _fullName; }
+        }
+
+        public VMDResolution Resolution { get; set; }
+
+        public VMDAspectRatio AspectRatio { get; set; }
+
+        public VMDFrameRate FrameRate { get; set; }
+
+        public int Rotation { get; set; }
+
+        public int Orientation { get; set; }
+
+        public bool HasAudioStream
+        {
+            get { return _audioStreams.Count > 0; }
+        }
+
+        public int AudioStreamCount
+        {
+            get { return _audioStreams.Count; }
+        }
+
+        public IList<int> AudioStreamIndexList
+        {
+            get { return _audioStreams; }
+        }
+
+        public string AITags { get; set; }
+
+        public List<string> ListAITags { get; set; }
+
+        public string Faces { get; set; }
+
+        public List<string> ListFaceNames { get; set; }
+
+        public string Place { get; set; }
+
+        public List<string> ListPlaces { get; set; }
+    }
+}

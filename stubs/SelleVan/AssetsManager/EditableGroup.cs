@@ -1,0 +1,38 @@
+// Stand-in for the asset manager's EditableGroup: a user group of assets (favourites, my effects) whose assets can be removed, undoably.
+
+using SelleVan.Utilities.UndoRedo;
+
+namespace SelleVan.AssetsManager
+{
+    public class EditableGroup : StaticGroup
+    {
+        public EditableGroup(string name, MediaTypes type)
+            : base(name, type)
+        {
+        }
+
+        public bool IsFavoritesGroup { get; set; }
+
+        public bool IsMyEffectGroup { get; set; }
+
+        public History UndoHistory { get; set; }
+
+        /// <summary>
+        /// Takes the asset out of the group; with withHistory the removal is recorded in the open
+        /// undo step.
+        /// </summary>
+        public void RemoveAsset(Asset asset, bool withHistory)
+        {
+            int index = _assets.IndexOf(asset);
+            if (index < 0)
+            {
+                return;
+            }
+            _assets.RemoveAt(index);
+            if (withHistory)
+            {
+                History.Record(new DelegateUndoUnit(() => _assets.Insert(index, asset), () => _assets.Remove(asset)));
+            }
+        }
+    }
+}

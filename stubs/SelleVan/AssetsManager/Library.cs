@@ -1,0 +1,67 @@
+// Stand-in for the asset manager's Library: the media assets of an open movie, one per file.
+
+using System;
+using System.Collections.Generic;
+using System.IO;
+using SelleVan.Assets.Interface;
+
+namespace SelleVan.AssetsManager
+{
+    public class Library : ILibrary
+    {
+        private readonly Guid _id = Guid.NewGuid();
+        private readonly List<AssetId> _assets = new List<AssetId>();
+
+        public Guid ID
+        {
+            get { return _id; }
+        }
+
+        public IList<AssetId> Assets
+        {
+            get { return _assets.AsReadOnly(); }
+        }
+
+        /// <summary>
+        /// Adds an asset for each file not yet in the library; files that don't exist are skipped.
+        /// </summary>
+        public void AddMediaAssetAsync(IEnumerable<string> files, bool selectAdded)
+        {
+            foreach (string file in files)
+            {
+                if (File.Exists(file) && GetMediaAsset(file) == null)
+                {
+                    _assets.Add(AssetId.FromFile(file));
+                }
+            }
+        }
+
+        public void CopyMediaAssets(ILibrary source)
+        {
+            Library library = source as Library;
+            if (library == null)
+            {
+                return;
+            }
+            foreach (AssetId asset in library._assets)
+            {
+                if (!_assets.Contains(asset))
+                {
+                    _assets.Add(asset);
+                }
+            }
+        }
+
+        public AssetId GetMediaAsset(string fileName)
+        {
+            return _assets.Find(a => string.Equals(a.FileName, fileName, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// One library per movie here: there is no other library to take favourites from.
+        /// </summary>
+        public void SyncFavorites()
+        {
+        }
+    }
+}

@@ -1,0 +1,28 @@
+// Stand-in for the asset manager of the editor's media library: adds files to the library in the background; the stand-in library adds none, so nothing is ever being added.
+namespace SelleVan.AssetsManager
+{
+    public class MediaAssetManager
+    {
+        private static readonly MediaAssetManager _instant = new MediaAssetManager();
+
+        public static MediaAssetManager Instant
+        {
+            get { return _instant; }
+        }
+
+        private MediaAssetManager()
+        {
+        }
+
+        /// <summary>Whether files are being added to the library: never, the library is absent.</summary>
+        public bool IsAddingFiles()
+        {
+            return false;
+        }
+
+        /// <summary>Cancels the files being added; there are none.</summary>
+        public void CancelAsync()
+        {
+        }
+    }
+}

@@ -1,0 +1,48 @@
+// Stand-in for the editing engine's MediaTypes: the kind of a media asset.
+
+namespace SelleVan.AssetsManager
+{
+    public enum MediaTypes
+    {
+        None,
+        MediaTypeVisualEffect,
+        MediaTypeVideo,
+        MediaTypeTitle,
+        MediaTypePhoto,
+        MediaTypeDTTransition,
+        Unknown,
+        Video,
+        Audio,
+        Picture,
+        Image,
+        Text,
+        Title,
+        Caption,
+        Transition,
+        VideoEffect,
+        AudioEffect,
+        VideoTransition,
+        CompositeItem,
+        PlaceHolder,
+        Scene,
+        Videos,
+        Audios,
+        Pictures,
+        MyMusic,
+        MusicProfile,
+        PhotoSlideShow,
+        DTMF,
+        Q_A,
+        _Video,
+        IMAGE,
+        TITLE,
+        MENUBACKGROUNDIMAGE,
+        PHOTOMONTAGE,
+        DVD_VIDEO,
+        DVD_SLIDESHOW,
+        MEDIATYPE_VIDEO,
+        MEDIATYPE_AUDIO,
+        MEDIATYPE_PICTURE,
+        MEDIATYPE_SEAMLESSAUDIO,
+    }
+}

@@ -1,0 +1,40 @@
+// Stand-in for the editing engine's edit item: keeps a movie, its setting, its media library and its undo history.
+
+using SelleVan.Assets.Interface;
+using SelleVan.Editing.Interface;
+using SelleVan.MovieOption.Interface;
+using SelleVan.Utilities.UndoRedo;
+
+namespace SelleVan.Editing
+{
+    public class EditItem : IEditItem
+    {
+        private readonly Timeline _movie;
+        private readonly History _history = new History();
+        private readonly ILibrary _library;
+
+        public EditItem(Timeline movie, IMovieSetting setting, ILibrary library)
+        {
+            _movie = movie;
+            Setting = setting;
+            _library = library;
+        }
+
+        public Timeline Movie
+        {
+            get { return _movie; }
+        }
+
+        public IMovieSetting Setting { get; set; }
+
+        public History History
+        {
+            get { return _history; }
+        }
+
+        public ILibrary Library
+        {
+            get { return _library; }
+        }
+    }
+}

@@ -1,0 +1,37 @@
+// Stand-in for the editing engine's EditTitle: one title of the project with its easy, expert and template movies.
+
+using SelleVan.Common;
+using SelleVan.Editing.Interface;
+using SelleVan.Movie.Interface;
+
+namespace SelleVan.Editing
+{
+    public class EditTitle
+    {
+        public EditTitle(int titleId)
+        {
+            TitleId = titleId;
+            ActiveMode = MovieMode.Easy;
+        }
+
+        public int TitleId { get; private set; }
+
+        public MovieMode ActiveMode { get; set; }
+
+        public IEditItem EasyMovie { get; set; }
+
+        public IEditItem AdvMovie { get; set; }
+
+        public IEditItem TemplateMovie { get; set; }
+
+        public TitleOptions ProjectOption { get; set; }
+
+        /// <summary>
+        /// The movie of the active mode.
+        /// </summary>
+        public IEditItem ActiveMovie
+        {
+            get { return ActiveMode == MovieMode.Expert ? AdvMovie : EasyMovie; }
+        }
+    }
+}

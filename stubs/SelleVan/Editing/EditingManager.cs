@@ -1,0 +1,160 @@
+// Stand-in for the editing engine's title manager: keeps the open titles, the current one, the editing status, and the loader and saver.
+
+using System.Collections.Generic;
+using SelleVan.Editing.Interface;
+using SelleVan.Movie.Interface;
+using SelleVan.MovieOption.Interface;
+
+namespace SelleVan.Editing
+{
+    public class EditingManager
+    {
+        private readonly Dictionary<int, EditTitle> _titles = new Dictionary<int, EditTitle>();
+        private EditingStatus _editingStatus = EditingStatus.None;
+        private readonly MovieLoader _loader;
+        private readonly MovieSaver _saver;
+
+        public EditingManager()
+        {
+            _loader = new MovieLoader(this);
+            _saver = new MovieSaver(this);
+            CurrentTitleId = -1;
+        }
+
+        public MovieLoader Loader
+        {
+            get { return _loader; }
+        }
+
+        public MovieSaver Saver
+        {
+            get { return _saver; }
+        }
+
+        public int CurrentTitleId { get; set; }
+
+        public EditTitle CurrentTitle
+        {
+            get { return GetEditTitle(CurrentTitleId); }
+        }
+
+        /// <summary>
+        /// The movie of the current title's active mode; null with no title open.
+        /// </summary>
+        public IEditItem CurrentItem
+        {
+            get { return CurrentTitle == null ? null : CurrentTitle.ActiveMovie; }
+        }
+
+        public EditingStatus EditingStatus
+        {
+            get { return _editingStatus; }
+        }
+
+        public void SetEditingStatus(EditingStatus status)
+        {
+            if (_editingStatus == status)
+            {
+                return;
+            }
+            EditingStatus old = _editingStatus;
+            _editingStatus = status;
+            EditingSolution.GetEvent<EditingStatusChangedEvent>().Publish(new EditingStatusChangedEventArgs(old, status));
+        }
+
+        public bool IsValidTitleId(int titleId)
+        {
+            return _titles.ContainsKey(titleId);
+        }
+
+        public EditTitle GetEditTitle(int titleId)
+        {
+            EditTitle title;
+            return _titles.TryGetValue(titleId, out title) ? title : null;
+        }
+
+        public IEditItem GetEditingItemByTitleId(int titleId)
+        {
+            EditTitle title = GetEditTitle(titleId);
+            return title == null ? null : title.ActiveMovie;
+        }
+
+        public EditTitle AddEditTitle(int titleId)
+        {
+            EditTitle title = GetEditTitle(titleId);
+            if (title == null)
+            {
+                title = new EditTitle(titleId);
+                _titles.Add(titleId, title);
+            }
+            return title;
+        }
+
+        public void RemoveEditTitle(int titleId)
+        {
+            _titles.Remove(titleId);
+            if (CurrentTitleId == titleId)
+            {
+                CurrentTitleId = -1;
+            }
+        }
+
+        public void CreateEasyMovie(EditTitle title)
+        {
+            title.EasyMovie = CreateMovie(title, MovieMode.Easy);
+        }
+
+        public void CreateAdvMovie(EditTitle title)
+        {
+            title.AdvMovie = CreateMovie(title, MovieMode.Expert);
+        }
+
+        /// <summary>
+        /// Sets the current movie's setting and returns the setting it had.
+        /// </summary>
+        public IMovieSetting SetMovieSetting(IMovieSetting setting)
+        {
+            IEditItem item = CurrentItem;
+            if (item == null)
+            {
+                return null;
+            }
+            IMovieSetting previous = item.Setting;
+            item.Setting = setting;
+            return previous;
+        }
+
+        public void SetEditItemSetting(IEditItem item, IMovieSetting setting)
+        {
+            if (item != null)
+            {
+                item.Setting = setting;
+            }
+        }
+
+        /// <summary>
+        /// Forgets every change of the open titles: nothing is left to undo or redo.
+        /// </summary>
+        public void ClearAllChange()
+        {
+            foreach (EditTitle title in _titles.Values)
+            {
+                foreach (IEditItem item in new[] { title.EasyMovie, title.AdvMovie, title.TemplateMovie })
+                {
+                    if (item != null)
+                    {
+                        item.History.Clear();
+                    }
+                }
+            }
+        }
+
+        private static IEditItem CreateMovie(EditTitle title, MovieMode mode)
+        {
+            Timeline movie = new Timeline();
+            movie.MovieMode = mode;
+            IMovieSetting setting = title.ActiveMovie != null ? title.ActiveMovie.Setting : null;
+            return new EditItem(movie, setting, new SelleVan.AssetsManager.Library());
+        }
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for the editing engine's EditingStatus: what the editor is busy with.
+
+namespace SelleVan.Editing
+{
+    public enum EditingStatus
+    {
+        None,
+        Normal,
+        Loading,
+        Ready,
+        Importing,
+        Preview,
+        Saving,
+        UndoRedoing,
+        CreatingAccessMedia,
+        Unload,
+    }
+}

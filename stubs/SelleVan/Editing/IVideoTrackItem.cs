@@ -1,0 +1,16 @@
+// Stand-in for the editing engine's IVideoTrackItem: an item of a video track seen through its frames (first, last and a row of frames for the thumbnails).
+
+using System.Collections.ObjectModel;
+using SelleVan.Assets.Interface;
+
+namespace SelleVan.Editing
+{
+    public interface IVideoTrackItem
+    {
+        FrameSource FirstFrame { get; }
+
+        FrameSource LastFrame { get; }
+
+        ObservableCollection<FrameSource> SerialFrames { get; }
+    }
+}

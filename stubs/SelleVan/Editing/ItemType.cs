@@ -1,0 +1,23 @@
+// Stand-in for the editing engine's ItemType: the kind of a timeline item.
+
+namespace SelleVan.Editing
+{
+    public enum ItemType
+    {
+        AudioItem,
+        CompositeItem,
+        Image,
+        ImageItem,
+        ItemBlackVideo,
+        ItemMedia,
+        ItemStillVideo,
+        Photo,
+        Video,
+        VideoColor,
+        VideoItem,
+        VisualAsset,
+        PVImageDirItem,
+        PVVideoItem,
+        PlaceholderItem,
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the editing engine's PlaceholderItem: an empty slot of a movie theme or template that a clip is dropped into; it carries effects like a clip.
+
+namespace SelleVan.Editing
+{
+    public class PlaceholderItem : SourceItem
+    {
+        /// <summary>
+        /// Width to height of the slot as the template designed it (0: any).
+        /// </summary>
+        public double OriginalAR { get; set; }
+    }
+}

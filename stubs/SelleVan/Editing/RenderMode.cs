@@ -1,0 +1,10 @@
+// Stand-in for the editing engine's RenderMode: how a media preview draws its frames.
+
+namespace SelleVan.Editing
+{
+    public enum RenderMode
+    {
+        Default,
+        Advanced2D,
+    }
+}

@@ -1,0 +1,270 @@
+// Stand-in for the editing engine's SourceItem: a media clip on a track with its fades, its linked clip and the effects applied to it.
+
+using System;
+using System.Collections.ObjectModel;
+using SelleVan.Assets.Interface;
+using SelleVan.Common;
+using SelleVan.MovieOption.Interface;
+
+namespace SelleVan.Editing
+{
+    public class SourceItem : VisualItem
+    {
+        private readonly ObservableCollection<EffectItem> _baseEffects = new ObservableCollection<EffectItem>();
+        private readonly ObservableCollection<EffectItem> _customEffects = new ObservableCollection<EffectItem>();
+        private SourceItem _linkedItem;
+
+        public TransitionItem FadeInTransition { get; set; }
+
+        public TransitionItem FadeOutTransition { get; set; }
+
+        public LabelType Label { get; set; }
+
+        /// <summary>
+        /// Source zoom of the clip (1 = as recorded).
+        /// </summary>
+        public double ZoomRatio { get; set; }
+
+        public bool IsZoomed
+        {
+            get { return ZoomRatio > 0 && ZoomRatio != 1.0; }
+        }
+
+        /// <summary>
+        /// The clip this one moves and trims with (a video's own audio), or null.
+        /// </summary>
+        public SourceItem LinkedItem
+        {
+            get { return _linkedItem; }
+            set { _linkedItem = value; }
+        }
+
+        public void RemoveLinkedItem()
+        {
+            if (_linkedItem != null && _linkedItem._linkedItem == this)
+            {
+                _linkedItem._linkedItem = null;
+            }
+            _linkedItem = null;
+        }
+
+        /// <summary>
+        /// The copy gets copies of the effects and the same fades, label and zoom.
+        /// </summary>
+        public override VisualItem Clone()
+        {
+            SourceItem copy = (SourceItem)base.Clone();
+            copy.FadeInTransition = FadeInTransition;
+            copy.FadeOutTransition = FadeOutTransition;
+            copy.Label = Label;
+            copy.ZoomRatio = ZoomRatio;
+            foreach (EffectItem effect in _baseEffects)
+            {
+                copy.AddBaseEffect((EffectItem)effect.Clone());
+            }
+            foreach (EffectItem effect in _customEffects)
+            {
+                copy.AddCustomEffect((EffectItem)effect.Clone());
+            }
+            return copy;
+        }
+
+        #region Effects
+
+        public ReadOnlyObservableCollection<EffectItem> ReadOnlyBaseEffects
+        {
+            get { return new ReadOnlyObservableCollection<EffectItem>(_baseEffects); }
+        }
+
+        public ReadOnlyObservableCollection<EffectItem> ReadOnlyCustomEffects
+        {
+            get { return new ReadOnlyObservableCollection<EffectItem>(_customEffects); }
+        }
+
+        public void AddBaseEffect(EffectItem effect)
+        {
+            effect.Parent = this;
+            _baseEffects.Add(effect);
+        }
+
+        /// <summary>
+        /// Adds an effect once; false when it is on the clip already.
+        /// </summary>
+        public bool AddCustomEffect(EffectItem effect)
+        {
+            if (effect == null || _customEffects.Contains(effect))
+            {
+                return false;
+            }
+            effect.Parent = this;
+            _customEffects.Add(effect);
+            return true;
+        }
+
+        public bool RemoveCustomEffect(EffectItem effect)
+        {
+            if (effect != null && _customEffects.Remove(effect))
+            {
+                effect.Parent = null;
+                return true;
+            }
+            return false;
+        }
+
+        public bool RemoveCustomEffect(Guid effectGuid)
+        {
+            return RemoveCustomEffect(GetCustomEffect(effectGuid));
+        }
+
+        public void MoveCustomEffect(int oldIndex, int newIndex)
+        {
+            if (oldIndex >= 0 && oldIndex < _customEffects.Count && newIndex >= 0 && newIndex < _customEffects.Count)
+            {
+                _customEffects.Move(oldIndex, newIndex);
+            }
+        }
+
+        public EffectItem GetCustomEffect(Guid effectGuid)
+        {
+            foreach (EffectItem effect in _customEffects)
+            {
+                if (effect.NeeGuid == effectGuid)
+                {
+                    return effect;
+                }
+            }
+            return null;
+        }
+
+        public EffectItem GetCustomEffect(AssetId assetId)
+        {
+            foreach (EffectItem effect in _customEffects)
+            {
+                if (effect.AssetID != null && effect.AssetID == assetId)
+                {
+                    return effect;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Puts the effect in place of the one of the same kind on the clip, or adds it.
+        /// </summary>
+        public bool ReplaceEffect(EffectItem effect)
+        {
+            EffectItem old = effect != null ? GetCustomEffect(effect.NeeGuid) : null;
+            if (old != null)
+            {
+                int index = _customEffects.IndexOf(old);
+                old.Parent = null;
+                effect.Parent = this;
+                _customEffects[index] = effect;
+                return true;
+            }
+            return AddCustomEffect(effect);
+        }
+
+        public bool IsEffectItemVisiable(Guid effectGuid)
+        {
+            return GetCustomEffect(effectGuid) != null;
+        }
+
+        public bool IsExistPillarBoxEffect
+        {
+            get { return GetCustomEffect(SelleVan.AssetsManager.EffectGuids.PillarBoxFiller) != null; }
+        }
+
+        public bool IsExistVisiablePillarBoxEffect
+        {
+            get { return IsExistPillarBoxEffect; }
+        }
+
+        public bool IsBlackBarFillerVisible
+        {
+            get { return IsExistPillarBoxEffect; }
+        }
+
+        public void PrepareForBlackBarRemoval(IMovieSetting setting)
+        {
+            RemoveCustomEffect(SelleVan.AssetsManager.EffectGuids.PillarBoxFiller);
+        }
+
+        #endregion
+
+        #region Scale
+
+        /// <summary>
+        /// Scale that makes the clip fill the movie frame: 1 when the clip has the movie's shape,
+        /// else the ratio of the two shapes (the larger one over the smaller one).
+        /// </summary>
+        public double RemoveBlackBarFillerForScaleAndFit(IMovieSetting setting)
+        {
+            double clip = ClipAspect();
+            double movie = MovieAspect(setting);
+            if (clip <= 0 || movie <= 0)
+            {
+                return 0;
+            }
+            return clip > movie ? clip / movie : movie / clip;
+        }
+
+        public double GetScalePresetValue(DefaultScaleType type, IMovieSetting setting)
+        {
+            if (type == DefaultScaleType.Fit)
+            {
+                return 1.0;
+            }
+            return RemoveBlackBarFillerForScaleAndFit(setting);
+        }
+
+        public DefaultScaleType ResolveDefaultScale(IMovieSetting setting)
+        {
+            double clip = ClipAspect();
+            double movie = MovieAspect(setting);
+            return clip <= 0 || movie <= 0 || Math.Abs(clip - movie) < 0.01 ? DefaultScaleType.Fit : DefaultScaleType.ScaleAndFit;
+        }
+
+        private double ClipAspect()
+        {
+            IMediaAsset media = AssetID != null ? AssetID.MediaAsset : null;
+            if (media == null || media.Resolution.Height == 0)
+            {
+                return 0;
+            }
+            return (double)media.Resolution.Width / media.Resolution.Height;
+        }
+
+        private static double MovieAspect(IMovieSetting setting)
+        {
+            if (setting == null || setting.Resolution.Height == 0)
+            {
+                return 0;
+            }
+            return (double)setting.Resolution.Width / setting.Resolution.Height;
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Lengthens or shortens the clip by delta frames; with MoveNeighboringItems the clips after
+        /// it on its track move by the same amount.
+        /// </summary>
+        public void StretchDuration(long delta, StretchType type)
+        {
+            long oldEnd = EndTime;
+            Duration = Math.Max(1, Duration + delta);
+            Track track = Parent as Track;
+            if (track != null && type == StretchType.MoveNeighboringItems)
+            {
+                foreach (VisualItem item in track.Items)
+                {
+                    if (item != this && item.StartTime >= oldEnd)
+                    {
+                        item.StartTime += EndTime - oldEnd;
+                    }
+                }
+            }
+        }
+    }
+}

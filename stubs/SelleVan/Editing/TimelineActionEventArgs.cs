@@ -1,0 +1,19 @@
+// Stand-in for the editing engine's TimelineActionEventArgs: something happened on the timeline, with the item concerned.
+
+using System;
+
+namespace SelleVan.Editing
+{
+    public class TimelineActionEventArgs : EventArgs
+    {
+        public TimelineActionEventArgs(TimelineAction timelineAction, object data = null)
+        {
+            TimelineAction = timelineAction;
+            Data = data;
+        }
+
+        public TimelineAction TimelineAction { get; private set; }
+
+        public object Data { get; private set; }
+    }
+}

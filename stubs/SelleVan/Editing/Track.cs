@@ -1,0 +1,304 @@
+// Stand-in for the editing engine's Track: a timeline row that keeps its items in time order, inserts, moves, removes and shifts them.
+
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using SelleVan.Utilities.UndoRedo;
+
+using SelleVan.Common;
+
+namespace SelleVan.Editing
+{
+    public class Track : SelleVan.Common.DataNode
+    {
+        private readonly ObservableCollection<VisualItem> _items = new ObservableCollection<VisualItem>();
+        private readonly List<EffectItem> _effectsToAll = new List<EffectItem>();
+        private History _undoHistory;
+        private int _updateCount;
+
+        public Track()
+        {
+            IsItemsVisible = true;
+            IsVisible = true;
+        }
+
+        public TrackType Type { get; set; }
+
+        public string Name { get; set; }
+
+        public bool IsVisible { get; set; }
+
+        public IList<VisualItem> Items
+        {
+            get { return _items; }
+        }
+
+        public ReadOnlyObservableCollection<VisualItem> ReadOnlyItems
+        {
+            get { return new ReadOnlyObservableCollection<VisualItem>(_items); }
+        }
+
+        public bool IsItemsVisible { get; set; }
+
+        public bool IsItemsLocked { get; set; }
+
+        public bool IsUpdating
+        {
+            get { return _updateCount > 0; }
+        }
+
+        /// <summary>
+        /// The history set on the track, else the one of its timeline.
+        /// </summary>
+        public History UndoHistory
+        {
+            get
+            {
+                Timeline timeline = Parent as Timeline;
+                return _undoHistory ?? (timeline != null ? timeline.UndoHistory : null);
+            }
+            set { _undoHistory = value; }
+        }
+
+        /// <summary>
+        /// End of the last item, hidden items included.
+        /// </summary>
+        public long DurationWithInvisibleItems
+        {
+            get
+            {
+                long end = 0;
+                foreach (VisualItem item in _items)
+                {
+                    end = Math.Max(end, item.EndTime);
+                }
+                return end;
+            }
+        }
+
+        public void BeginUpdate()
+        {
+            _updateCount++;
+        }
+
+        public void EndUpdate()
+        {
+            if (_updateCount > 0)
+            {
+                _updateCount--;
+            }
+        }
+
+        public VisualItem GetNextItem(VisualItem item)
+        {
+            int index = _items.IndexOf(item);
+            return index >= 0 && index + 1 < _items.Count ? _items[index + 1] : null;
+        }
+
+        public VisualItem GetLastItem()
+        {
+            return _items.Count > 0 ? _items[_items.Count - 1] : null;
+        }
+
+        public void Insert(VisualItem item, TrackOperateMode mode)
+        {
+            Insert(new List<VisualItem> { item }, -1, mode);
+        }
+
+        /// <summary>
+        /// Puts the items on the track: at their own start times (position -1), or moved together so
+        /// the first starts at position. With Insert, Ripple or MoveRight the items after each new
+        /// one move right by its duration.
+        /// </summary>
+        public void Insert(IList<VisualItem> items, long position, TrackOperateMode mode)
+        {
+            if (position >= 0 && items.Count > 0)
+            {
+                long shift = position - items[0].StartTime;
+                foreach (VisualItem item in items)
+                {
+                    item.StartTime += shift;
+                }
+            }
+            foreach (VisualItem item in items)
+            {
+                if (ShiftsNeighbours(mode))
+                {
+                    Shift(item.StartTime, item.Duration, null);
+                }
+                item.Parent = this;
+                AddSorted(item);
+            }
+        }
+
+        public void Remove(VisualItem item, TrackOperateMode mode)
+        {
+            Remove(item, mode, false);
+        }
+
+        public void Remove(IList<VisualItem> items, TrackOperateMode mode)
+        {
+            foreach (VisualItem item in new List<VisualItem>(items))
+            {
+                Remove(item, mode, false);
+            }
+        }
+
+        public void Remove(IList<VisualItem> items, TrackOperateMode mode, bool keepLinked)
+        {
+            foreach (VisualItem item in new List<VisualItem>(items))
+            {
+                Remove(item, mode, keepLinked);
+            }
+        }
+
+        /// <summary>
+        /// Takes the item off the track; with Ripple or MoveRight the items after it close the gap.
+        /// </summary>
+        public void Remove(VisualItem item, TrackOperateMode mode, bool keepLinked)
+        {
+            if (!_items.Remove(item))
+            {
+                return;
+            }
+            item.Parent = null;
+            if (ShiftsNeighbours(mode))
+            {
+                Shift(item.EndTime, -item.Duration, null);
+            }
+        }
+
+        /// <summary>
+        /// Removes the span [start, start + length) from the track: items after it move left.
+        /// </summary>
+        public void ShiftRemove(long start, long length)
+        {
+            Shift(start + length, -length, null);
+        }
+
+        /// <summary>
+        /// Moves every item starting at or after position by offset frames.
+        /// </summary>
+        public void ShiftWithGroupedPiPs(long position, long offset)
+        {
+            Shift(position, offset, null);
+        }
+
+        /// <summary>
+        /// Moves the item to position on the target track. Magnetic puts it right after the item
+        /// before it on the target.
+        /// </summary>
+        public void Move(Track target, VisualItem item, long position, TrackOperateMode mode)
+        {
+            _items.Remove(item);
+            long start = position;
+            if (mode == TrackOperateMode.Magnetic || mode == TrackOperateMode.Magnet)
+            {
+                start = 0;
+                foreach (VisualItem other in target._items)
+                {
+                    if (other.StartTime <= item.StartTime)
+                    {
+                        start = Math.Max(start, other.EndTime);
+                    }
+                }
+            }
+            item.StartTime = start;
+            item.Parent = target;
+            target.AddSorted(item);
+        }
+
+        /// <summary>
+        /// Splits the item at a timeline position (frames): the item keeps the part before it and a
+        /// copy with the rest is put after it. Null when the position is not inside the item.
+        /// </summary>
+        public VisualItem Cut(VisualItem item, long position)
+        {
+            if (item == null || !_items.Contains(item) || position <= item.StartTime || position >= item.EndTime)
+            {
+                return null;
+            }
+            long leftLength = position - item.StartTime;
+            VisualItem right = item.Clone();
+            right.StartTime = position;
+            right.Duration = item.Duration - leftLength;
+            right.LeftOffset = item.LeftOffset + leftLength;
+            item.RightOffset = item.RightOffset + right.Duration;
+            item.Duration = leftLength;
+            right.Parent = this;
+            _items.Insert(_items.IndexOf(item) + 1, right);
+            return right;
+        }
+
+        /// <summary>
+        /// Puts newItem where oldItem is (same start); with keepDuration the new item takes the old
+        /// one's length.
+        /// </summary>
+        public void Replace(VisualItem oldItem, VisualItem newItem, bool keepDuration, bool keepEffects)
+        {
+            int index = _items.IndexOf(oldItem);
+            if (index < 0 || newItem == null)
+            {
+                return;
+            }
+            newItem.StartTime = oldItem.StartTime;
+            if (keepDuration)
+            {
+                newItem.Duration = oldItem.Duration;
+            }
+            oldItem.Parent = null;
+            newItem.Parent = this;
+            _items[index] = newItem;
+        }
+
+        public void ApplyEffectToAll(EffectItem effect)
+        {
+            if (!_effectsToAll.Contains(effect))
+            {
+                _effectsToAll.Add(effect);
+            }
+        }
+
+        public void RemoveEffectToAll(EffectItem effect)
+        {
+            _effectsToAll.Remove(effect);
+        }
+
+        public void UpdateEffectItemApplyToAllFlag(EffectItem effect)
+        {
+            NotifyPropertyChanged("EffectsToAll");
+        }
+
+        public bool IsEffectAppliedToAll(EffectItem effect)
+        {
+            return _effectsToAll.Contains(effect);
+        }
+
+        private static bool ShiftsNeighbours(TrackOperateMode mode)
+        {
+            return mode == TrackOperateMode.Insert || mode == TrackOperateMode.Ripple || mode == TrackOperateMode.RippleAll
+                || mode == TrackOperateMode.MoveRight || mode == TrackOperateMode.Shift || mode == TrackOperateMode.ShiftAndInsert;
+        }
+
+        private void Shift(long position, long offset, VisualItem except)
+        {
+            foreach (VisualItem item in _items)
+            {
+                if (item != except && item.StartTime >= position)
+                {
+                    item.StartTime = Math.Max(0, item.StartTime + offset);
+                }
+            }
+        }
+
+        private void AddSorted(VisualItem item)
+        {
+            int index = 0;
+            while (index < _items.Count && _items[index].StartTime <= item.StartTime)
+            {
+                index++;
+            }
+            _items.Insert(index, item);
+        }
+    }
+}

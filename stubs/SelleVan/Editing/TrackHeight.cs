@@ -1,0 +1,27 @@
+// Stand-in for the editing engine's TrackHeight: the height a track row is shown at.
+
+namespace SelleVan.Editing
+{
+    public enum TrackHeight
+    {
+        Default,
+        HeightS,
+        HeightM,
+        HeightXL,
+        HeightAuto,
+        UserDefined,
+        Hidden,
+        Min,
+        Minimum,
+        Small,
+        Normal,
+        Medium,
+        Large,
+        Extended,
+        Max,
+        Custom,
+        User,
+        Mixed,
+        AudioWave,
+    }
+}

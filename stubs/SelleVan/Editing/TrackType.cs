@@ -1,0 +1,22 @@
+// Stand-in for the editing engine's TrackType: the kind of a timeline track.
+
+namespace SelleVan.Editing
+{
+    public enum TrackType
+    {
+        Video,
+        Audio,
+        Music,
+        Subtitle,
+        Title,
+        Effect,
+        VideoEffect,
+        VideoOverlay,
+        PiPTrack,
+        Background,
+        Digital,
+        Visual,
+        VideoTrack,
+        AudioTrack,
+    }
+}

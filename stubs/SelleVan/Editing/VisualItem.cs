@@ -1,0 +1,206 @@
+// Stand-in for the editing engine's VisualItem: an item placed on a track, with its start, duration and the part of its source it shows.
+
+using System;
+using SelleVan.Assets.Interface;
+
+namespace SelleVan.Editing
+{
+    public class VisualItem : SelleVan.Common.DataNode, SelleVan.Movie.Interface.IMovieItem
+    {
+        /// <summary>
+        /// A plain item stands for itself.
+        /// </summary>
+        public virtual object GetVirtualItem
+        {
+            get { return this; }
+        }
+
+        private readonly MarkerManager _clipMarkerManager = new MarkerManager();
+
+        /// <summary>
+        /// The markers the user put on the clip.
+        /// </summary>
+        public MarkerManager ClipMarkerManager
+        {
+            get { return _clipMarkerManager; }
+        }
+
+        private long _startTime;
+        private long _duration;
+        private bool _isSelected;
+
+        public VisualItem()
+        {
+            GroupType = ItemGroupType.None;
+        }
+
+        private SelleVan.Utilities.UndoRedo.History _undoHistory;
+
+        public string Name { get; set; }
+
+        /// <summary>
+        /// The history set on the item, else the one of its track.
+        /// </summary>
+        public SelleVan.Utilities.UndoRedo.History UndoHistory
+        {
+            get
+            {
+                Track track = Parent as Track;
+                return _undoHistory ?? (track != null ? track.UndoHistory : null);
+            }
+            set { _undoHistory = value; }
+        }
+
+        public AssetId AssetID { get; set; }
+
+        public AssetType AssetType { get; set; }
+
+        public ItemType ItemType { get; set; }
+
+        public ItemId ItemID { get; set; }
+
+        public ItemGroupType GroupType { get; set; }
+
+        public Guid GroupID { get; set; }
+
+        public long StartTime
+        {
+            get { return _startTime; }
+            set
+            {
+                if (_startTime != value)
+                {
+                    _startTime = value;
+                    NotifyPropertyChanged("StartTime");
+                }
+            }
+        }
+
+        public long Duration
+        {
+            get { return _duration; }
+            set
+            {
+                if (_duration != value)
+                {
+                    _duration = value;
+                    NotifyPropertyChanged("Duration");
+                }
+            }
+        }
+
+        public long EndTime
+        {
+            get { return StartTime + Duration; }
+        }
+
+        /// <summary>
+        /// Frames of the source cut away before the shown part.
+        /// </summary>
+        public long LeftOffset { get; set; }
+
+        /// <summary>
+        /// Frames of the source cut away after the shown part.
+        /// </summary>
+        public long RightOffset { get; set; }
+
+        /// <summary>
+        /// Length of the whole source in frames.
+        /// </summary>
+        public long NativeMediaDuration
+        {
+            get { return LeftOffset + Duration + RightOffset; }
+        }
+
+        public bool IsSelected
+        {
+            get { return _isSelected; }
+            set
+            {
+                if (_isSelected != value)
+                {
+                    _isSelected = value;
+                    NotifyPropertyChanged("IsSelected");
+                }
+            }
+        }
+
+        /// <summary>
+        /// A new item of the same kind with the same source, place and length, on no track.
+        /// </summary>
+        public virtual VisualItem Clone()
+        {
+            VisualItem copy = (VisualItem)Activator.CreateInstance(GetType());
+            copy.Name = Name;
+            copy.AssetID = AssetID;
+            copy.AssetType = AssetType;
+            copy.ItemType = ItemType;
+            copy.ItemID = ItemID;
+            copy.GroupType = GroupType;
+            copy.GroupID = GroupID;
+            copy.StartTime = StartTime;
+            copy.Duration = Duration;
+            copy.LeftOffset = LeftOffset;
+            copy.RightOffset = RightOffset;
+            copy._undoHistory = _undoHistory;
+            return copy;
+        }
+
+        public void Trim(bool isLeft, long offset, bool keepStart)
+        {
+            Trim(isLeft, offset, keepStart, 0);
+        }
+
+        /// <summary>
+        /// Moves one edge by offset frames within the source: a positive offset moves the edge to the
+        /// right. The left edge keeps the item's start when keepStart is set. A trim that leaves the
+        /// item shorter than minDuration (at least one frame) or runs past the source throws.
+        /// </summary>
+        public void Trim(bool isLeft, long offset, bool keepStart, long minDuration)
+        {
+            long min = Math.Max(1, minDuration);
+            if (isLeft)
+            {
+                if (Duration - offset < min || LeftOffset + offset < 0)
+                {
+                    throw new ArgumentOutOfRangeException("offset");
+                }
+                LeftOffset += offset;
+                Duration -= offset;
+                if (!keepStart)
+                {
+                    StartTime += offset;
+                }
+            }
+            else
+            {
+                if (Duration + offset < min || RightOffset - offset < 0)
+                {
+                    throw new ArgumentOutOfRangeException("offset");
+                }
+                RightOffset -= offset;
+                Duration += offset;
+            }
+        }
+
+        /// <summary>
+        /// Trim that clamps the offset to what the source and the item allow instead of throwing.
+        /// </summary>
+        public void TrimEx(bool isLeft, long offset, bool keepStart)
+        {
+            long limited = offset;
+            if (isLeft)
+            {
+                limited = Math.Max(-LeftOffset, Math.Min(offset, Duration - 1));
+            }
+            else
+            {
+                limited = Math.Min(RightOffset, Math.Max(offset, 1 - Duration));
+            }
+            if (limited != 0)
+            {
+                Trim(isLeft, limited, keepStart, 1);
+            }
+        }
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for the editing engine's WaveRange: the lowest and highest sample of one column of an audio waveform.
+
+namespace SelleVan.Editing
+{
+    public struct WaveRange
+    {
+        public WaveRange(short minValue, short maxValue)
+        {
+            MinValue = minValue;
+            MaxValue = maxValue;
+        }
+
+        public short MinValue;
+
+        public short MaxValue;
+    }
+}

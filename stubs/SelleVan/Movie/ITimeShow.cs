@@ -1,0 +1,13 @@
+// Stand-in for the movie model's ITimeShow: the shown time of a movie view.
+
+using System.Collections.Generic;
+
+namespace SelleVan.Movie.Interface
+{
+    public interface ITimeShow
+    {
+        long CurrentTime { get; }
+
+        List<IMovieItem> ItemsUnderCurrentTime { get; }
+    }
+}
