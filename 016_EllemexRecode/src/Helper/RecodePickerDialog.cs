@@ -1,9 +1,11 @@
-using System.Windows.Forms;
+using System.Linq;
+using System.Windows;
+using Ellemex.Framework.Picker;
 
 namespace Ellemex.Recode.Helper
 {
     /// <summary>
-    /// Lets the user pick a folder.
+    /// Lets the user pick a folder in the Picker's folder browser.
     /// </summary>
     public static class RecodePickerDialog
     {
@@ -12,11 +14,9 @@ namespace Ellemex.Recode.Helper
         /// </summary>
         public static string SelectFolder(string startFolder)
         {
-            using (FolderBrowserDialog dlg = new FolderBrowserDialog())
-            {
-                dlg.SelectedPath = startFolder ?? string.Empty;
-                return dlg.ShowDialog() == DialogResult.OK ? dlg.SelectedPath : null;
-            }
+            BrowserWindow dlg = new BrowserWindow(startFolder);
+            dlg.Owner = Application.Current.Windows.OfType<Window>().FirstOrDefault(w => w.IsActive);
+            return dlg.ShowDialog() == true ? dlg.SelectedPath : null;
         }
     }
 }
