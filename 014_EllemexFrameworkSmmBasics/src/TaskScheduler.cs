@@ -44,23 +44,6 @@ namespace Ellemex.Framework.SmmBasics
         }
 
         /// <summary>
-        /// Removes a task that has not completed; returns false if this scheduler does not hold it.
-        /// </summary>
-        public bool RemoveTask(Task task)
-        {
-            lock (syncRoot)
-            {
-                if (task == null || !tasks.Remove(task))
-                {
-                    return false;
-                }
-
-                task.Owner = null;
-                return true;
-            }
-        }
-
-        /// <summary>
         /// Called by <see cref="Task.Priority"/> before the new priority is stored: the task goes
         /// behind the other tasks of its new priority.
         /// </summary>

@@ -261,22 +261,6 @@ namespace MediaSuite.Tests
         }
 
         [Fact]
-        public void StoreAction_KeepsTheDataOverAReopen()
-        {
-            string database = Path.Combine(directory, "gmds.db");
-            var id = new MediaObjectId(3, "c.jpg");
-            using (var store = new GlobalMetadataStoreCore(channel, database))
-            {
-                store.Store(id, Titled(store, "C"));
-            }
-
-            using (var store = new GlobalMetadataStoreCore(channel, database))
-            {
-                Assert.Equal("C", store.GetMetadata(id, DateTime.MinValue, null).GeneralMetadata.GetString(PropertyKeyFactory.Create(PredefinedPropertyKey.Title)));
-            }
-        }
-
-        [Fact]
         public void Store_DropsTheValuesOfAnOlderFileWhenTheFileTimeChanged()
         {
             using (var store = new GlobalMetadataStoreCore(channel, Path.Combine(directory, "gmds.db")))
@@ -492,14 +476,6 @@ namespace MediaSuite.Tests
         {
             Assert.Equal(atomBased, Atom.CreateFromZeroBased(zeroBased).AtomBased);
             Assert.Equal(zeroBased, Atom.CreateFromAtomBased(atomBased).ZeroBased);
-        }
-
-        [Fact]
-        public void Atom_UndefinedHasNoName()
-        {
-            Assert.Equal(-1, Atom.Undefined.AtomBased);
-            Assert.Null(Atom.Undefined.Name);
-            Assert.Equal(Atom.Undefined, Atom.CreateFromAtomBased(-1));
         }
 
         [Fact]

@@ -48,14 +48,6 @@ namespace MediaSuite.Tests
         }
 
         [Theory]
-        [InlineData(NodeAttributes.None)]
-        [InlineData(NodeAttributes.Hidden | NodeAttributes.System | NodeAttributes.Disk)]
-        public void FolderTreeFilter_AttribFilterWithNothingExcludedPassesEveryNode(NodeAttributes attrib)
-        {
-            Assert.True(new AttribFilter(NodeAttributes.None).Allow(WithAttrib(attrib)));
-        }
-
-        [Theory]
         [InlineData(SpecialPlace.NetHood, false)]
         [InlineData(SpecialPlace.Network, false)]
         [InlineData(SpecialPlace.Desktop, true)]

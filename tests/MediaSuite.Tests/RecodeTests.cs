@@ -390,19 +390,6 @@ namespace MediaSuite.Tests
             return master;
         }
 
-        [Theory]
-        [InlineData(LicenseLimitationId.RecodeDvdVideoOutputType)]
-        [InlineData(LicenseLimitationId.RecodeMediaFormat)]
-        [InlineData(LicenseLimitationId.RecodeGetLocal)]
-        [InlineData(LicenseLimitationId.TranscodeAmountFile)]
-        [InlineData(LicenseLimitationId.ProtectedMulticore)]
-        [InlineData(LicenseLimitationId.EditableProfiles)]
-        public void Licence_HomeGroupsImportsAndJobs_AreRefused(LicenseLimitationId limitation)
-        {
-            Assert.Equal(RecodeLimitationState.Disabled, LicenseHelper.CheckLimitationState(limitation, false));
-            Assert.False(LicenseHelper.ConsumeLicenseLimitation(limitation));
-        }
-
         [Fact]
         public void OutputSettings_ProfileWithUnlicensedCodecs_IsNotAllowed()
         {

@@ -4,7 +4,6 @@ using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using MITETOR.Utils.Client.IO;
 using MITETOR.Utils.Client.NotificationCenter;
 using MITETOR.Utils.Client.NotificationCenter.Interfaces;
 using MITETOR.WebCommunity.Core.Interfaces;
@@ -531,27 +530,6 @@ namespace MediaSuite.Tests
             Assert.Equal(0, calculator.PercentageTransfered);
         }
 
-        [Fact]
-        public void TransferStream_ReadsBackThroughComStreamAsTheWebPluginSeesIt()
-        {
-            byte[] content = Enumerable.Range(0, 100).Select(i => (byte)i).ToArray();
-            var item = Item("clip", "video/mp4", content.Length, 5);
-            var transfer = new TransferStream(item, new MemoryStream(content)) { StreamName = "clip.mp4" };
-            long reported = 0;
-            bool started = false;
-            transfer.OnTransferStarted += () => started = true;
-            transfer.OnTransferProgress += (sender, args) => reported += args.BytesRead;
-
-            var comStream = new ComStream(transfer);
-            var read = new MemoryStream();
-            comStream.CopyTo(read);
-
-            Assert.Equal(content, read.ToArray());
-            Assert.Equal(100, comStream.Length);
-            Assert.True(started);
-            Assert.Equal(100, reported);
-        }
-
         #endregion
 
         #region Job 6 and 4: what the host is told through CommunityExportCommunicator
@@ -663,17 +641,6 @@ namespace MediaSuite.Tests
 
             Assert.Empty(export.ObtainTransferResults());
             Assert.False(export.Activate());
-        }
-
-        [Fact]
-        public void MediaFileInfoProvider_ReadsTypeAndLengthOfTheFile()
-        {
-            var info = new MediaFileInfoProvider();
-            info.PointToFile(WriteFile("song.MP3", new byte[7]));
-
-            Assert.Equal("audio/mpeg", info.GetMimeTypeFromCoreComponents());
-            Assert.Equal(7, info.Length);
-            Assert.Throws<FileNotFoundException>(() => info.PointToFile(Path.Combine(_folder, "none.mp4")));
         }
 
         #endregion

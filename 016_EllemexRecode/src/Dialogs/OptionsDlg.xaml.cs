@@ -12,6 +12,12 @@ namespace Ellemex.Recode.Dialogs
     /// </summary>
     public partial class OptionsDlg : Ellemex.Framework.UXLibrary.Controls.ToolWindow
     {
+        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
+        internal System.Windows.Controls.Button btnReset;
+        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
+        internal System.Windows.Controls.Button btnCancel;
+        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
+        internal System.Windows.Controls.Control button1;
 
         public OptionsDialogVM OptionsDialogViewModel { get; private set; }
 

@@ -12,6 +12,16 @@ namespace Ellemex.Recode.Dialogs
     /// </summary>
     public partial class SaveAsProfileDlg : Ellemex.Framework.UXLibrary.Controls.ToolWindow
     {
+        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
+        internal TextBlock cptSelectDevice;
+        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
+        internal ComboBox cmbDevice;
+        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
+        internal TextBlock cptEnterProfileName;
+        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
+        internal Button btnOK;
+        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
+        internal Button btnCancel;
 
         /// <summary>
         /// Starts true so that closing by any path other than a successful OK reads as a cancel.

@@ -12,6 +12,8 @@ namespace Ellemex.Recode.Dialogs
     /// </summary>
     public partial class WaitForDiscDialog : Ellemex.Framework.UXLibrary.Controls.ToolWindow
     {
+        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
+        internal System.Windows.Controls.Button btnCancel;
 
         /// <summary>
         /// Every change of Recorder rebuilds the window title from the localized format string.

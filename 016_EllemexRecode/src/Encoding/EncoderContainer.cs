@@ -82,11 +82,6 @@ namespace Ellemex.Recode.Encoding
             }
         }
 
-        public void SetEncoder(IItem mediaItem, IEncoder encoder)
-        {
-            _itemEncoders[mediaItem] = encoder;
-        }
-
         /// <summary>
         /// Makes the encoder of the profile for the media source (with as many audio streams as the
         /// source's main title has) and sets its properties; null when no encoder can be made.

@@ -10,7 +10,6 @@ namespace Ellemex.Recode.Helper
     /// </summary>
     public static class OptionsHelper
     {
-        public const string UseItemOption = "NMT.Option.UseItem..{CC15DC07-B626-4ee8-892C-9B5819C304DA}";
         public const string OrderOption = "NMT.Option.Order";
         public const string GenericProfileOption = "NMT.Option.GenericProfile..{0C4FC8A3-7271-4791-99D7-197377058D9D}";
         public const string RangeOption = "NMT.Option.Range..{90A21290-3F23-4786-A246-3D4C8E64AB30}";

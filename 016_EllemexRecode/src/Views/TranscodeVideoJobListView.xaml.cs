@@ -16,6 +16,10 @@ namespace Ellemex.Recode.Views
     ///</summary>
     public partial class TranscodeVideoJobListView : UserControl
     {
+        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
+        internal TranscodeVideoJobListView root;
+        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
+        internal Grid masterGrid;
 
         public TranscodeVideoJobListView()
         {

@@ -11,6 +11,8 @@ namespace Ellemex.Recode.Views
     /// </summary>
     public partial class TranscodeVideoJobView : UserControl
     {
+        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
+        internal Expander VideoDisclosure;
 
         public TranscodeVideoJobView()
         {

@@ -26,7 +26,7 @@ namespace Ellemex.Recode.JobManager
 
         public static ProfileAttributeItem<T> Create(T id)
         {
-            return new ProfileAttributeItem<T> { ID = id, LicenseLim = RecodeLimitationState.Granted };
+            return new ProfileAttributeItem<T> { ID = id, NumValue = System.Convert.ToInt32(id, System.Globalization.CultureInfo.InvariantCulture) };
         }
 
         public override string ToString()

@@ -132,7 +132,7 @@ namespace Ellemex.Recode.JobManager
         /// <summary>
         /// The lowest and highest video bit rate the profile allows per video encoding.
         /// </summary>
-        public Dictionary<VideoEncoding, Tuple<int, int>> BitrateLimitations { get; private set; }
+        private Dictionary<VideoEncoding, Tuple<int, int>> BitrateLimitations { get; set; }
 
         /// <summary>The name shown: the profile name (profiles carry no translations here).</summary>
         public string LocalizedProfileName

@@ -1,9 +1,8 @@
-// Stand-in for the AppFormat COM library's disc application types (game discs, none).
+// Stand-in for the AppFormat COM library's disc application types: the values the disc checks compare with.
 namespace AppFormatCOM.Interop
 {
     public enum AppTypes
     {
-        AT_Unknown = 0,
         AT_NoApp,
         AT_PSX,
         AT_PS2,

@@ -1,4 +1,4 @@
-// Stand-in for the web plug-in's web page sign-in interface.
+// Stand-in for the web plug-in's web page sign-in interface: gives the sign-in page and finishes or resets the sign-in.
 namespace MITETORWebDSPluginLib
 {
     public interface INOSWebAuthorization

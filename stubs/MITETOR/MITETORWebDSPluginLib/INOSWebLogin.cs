@@ -1,4 +1,4 @@
-// Stand-in for the web plug-in's user name and password sign-in interface.
+// Stand-in for the web plug-in's user name and password sign-in interface: signs in, reports who is signed in, signs out.
 namespace MITETORWebDSPluginLib
 {
     public interface INOSWebLogin

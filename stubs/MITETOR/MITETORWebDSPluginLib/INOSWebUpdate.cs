@@ -1,4 +1,4 @@
-// Stand-in for the web plug-in's self-update interface.
+// Stand-in for the web plug-in's self-update interface: tells whether an update is there and runs it.
 namespace MITETORWebDSPluginLib
 {
     public interface INOSWebUpdate

@@ -1,4 +1,4 @@
-// Stand-in for the web plug-in's upload interface.
+// Stand-in for the web plug-in's upload interface: uploads a stream or a file.
 namespace MITETORWebDSPluginLib
 {
     using System.Runtime.InteropServices.ComTypes;
