@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using SelleVan.NVResources;
 using SelleVan.Utilities;
+using SelleVan.Common;
 using System.Diagnostics;
 using System.Text;
 using System.Windows.Input;

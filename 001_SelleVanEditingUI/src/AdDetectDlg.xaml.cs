@@ -219,7 +219,7 @@ namespace SelleVan.EditingUI
 
 		private void PlayPause_Click(object sender, RoutedEventArgs e)
 		{
-			if (ViewModel.PlaybackState == PlaybackState.Playing)
+			if (ViewModel.PlaybackState == PlaybackState.Running)
 			{
 				PlaybackWnd.Pause();
 			}
@@ -294,7 +294,7 @@ namespace SelleVan.EditingUI
 				Thumb thumb = slider.FindChildByName("SliderThumb") as Thumb;
 				if (thumb != null)
 				{
-					if (ViewModel.PlaybackState == PlaybackState.Playing)
+					if (ViewModel.PlaybackState == PlaybackState.Running)
 						PlaybackWnd.Pause();
 
 					double mousePosX = Mouse.GetPosition(thumb).X;
@@ -377,7 +377,7 @@ namespace SelleVan.EditingUI
 				ViewModel.UpdateCurrentTime(timestamp);
 
 				// Playback is paused at PlaybackEnd so the preview never runs past the clip's end.
-				if (timestamp >= ViewModel.PlaybackEnd && ViewModel.PlaybackState == PlaybackState.Playing)
+				if (timestamp >= ViewModel.PlaybackEnd && ViewModel.PlaybackState == PlaybackState.Running)
 				{
 					PlaybackWnd.Pause();
 				}
@@ -385,7 +385,7 @@ namespace SelleVan.EditingUI
 			}
 			else if (e.Event == PlaybackEvent.EOS)
 			{
-				if (ViewModel.PlaybackState == PlaybackState.Playing)
+				if (ViewModel.PlaybackState == PlaybackState.Running)
 					PlaybackWnd.Pause();
 			}
 		}

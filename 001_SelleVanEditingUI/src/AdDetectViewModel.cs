@@ -4,19 +4,8 @@ using System.Collections.ObjectModel;
 using SelleVan.Assets.Interface;
 using SelleVan.Common;
 using SelleVan.Editing;
-using NfxMultiMedia;
-using SelleVan.UXLibraryAdapters;
 using SelleVan.NVResources;
-using SelleVan.PlayBack.Render.Interface;
-using SelleVan.Render;
-using SelleVan.VUI;
-using VisionCommonLibrary.Adapters;
-using VisionCommonLibrary.Logs;
-using VisionCommonLibrary.Source;
-using SelleVan.NVMetadata;
 using System.Collections.Generic;
-using Nfx.Controls.Input;
-using SelleVan.Common.WPF;
 
 namespace SelleVan.EditingUI
 {

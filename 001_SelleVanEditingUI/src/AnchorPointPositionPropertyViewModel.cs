@@ -2,12 +2,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using SelleVan.Common;
-using SelleVan.ConnectionService;
 using SelleVan.Editing;
-using SelleVan.EditingInterface;
 using SelleVan.AssetsManager;
 using SelleVan.NVResources;
-using SelleVan.Utilities.ApplicationServices;
 
 namespace SelleVan.EditingUI
 {

@@ -17,8 +17,8 @@ namespace SelleVan.EditingUI
 
 
         /// <summary>
-        /// Only picture, video and sub-clip models carry a resolution; any other asset yields null,
-        /// and two nulls count as equal at the equality checks.
+        /// Only picture, video and sub-clip models carry a resolution; any other asset yields an empty (0x0) one,
+        /// and two empty ones count as equal at the equality checks.
         /// </summary>
         private VMDResolution GetResolution(AssetViewModel model)
         {
@@ -35,7 +35,7 @@ namespace SelleVan.EditingUI
                 return (model as SubClipViewModel).Resolution;
             }
 
-            return null;
+            return default(VMDResolution);
         }
 
         /// <summary>
@@ -50,8 +50,8 @@ namespace SelleVan.EditingUI
                 var xSubClip = xi as SubClipViewModel;
                 var ySubClip = yi as SubClipViewModel;
 
-                VMDResolution xResolution = null;
-                VMDResolution yResolution = null;
+                VMDResolution xResolution = default(VMDResolution);
+                VMDResolution yResolution = default(VMDResolution);
 
                 if (xSubClip == null
                     && ySubClip == null)

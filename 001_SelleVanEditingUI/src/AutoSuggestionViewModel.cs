@@ -1,5 +1,4 @@
 using SelleVan.AssetsManager;
-using SelleVan.AssetsManager.Serialization;
 using SelleVan.Common;
 using SelleVan.Editing;
 using System.Collections.ObjectModel;

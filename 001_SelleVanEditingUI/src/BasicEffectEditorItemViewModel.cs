@@ -5,10 +5,8 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using SelleVan.Editing;
-using SelleVan.UI;
 using SelleVan.Movie.Interface;
 using SelleVan.Utilities.UndoRedo;
-using SelleVan.Shared;
 using SelleVan.NVResources;
 
 namespace SelleVan.EditingUI

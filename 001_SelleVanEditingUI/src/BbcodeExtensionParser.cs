@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Windows.Documents;
-using Ellemex.Framework.UXLibrary.Helper.Bbcode;
 
 namespace SelleVan.EditingUI
 {

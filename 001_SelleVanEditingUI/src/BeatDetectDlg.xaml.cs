@@ -4,12 +4,10 @@ using System.Windows.Controls;
 using SelleVan.Assets.Interface;
 using SelleVan.AssetsManager.Frame;
 using SelleVan.Common;
-using SelleVan.Common.AMCMethods;
+using static SelleVan.Common.AMCMethods;
 using SelleVan.Editing;
 using SelleVan.NVResources;
-using Ellemex.Framework.UXLibrary.Linq;
 using System.IO;
-using Ellemex.Framework.UXLibrary.Utilities;
 using System.Windows.Threading;
 
 namespace SelleVan.EditingUI

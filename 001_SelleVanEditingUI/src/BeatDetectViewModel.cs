@@ -5,7 +5,7 @@ using System.Linq;
 using SelleVan.Common;
 using SelleVan.NVResources;
 using SelleVan.Editing;
-using SelleVan.Common.AMCMethods;
+using static SelleVan.Common.AMCMethods;
 
 namespace SelleVan.EditingUI
 {

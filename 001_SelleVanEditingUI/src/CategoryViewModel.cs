@@ -9,19 +9,14 @@ using System.ComponentModel;
 
 using SelleVan.AssetsManager;
 using SelleVan.Common;
-using SelleVan.Generator;
-using SelleVan.Translation;
 using SelleVan.Utilities.UndoRedo;
-using SelleVan.TimelineManager;
 using System.Linq;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media.Animation;
-using SelleVan.Admin;
 using SelleVan.AssetsManager;
-using SelleVan.Presentation;
 using SelleVan.Common;
 using SelleVan.Utilities.UndoRedo;
 

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Windows.Input;
 using System.Windows.Media;
-using Microsoft.VisualBasic;
 using SelleVan.Common;
 using SelleVan.Editing;
-using SelleVan.Resources;
 using SelleVan.Utilities.UndoRedo;
 
 namespace SelleVan.EditingUI

@@ -14,5 +14,11 @@ namespace SelleVan.EditingUI
         /// Copy KeyFrame
         /// </summary>
         KeyFrame,
+
+        Item = VisualItem,
+
+        Items = VisualItem,
+
+        KeyFrames = KeyFrame,
     }
 }

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
-using SelleVan.UICommon;
+using SelleVan.Common;
 
 namespace SelleVan.EditingUI
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SelleVan.Editing;
 using SelleVan.Common;
-using SelleVan.Editing.Extensions;
 using SelleVan.Utilities.UndoRedo;
 
 namespace SelleVan.EditingUI

@@ -105,7 +105,7 @@ namespace SelleVan.EditingUI
         {
             // True when the license grants no background-rendering allowance, that is when the
             // limit is zero or less.
-            get { return LicenseHelper.GetLimitationValue(License.LicenseLimitationId.Background_Rendering) <= 0; }
+            get { return LicenseHelper.GetLimitationValue(Ellemex.License.LicenseLimitationId.Background_Rendering) <= 0; }
         }
 
 
@@ -166,9 +166,9 @@ namespace SelleVan.EditingUI
         /// </summary>
         void keyFrameEnableCheckBox_TriggerUpgrade(object sender, RoutedEventArgs e)
         {
-            if (LicenseHelper.GetLimitationValue(License.LicenseLimitationId.Background_Rendering) <= 0)
+            if (LicenseHelper.GetLimitationValue(Ellemex.License.LicenseLimitationId.Background_Rendering) <= 0)
             {
-                LicenseHelper.ShowLimitationMessage(License.LicenseLimitationId.Background_Rendering, AppSolution.MainWindowHandle);
+                LicenseHelper.ShowLimitationMessage(Ellemex.License.LicenseLimitationId.Background_Rendering, AppSolution.MainWindowHandle);
             }          
         }
 

@@ -14,9 +14,6 @@ using SelleVan.Common;
 using SelleVan.AssetsManager;
 using SelleVan.Editing;
 using SelleVan.NVResources;
-using SelleVan.Media;
-using SelleVan.GlobalSetting;
-using SelleVan.Services;
 using SelleVan.Assets.Interface;
 using SelleVan.Movie.Interface;
 
@@ -381,7 +378,7 @@ namespace SelleVan.EditingUI
 
 		public bool CanUseBeatMarker
 		{
-			get { return LicenseHelper.GetLimitationValue(License.LicenseLimitationId.Dire_Medit_L_Easym_C_MInfo, false) > 0; }
+			get { return LicenseHelper.GetLimitationValue(Ellemex.License.LicenseLimitationId.Dire_Medit_L_Easym_C_MInfo, false) > 0; }
 		}
 
 		#endregion

@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using SelleVan.Common;
+using SelleVan.Editing;
 
 namespace SelleVan.EditingUI
 {

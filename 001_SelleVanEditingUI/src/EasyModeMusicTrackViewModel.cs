@@ -10,25 +10,12 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using SelleVan.AssetsManager;
 using SelleVan.Assets.Interface;
-using SelleVan.Assets.Modeler;
 using SelleVan.Common;
 using SelleVan.Editing;
 using SelleVan.NVResources;
 using Strings = SelleVan.NVResources.Strings;
 using Track = SelleVan.Editing.Track;
-using SelleVan.Editing.Extensions.EasyMode;
-using SelleVan.Editing.Extensions;
-using Ellemex.Modeler;
-using SelleVan.Assets.Extensions;
-using SelleVan.Assets.Extensions.SmartTheme;
-using SelleVan.CustomizableItemManager;
 using SelleVan.Editing.Interface;
-using SelleVan.Editing.Messaging;
-using SelleVan.Editing.Plugins;
-using SelleVan.Editing.Plugins.Transitions;
-using SelleVan.Common.Media;
-using SelleVan.Editing.Utility;
-using SelleVan.Preference;
 
 namespace SelleVan.EditingUI
 {

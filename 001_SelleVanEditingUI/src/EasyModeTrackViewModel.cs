@@ -7,7 +7,6 @@ using SelleVan.Movie;
 using SelleVan.Utilities.UndoRedo;
 using SelleVan.AssetsManager;
 using SelleVan.NVResources;
-using SelleVan.Editing.Extensions;
 
 namespace SelleVan.EditingUI
 { 

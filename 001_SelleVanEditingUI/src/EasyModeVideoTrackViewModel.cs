@@ -1,9 +1,6 @@
 using SelleVan.Common;
 using SelleVan.Editing;
-using SelleVan.Editing.Extensions;
-using SelleVan.Editing.Extensions.EasyMode;
 using SelleVan.Editing.Interface;
-using SelleVan.Extensions;
 using SelleVan.Movie.Interface;
 using SelleVan.NVResources;
 using System;

@@ -3,21 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Microsoft.VisualBasic.FileIO;
-using SelleVan.Commands;
 using SelleVan.Common;
-using SelleVan.MediaBrowserPane;
-using SelleVan.ProjectData;
-using SelleVan.EditingCenter;
-using SelleVan.EditingUI.Control;
-using SystemExtension;
-using SelleVanResources;
-using SelleVan.Logic.ProjectData;
-using SelleVan.ChapterEditorPane;
-using SelleVan.ProjectData;
-using SelleVan.AppServices;
-using SelleVan.EditingUI.Strategy;
-using SelleVan.EditingUI.ControlItem;
-using NVCommon.Model;
 
 namespace SelleVan.EditingUI
 {

@@ -1,7 +1,5 @@
 using SelleVan.Assets.Interface;
 using SelleVan.Common;
-using SelleVan.UIData;
-using SelleVan.UILibrary.Common;
 using System;
 using System.Windows;
 using System.Windows.Controls;

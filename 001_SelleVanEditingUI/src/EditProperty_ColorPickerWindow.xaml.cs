@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Ellemex.Framework.UXLibrary.Controls;
 using SelleVan.Common;
-using SelleVan.Nfx;
 
 namespace SelleVan.EditingUI
 {

@@ -23,6 +23,11 @@ namespace SelleVan.EditingUI
         /// <summary>
         /// プロジェクトがオープン済み 
         /// </summary>
-        Open
+        Open,
+
+        /// <summary>
+        /// A text over the preview is being edited in place.
+        /// </summary>
+        Edit
     }
 }

@@ -4,7 +4,6 @@ using System.Linq;
 
 using SelleVan.AssetsManager;
 using SelleVan.Common;
-using SelleVan.LicenseManager;
 using System.Windows;
 using SelleVan.Assets.Interface;
 
@@ -91,7 +90,7 @@ namespace SelleVan.EditingUI
                 {
                     AssetId aid = da.Assets[0];
                     // Bitwise test: any common type flag between group and asset passes.
-                    if ((base.Type & aid.Type) > 0)
+                    if (((int)base.Type & (int)aid.Type) > 0)
                         return true;
                 }
             }

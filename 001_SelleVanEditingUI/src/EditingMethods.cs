@@ -7,16 +7,12 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using SelleVan.AssetsManager;
 using SelleVan.Common;
+using static SelleVan.Common.AMCMethods;
 using SelleVan.Editing;
-using SelleVan.MovieOption.Common;
 using SelleVan.MovieOption.Interface;
-using SelleVan.MovieOption.Sequence;
-using SelleVan.MovieOption.Timeline;
 using SelleVan.NVResources;
-using SelleVan.Common.AMCMethods;
-using SelleVan.Editing.Serialization;
 using SelleVan.Editing.Interface;
-using SelleVan.Licensing;
+using SelleVan.Editing.Serialization;
 
 namespace SelleVan.EditingUI
 {

@@ -109,7 +109,7 @@ namespace SelleVan.EditingUI
 		{
 			base.OnRender(dc);
 
-			if (_type == AdornerType.None)
+			if (_type == AdornerType.Unknown)
 				return;
 
 			switch (_type)

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using Microsoft.WindowsAPICodePack.Taskbar;
-using SelleVan.Editing.Configuration;
 using SelleVan.Preview.Interface;
 using SelleVan.Editing;
 using SelleVan.NVResources;

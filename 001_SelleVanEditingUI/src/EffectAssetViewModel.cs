@@ -3,11 +3,9 @@ using System;
 using SelleVan.AssetsManager;
 using SelleVan.Assets.Interface;
 using SelleVan.Common;
-using SelleVan.Translation;
 
 
 using System.Windows.Input;
-using SelleVan.Timeline;
 
 namespace SelleVan.EditingUI
 {

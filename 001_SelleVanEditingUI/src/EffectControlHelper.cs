@@ -1,5 +1,4 @@
 using SelleVan.Editing;
-using NVCommon;
 using System;
 using System.IO;
 using System.Windows.Controls;

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Windows;
 
 using SelleVan.Editing;
-using SelleVan.Editing.Extensions.EasyMode;
 using SelleVan.Movie.Interface;
 using SelleVan.Common;
 

@@ -1,9 +1,7 @@
 using SelleVan.Assets.Interface;
 using SelleVan.AssetsManager;
 using SelleVan.Common;
-using SelleVan.EffectProperties.Interface;
 using SelleVan.Editing;
-using SelleVan.Editing.Extensions;
 using SelleVan.Movie;
 using SelleVan.Movie.Interface;
 using SelleVan.Utilities.UndoRedo;
@@ -16,6 +14,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using Ellemex.License;
 
 namespace SelleVan.EditingUI
 {

@@ -130,7 +130,7 @@ namespace SelleVan.EditingUI
         /// </summary>
         private static void OnViewModeChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            EditingSolution.Configuration.Assets.EffectViewMode = (AssetsViewMode)e.NewValue;
+            EditingSolution.Configuration.Assets.EffectViewMode = (ViewMode)(AssetsViewMode)e.NewValue;
         }
         #endregion Property
 
@@ -160,7 +160,7 @@ namespace SelleVan.EditingUI
         {
             _allCategories = new System.Collections.ObjectModel.ObservableCollection<TreeViewItemViewModel>();
 
-            this.ViewMode = EditingSolution.Configuration.Assets.EffectViewMode;
+            this.ViewMode = (AssetsViewMode)EditingSolution.Configuration.Assets.EffectViewMode;
         }
 
         void OnLoaded(object sender)

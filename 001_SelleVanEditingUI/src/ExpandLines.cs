@@ -4,6 +4,7 @@ namespace SelleVan.EditingUI
 using System.Windows.Controls; // WPF controls
     using System.Windows.Media; // Effects, etc...
     using SelleVan.Utilities;
+    using SelleVan.Common;
     using System.Windows.Data;
 
 

@@ -10,7 +10,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Collections.Specialized;
 using System.Windows.Documents;
-using SelleVan.WPF.Gallery;
 
 namespace SelleVan.EditingUI
 {

@@ -5,6 +5,7 @@ using System.Windows;
 
 using SelleVan.Common;
 using SelleVan.Movie.Interface;
+using SelleVan.Assets.Interface;
 using IMovieItem = SelleVan.Movie.Interface.IMovieItem;
 namespace SelleVan.EditingUI
 {

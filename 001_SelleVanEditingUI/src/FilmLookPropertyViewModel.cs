@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Collections.Generic;
-using Ellemex.MediaClient;
 using SelleVan.Common;
 using SelleVan.Editing;
 using SelleVan.Utilities;

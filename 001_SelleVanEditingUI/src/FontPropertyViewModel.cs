@@ -6,17 +6,15 @@ using System.Globalization;
 using System.Linq;
 using System.Xml.Serialization;
 using System.IO;
-using NFX;
 using SelleVan.Editing;
 using SelleVan.Common;
 using DTTextEdit;
-using SelleVan.EditingUI.Dialog;
 using System.Collections;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Controls;
-using SelleVan.NVResources.Localization;
 using System.Windows.Input;
+using ICommand = System.Windows.Input.ICommand;
 using System.Windows.Media.Imaging;
 using CustomControl = System.Windows.Forms.Control;          //Use CustomControl instead of Control keyword to avoid system ambiguity
 using TextFillMode = SelleVan.Editing.TextFillMode;

@@ -2,7 +2,6 @@ using SelleVan.Assets.Interface;
 using SelleVan.Common;
 using SelleVan.Editing;
 using SelleVan.Movie.Interface;
-using SelleVan.UserEvent;
 using NEE;
 using System;
 using System.Windows;

@@ -1,8 +1,7 @@
 using System;
 using SelleVan.Movie.Interface;
-using SelleVan.UICommon;
+using SelleVan.Common;
 using System.Windows;
-using SelleVan.MovieGenerator;
 using SelleVan.Preview.Interface;
 using SelleVan.Editing;
 
@@ -407,12 +406,12 @@ namespace SelleVan.EditingUI
         /// Returns the aspect ratio as a width and height pair, not a pixel size: 4x3, 16x9 and
         /// 221x100 are fixed, and any other setting falls back to the project resolution itself.
         /// </summary>
-        private Utilities.VMDResolution AspectRatio
+        private VMDResolution AspectRatio
         {
             get
             {
-                Utilities.VMDAspectRatio aspectRatio = EditingViewSolution.Current.Setting.AspectRatio;
-                Utilities.VMDResolution resolution = EditingViewSolution.Current.Setting.Resolution;
+                VMDAspectRatio aspectRatio = EditingViewSolution.Current.Setting.AspectRatio;
+                VMDResolution resolution = EditingViewSolution.Current.Setting.Resolution;
 
                 int ar_width = 4;
                 int ar_height = 3;
@@ -436,7 +435,7 @@ namespace SelleVan.EditingUI
                     }
                 }
 
-                return Utilities.VMDResolution.FromInt(ar_width, ar_height);
+                return VMDResolution.FromInt(ar_width, ar_height);
             }
         }
 

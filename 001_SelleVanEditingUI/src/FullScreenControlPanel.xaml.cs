@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using SelleVan.Common;
-using SelleVan.Localization;
-using SelleVan.ConstInfo;
 
 namespace SelleVan.EditingUI
 {

@@ -2,6 +2,7 @@ namespace SelleVan.EditingUI
 {
     using Common;
     using Editing;
+    using Ellemex.UI;
     using System;
     using System.Drawing;
     using System.Windows;
@@ -157,7 +158,7 @@ namespace SelleVan.EditingUI
         private void Timer_Tick(object sender, EventArgs e)
         {
             if (this._previewVM != null
-                && this._previewVM.PlaybackState != PlaybackState.Playing || this._controlPanel.ControlBar.IsMouseOver)
+                && this._previewVM.PlaybackState != PlaybackState.Running || this._controlPanel.ControlBar.IsMouseOver)
             {
                 return;
             }
@@ -187,7 +188,7 @@ namespace SelleVan.EditingUI
             //must flush at secnd time
             if (this._model is System.Windows.Forms.Integration.WindowsFormsHost)
             {
-                if (this._previewVM.PlaybackState != PlaybackState.Playing)
+                if (this._previewVM.PlaybackState != PlaybackState.Running)
                 {
                     this._previewVM.Flush();
                 }
@@ -372,7 +373,7 @@ namespace SelleVan.EditingUI
                 if (sliderThumb != null)
                 {
                     // Remembers whether playback was running so that DragCompleted can resume it.
-                    if (this._previewVM.PlaybackState == PlaybackState.Playing)
+                    if (this._previewVM.PlaybackState == PlaybackState.Running)
                     {
                         this._isRunning = true;
                     }

@@ -1,3 +1,5 @@
+using SelleVan.Common;
+
 namespace SelleVan.EditingUI
 {
     using System;

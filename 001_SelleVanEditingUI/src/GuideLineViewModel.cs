@@ -4,7 +4,7 @@ namespace SelleVan.EditingUI
     using System.ComponentModel;
     using SelleVan.Utilities;
     using System.Windows.Input;
-    using SelleVan.UICommon;
+    using SelleVan.Common;
     using SelleVan.Editing;
     using System.Windows.Controls.Primitives;
     using System.Windows;

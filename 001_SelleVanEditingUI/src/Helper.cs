@@ -33,7 +33,7 @@ namespace SelleVan.EditingUI
         public AssetType OriginalType { get; set; }
     }
 
-    public static class TimelineHelper
+    public static partial class TimelineHelper
     {
         /// <summary>
         /// Flag masks: an item counts as video, audio or effect if its AssetType shares any bit
@@ -57,7 +57,7 @@ namespace SelleVan.EditingUI
         /// Builds preview bars laid end to end from the dragged assets; returns an empty list when
         /// no DragAssets data is present.
         /// </summary>
-        public static List<DraggingItem> GetDraggingItemFromDataObject(IDataObject data, bool onlyOne)
+        public static List<DraggingItem> GetDraggingItemFromDataObject(IDataObject data, bool onlyOne = false)
         {
             List<DraggingItem> result = new List<DraggingItem>();
             double DurationOffset = 0;

@@ -11,7 +11,7 @@ namespace SelleVan.EditingUI
         string Duration { get; }
         string FormatDescription { get; }
         int ReferenceCount { get; }
-        Vision.Assets.Interface.FrameSource PreviewThumbnail { get; }
+        SelleVan.Assets.Interface.FrameSource PreviewThumbnail { get; }
 
         SelleVan.AssetsManager.MediaTypes MediaType { get; }
 

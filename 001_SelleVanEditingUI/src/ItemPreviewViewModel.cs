@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using SelleVan.AssetsManager;
+using SelleVan.Assets.Interface;
 using SelleVan.Common;
 using SelleVan.Editing;
 using SelleVan.Movie.Interface;

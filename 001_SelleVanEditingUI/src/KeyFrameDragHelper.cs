@@ -12,16 +12,7 @@ using SelleVan.Assets.Interface;
 using SelleVan.Common;
 using SelleVan.Editing;
 using SelleVan.Movie.Interface;
-using SelleVan.Movie.SelleVan.Interop;
-using SelleVan.Movie.Plugin;
-using SelleVan.Movie.Plugin.Interface;
-using SelleVan.MediaBrowser;
-using SelleVan.ServiceLocation;
-using SelleVan.Services;
 using SelleVan.Utilities.UndoRedo;
-using SelleVan.VideoEffect;
-using SelleVan.Workflows;
-using SelleVan.Workflows.WorkflowInputData;
 
 namespace SelleVan.EditingUI
 {

@@ -6,7 +6,6 @@ using SelleVan.Editing;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Documents;
-using SelleVan.EditingUI.PreviewViewModels;
 
 namespace SelleVan.EditingUI
 {

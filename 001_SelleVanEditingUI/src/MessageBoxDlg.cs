@@ -1,10 +1,6 @@
-using Ellemex.Framework.UXLibrary;
 using Ellemex.Framework.UXLibrary.Controls;
-using Ellemex.Media.NeMetaData;
-using SelleVan.Adapter;
 using SelleVan.Common;
 using SelleVan.Editing;
-using SelleVan.EditingUICommon;
 using SelleVan.NVResources;
 using System;
 using System.Runtime.CompilerServices;

@@ -10,16 +10,9 @@ using System.Windows.Forms;
 
 using SelleVan.Editing;
 using SelleVan.Movie.Interface;
-using SelleVan.Movie.Plugin;
-using SelleVan.Movie.Plugin.Interface;
 using SelleVan.Assets.Interface;
-using SelleVan.Assets.Interface.UI;
-using SelleVan.ServiceLocation;
-using SelleVan.Services;
 using NVEditing = SelleVan.Editing;
 using SelleVan.Common;
-using SelleVan.Workflows;
-using Enterprise = SelleVan.EllemexEnterprise;
 
 namespace SelleVan.EditingUI
 {

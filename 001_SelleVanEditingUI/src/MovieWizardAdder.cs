@@ -6,14 +6,10 @@ using SelleVan.AssetsManager;
 using SelleVan.Assets;
 using SelleVan.Common;
 using SelleVan.Editing;
-using SelleVan.Movie.Editor;
 using SelleVan.Movie;
 using System.ComponentModel;
 using System.Windows.Threading;
 using SelleVan.NVResources;
-using SelleVan.Entity.Project;
-using SelleVan.Editing.NMTL;
-using SelleVan.Movie.AudioMixer;
 using SelleVan.Movie.Interface;
 
 namespace SelleVan.EditingUI

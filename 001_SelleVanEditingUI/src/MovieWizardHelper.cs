@@ -3,21 +3,14 @@ using System.Text;
 using System.Windows;
 using SelleVan.Common;
 using SelleVan.Editing;
-using SelleVan.Editing.Extensions;
 using System.IO;
 using SelleVan.AssetsManager;
 using System.Windows.Media;
 using System.Windows.Threading;
-using SharedMetadata;
 using System.Drawing;
 using System.Windows.Forms;
 using SelleVan.NVResources;
-using SelleVan.Movie.NMTL.Presentation;
-using SelleVan.Extensions;
 using SelleVan.Assets;
-using SelleVan.Extensions.OnlineFeatures;
-using SelleVan.Extensions.Helpers;
-using SelleVan.GAnalytics;
 using SelleVan.Movie.Interface;
 using Ellemex.License;
 
@@ -70,7 +63,7 @@ namespace SelleVan.EditingUI
             if (layerIndex == (int)ThemeLayerType.TextOrGraphics
                 || layerIndex == (int)ThemeLayerType.MessyBlank)
             {
-                DialogResult dialogResult = System.Windows.Forms.MessageBox.Show(Strings.EditingUICannotApplyTheme, Strings.EditingUIDialogSelleVan, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                DialogResult dialogResult = System.Windows.Forms.MessageBox.Show(Strings.EditingUICannotApplyTheme, Strings.EditingUIDialogSelleVan, System.Windows.Forms.MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
             }
 
@@ -269,7 +262,7 @@ namespace SelleVan.EditingUI
             if (layerIndex == (int)ThemeLayerType.TextOrGraphics
                 || layerIndex == (int)ThemeLayerType.MessyBlank)
             {
-                DialogResult dialogResult = System.Windows.Forms.MessageBox.Show(Strings.EditingUICannotApplyTheme, Strings.EditingUIDialogSelleVan, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                DialogResult dialogResult = System.Windows.Forms.MessageBox.Show(Strings.EditingUICannotApplyTheme, Strings.EditingUIDialogSelleVan, System.Windows.Forms.MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
             }
 

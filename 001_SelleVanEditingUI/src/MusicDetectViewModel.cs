@@ -7,12 +7,9 @@ using System.Windows;
 using System.Windows.Controls;
 
 using SelleVan.Assets.Interface;
-using SelleVan.Assets.Video;
-using SelleVan.EditableItem;
 using SelleVan.Common;
-using SelleVan.Common.AMCMethods;
+using static SelleVan.Common.AMCMethods;
 
-using VisionTemplate;
 using VisionResources = SelleVan.NVResources;
 using System.Windows.Threading;
 namespace SelleVan.EditingUI

@@ -114,7 +114,7 @@ namespace SelleVan.EditingUI
                     return VMDResolution.FromInt(picture.Width, picture.Height);
                 }
 
-                return null;
+                return default(VMDResolution);
             }
         }
 

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using SelleVan.Common;
-using SelleVan.EffectProperties.Interface;
 using SelleVan.Editing;
 
 namespace SelleVan.EditingUI
@@ -126,9 +125,9 @@ namespace SelleVan.EditingUI
                 var rectangle = param as Brush;
                 var value = BrushToUint(rectangle);
 
-                this.EditingViewSolution.Current.History.Start("ColorButtonSelectedCommand", this.EditingViewSolution.OnTimelineChanged);
+                EditingViewSolution.Current.History.Start("ColorButtonSelectedCommand", EditingViewSolution.OnTimelineChanged);
                 ((FXPropertyColor)this.effectItem.EffectProperty.Properties[1]).Value = value;
-                this.EditingViewSolution.Current.History.Commit();
+                EditingViewSolution.Current.History.Commit();
                 // Raised after the commit so the shown swatch matches the stored colour.
                 OnPropertyChanged(nameof(SelectedLabel));
             },
@@ -252,7 +251,7 @@ namespace SelleVan.EditingUI
             // this entry instead of committing its own.
             isPartOfAction = true;
 
-            this.EditingViewSolution.PreivewView.MainPlayback.Pause();
+            EditingViewSolution.PreivewView.MainPlayback.Pause();
             History.Start(nameof(StrengthValue), EditingViewSolution.OnTimelineChanged);
             // Listeners learn that a continuous change has begun on this effect; the matching
             // ChangeEnd is published when the drag completes.

@@ -1,13 +1,9 @@
 using Ellemex.License;
 using SelleVan.Assets.Interface;
 using SelleVan.AssetsManager;
-using SelleVan.AssetsManager.Parsers;
 using SelleVan.Common;
-using SelleVan.EditingUI.Extension;
 using SelleVan.Editing;
-using SelleVan.Editing.Extensions;
 using SelleVan.NVResources;
-using SelleVan.VideoLibrary;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -43,8 +43,8 @@ namespace SelleVan.EditingUI
 			// to be null.
 			if (PreviewModel.CurrentPipVM != null)
 			{
-				MinGapDuration = RefTime.DurationToFrameCount(PreviewModel.CurrentPipVM.MinimalDuration * 10000000L, FrameRate);
-				TemplateDuration = RefTime.DurationToFrameCount(PreviewModel.CurrentPipVM.DefaultDuration * 10000000L, FrameRate);
+				MinGapDuration = RefTime.DurationToFrameCount((long)(PreviewModel.CurrentPipVM.MinimalDuration * 10000000L), FrameRate);
+				TemplateDuration = RefTime.DurationToFrameCount((long)(PreviewModel.CurrentPipVM.DefaultDuration * 10000000L), FrameRate);
 				// The default length shrinks to fit a known gap, but only if the gap is longer
 				// than the minimum. Here MinDuration still holds MinGapDuration, which is set just
 				// above.
@@ -97,14 +97,14 @@ namespace SelleVan.EditingUI
 		{
 			// The minimum has to be set before IsUseGapEnabled is read, because that check
 			// compares the gap against it.
-			MinDuration = RefTime.DurationToFrameCount(PreviewModel.CurrentPipVM.MinimalDuration * 10000000L, FrameRate);
+			MinDuration = RefTime.DurationToFrameCount((long)(PreviewModel.CurrentPipVM.MinimalDuration * 10000000L), FrameRate);
 			// Only the InGap mode is looked at again. If the new template's minimum no longer fits
 			// the gap, the mode moves to overwrite or fill gap.
 			if (StretchType == StretchType.InGap)
 			{
 				if (IsUseGapEnabled)
 				{
-					TemplateDuration = RefTime.DurationToFrameCount(PreviewModel.CurrentPipVM.DefaultDuration * 10000000L, FrameRate);
+					TemplateDuration = RefTime.DurationToFrameCount((long)(PreviewModel.CurrentPipVM.DefaultDuration * 10000000L), FrameRate);
 					if ((GapDuration < TemplateDuration)
 						 && (GapDuration > MinDuration)
 						 && (GapDuration != -1))

@@ -7,7 +7,6 @@ using SelleVan.Common;
 using SelleVan.Assets.Interface;
 using System.Windows.Controls;
 using System.ComponentModel;
-using EditingUI.Properties;
 using System.IO;
 using System.Collections.ObjectModel;
 

@@ -8,7 +8,6 @@ using System.Windows.Threading;
 using SelleVan.Common;
 using SelleVan.Preview.Interface;
 using SelleVan.AssetsManager.Frame;
-using SelleVan.AssetsManager.MediaAssets;
 
 namespace SelleVan.EditingUI
 {
@@ -124,7 +123,7 @@ namespace SelleVan.EditingUI
 				PlaybackWnd.Volume = 0;
 				// Playback is restarted only when it is not already playing or when the speed must
 				// change, since the speed is changed while paused.
-				bool b = ViewModel.PlaybackState != Common.PlaybackState.Play;
+				bool b = ViewModel.PlaybackState != Common.PlaybackState.Running;
 				if (PlaybackWnd.SpeedRatio != Ratio)
 				{
 					PlaybackWnd.Pause();
@@ -141,7 +140,7 @@ namespace SelleVan.EditingUI
 		void WheelThumb_DragStarted(object sender, DragStartedEventArgs e)
 		{
 			Mouse.Capture(sender as IInputElement);
-			if (ViewModel.PlaybackState == Common.PlaybackState.Play)
+			if (ViewModel.PlaybackState == Common.PlaybackState.Running)
 			{
 				PlaybackWnd.Pause();
 			}
@@ -153,7 +152,7 @@ namespace SelleVan.EditingUI
 			GAnalyticsHelper.Instance.TrackEvent("Level 4", "Jog / Shuttle", "General", "Editing screen");
 
 			Mouse.Capture(null);
-			if (ViewModel.PlaybackState != Common.PlaybackState.Pause)
+			if (ViewModel.PlaybackState != Common.PlaybackState.Paused)
 			{
 				PlaybackWnd.Pause();
 			}
@@ -330,7 +329,7 @@ namespace SelleVan.EditingUI
 		//Time cursor:
 		private void TimeCursor_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 		{
-			if (ViewModel.PlaybackState != Common.PlaybackState.Pause)
+			if (ViewModel.PlaybackState != Common.PlaybackState.Paused)
 			{
 				PlaybackWnd.Pause();
 			}
@@ -353,7 +352,7 @@ namespace SelleVan.EditingUI
 		//MarkIn:
 		private void MarkInThumb_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 		{
-			if (ViewModel.PlaybackState != Common.PlaybackState.Pause)
+			if (ViewModel.PlaybackState != Common.PlaybackState.Paused)
 			{
 				PlaybackWnd.Pause();
 			}
@@ -378,7 +377,7 @@ namespace SelleVan.EditingUI
 		//MarkOut:
 		private void MarkOutThumb_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 		{
-			if (ViewModel.PlaybackState != Common.PlaybackState.Pause)
+			if (ViewModel.PlaybackState != Common.PlaybackState.Paused)
 			{
 				PlaybackWnd.Pause();
 			}
@@ -401,7 +400,7 @@ namespace SelleVan.EditingUI
 		//TrimThumb:
 		private void TrimThumb_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 		{
-			if (ViewModel.PlaybackState != Common.PlaybackState.Pause)
+			if (ViewModel.PlaybackState != Common.PlaybackState.Paused)
 			{
 				PlaybackWnd.Pause();
 			}
@@ -473,7 +472,7 @@ namespace SelleVan.EditingUI
 		{
 			double x = Mouse.GetPosition(TimeTickGrid).X;
 			long time = PreTrimConstant.ConvertUIWidthToTime(ViewModel.Zoom, x);  //Use 'Zoom' rather than 'Unit' here
-			if (ViewModel.PlaybackState != Common.PlaybackState.Pause)
+			if (ViewModel.PlaybackState != Common.PlaybackState.Paused)
 			{
 				PlaybackWnd.Pause();
 			}
@@ -483,7 +482,7 @@ namespace SelleVan.EditingUI
 
 		private void ToolWindow_Loaded(object sender, RoutedEventArgs e)
 		{
-			if (ViewModel.TrimType == PreTrimType.Photo)
+			if (ViewModel.TrimType == PreTrimType.Picture)
 			{
 				// The photo thumbnail is grabbed later through the dispatcher so the window can
 				// finish loading first; failures are only traced.
@@ -570,7 +569,7 @@ namespace SelleVan.EditingUI
 
 		private void ToolWindow_Unloaded(object sender, RoutedEventArgs e)
 		{
-			if (ViewModel.TrimType != PreTrimType.Photo)
+			if (ViewModel.TrimType != PreTrimType.Picture)
 			{
 				PlaybackWnd.EventHappened -= PlaybackWnd_EventHappened;
 				PlaybackWnd.Close();
@@ -590,7 +589,7 @@ namespace SelleVan.EditingUI
 			}
 			else if (e.Event == PlaybackEvent.Progress)
 			{
-				if (ViewModel.PlaybackState == Common.PlaybackState.Play)
+				if (ViewModel.PlaybackState == Common.PlaybackState.Running)
 				{
 					// Progress arrives as a duration and is turned into a frame count, then
 					// clamped to 0..TotalFrameCount before it is shown.
@@ -633,7 +632,7 @@ namespace SelleVan.EditingUI
 
 		void PlayPause_Click(object sender, RoutedEventArgs e)
 		{
-			if (ViewModel.PlaybackState == Common.PlaybackState.Play)
+			if (ViewModel.PlaybackState == Common.PlaybackState.Running)
 			{
 				PlaybackWnd.Pause();
 			}

@@ -6,13 +6,10 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Windows.Input;
 using System.Windows.Controls.Primitives;
-using SelleVan.Common.PreTrim;
+using SelleVan.Common;
 using SelleVan.Editing;
 using SelleVan.UICommon;
 using SelleVan.Preview.Interface;
-using SelleVan.Preview.Common;
-using SelleVan.Editing.PreTrim;
-using SelleVan.ProjectItem;
 using SelleVan.Utilities;
 
 namespace SelleVan.EditingUI
@@ -302,7 +299,7 @@ namespace SelleVan.EditingUI
             // first if playback is running.
             long markInFrameNum = PreTrimConstant.ConvertUIWidthToTime(PreTrimVM.Zoom, posX);
 
-            if (PreTrimVM.PlaybackState != PlaybackState.Stopped)
+            if (PreTrimVM.PlaybackState != Common.PlaybackState.Stopped)
             {
                 PreTrimVM.Pause();
             }
@@ -399,7 +396,7 @@ namespace SelleVan.EditingUI
            double posX = Mouse.GetPosition(MoveingArea).X;
 
             /*when no move, just return*/
-            if (dragStartX.AreClose(posX) || LastMousePos.AreClose(posX))
+            if (Common.DoubleUtilities.AreClose(dragStartX, posX) || Common.DoubleUtilities.AreClose(LastMousePos, posX))
             {
                 return;
             }
@@ -536,7 +533,7 @@ namespace SelleVan.EditingUI
             double posX = Mouse.GetPosition(MoveingArea).X;
 
             /*when no move, just return*/
-            if (dragStartX.AreClose(posX) || LastMousePos.AreClose(posX))
+            if (Common.DoubleUtilities.AreClose(dragStartX, posX) || Common.DoubleUtilities.AreClose(LastMousePos, posX))
             {
                 return;
             }
@@ -680,7 +677,7 @@ namespace SelleVan.EditingUI
             curLeft = ptCurrent.X;
 
             /*when no move, just return*/
-            if (LastMousePos.AreClose(curLeft))
+            if (Common.DoubleUtilities.AreClose(LastMousePos, curLeft))
             {
                 return;
             }
@@ -895,7 +892,7 @@ namespace SelleVan.EditingUI
 
             long markInFrameNum = PreTrimConstant.ConvertUIWidthToTime(PreTrimVM.Zoom, actRequiredX);
 
-            if (PreTrimVM.PlaybackState != PlaybackState.Stopped)
+            if (PreTrimVM.PlaybackState != Common.PlaybackState.Stopped)
             {
                 PreTrimVM.Pause();
             }
@@ -1103,7 +1100,7 @@ namespace SelleVan.EditingUI
             // depends on those positions.
             Mouse.Capture((FrameworkElement)sender);
 
-            if (PreTrimVM.PlaybackState == PlaybackState.Playing)
+            if (PreTrimVM.PlaybackState == Common.PlaybackState.Running)
             {
                 PreTrimVM.Pause();
             }

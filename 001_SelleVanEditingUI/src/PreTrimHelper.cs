@@ -5,7 +5,6 @@ using SelleVan.Common;
 using SelleVan.Preview.Interface;
 using SelleVan.Assets.Interface;
 using SelleVan.Editing;
-using SelleVan.Editing.Extensions;
 
 namespace SelleVan.EditingUI
 {
@@ -20,7 +19,7 @@ namespace SelleVan.EditingUI
         /// Subtitle assets report only a new duration; other assets report new mark in and out
         /// points.
         /// </summary>
-        public static void ShowPreTrimDlg(AssetId assetID, bool isSubClip)
+        public static void ShowPreTrimDlg(AssetId assetID, bool isSubClip = true)
         {
             AssetType assetType = assetID.Type;
             PreTrimType preTrimType = GetPreTrimType(assetType);
@@ -160,7 +159,7 @@ namespace SelleVan.EditingUI
                         // old mark out, so the two edges never cross during the steps.
                         TrimItem(trackOperation, item, markInOffsetChanged, markOutOffsetChanged, vmVideo.MarkIn <= originalMarkout ? true : false);
                     }
-                    else if (vmVideo.ShouldPopWarning && vmVideo.TrimCutType != PreTrimCutType.Continuance
+                    else if (vmVideo.ShouldPopWarning && vmVideo.TrimCutType != PreTrimCutType.Unknown
                         || !vmVideo.ShouldPopWarning)
                     {
                         TrimItem(vt, item, markInOffsetChanged, markOutOffsetChanged, newOffset, cutType, place, vmVideo.MarkIn <= originalMarkout ? true : false);
@@ -275,7 +274,7 @@ namespace SelleVan.EditingUI
                 }
             }
 
-            if (cutType == PreTrimCutType.Continuance || cutType == PreTrimCutType.Move)
+            if (cutType == PreTrimCutType.Unknown || cutType == PreTrimCutType.Move)
             {
                 if (leftOffsetChangedFirst)
                 {

@@ -1,5 +1,6 @@
 using SelleVan.EditingUI;
 using SelleVan.Editing;
+using Track = SelleVan.Editing.Track;
 using SelleVan.Common;
 using System;
 using System.Collections.Generic;
@@ -15,19 +16,10 @@ using SelleVan.Movie.Interface;
 using System.Windows.Controls.Primitives;
 using System.Windows.Diagnostics;
 using System.Windows.Threading;
-using SelleVan.Common.UI;
 using SelleVan.Utilities.UndoRedo;
-using SelleVan.UserControls;
 using SelleVan.NVResources;
-using SelleVan.Utilities.DataCollection;
-using Ellemex.Toolkit;
-using SelleVan.ProjectParser;
-using SelleVan.MediaImporter;
-using SelleVan.BurnWorkFlow;
-using Ellemex.Playback;
 using SelleVan.Assets;
 using SelleVan.Assets.Interface;
-using Ellemex.AuthoringCore;
 
 namespace SelleVan.EditingUI
 {
@@ -37,7 +29,7 @@ namespace SelleVan.EditingUI
     /// context-menu item list, tilt-shift handle editing with undo, and replacing placeholders by
     /// dropping onto them.
     /// </summary>
-    public class PreviewEventHelper : IDragDropHandler
+    public partial class PreviewEventHelper : IDragDropHandler
     {
         #region Variables
 
@@ -470,7 +462,7 @@ namespace SelleVan.EditingUI
         /// </summary>
         private void WheelThumb_DragStarted(object sender, DragStartedEventArgs e)
         {
-            if (this._viewModel.PlaybackState == PlaybackState.Playing)
+            if (this._viewModel.PlaybackState == PlaybackState.Running)
                 this._viewModel.Pause();
 
             _startWheelValue = _viewModel.CurrentPlayPosition;
@@ -1300,7 +1292,7 @@ namespace SelleVan.EditingUI
 
         public void OnDragEnter(object sender, System.Windows.DragEventArgs e)
         {
-            if (this._viewModel.PlaybackState == PlaybackState.Playing)
+            if (this._viewModel.PlaybackState == PlaybackState.Running)
                 this._viewModel.Pause();
 
             // The validity result is kept so OnDrop can bail out on sources rejected here or in

@@ -9,13 +9,8 @@ using System.Windows.Controls;
 
 using SelleVan.Common;
 using SelleVan.Editing;
-using SelleVan.EditingUI.Preview;
 using System.Windows.Controls.Primitives;
 using SelleVan.Utilities.UndoRedo;
-using SelleVan.EditingUI.Help;
-using SelleVan.Editing.Timeline;
-using SelleVan.Editing.Effects;
-using SelleVan.EditingUI.Resources;
 
 #endregion
 

@@ -16,12 +16,9 @@ using SelleVan.Editing;
 using SelleVan.Assets.Interface;
 using SelleVan.AssetsManager;
 using SelleVan.Utilities.UndoRedo;
-using SelleVan.TimeShow;
-using SelleVan.SceneGeneration;
 using SelleVan.NVResources;
 using SelleVan.Movie.Interface;
 using SelleVan.MovieOption.Interface;
-using SelleVan.EffectProperties.Interface;
 
 namespace SelleVan.EditingUI
 {
@@ -561,7 +558,7 @@ namespace SelleVan.EditingUI
 
         private void HandleMovieOptionChangedEvent(MovieOptionChangedEventArgs args)
         {
-            if (args.OldSetting.FrameRate != args.NewSetting.FrameRate)
+            if (args.OldSetting.FrameRate.DoubleValue != args.NewSetting.FrameRate.DoubleValue)
             {
                 TimelineFrameRate = args.NewSetting.FrameRate.DoubleValue;
             }
@@ -587,7 +584,7 @@ namespace SelleVan.EditingUI
                 UpdateVisualPartProperties();
             }
 
-            if (args.OldSetting.SamplingRate != args.NewSetting.SamplingRate)
+            if (args.OldSetting.SamplingRate.Value != args.NewSetting.SamplingRate.Value)
             {
                 SampleRate = args.NewSetting.SamplingRate.Value;
             }
@@ -1357,7 +1354,7 @@ namespace SelleVan.EditingUI
                     {
                         if (item.DataModel != null && item.DataModel is SourceItem && (item.DataModel as SourceItem).IsExistPillarBoxEffect)
                         {
-                            AssetID assetID = PiPHelper.GetPillarBoxEffectAsset().AssetID;
+                            AssetId assetID = PiPHelper.GetPillarBoxEffectAsset().AssetID;
                             EffectItem effectItem = (item.DataModel as SourceItem).GetCustomEffect(assetID);
                             // The effect is edited only when it has more than five properties.
                             // Properties 2 and 3 both receive the same scale-and-fit value, each

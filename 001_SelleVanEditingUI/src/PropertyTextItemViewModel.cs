@@ -2,22 +2,15 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using SelleVan.Editing;
-using SelleVan.Resources.Images;
-using SelleVan.Service;
 using System.Windows;
 using SelleVan.AssetsManager;
-using SelleVan.EditingUI.Interface;
 using SelleVan.Movie.Interface;
-using SelleVan.Editing.DragDrop.Interface;
 using SelleVan.Common;
 using SelleVan.Assets.Interface;
-using SelleVan.Core;
 using System.Resources;
 using SelleVan.NVResources;
 using System.Windows.Input;
-using SelleVan.ScreenElement;
 using System.Windows.Controls.Primitives;
-using SelleVan.License;
 
 namespace SelleVan.EditingUI
 {

@@ -6,17 +6,10 @@ using System.Windows.Input;
 using SelleVan.Assets.Interface;
 using SelleVan.AssetsManager;
 using SelleVan.Common;
-using SelleVan.Core;
 using SelleVan.Editing;
-using SelleVan.Editing.OperationLink;
-using SelleVan.EditingUI.Interface;
 using SelleVan.Movie.Interface;
-using SelleVan.Resources.Strings;
-using SelleVan.ScreenElement;
 using Ellemex.License;
-using SdkCommon;
 using System.Windows.Controls.Primitives;
-using SelleVan.Library;
 using SelleVan.NVResources;
 
 namespace SelleVan.EditingUI

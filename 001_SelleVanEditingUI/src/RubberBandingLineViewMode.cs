@@ -1,15 +1,6 @@
-using SelleVan.Commands;
 using SelleVan.Common;
 using SelleVan.Editing;
-using SelleVan.EditingUI.Dialogs;
-using SelleVan.MediaEngine;
-using SelleVan.MediaEngine.Interface;
 using SelleVan.NVResources;
-using SelleVan.ProjectData;
-using SelleVan.UXLibrary;
-using SelleVan.ViRes;
-using SelleVan.ViRes.Dict;
-using SelleVan.ViRes.Label;
 using System.Windows;
 
 namespace SelleVan.EditingUI

@@ -1,6 +1,5 @@
 using SelleVan.Common;
 using SelleVan.Editing;
-using SelleVan.Editing.Timeline;
 using SelleVan.NVResources;
 using System.Collections.Generic;
 using System.Windows;

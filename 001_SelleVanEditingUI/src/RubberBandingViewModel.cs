@@ -6,13 +6,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Ellemex.ApplicationInterface.Interface;
 using SelleVan.Common;
 using SelleVan.Editing;
-using SelleVan.Editing.Common;
-using SelleVan.Assets.Factory;
 using SelleVan.Assets.Interface;
-using Ellemex.Assets;
 
 namespace SelleVan.EditingUI
 {

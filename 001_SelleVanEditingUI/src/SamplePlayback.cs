@@ -1,8 +1,9 @@
 namespace SelleVan.EditingUI
 {
-    using Ellemex.EditingEngine;
+    using NEE;
+    using SelleVan.Common;
     using SelleVan.Editing;
-    using SelleVan.Editing.Interop;
+    using SelleVan.Common.Interop;
     using SelleVan.Preview.Interface;
     using SelleVan.Utilities;
     using System;
@@ -20,7 +21,7 @@ namespace SelleVan.EditingUI
         protected static string GRABBERFILTERNAME = "Edting GRABBER Filter";
         protected IFilterGraph _graph;
         private int _graphId;
-        protected Ellemex.EditingEngine.INeEditingEnginePin _neeAudioPin;
+        protected NEE.INeEditingEnginePin _neeAudioPin;
         protected INeEditingEngineVideoPin _neeVideoPin;
         protected IPin _grabberPin;
         protected HwndSource _notifyWnd;
@@ -30,7 +31,7 @@ namespace SelleVan.EditingUI
         /// Initial capacity 64. The stack top is always the newest requested seek.
         /// </summary>
         private Stack<SeekItem> _pendingSeeks = new Stack<SeekItem>(0x40);
-        private static Ellemex.EditingEngine.INeMemoryControl _neMemeoryControl; 
+        private static NEE.INeMemoryControl _neMemeoryControl; 
 		private static Dispatcher _dispatcher;
         protected static string NECOLORCONVERTFILTERNAME = "Editing NeColorConvert Filter";
         protected static string NEESOURCEFILTERNAME = "Editing NEE Source Filter";
@@ -452,7 +453,7 @@ namespace SelleVan.EditingUI
                 // starts from the last requested position.
                 SeekLastPending(false);
                 (_graph as IMediaControl).Run();
-                NotifyStateChanged(PlaybackState.Playing);
+                NotifyStateChanged(PlaybackState.Running);
             }
         }
 
@@ -858,13 +859,13 @@ namespace SelleVan.EditingUI
         /// <summary>
         /// One memory control object is shared by every instance and created on first use.
         /// </summary>
-        public static Ellemex.EditingEngine.INeMemoryControl NeMemeoryControl
+        public static NEE.INeMemoryControl NeMemeoryControl
         {
             get
             {
                 if (_neMemeoryControl == null)
                 {
-                    _neMemeoryControl = new Ellemex.EditingEngine.NeMemoryControlCenterClass();
+                    _neMemeoryControl = new NEE.NeMemoryControlCenterClass();
                 }
                 return _neMemeoryControl;
             }

@@ -6,12 +6,11 @@ using System.Windows.Threading;
 using System.Runtime.InteropServices;
 
 
-using SelleVan.Contract;
 using SelleVan.Editing;
 using SelleVan.Preview.Interface;
-using Ellemex.EditingEngine;
-using SelleVan.SampleService;
+using NEE;
 using SelleVan.Utilities;
+using SelleVan.Common;
 
 namespace SelleVan.EditingUI
 {
@@ -70,7 +69,7 @@ namespace SelleVan.EditingUI
             {
                 if (_playback == null)
                 {
-                    _playback = SamplePlayback.CreateObject<SamplePlayback>(autonomous: true);
+                    _playback = SamplePlayback.CreateObject<SamplePlayback>(true);
                     _playback.MediaEventHappened += Playback_MediaEventHappened;
                 }
                 return _playback;

@@ -1,4 +1,3 @@
-using Ellemex.UI.Behavior;
 using SelleVan.Assets.Interface;
 using SelleVan.AssetsManager;
 using SelleVan.Common;

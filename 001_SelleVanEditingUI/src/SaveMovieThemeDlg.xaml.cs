@@ -7,12 +7,9 @@ using System.Windows.Shapes;
 using System.Windows.Interop;
 
 
-using EllemexWebEngine;
 
 using SelleVan.Common;
-using SelleVan.Editing.EllemexInterfaceExtensions;
 
-using MTEngineCOM;
 using Ellemex.Framework.UXLibrary.Controls;
 using VisionResources = SelleVan.NVResources;
 

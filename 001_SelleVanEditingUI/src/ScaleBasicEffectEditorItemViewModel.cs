@@ -7,7 +7,6 @@ using SelleVan.Common;
 using SelleVan.Editing;
 using NrvNS = SelleVan.NVResources.Strings;
 using System.Windows;
-using SelleVan.Editing.Extensions;
 
 namespace SelleVan.EditingUI
 {

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using SelleVan.AssetsManager;
 using SelleVan.Common;
 using SelleVan.Editing;
-using SelleVan.Editing.Extensions;
 using SelleVan.NVResources;
 using SelleVan.Utilities.UndoRedo;
 using MediaType = SelleVan.AssetsManager.MediaTypes;

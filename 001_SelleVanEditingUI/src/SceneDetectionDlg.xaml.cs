@@ -8,22 +8,16 @@ using System.Windows.Interop;
 using System.Windows.Forms;
 
 
-using EllemexWebEngine;
 
 using SelleVan.Common;
 
-using NeFXInterop;
-using SelleVan.Editing.EllemexInterfaceExtensions;
 
 
 using SelleVan.Assets.Interface;
-using SelleVan.Assets.Video;
 
 
-using SelleVan.Common.AMCMethods;
+using static SelleVan.Common.AMCMethods;
 
-using Ellemex.Encore.Configuration;
-using MTEngineCOM;
 using System.Configuration;
 using Ellemex.Framework.UXLibrary.Controls;
 using VisionResources = SelleVan.NVResources;

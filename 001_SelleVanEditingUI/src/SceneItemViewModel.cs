@@ -1,21 +1,11 @@
 using System;
 using SelleVan.Common;
 using SelleVan.Editing;
-using SelleVan.Editing.Common;
 using System.Collections.ObjectModel;
 using System.Windows;
-using SelleVan.Assets.Factory;
 using SelleVan.Assets.Interface;
-using Ellemex.Media.API;
-using ToolsLibrary.BitsOperation;
-using ToolsLibrary.VisionLog;
-using ForceSpriteLib;
 using System.Windows.Controls;
 using System.Windows.Shell;
-using Ellemex.ApplicationInterface.Interface;
-using Ellemex.Assets;
-using FeedbackPackageLib;
-using SelleVan.Editing.LogHandlers;
 
 
 namespace SelleVan.EditingUI

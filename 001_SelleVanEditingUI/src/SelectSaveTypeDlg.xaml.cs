@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using Ellemex.Framework.Utilities;
 using SelleVan.Common;
 using Ellemex.Framework.UXLibrary.Controls;
 

@@ -8,5 +8,11 @@ namespace SelleVan.EditingUI
         VisualItem,
         SubEffect,
         Keyframe,
+
+        MainTimeline = VisualItem,
+
+        MainEffect = 3,
+
+        Effect = MainEffect,
     }
 }

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using SelleVan.Common;
 using SelleVan.Editing;
 using SelleVan.Movie.Interface;
-using SelleVan.Utils;
 
 namespace SelleVan.EditingUI
 {

@@ -41,6 +41,7 @@ namespace SelleVan.EditingUI
         /// <summary>
         /// Other error
         /// </summary>
-        Failed
+        Failed,
+        AudioExportFailed
     }
 }

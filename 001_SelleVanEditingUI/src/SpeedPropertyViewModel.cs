@@ -2,12 +2,8 @@ namespace SelleVan.EditingUI
 {
     using SelleVan.EditingUI;
     using SelleVan.Common;
-    using SelleVan.Converters;
     using SelleVan.Editing;
-    using SelleVan.Editing.Effects.Processors;
-    using SelleVan.EffectProperties.Interface;
-    using SelleVan.EffectProperties.ViewModel;
-    using SelleVan.MessageBox;
+    using Track = SelleVan.Editing.Track;
     using SelleVan.NVResources;
     using SelleVan.Utilities.UndoRedo;
     using System;
@@ -20,7 +16,6 @@ namespace SelleVan.EditingUI
     using System.Windows.Media.Animation;
     using System.Windows.Threading;
     using System.Windows.Input;
-    using SelleVan.EllemexWebEngine;
     using System.Linq;
 
     public sealed class SpeedPropertyViewModel : PropertyBaseViewModel

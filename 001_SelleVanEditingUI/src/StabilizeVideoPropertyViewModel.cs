@@ -5,9 +5,6 @@ using SelleVan.Common;
 using SelleVan.Utilities.UndoRedo;
 using System.Windows.Controls.Primitives;
 using SelleVan.Utilities;
-using SelleVan.UI.Generic;
-using SelleVan.Utilities.Log;
-using Ellemex.VisionResources;
 
 namespace SelleVan.EditingUI
 {

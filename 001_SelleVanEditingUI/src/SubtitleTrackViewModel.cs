@@ -6,7 +6,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using SelleVan.NVResources;
-using ExpressFunc = SelleVan.Common.AMCMethods.ExpressFunc;
+using static SelleVan.Common.AMCMethods;
 
 namespace SelleVan.EditingUI
 {

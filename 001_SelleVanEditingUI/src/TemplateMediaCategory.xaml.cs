@@ -4,21 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using Microsoft.VisualBasic.FileIO;
-using SelleVan.Commands;
 using SelleVan.Common;
-using SelleVan.MediaBrowserPane;
-using SelleVan.ProjectData;
-using SelleVan.EditingCenter;
-using SelleVan.EditingUI.Control;
-using SystemExtension;
-using SelleVanResources;
-using SelleVan.Logic.ProjectData;
-using SelleVan.ChapterEditorPane;
-using SelleVan.ProjectData;
-using SelleVan.AppServices;
-using SelleVan.EditingUI.Strategy;
-using SelleVan.EditingUI.ControlItem;
-using NVCommon.Model;
 
 namespace SelleVan.EditingUI
 {
@@ -83,7 +69,7 @@ namespace SelleVan.EditingUI
                 return;
 
             AssetsViewMode mode = newGroup.MediaDataViewModel.ViewMode;
-            if (mode == AssetsViewMode.None)
+            if (mode == AssetsViewMode.Unknown)
                 return;
 
             if (mode == AssetsViewMode.ListMode)

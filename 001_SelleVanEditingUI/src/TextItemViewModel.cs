@@ -6,13 +6,8 @@ using System.Windows.Input;
 using SelleVan.Assets.Interface;
 using SelleVan.AssetsManager;
 using SelleVan.Common;
-using SelleVan.EffectProperties.Interface;
 using SelleVan.Editing;
-using SelleVan.Editing.Extensions;
-using SelleVan.EditingUI.Command;
 using SelleVan.EditingUI.Properties;
-using SelleVan.EditingUI.ViewModel;
-using SelleVan.EditingUI.ViewModel.EffectPaletteModel;
 using SelleVan.Movie.Interface;
 using System.Collections.ObjectModel;
 

@@ -9,7 +9,6 @@ using SelleVan.Common;
 
 using FontStyles = System.Windows.FontStyles;
 using SelleVan.Utilities.UndoRedo;
-using SelleVan.Common.UndoRedo;
 
 namespace SelleVan.EditingUI
 {
@@ -98,7 +97,7 @@ namespace SelleVan.EditingUI
             }
         }
 
-        public NFX.FXFontInfo FontInfo
+        public FXFontInfo FontInfo
         {
             get
             {
@@ -686,7 +685,7 @@ namespace SelleVan.EditingUI
 
                 System.Drawing.Font fd = fontDialog.Font;
 
-                NFX.FXFontInfo destinationDict = new NFX.FXFontInfo();
+                FXFontInfo destinationDict = new FXFontInfo();
                 destinationDict.fontName = fd.FontFamily.GetName(0);
                 // The size is truncated to a whole number, so 10.5 pt is stored as 10.
                 destinationDict.fontSize = (uint)fd.Size;

@@ -1035,7 +1035,7 @@ namespace SelleVan.EditingUI
                 // Only video tracks use the large default height; all other tracks default to the
                 // minimum.
                 case TrackHeight.Default:
-                    if (trackType == TrackViewModelType.Video)
+                    if (trackType == TrackViewModelType.VideoTrack)
                     {
                         height = (double)LARGE_TRACK_HEIGHT;
                     }

@@ -7,7 +7,7 @@ namespace SelleVan.EditingUI
     using System.Windows;
     using System.Windows.Input;
     using Microsoft.Win32;
-    using SelleVan.UICommon;
+    using SelleVan.Common;
 
     /// <summary>
     /// Takes a time either as an absolute position or as a +/- offset from the current Value. Value

@@ -1,5 +1,6 @@
 using SelleVan.Common;
 using SelleVan.Editing;
+using Ellemex;
 
 namespace SelleVan.EditingUI
 {
@@ -92,7 +93,7 @@ namespace SelleVan.EditingUI
         /// </summary>
         internal static bool IsChannel_5_1_Enabled()
         {
-            return LicenseHelper.GetLimitation(License.LicenseLimitationId.TLAudio5_1Config, false, false) != 0;
+            return LicenseHelper.GetLimitation(Ellemex.License.LicenseLimitationId.TLAudio5_1Config, false, false) != 0;
         }
 
         #endregion

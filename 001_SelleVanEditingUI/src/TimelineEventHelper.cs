@@ -13,12 +13,10 @@ using SelleVan.Assets.Interface;
 using SelleVan.AssetsManager;
 using SelleVan.Common;
 using SelleVan.Editing;
-using SelleVan.EditingUI.Resources;
-using SelleVan.EffectProperties.Interface;
 using SelleVan.Movie.Interface;
 using SelleVan.NVResources;
-using SelleVan.Common.Log;
 using System.IO;
+using Ellemex.License;
 
 namespace SelleVan.EditingUI
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SelleVan.Common;
-using SelleVan.MovieOption;
 using SelleVan.MovieOption.Interface;
 using SelleVan.Editing;
 using SelleVan.Assets.Interface;
@@ -297,7 +296,7 @@ namespace SelleVan.EditingUI
             // Starts at -1 so the first video clip always counts as the maximum.
             VMDResolution maxRes = VMDResolution.FromInt(-1, -1);
             double maxFrameRate = -1;
-            VMDAspectRatio singleClipAspectRatio = null;
+            VMDAspectRatio? singleClipAspectRatio = null;
             if (!isPortraitVideoProject)
             {
                 // addItems is used directly here; the composite path can pass an empty list, so
@@ -315,7 +314,7 @@ namespace SelleVan.EditingUI
 
                         // The aspect ratio comes from the clip with the largest resolution, not
                         // from the first clip.
-                        if (item.MediaAsset.Resolution > maxRes)
+                        if (item.MediaAsset.Resolution.Width * item.MediaAsset.Resolution.Height > maxRes.Width * maxRes.Height)
                         {
                             maxRes = item.MediaAsset.Resolution;
                             singleClipAspectRatio = item.MediaAsset.AspectRatio;
@@ -357,7 +356,7 @@ namespace SelleVan.EditingUI
                 first.FrameRate = VMDFrameRate.FromDouble(maxFrameRate);
                 if (singleClipAspectRatio != null)
                 {
-                    first.AspectRatio = singleClipAspectRatio;
+                    first.AspectRatio = singleClipAspectRatio.Value;
                 }
             }
 
@@ -420,7 +419,7 @@ namespace SelleVan.EditingUI
                 AssetType type = AssetType.None;
                 VMDResolution maxRes = VMDResolution.FromInt(-1, -1);
                 double maxFrameRate = -1;
-                VMDAspectRatio singleClipAspectRatio = null;
+                VMDAspectRatio? singleClipAspectRatio = null;
                 foreach (AssetId item in addItems)
                 {
                     type |= item.Type;
@@ -432,7 +431,7 @@ namespace SelleVan.EditingUI
                             maxFrameRate = itemFrameRate;
                         }
 
-                        if (item.MediaAsset.Resolution > maxRes)
+                        if (item.MediaAsset.Resolution.Width * item.MediaAsset.Resolution.Height > maxRes.Width * maxRes.Height)
                         {
                             maxRes = item.MediaAsset.Resolution;
                             singleClipAspectRatio = item.MediaAsset.AspectRatio;
@@ -465,7 +464,7 @@ namespace SelleVan.EditingUI
                     first.FrameRate = VMDFrameRate.FromDouble(maxFrameRate);
                     if (singleClipAspectRatio != null)
                     {
-                        first.AspectRatio = singleClipAspectRatio;
+                        first.AspectRatio = singleClipAspectRatio.Value;
                     }
                 }
 

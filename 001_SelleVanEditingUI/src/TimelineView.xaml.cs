@@ -1,13 +1,10 @@
 using SelleVan.Assets.Interface;
 using SelleVan.Common;
-using SelleVan.Common.Events;
 using SelleVan.EditingUI;
 using SelleVan.Editing;
 using SelleVan.Editing.Interface;
-using SelleVan.EffectProperties.Interface;
 using SelleVan.MovieOption.Interface;
 using SelleVan.NVResources;
-using SelleVan.NVResources.Utility;
 using SelleVan.Preview.Interface;
 using SelleVan.Utilities.UndoRedo;
 using System;
@@ -72,8 +69,6 @@ namespace SelleVan.EditingUI
         private VisualItem _placeholderItem;
         private double _placeholderAspectRatio;
         private MediaDataViewModel _placeholderMediadataVM;
-        private ProgressDlg _progressDialog;
-        private ProgressEventViewModel<int> _progressViewModel;
         private TrackOperateMode _pasteMode;
         internal int AddingAsynItemCount;
         private double _viewHorizontalOffset;

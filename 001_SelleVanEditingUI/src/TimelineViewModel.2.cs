@@ -2,10 +2,7 @@ using Ellemex.License;
 using SelleVan.AssetsManager;
 using SelleVan.Common;
 using SelleVan.Editing;
-using SelleVan.Editing.Tripwire.Mts.Tripwire;
 using SelleVan.Movie.Interface;
-using SelleVan.UserConfigurations;
-using SelleVan.UserConfigurations.Subscriber;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -14,18 +11,8 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using SelleVan.Assets;
-using SelleVan.ChangeTemplate;
-using SelleVan.Editing.Extensions;
-using SelleVan.EditingUI.AudioEditor;
-using SelleVan.EditingUI.SubtitleEditing;
-using SelleVan.Extensibility;
-using SelleVan.ImportExportUI;
-using SelleVan.MenuEditor;
-using SelleVan.RealPlayer;
-using SelleVan.SubTitle.Intern;
 using SelleVan.Utilities.UndoRedo;
-using SelleVan.VisualLibrary;
-using SelleVan.VisualLibrary.TreeViewInternal;
+using SelleVan.Assets.Interface;
 
 namespace SelleVan.EditingUI
 {

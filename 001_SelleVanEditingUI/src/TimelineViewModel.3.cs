@@ -11,20 +11,10 @@ using SelleVan.Assets;
 using SelleVan.Movie.Interface;
 using SelleVan.Utilities.UndoRedo;
 using SelleVan.MovieOption.Interface;
-using SelleVan.MovieOption;
-using SelleVan.Editing.ContentLibrary;
-using SelleVan.Tasks.Action;
-using WPFUX.Interaction;
-using WPFUX.Core;
-using Ellemex.SystemHelper;
 using System.Windows.Controls;
 using System.Xml;
-using SelleVan.Tasks.Action.Effect;
 using System.Windows.Shapes;
-using EditingUI.Controls;
-using SelleVan.Tasks.Builder;
-using SelleVan.Tasks.Action.Track;
-using WPFUX.Extensions;
+using SelleVan.AssetsManager;
 
 namespace SelleVan.EditingUI
 {

@@ -12,12 +12,9 @@ using SelleVan.AssetsManager;
 using SelleVan.Assets;
 using SelleVan.Assets.Interface;
 using SelleVan.Common;
-using SelleVan.Common.AMCMethods;
+using static SelleVan.Common.AMCMethods;
 using SelleVan.Editing;
-using SelleVan.Editing.Extensions;
-using SelleVan.Editing.Extensions.AdvMode;
 using SelleVan.EditingUI;
-using SelleVan.EffectProperties.Interface;
 using SelleVan.MovieOption.Interface;
 using SelleVan.Movie.Interface;
 using SelleVan.NVResources;
@@ -319,7 +316,7 @@ namespace SelleVan.EditingUI
             // Visual-item pastes go through the progress dialog. The paste itself then runs from
             // SourceInitialized using _pasteMode, so the mode must be stored before the dialog is
             // shown.
-            if (_copyFormat == CopyTextItemFormat.VisualItems)
+            if (_copyFormat == CopyFormat.VisualItem)
             {
                 _pasteMode = mode;
                 ShowProgressDialog();

@@ -11,6 +11,7 @@ using SelleVan.Common;
 using SelleVan.Editing;
 using SelleVan.Movie.Interface;
 using SelleVan.Utilities.UndoRedo;
+using SelleVan.Assets.Interface;
 
 namespace SelleVan.EditingUI
 {
@@ -677,7 +678,7 @@ namespace SelleVan.EditingUI
             // 1440x1080 at 16:9 it is 17280:12960, which reduces to 4:3.
             resSize.Width = sarw * srcSize.Height;
             resSize.Height = sarh * srcSize.Width;
-            int temp = SelleVan.Editing.PreTrimConstant.CalMaxDivisor((int)resSize.Width, (int)resSize.Height);
+            int temp = PreTrimConstant.CalMaxDivisor((int)resSize.Width, (int)resSize.Height);
             // A zero divisor would divide to NaN or Infinity, so the unreduced pair is kept in
             // that case.
             if (temp != 0)

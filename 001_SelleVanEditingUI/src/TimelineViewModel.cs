@@ -5,54 +5,9 @@ using System.Windows;
 using System.Windows.Threading;
 using SelleVan.Common;
 using SelleVan.Editing;
-using SelleVan.Editing.Filter;
-using SelleVan.Editing.HyperMovie;
-using SelleVan.Editing.HyperMovie.FitMusic;
-using SelleVan.Editing.HyperMovie.FitMusic.Util;
-using SelleVan.Editing.MiniHub;
-using SelleVan.Editing.UserCancel;
-using SelleVan.EditingUI.Views;
-using SelleVan.Media;
 using SelleVan.Movie;
 using SelleVan.Movie.Interface;
-using SelleVan.Movie.Vision;
-using SelleVan.Movie.Vision.Menu;
-using SelleVan.MoviePlayer;
-using SelleVan.MoviePlayer.Data;
-using SelleVan.MoviePlayer.Transitions;
-using SelleVan.Movie.Parts.Effect;
-using SelleVan.Movie.Parts.Track;
-using SelleVan.Movie.Parts.Subtitle;
-using SelleVan.MoviePlayer.Control;
-using SelleVan.MoviePlayer.Timeline;
-using SelleVan.Movie.Parts.Void;
-using SelleVan.Movie.Parts.Picture;
-using SelleVan.Movie.Parts.Menu;
-using SelleVan.Movie.Parts.Video;
-using SelleVan.Movie.Parts.Audio;
-using SelleVan.Editing.Filter.Video;
 using System.Windows.Controls;
-using SelleVan.EditingUI.Views.EditingPageControl.Instance.EditingPhotoControl;
-using SelleVan.EditingUI.Views.EditingPageControl.Instance.EditingVideoControl;
-using SelleVan.EditingUI.Views.TimelinePageControl.Presenter;
-using SelleVan.EditingUI.Views.TimelinePageControl.Instance;
-using SelleVan.UIHelper;
-using SelleVan.EditingUI.Views.EditingPageControl.Presenter;
-using SelleVan.EditingUI.Views.EditingPageControl.Instance;
-using Ellemex.ConfigurationHelper;
-using SelleVan.MiniHubStub;
-using SelleVan.MenuData;
-using Ellemex.Nfx.ExplorerUIControl;
-using SelleVan.EditingUI.Views.EditingPageControl.Instance.EditingAudioControl;
-using SelleVan.EditingUI.Views.EditingPageControl.Instance.EditingSubtitleControl;
-using SelleVan.EditingUI.Views.TimelinePageControl.Manager;
-using Ellemex.ToPit.ProWizard.Wizards;
-using Ellemex.ToPit.Pages;
-using Ellemex.ToPit.Modules.Services;
-using Ellemex.MTV.Modules.Services;
-using Ellemex.MTV.ProWizard.Wizards;
-using SelleVan.MenuSession;
-using SelleVan.MenuSession.BrightUI;
 using Ellemex.License;
 
 namespace SelleVan.EditingUI
@@ -187,8 +142,8 @@ namespace SelleVan.EditingUI
                 {
                     // Each run flips the auto-removal setting for newly added clips. The analytics
                     // event then reports the new state.
-                    EditingViewSolution.Configuration.Editing.IsAutoRemoveBlackBar = !EditingViewSolution.Configuration.Editing.IsAutoRemoveBlackBar;
-                    if (EditingViewSolution.Configuration.Editing.IsAutoRemoveBlackBar)
+                    EditingSolution.Configuration.Editing.IsAutoRemoveBlackBar = !EditingSolution.Configuration.Editing.IsAutoRemoveBlackBar;
+                    if (EditingSolution.Configuration.Editing.IsAutoRemoveBlackBar)
                     {
                         GAnalyticsHelper.Instance.TrackEvent("Level 2", "Enable apply RBB to newly added clips", "Editing", "Editing screen");
 

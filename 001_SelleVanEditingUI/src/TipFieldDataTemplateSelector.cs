@@ -1,5 +1,6 @@
 using System.Windows.Controls;
 using System.Windows;
+using SelleVan.Editing;
 
 namespace SelleVan.EditingUI
 {

@@ -10,7 +10,7 @@ using System.Windows.Input;
 
 using SelleVan.Common;
 using SelleVan.Editing;
-using SelleVan.Editing.Extensions;
+using Track = SelleVan.Editing.Track;
 using SelleVan.Editing.Interface;
 using SelleVan.Assets.Interface;
 using SelleVan.Movie.Interface;
@@ -1127,7 +1127,7 @@ namespace SelleVan.EditingUI
 
         }
 
-        public void RemoveVisualItem(VisualItem item, TrackOperateMode mode, bool changeDuration = true)
+        public void RemoveVisualItem(VisualItem item, TrackOperateMode mode = TrackOperateMode.Default, bool changeDuration = true)
         {
             _model.Remove(item, mode, changeDuration);
         }

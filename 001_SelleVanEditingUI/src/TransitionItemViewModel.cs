@@ -8,14 +8,12 @@ using SelleVan.Editing;
 using System.Windows.Input;
 using SelleVan.Assets.Interface;
 using SelleVan.AssetsManager;
-using SelleVan.EffectProperties.Interface;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using SelleVan.Movie.Interface;
-using SelleVan.MovieExport.Interface;
-using SelleVan.ProjectCore.Interface;
 using SelleVan.NVResources;
 using Ellemex.License;
+using Track = SelleVan.Editing.Track;
 
 namespace SelleVan.EditingUI
 {

@@ -90,7 +90,7 @@ namespace SelleVan.EditingUI
                 {
                     return VMDResolution.FromInt(videoFile.Width, videoFile.Height);
                 }
-                return null;
+                return default(VMDResolution);
             }
         }
 

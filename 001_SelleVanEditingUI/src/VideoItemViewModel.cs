@@ -1,10 +1,7 @@
 using Ellemex.License;
-using Ellemex.Nfx;
 using SelleVan.Assets.Interface;
 using SelleVan.Common;
 using SelleVan.Editing;
-using SelleVan.ModuleFramework.Editing.Base.ViewModels;
-using SelleVan.ModuleFramework.Editing.Base.ViewModels.Events;
 using SelleVan.NVResources;
 using System;
 using System.Collections.ObjectModel;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using SelleVan.Assets.Interface;
 using SelleVan.Common;
-using SelleVan.Common.Skin;
 using SelleVan.Editing;
 using SelleVan.NVResources;
 using System.Windows;

@@ -6,7 +6,6 @@ using SelleVan.Common;
 
 using SelleVan.Editing;
 
-using SelleVan.UXLibrary;
 using SelleVan.Utilities.UndoRedo;
 
 

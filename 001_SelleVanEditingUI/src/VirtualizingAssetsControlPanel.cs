@@ -204,7 +204,7 @@ namespace SelleVan.EditingUI
 		/// </summary>
 		protected object GetItemFromContainer( ListBoxItem itemContainer )
 		{
-			return this.ItemContainerGenerator.ItemFromContainer( itemContainer );
+			return ((System.Windows.Controls.ItemContainerGenerator)this.ItemContainerGenerator).ItemFromContainer( itemContainer );
 		}
 
 		/// <summary>
@@ -212,7 +212,7 @@ namespace SelleVan.EditingUI
 		/// </summary>
 		protected ListBoxItem GetContainerFromItem( object item )
 		{
-			return this.ItemContainerGenerator.ContainerFromItem( item ) as ListBoxItem;
+			return ((System.Windows.Controls.ItemContainerGenerator)this.ItemContainerGenerator).ContainerFromItem( item ) as ListBoxItem;
 		}
 
 		/// <summary>

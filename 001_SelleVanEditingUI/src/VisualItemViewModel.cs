@@ -13,7 +13,6 @@ using System.Collections.Specialized;
 using SelleVan.Common;
 using SelleVan.Editing;
 using SelleVan.Movie.Interface;
-using SelleVan.VDataModel;
 using SelleVan.Utilities.UndoRedo;
 
 
@@ -21,10 +20,8 @@ using SelleVan.Assets.Interface;
 
 using SelleVan.AssetsManager;
 
-using NV.Editor.Wpf.Common;
 using SelleVan.NVResources;
 
-using Environment = SelleVan.Common.Environment;
 using Ellemex.License;
 
 namespace SelleVan.EditingUI

@@ -3,8 +3,6 @@ using System.Globalization;
 using System.Windows.Data;
 using SelleVan.Common;
 using MigratedAS = SelleVan.Common.AppSolution;
-using MigratedConfig = SelleVan.Common.Config;
-using MigratedDebug = SelleVan.Common.Debug;
 using MigratedResString = SelleVan.NVResources.Strings;
 
 namespace SelleVan.EditingUI

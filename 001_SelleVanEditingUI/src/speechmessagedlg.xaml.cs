@@ -1,6 +1,6 @@
 using System.Windows;
 using Ellemex.Framework.UXLibrary.Controls;
-using SelleVan.Common.AppSolution;
+using SelleVan.Common;
 
 namespace SelleVan.EditingUI
 {

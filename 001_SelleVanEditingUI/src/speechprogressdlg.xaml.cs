@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using Ellemex.Framework.UXLibrary.Controls;
-using SelleVan.Common.AppSolution;
+using SelleVan.Common;
 using NVResources = SelleVan.NVResources;
 
 namespace SelleVan.EditingUI

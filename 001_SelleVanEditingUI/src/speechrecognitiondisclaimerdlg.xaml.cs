@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
 using Ellemex.Framework.UXLibrary.Controls;
-using SelleVan.Common.AppSolution;
+using SelleVan.Common;
 using NVResources = SelleVan.NVResources;
 
 namespace SelleVan.EditingUI

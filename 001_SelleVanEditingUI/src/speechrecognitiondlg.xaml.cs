@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Windows;
 using Ellemex.Framework.UXLibrary.Controls;
-using SelleVan.Common.AppSolution;
+using SelleVan.Common;
 using NVResources = SelleVan.NVResources;
 
 namespace SelleVan.EditingUI

@@ -6,7 +6,6 @@ using Ellemex.Framework.UXLibrary.Controls;
 using Ellemex.Framework.Wpf;
 using System;
 using SelleVan.Common;
-using SelleVan.ResourceManager;
 using System.Threading;
 
 using Ellemex.License;

@@ -24,7 +24,7 @@ namespace SelleVan
         /// Defaults to DVDVideo, matching the DVD radio button that the XAML checks at start.
         /// </summary>
         public static readonly DependencyProperty SelectedProjectTypeProperty = DependencyProperty.Register(
-            "SelectedProjectType", typeof(ProjectType), typeof(DiscFormatSelectionDlg), new UIPropertyMetadata(ProjectType.DVDVideo));
+            "SelectedProjectType", typeof(ProjectType), typeof(DiscFormatSelectionDlg), new UIPropertyMetadata(ProjectType.Type_DVDVideo));
 
         public ProjectType SelectedProjectType
         {
@@ -56,7 +56,7 @@ namespace SelleVan
             {
                 if (_avchdOptions == null)
                 {
-                    _avchdOptions = new ObservableCollection<AVCHDMedium_Mode> { AVCHDMedium_Mode.AVCHDDVD, AVCHDMedium_Mode.AVCHDHdd, AVCHDMedium_Mode.AVCHDMemoryStick, AVCHDMedium_Mode.AVCHDSdCard };
+                    _avchdOptions = new ObservableCollection<AVCHDMedium_Mode> { AVCHDMedium_Mode.AVCHDMM_WriteToDisc, AVCHDMedium_Mode.AVCHDMM_WriteToFolder, AVCHDMedium_Mode.AVCHDMM_WriteToMemoryStick, AVCHDMedium_Mode.AVCHDMM_WriteToSDCard };
                 }
 
                 return _avchdOptions;
@@ -79,7 +79,7 @@ namespace SelleVan
                     }
                     // Editable DVD entries are offered only when creating a project, never when
                     // switching format.
-                    if (_type == DiscFormatDlgType.CreateProject && DocTypePermission.IsDVDVREnabled())
+                    if (_type == DiscFormatDlgType.NewProject && DocTypePermission.IsDVDVREnabled())
                     {
                         //only dlgtype = CreateProject it will enable DVD vr
                         var driveInfos = AMCMethods.ExpressFunc.GetDeviceNameList(ExEllemexDeviceType.PATH_Hardware_DVD, "DISC");
@@ -159,7 +159,7 @@ namespace SelleVan
 
         private void Init()
         {
-            _avchdMode = AVCHDMedium_Mode.AVCHDDVD;
+            _avchdMode = AVCHDMedium_Mode.AVCHDMM_WriteToDisc;
             _dvdMode = Strings.StartPageDVD;
             IsAVCHDEnabled = DocTypePermission.IsAVCHDEnabled();
             IsBluRayEnabled = DocTypePermission.IsBluRayEnabled();
@@ -183,14 +183,22 @@ namespace SelleVan
 
         #region Private Methods
 
+        /// <summary>
+        /// The checked radio button's Tag is the project type the OK button creates.
+        /// </summary>
+        private void DiscFormatButton_Checked(object sender, RoutedEventArgs e)
+        {
+            SelectedProjectType = (ProjectType)((FrameworkElement)sender).Tag;
+        }
+
         private void OKButton_Click(object sender, RoutedEventArgs e)
         {
             bool bShowFlyout = false;
             // A limited format shows an upgrade flyout in place of closing the dialog. Even so,
             // the create or switch code below still runs.
-            if ((SelectedProjectType == ProjectType.AVCHDProject && IsAVCHDLimited) ||
-                (SelectedProjectType == ProjectType.BluRayProject && IsBluRayLimited) ||
-                (SelectedProjectType == ProjectType.DVDVideo && IsDVDVideoLimited))
+            if ((SelectedProjectType == ProjectType.Type_AVCHD && IsAVCHDLimited) ||
+                (SelectedProjectType == ProjectType.Type_BDMV && IsBluRayLimited) ||
+                (SelectedProjectType == ProjectType.Type_DVDVideo && IsDVDVideoLimited))
             {
                 bShowFlyout = true;
             }
@@ -206,22 +214,22 @@ namespace SelleVan
             }           
 
             //Burn directly
-            if (_type == DiscFormatDlgType.CreateProject)
+            if (_type == DiscFormatDlgType.NewProject)
             {
-                if (SelectedProjectType == ProjectType.AVCHDProject)
+                if (SelectedProjectType == ProjectType.Type_AVCHD)
                 {
                     switch (AVCHDMode)
                     {
-                        case AVCHDMedium_Mode.AVCHDDVD:
+                        case AVCHDMedium_Mode.AVCHDMM_WriteToDisc:
                             GAnalyticsHelper.Instance.TrackEvent("Level 3", "Burn AVCHD - DVD", "Burn AVCHD", "Home screen");
                             break;
-                        case AVCHDMedium_Mode.AVCHDHdd:
+                        case AVCHDMedium_Mode.AVCHDMM_WriteToFolder:
                             GAnalyticsHelper.Instance.TrackEvent("Level 3", "Burn AVCHD - Hard Drive folder", "Burn AVCHD", "Home screen");
                             break;
-                        case AVCHDMedium_Mode.AVCHDMemoryStick:
+                        case AVCHDMedium_Mode.AVCHDMM_WriteToMemoryStick:
                             GAnalyticsHelper.Instance.TrackEvent("Level 3", "Burn AVCHD - Memory Stick", "Burn AVCHD", "Home screen");
                             break;
-                        case AVCHDMedium_Mode.AVCHDSdCard:
+                        case AVCHDMedium_Mode.AVCHDMM_WriteToSDCard:
                             GAnalyticsHelper.Instance.TrackEvent("Level 3", "Burn AVCHD - SD Card", "Burn AVCHD", "Home screen");
                             break;
                     }
@@ -230,7 +238,7 @@ namespace SelleVan
                     // The selected AVCHD medium is passed as the second command argument.
                     AMCMethods.CommandHandler(AMCCommandId.CreateNewProject, (IntPtr)(int)SelectedProjectType, (IntPtr)(int)AVCHDMode);
                 }
-                else if (SelectedProjectType == ProjectType.DVDVideo)
+                else if (SelectedProjectType == ProjectType.Type_DVDVideo)
                 {
                     // DVD entries are matched by their display string. Anything that is not plain
                     // DVD or mini DVD is treated as an editable DVD entry with a leading drive
@@ -239,11 +247,11 @@ namespace SelleVan
                     {
                         GAnalyticsHelper.Instance.TrackEvent("Level 2", "Burn DVD-Video", "Burn Video Disc", "Home screen");
                         GAnalyticsHelper.Instance.TrackEvent("Level 1", "Burn Video Disc", "General", "Home screen");
-                        AMCMethods.CommandHandler(AMCCommandId.CreateNewProject, (IntPtr)(int)ProjectType.DVDVideo, (IntPtr)0);
+                        AMCMethods.CommandHandler(AMCCommandId.CreateNewProject, (IntPtr)(int)ProjectType.Type_DVDVideo, (IntPtr)0);
                     }
                     else if (DVDMode == Strings.StartPageminiDVD)
                     {
-                        AMCMethods.CommandHandler(AMCCommandId.CreateNewProject, (IntPtr)(int)ProjectType.MiniDVD, (IntPtr)0);
+                        AMCMethods.CommandHandler(AMCCommandId.CreateNewProject, (IntPtr)(int)ProjectType.Type_MiniDVD, (IntPtr)0);
                     }
                     else
                     {
@@ -253,7 +261,7 @@ namespace SelleVan
                 }
                 else
                 {
-                    if (SelectedProjectType == ProjectType.BluRayProject)
+                    if (SelectedProjectType == ProjectType.Type_BDMV)
                     {
                         GAnalyticsHelper.Instance.TrackEvent("Level 2", "Burn Blu-ray", "Burn Video Disc", "Home screen");
                         GAnalyticsHelper.Instance.TrackEvent("Level 1", "Burn Video Disc", "General", "Home screen");
@@ -331,7 +339,7 @@ namespace SelleVan
         }
         private void SwitchDiscFormat_DoWork(object sender, DoWorkEventArgs e)
         {
-            ProjectType projectType = ProjectType.None;
+            ProjectType projectType = ProjectType.Type_Undefined;
             // SelectedProjectType is a dependency property, so it can only be read on the UI
             // thread. That is why it is read through the dispatcher.
             Application.Current.Dispatcher.TryInvoke(DispatcherPriority.Background, new Action(() =>
@@ -339,21 +347,21 @@ namespace SelleVan
                 projectType = SelectedProjectType;
             }));
 
-            if (projectType == ProjectType.AVCHDProject)
+            if (projectType == ProjectType.Type_AVCHD)
             {
                 _switchDiscFormatSucceed = AMCMethods.CommandHandler(AMCCommandId.SwitchDiscFormat, (IntPtr)(int)projectType, (IntPtr)(int)AVCHDMode);
             }
-            else if (projectType == ProjectType.DVDVideo)
+            else if (projectType == ProjectType.Type_DVDVideo)
             {
                 // Editable DVD entries never appear in switch mode, so only plain DVD and mini DVD
                 // are handled here. Any other string leaves the switch result false.
                 if (DVDMode == Strings.StartPageDVD)
                 {
-                    _switchDiscFormatSucceed = AMCMethods.CommandHandler(AMCCommandId.SwitchDiscFormat, (IntPtr)(int)ProjectType.DVDVideo, (IntPtr)0);
+                    _switchDiscFormatSucceed = AMCMethods.CommandHandler(AMCCommandId.SwitchDiscFormat, (IntPtr)(int)ProjectType.Type_DVDVideo, (IntPtr)0);
                 }
                 else if (DVDMode == Strings.StartPageminiDVD)
                 {
-                    _switchDiscFormatSucceed = AMCMethods.CommandHandler(AMCCommandId.SwitchDiscFormat, (IntPtr)(int)ProjectType.MiniDVD, (IntPtr)0);
+                    _switchDiscFormatSucceed = AMCMethods.CommandHandler(AMCCommandId.SwitchDiscFormat, (IntPtr)(int)ProjectType.Type_MiniDVD, (IntPtr)0);
                 }
             }
             else

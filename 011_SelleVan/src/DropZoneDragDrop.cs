@@ -28,7 +28,7 @@ namespace SelleVan
         private double _maxFrameRate = -1;
         private AssetType _targetType;
         private VMDResolution _maxResolution;
-        private VMDAspectRatio _aspectRatioOfMaxRes;
+        private VMDAspectRatio? _aspectRatioOfMaxRes;
         private BackgroundWorker _getMediaInfoWorker;
         private string[] _droppedFiles;
 
@@ -168,7 +168,7 @@ namespace SelleVan
             _bCancel = false;
             _targetType = AssetType.None;
             _maxFrameRate = -1;
-            _maxResolution = null;
+            _maxResolution = default(VMDResolution);
             _aspectRatioOfMaxRes = null;
             _droppedFiles = null;
             if (_getMediaInfoWorker != null)
@@ -261,7 +261,7 @@ namespace SelleVan
                             dropzoneTimeSetting.FrameRate = VMDFrameRate.FromDouble(_maxFrameRate);
                             if (_aspectRatioOfMaxRes != null)
                             {
-                                dropzoneTimeSetting.AspectRatio = _aspectRatioOfMaxRes;
+                                dropzoneTimeSetting.AspectRatio = _aspectRatioOfMaxRes.Value;
                             }
                         }
 

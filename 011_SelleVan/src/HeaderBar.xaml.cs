@@ -2,6 +2,7 @@ namespace SelleVan
 {
     using Ellemex.Framework.UXLibrary.Controls;
     using Ellemex.Framework.Wpf.UI;
+    using Ellemex.Library.Extensions;
     using Ellemex.License;
     using SelleVan.Common;
     using SelleVan.EditingUI;
@@ -150,7 +151,7 @@ namespace SelleVan
 
         private void MenuItem_Click_KeyboardShortcuts(object sender, RoutedEventArgs e)
         {
-            AMCMethods.DialogHandler(AMCDialogId.DisplayKeyboardShortcutsDialog, IntPtr.Zero, IntPtr.Zero);
+            AMCMethods.DialogHandler(AMCDialogId.KeysDlg, IntPtr.Zero, IntPtr.Zero);
         }
 
         private void MenuItem_Click_EllemexHelp(object sender, RoutedEventArgs e)
@@ -281,20 +282,20 @@ namespace SelleVan
                 return !this.isExporting && !this.isBurning;
             }));
             HeaderBarCommands.ToolsDiscInfoCommand.RegisterOnlyCommand(base.GetHashCode(), new DelegateCommand<object>(param => {
-                AMCMethods.DialogHandler(AMCDialogId.DiscInfoDialog, IntPtr.Zero, IntPtr.Zero);
+                AMCMethods.DialogHandler(AMCDialogId.DiscInfoDlg, IntPtr.Zero, IntPtr.Zero);
             }, param => !this.isBurning));
             HeaderBarCommands.ToolsEraseDiscCommand.RegisterOnlyCommand(base.GetHashCode(), new DelegateCommand<object>(param => {
-                AMCMethods.DialogHandler(AMCDialogId.EraseDiscDialog, IntPtr.Zero, IntPtr.Zero);
+                AMCMethods.DialogHandler(AMCDialogId.EraseDiscDlg, IntPtr.Zero, IntPtr.Zero);
             }, param => !this.isBurning));
             HeaderBarCommands.ToolsFinalizeDiscCommand.RegisterOnlyCommand(base.GetHashCode(), new DelegateCommand<object>(param => {
-                AMCMethods.DialogHandler(AMCDialogId.FinalizeDiscDialog, IntPtr.Zero, IntPtr.Zero);
+                AMCMethods.DialogHandler(AMCDialogId.FinalizeDiscDlg, IntPtr.Zero, IntPtr.Zero);
             }, param => !this.isBurning));
             HeaderBarCommands.ToolsMakeCoverCommand.RegisterOnlyCommand(base.GetHashCode(), new DelegateCommand<object>(param => {
                 GAnalyticsHelper.Instance.TrackEvent("Level 1", "Use Cover Designer", "General", "Home screen");
-                AMCMethods.DialogHandler(AMCDialogId.CoverDesignerStartDialog, IntPtr.Zero, IntPtr.Zero);
+                AMCMethods.DialogHandler(AMCDialogId.MakeCoverDlg, IntPtr.Zero, IntPtr.Zero);
             }, param => true));
             HeaderBarCommands.ToolsKwikMediaCommand.RegisterOnlyCommand(base.GetHashCode(), new DelegateCommand<object>(param => {
-                AMCMethods.DialogHandler(AMCDialogId.StartQuickMediaRecorder, IntPtr.Zero, IntPtr.Zero);
+                AMCMethods.DialogHandler(AMCDialogId.KwikMediaDlg, IntPtr.Zero, IntPtr.Zero);
             }, param => true));
             HeaderBarCommands.ToolsBurnDiscImageCommand.RegisterOnlyCommand(base.GetHashCode(), new DelegateCommand<object>(param => {
                 if (MainWindow.GetCurrPage() == PageId.EditingPage)
@@ -318,7 +319,7 @@ namespace SelleVan
                 main.NotifyConfigurationChanged();
             }, param => !this.isBurning));
             HeaderBarCommands.OptionsRecordingFormatCommand.RegisterOnlyCommand(base.GetHashCode(), new DelegateCommand<object>(param => {
-                AMCMethods.DialogHandler(AMCDialogId.CaptureFormatDlg, IntPtr.Zero, IntPtr.Zero);
+                AMCMethods.DialogHandler(AMCDialogId.RecordingFormatDlg, IntPtr.Zero, IntPtr.Zero);
             }, delegate (object param) {
                 PageId currPage = MainWindow.GetCurrPage();
                 // This must agree with the visibility rule in HandleMessage, or the menu item can
@@ -326,7 +327,7 @@ namespace SelleVan
                 return ((((currPage != PageId.ExportPage) && (currPage != PageId.CaptureToHDPage)) && (currPage != PageId.CaptureToMediaPage)) && !this.isBurning);
             }));
             HeaderBarCommands.DisplayKeyShortcutsCommand.RegisterOnlyCommand(base.GetHashCode(), new DelegateCommand<object>(param => {
-                AMCMethods.DialogHandler(AMCDialogId.DisplayKeyboardShortcutsDialog, IntPtr.Zero, IntPtr.Zero);
+                AMCMethods.DialogHandler(AMCDialogId.KeysDlg, IntPtr.Zero, IntPtr.Zero);
             }, param => true));
         }
 

@@ -7,7 +7,7 @@ namespace SelleVan
     /// These are shared static composite commands: menu items bind to them, and each HeaderBar adds
     /// its handlers through RegisterOnlyCommand.
     /// </summary>
-    internal static class HeaderBarCommands
+    public static class HeaderBarCommands
     {
         public static readonly CompositeCommand HomeButtonCommand = new CompositeCommand();
         public static readonly CompositeCommand ToolsEraseDiscCommand = new CompositeCommand();

@@ -16,6 +16,7 @@ using SelleVan.EditingUI;
 using SelleVan.NVResources;
 using SelleVan.Common;
 using SelleVan.AssetsManager;
+using Ellemex.Framework.Wpf.UI;
 
 namespace SelleVan
 {
@@ -247,7 +248,7 @@ namespace SelleVan
                     // auto-load project, but only when auto-load is enabled.
                     if (!string.IsNullOrEmpty(lastProject))
                     {
-                        var res = EditingUI.MessageBox.Show(new StackPanel { Children = { new TextBlock { Text = Strings.StartPageAskLoadLastSavedProject, TextWrapping = TextWrapping.Wrap } } }, Strings.EditingUIDialogSelleVan, MessageBoxButtons.YesNo, MessageBoxImage.Exclamation);
+                        var res = EditingUI.MessageBox.Show(new StackPanel { Children = { new TextBlock { Text = Strings.StartPageAskLoadLastSavedProject, TextWrapping = TextWrapping.Wrap } } }, Strings.EditingUIDialogSelleVan, MessageBoxButtons.Yes | MessageBoxButtons.No, MessageBoxImage.Exclamation);
 
                         if (res == MessageBoxResult.Yes)
                         {

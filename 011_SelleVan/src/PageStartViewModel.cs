@@ -243,7 +243,7 @@ namespace SelleVan
     {
         // The mode is recorded before the editing command is sent. MakeMovieOrSlideShow sends the
         // same command without setting a mode, so it reuses whichever mode was stored last.
-        AppSolution.Configuration.Timeline.LastProjectMode = ProjectMode.EXPRESS;
+        AppSolution.Configuration.Timeline.LastProjectMode = ProjectMode.ExpressMode;
         AMCMethods.CommandHandler(AMCCommandId.VIDEOEDITING, IntPtr.Zero, IntPtr.Zero);
     }
     #endregion
@@ -279,7 +279,7 @@ namespace SelleVan
 
         LicenseHelper.GetLimitationValue(Ellemex.License.LicenseLimitationId.INPUT_VIDEO, false, true);
         // This is written after the licence lookup and before the editing command is dispatched.
-        AppSolution.Configuration.Timeline.LastProjectMode = ProjectMode.ADVANCED;
+        AppSolution.Configuration.Timeline.LastProjectMode = ProjectMode.AdvancedMode;
         AMCMethods.CommandHandler(AMCCommandId.VIDEOEDITING, IntPtr.Zero, IntPtr.Zero);
     }
     #endregion
@@ -481,7 +481,7 @@ namespace SelleVan
         {
           _writeToDvdCommand = new CompositeCommand();
           _writeToDvdCommand.RegisterCommand( GetHashCode( ), new DelegateCommand<object>( 
-                param => StartProject( ProjectType.DVD_VIDEO, AVCHDMedium_Mode.Invalid ) ) );
+                param => StartProject( ProjectType.Type_DVDVideo, AVCHDMedium_Mode.AVCHDMM_None ) ) );
         }
 
         return _writeToDvdCommand;
@@ -528,7 +528,7 @@ namespace SelleVan
         {
           _writeToMiniDVDCommand = new CompositeCommand();
           _writeToMiniDVDCommand.RegisterCommand( GetHashCode( ), new DelegateCommand<object>(
-                param => StartProject( ProjectType.JTV_MINIDVD, AVCHDMedium_Mode.Invalid ) ) );
+                param => StartProject( ProjectType.Type_MiniDVD, AVCHDMedium_Mode.AVCHDMM_None ) ) );
         }
 
         return _writeToMiniDVDCommand;
@@ -545,7 +545,7 @@ namespace SelleVan
         {
           _writeToBlueRayDiscCommand = new CompositeCommand();
           _writeToBlueRayDiscCommand.RegisterCommand( GetHashCode( ), new DelegateCommand<object>(
-                param => StartProject( ProjectType.BDMV_DEBLUTUV, AVCHDMedium_Mode.Invalid ),
+                param => StartProject( ProjectType.Type_BDMV, AVCHDMedium_Mode.AVCHDMM_None ),
                 param => CanWrtiteToBlueRayDisc( ) ) );
         }
 
@@ -568,7 +568,7 @@ namespace SelleVan
         {
           _writeToSuperVcdCommand = new CompositeCommand();
           _writeToSuperVcdCommand.RegisterCommand( GetHashCode( ), new DelegateCommand<object>(
-                param => StartProject( ProjectType.SVCD, AVCHDMedium_Mode.Invalid ) ) );
+                param => StartProject( ProjectType.Type_SVCD, AVCHDMedium_Mode.AVCHDMM_None ) ) );
         }
 
         return _writeToSuperVcdCommand;
@@ -585,7 +585,7 @@ namespace SelleVan
         {
           _writeToVcdCommand = new CompositeCommand();
           _writeToVcdCommand.RegisterCommand( GetHashCode( ), new DelegateCommand<object>(
-                param => StartProject( ProjectType.VCD, AVCHDMedium_Mode.Invalid ) ) );
+                param => StartProject( ProjectType.Type_VCD, AVCHDMedium_Mode.AVCHDMM_None ) ) );
         }
 
         return _writeToVcdCommand;
@@ -602,7 +602,7 @@ namespace SelleVan
         {
           _writeToHardDriveFolderCommand = new CompositeCommand();
           _writeToHardDriveFolderCommand.RegisterCommand( GetHashCode( ), new DelegateCommand<object>(
-                param => StartProject( ProjectType.AVCHD, AVCHDMedium_Mode.HDD ) ) );
+                param => StartProject( ProjectType.Type_AVCHD, AVCHDMedium_Mode.AVCHDMM_WriteToFolder ) ) );
         }
 
         return _writeToHardDriveFolderCommand;
@@ -619,7 +619,7 @@ namespace SelleVan
         {
           _writeToMemoryStickCommand = new CompositeCommand();
           _writeToMemoryStickCommand.RegisterCommand( GetHashCode( ), new DelegateCommand<object>(
-                param => StartProject( ProjectType.AVCHD, AVCHDMedium_Mode.MS ) ) );
+                param => StartProject( ProjectType.Type_AVCHD, AVCHDMedium_Mode.AVCHDMM_WriteToMemoryStick ) ) );
         }
 
         return _writeToMemoryStickCommand;
@@ -636,7 +636,7 @@ namespace SelleVan
         {
           _writeToSDCardCommand = new CompositeCommand();
           _writeToSDCardCommand.RegisterCommand( GetHashCode( ), new DelegateCommand<object>(
-                param => StartProject( ProjectType.AVCHD, AVCHDMedium_Mode.SD ) ) );
+                param => StartProject( ProjectType.Type_AVCHD, AVCHDMedium_Mode.AVCHDMM_WriteToSDCard ) ) );
         }
 
         return _writeToSDCardCommand;
@@ -651,7 +651,7 @@ namespace SelleVan
         {
           _writeToDiscCommand = new CompositeCommand( );
           _writeToDiscCommand.RegisterCommand( GetHashCode( ), new DelegateCommand<object>(
-                param => StartProject( ProjectType.AVCHD, AVCHDMedium_Mode.Disc ) ) );
+                param => StartProject( ProjectType.Type_AVCHD, AVCHDMedium_Mode.AVCHDMM_WriteToDisc ) ) );
         }
 
         return _writeToDiscCommand;
@@ -680,39 +680,39 @@ namespace SelleVan
 
         // Only AVCHD, Blu-ray and DVD-Video log format events. Mini DVD, SVCD and VCD reach the
         // toolbox command with no format event.
-        if (projectType == ProjectType.AVCHD)
+        if (projectType == ProjectType.Type_AVCHD)
         {
             switch (avchdMode)
             {
-                case AVCHDMedium_Mode.Disc:
+                case AVCHDMedium_Mode.AVCHDMM_WriteToDisc:
                     GAnalyticsHelper.Instance.TrackEvent("Level 3", "Burn AVCHD - DVD", "Burn AVCHD", "Home screen");
                     break;
-                case AVCHDMedium_Mode.HDD:
+                case AVCHDMedium_Mode.AVCHDMM_WriteToFolder:
                     GAnalyticsHelper.Instance.TrackEvent("Level 3", "Burn AVCHD - Hard Drive folder", "Burn AVCHD", "Home screen");
                     break;
-                case AVCHDMedium_Mode.MS:
+                case AVCHDMedium_Mode.AVCHDMM_WriteToMemoryStick:
                     GAnalyticsHelper.Instance.TrackEvent("Level 3", "Burn AVCHD - Memory Stick", "Burn AVCHD", "Home screen");
                     break;
-                case AVCHDMedium_Mode.SD:
+                case AVCHDMedium_Mode.AVCHDMM_WriteToSDCard:
                     GAnalyticsHelper.Instance.TrackEvent("Level 3", "Burn AVCHD - SD Card", "Burn AVCHD", "Home screen");
                     break;
             }
             GAnalyticsHelper.Instance.TrackEvent("Level 2", "Burn AVCHD", "Burn Video Disc", "Home screen");
             GAnalyticsHelper.Instance.TrackEvent("Level 1", "Burn Video Disc", "General", "Home screen");
         }
-        else if (projectType == ProjectType.BDMV_DEBLUTUV)
+        else if (projectType == ProjectType.Type_BDMV)
         {
             GAnalyticsHelper.Instance.TrackEvent("Level 2", "Burn Blu-ray", "Burn Video Disc", "Home screen");
             GAnalyticsHelper.Instance.TrackEvent("Level 1", "Burn Video Disc", "General", "Home screen");
         }
-        else if (projectType == ProjectType.DVD_VIDEO)
+        else if (projectType == ProjectType.Type_DVDVideo)
         {
             GAnalyticsHelper.Instance.TrackEvent("Level 2", "Burn DVD-Video", "Burn Video Disc", "Home screen");
             GAnalyticsHelper.Instance.TrackEvent("Level 1", "Burn Video Disc", "General", "Home screen");
         }            
 
         // Project type and AVCHD medium are passed as their integer values in the two pointer
-        // arguments. Non-AVCHD projects always pass AVCHDMedium_Mode.Invalid.
+        // arguments. Non-AVCHD projects always pass AVCHDMedium_Mode.AVCHDMM_None.
         AMCMethods.CommandHandler(AMCCommandId.TOOLBOX, (IntPtr)(int)projectType, (IntPtr)(int)avchdMode);
     }
     #endregion
@@ -989,25 +989,25 @@ namespace SelleVan
       {
         switch ( status.ID )
         {
-        case MenuItemID.REC_DIRECT_TO_DISC:
+        case MenuItemID.MenuItemID_CaptureToDisc:
           _canRecordDirectlyToDisc = status.Enable;
           break;
-        case MenuItemID.CAPTURE_TO_HD:
+        case MenuItemID.MenuItemID_CaptureToHardDisk:
           _canCaptureToHardDisk = status.Enable;
           break;
-        case MenuItemID.EXPORT:
+        case MenuItemID.MenuItemID_Export:
           _canPrepareExport = status.Enable;
           break;
-        case MenuItemID.SAVE:
+        case MenuItemID.MenuItemID_Save:
           _canSaveProject = status.Enable;
           break;
-        case MenuItemID.SAVE_AS:
+        case MenuItemID.MenuItemID_SaveAs:
           _canSaveAsProject = status.Enable;
           break;
-        case MenuItemID.LEAVE_CREATE_VIDEO:
+        case MenuItemID.MenuItemID_ModifyAuthoringProject:
           _canModifyAuthoringProject = status.Enable;
           break;
-        case MenuItemID.BURN_AGAIN:
+        case MenuItemID.MenuItemID_BurnAgain:
           _canBurnAgain = status.Enable;
           break;
         case MenuItemID.BLU_RAY:
@@ -1104,7 +1104,7 @@ namespace SelleVan
 
     private void AppendRecordDirectlyToDiscSubMenu( ICollection<MenuItemSource> root )
     {
-      MenuItemSource RecordDirectlyToDiscMenu = new MenuItemSource( Strings.StartPageRecordDirectlyToDisc, null, MenuItemID.REC_DIRECT_TO_DISC, false );
+      MenuItemSource RecordDirectlyToDiscMenu = new MenuItemSource( Strings.StartPageRecordDirectlyToDisc, null, MenuItemID.MenuItemID_CaptureToDisc, false );
       root.Add( RecordDirectlyToDiscMenu );
       Dispatcher.BeginInvoke( System.Windows.Threading.DispatcherPriority.Normal, new Action( ( ) =>
       {
@@ -1120,7 +1120,7 @@ namespace SelleVan
         {
           foreach ( var item in result )
           {
-            RecordDirectlyToDiscMenu.Items.Add( new MenuItemSource( item.DeviceName, IRecordDirectlyToDiscCommand, item.DriveLetter, MenuItemID.REC_DIRECT_TO_DISC ) );
+            RecordDirectlyToDiscMenu.Items.Add( new MenuItemSource( item.DeviceName, IRecordDirectlyToDiscCommand, item.DriveLetter, MenuItemID.MenuItemID_CaptureToDisc ) );
           }
         }
       } ) );
@@ -1257,7 +1257,7 @@ namespace SelleVan
       // hides it.
       if ( LicenseHelper.GetLimitationGlobalValue( Ellemex.License.LicenseLimitationId.CAPTURE, false ) == 1 )
       {
-        root.Add( new MenuItemSource( Strings.StartPageCaptureFromCameraOrTV, ICaptureToHardDiskCommand, MenuItemID.CAPTURE_TO_HD, false ) );
+        root.Add( new MenuItemSource( Strings.StartPageCaptureFromCameraOrTV, ICaptureToHardDiskCommand, MenuItemID.MenuItemID_CaptureToHardDisk, false ) );
       }
     }
 
@@ -1266,7 +1266,7 @@ namespace SelleVan
         // The export item is added only when the disc export limitation is exactly 1.
         if (LicenseHelper.GetLimitationGlobalValue(Ellemex.License.LicenseLimitationId.DISC_EXPORT, false) == 1)
         {
-            root.Add(new MenuItemSource(Strings.StartPageExport, IPrepareExportCommand, MenuItemID.EXPORT, false));
+            root.Add(new MenuItemSource(Strings.StartPageExport, IPrepareExportCommand, MenuItemID.MenuItemID_Export, false));
         }
     }
 
@@ -1323,8 +1323,8 @@ namespace SelleVan
       AppendExportMenu( _editContinueMenu );
       AppendMakeMovieMenu( _editContinueMenu, MakeMovieType.EditMakeMovie );
       AppendCaptureToHardDiskMenu( _editContinueMenu );
-      _editContinueMenu.Add( new MenuItemSource( Strings.StartPageSave, ISaveProjectCommand, MenuItemID.SAVE, false ) );
-      _editContinueMenu.Add( new MenuItemSource( Strings.StartPageSaveAs, ISaveAsProjectCommand, MenuItemID.SAVE_AS, false ) );
+      _editContinueMenu.Add( new MenuItemSource( Strings.StartPageSave, ISaveProjectCommand, MenuItemID.MenuItemID_Save, false ) );
+      _editContinueMenu.Add( new MenuItemSource( Strings.StartPageSaveAs, ISaveAsProjectCommand, MenuItemID.MenuItemID_SaveAs, false ) );
 
       _editStartNewMenu = new ObservableCollection<MenuItemSource>( );
       AppendMakeMovieMenu( _editStartNewMenu, MakeMovieType.NewMakeMovie );
@@ -1336,15 +1336,15 @@ namespace SelleVan
     private void CreateBurnContinueMenu()
     {
       _burnContinueMenu = new ObservableCollection<MenuItemSource>( );
-      _burnContinueMenu.Add( new MenuItemSource( Strings.StartPageBurnAgain, IBurnAgainCommand, MenuItemID.BURN_AGAIN, false ) );
+      _burnContinueMenu.Add( new MenuItemSource( Strings.StartPageBurnAgain, IBurnAgainCommand, MenuItemID.MenuItemID_BurnAgain, false ) );
       // The command result decides at build time whether the edit, save and save-as items exist. A
       // later change takes effect only when this menu is rebuilt.
       bool isCreated = AMCMethods.CommandHandler(AMCCommandId.MENU_LEAVE_CREATE_AUTHOR, IntPtr.Zero, IntPtr.Zero);
       if ( isCreated )
       {
-        _burnContinueMenu.Add( new MenuItemSource( Strings.StartPageEditCreatedProject, IModifyAuthoringProjectCommand, MenuItemID.LEAVE_CREATE_VIDEO, false ) );
-        _burnContinueMenu.Add( new MenuItemSource( Strings.StartPageSave, ISaveProjectCommand, MenuItemID.SAVE, false ) );
-        _burnContinueMenu.Add( new MenuItemSource( Strings.StartPageSaveAs, ISaveAsProjectCommand, MenuItemID.SAVE_AS, false ) );
+        _burnContinueMenu.Add( new MenuItemSource( Strings.StartPageEditCreatedProject, IModifyAuthoringProjectCommand, MenuItemID.MenuItemID_ModifyAuthoringProject, false ) );
+        _burnContinueMenu.Add( new MenuItemSource( Strings.StartPageSave, ISaveProjectCommand, MenuItemID.MenuItemID_Save, false ) );
+        _burnContinueMenu.Add( new MenuItemSource( Strings.StartPageSaveAs, ISaveAsProjectCommand, MenuItemID.MenuItemID_SaveAs, false ) );
       }
 
       _burnStartNewMenu = new ObservableCollection<MenuItemSource>( );

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Threading;
 
 using SelleVan.Common;
-using SelleVan.Editing.EditingSolution;
+using static SelleVan.Editing.EditingSolution;
 
 namespace SelleVan
 {

@@ -63,6 +63,35 @@ namespace SelleVan.Common
 
         [DllImport("ExpressUI.dll")]
         public static extern bool GetEditingTitle(out IntPtr info);
+
+        // Hardware decoding and AI super-resolution calls of the editor's settings dialog (001 ApplicationSettingDlg).
+
+        /// <summary>
+        /// Bit set of AMCHwDecoding: the graphics vendors whose decoder the core can use.
+        /// </summary>
+        [DllImport("ExpressUI.dll")]
+        public static extern long GetPartHWDecodingOption();
+
+        [DllImport("ExpressUI.dll")]
+        public static extern bool CheckAIOptimizeAvaiable();
+
+        /// <summary>
+        /// The name of the graphics device the AI model runs on, as a BSTR.
+        /// </summary>
+        [DllImport("ExpressUI.dll")]
+        public static extern IntPtr GetAIGraphicsDevice();
+
+        [DllImport("ExpressUI.dll")]
+        public static extern int GetOptimized();
+
+        [DllImport("ExpressUI.dll")]
+        public static extern int CheckAISRNeedUpdated();
+
+        [DllImport("ExpressUI.dll")]
+        public static extern void DownloadAISR();
+
+        [DllImport("ExpressUI.dll")]
+        public static extern void SendFeedback();
     }
 
     /// <summary>

@@ -53,6 +53,11 @@ namespace SelleVan.Common
             }
         }
 
+        /// <summary>
+        /// The command the program was started with; None unless the start sets it.
+        /// </summary>
+        public static CmdType cmdType = CmdType.None;
+
         public static IntPtr MainWindowHandle
         {
             get

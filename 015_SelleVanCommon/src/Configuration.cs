@@ -43,6 +43,19 @@ namespace SelleVan.Common
         /// Default of 2000.
         /// </summary>
         public int NEEOOPRemainMemory = 2000;
+
+        // Settings the editor's dialogs read and write (001: ApplicationSettingDlg, DurationSettings, detection dialogs).
+        public bool IsAutoRemoveBlackBar = false;
+        public int ImportUnsupportedAudioOption = 0;
+        public bool IsDarkMode = false;
+        public string ExportMusicDirectory = string.Empty;
+        public bool IsAdDetectionCombine = false;
+        public int HWAToolTipCount = 0;
+        public double SceneDetectionSensitivity = 50;
+        public bool IsEnableHardware4Decode = false;
+        public bool IsFirstUseHWA = true;
+        public int SelectedDecodeHardwareIndex = 0;
+        public DefaultScaleType DefaultScale = DefaultScaleType.Fit;
     }
 
     public class EffectSection
@@ -159,6 +172,15 @@ namespace SelleVan.Common
         public bool UseTransitionsWhenSnappingClips;
         public bool SeamlessMusicRhythmDetectWarning;
         public bool KeepManuallyRhythmDetectMarkers;
+
+        // "Don't show again" answers of the editor's dialogs (001 ContinueQueryDlg, SubtitleTrackViewModel).
+        public bool BatteryWarning;
+        public bool MultiExport;
+        public bool MultiExportWarning;
+        public bool AdCombineWarning;
+        public bool SpeechRecognitionDisclaimerAgreed = false;
+        public bool ChangeVideoModeWanring;
+        public int LastChangeVideModeRet;
     }
 
     public class MovieWizardSection
@@ -169,6 +191,13 @@ namespace SelleVan.Common
         public double MusicBalance = 40;
         public string ThemeUnexpandedCategory = string.Empty;
         public Guid ThemeGuid = Guid.Empty;
+
+        // The movie wizard's balloon tip: shown while CanShowTip, counted up to 10 times.
+        public int TipCount = 0;
+        public bool CanShowTip = true;
+        // The theme dialog's one-click balloon tip: shown while CanShowDefaultOneClickTip, counted like TipCount.
+        public int DefaultOneClickTipCount = 0;
+        public bool CanShowDefaultOneClickTip = true;
     }
 
     public class BGRenderingSection
@@ -220,6 +249,7 @@ namespace SelleVan.Common
         public bool IsEditingDebugLogged = false;
         public bool AllowDefaultPropertyUI = false;
         public bool IsEditingDebugEnable = false;
+        public bool UseTestServer = false;
     }
 
     public class ProjectsSection
@@ -245,6 +275,8 @@ namespace SelleVan.Common
         public bool IsExitNormally = false;
 
         public bool IsFXHardwareAccelerateEnable;
+
+        public bool IsAISRHardwareEnabled = false;
     }
 
     public class DropZoneSection

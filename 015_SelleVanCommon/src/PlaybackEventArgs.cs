@@ -21,7 +21,7 @@ namespace SelleVan.Common
 
         public PlaybackEvent Event { get; private set; }
 
-        public object Data { get; private set; }
+        public object Data { get; set; }
 
         public static PlaybackEventArgs Create(PlaybackEvent playbackEvent)
         {

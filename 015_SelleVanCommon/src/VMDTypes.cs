@@ -206,6 +206,26 @@ namespace SelleVan.Common
             rate._value = value;
             return rate;
         }
+
+        public static bool operator ==(VMDFrameRate a, VMDFrameRate b)
+        {
+            return a._value == b._value;
+        }
+
+        public static bool operator !=(VMDFrameRate a, VMDFrameRate b)
+        {
+            return !(a == b);
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is VMDFrameRate && this == (VMDFrameRate)obj;
+        }
+
+        public override int GetHashCode()
+        {
+            return _value.GetHashCode();
+        }
     }
 
     /// <summary>
@@ -246,6 +266,26 @@ namespace SelleVan.Common
     public struct VMDAudioChannel
     {
         public int Value { get; set; }
+
+        public static bool operator ==(VMDAudioChannel a, VMDAudioChannel b)
+        {
+            return a.Value == b.Value;
+        }
+
+        public static bool operator !=(VMDAudioChannel a, VMDAudioChannel b)
+        {
+            return !(a == b);
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is VMDAudioChannel && this == (VMDAudioChannel)obj;
+        }
+
+        public override int GetHashCode()
+        {
+            return Value;
+        }
     }
 
     /// <summary>
@@ -278,5 +318,13 @@ namespace SelleVan.Common
     public struct VMDStreamFormat
     {
         public string Value { get; set; }
+
+        /// <summary>
+        /// The format's name as shown to the user (the Value, or empty).
+        /// </summary>
+        public string DisplayString
+        {
+            get { return Value ?? string.Empty; }
+        }
     }
 }

@@ -26,6 +26,8 @@ namespace SelleVan.Common
             "ValueDragStarted", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(ValueEditor));
         public static readonly RoutedEvent ValueDragCompletedEvent = EventManager.RegisterRoutedEvent(
             "ValueDragCompleted", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(ValueEditor));
+        public static readonly RoutedEvent ValueEditStartEvent = EventManager.RegisterRoutedEvent(
+            "ValueEditStart", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(ValueEditor));
 
         static ValueEditor()
         {
@@ -54,6 +56,36 @@ namespace SelleVan.Common
         {
             add { AddHandler(ValueDragCompletedEvent, value); }
             remove { RemoveHandler(ValueDragCompletedEvent, value); }
+        }
+
+        /// <summary>
+        /// Raised when text is typed into the editor (the value is being typed in rather than dragged).
+        /// </summary>
+        public event RoutedEventHandler ValueTextInput
+        {
+            add { AddHandler(ValueTextInputEvent, value); }
+            remove { RemoveHandler(ValueTextInputEvent, value); }
+        }
+
+        /// <summary>
+        /// Raised when the editor gets the keyboard focus: a typed edit of the value starts.
+        /// </summary>
+        public event RoutedEventHandler ValueEditStart
+        {
+            add { AddHandler(ValueEditStartEvent, value); }
+            remove { RemoveHandler(ValueEditStartEvent, value); }
+        }
+
+        protected override void OnPreviewTextInput(TextCompositionEventArgs e)
+        {
+            base.OnPreviewTextInput(e);
+            RaiseEvent(new RoutedEventArgs(ValueTextInputEvent, this));
+        }
+
+        protected override void OnGotKeyboardFocus(KeyboardFocusChangedEventArgs e)
+        {
+            base.OnGotKeyboardFocus(e);
+            RaiseEvent(new RoutedEventArgs(ValueEditStartEvent, this));
         }
 
         /// <summary>

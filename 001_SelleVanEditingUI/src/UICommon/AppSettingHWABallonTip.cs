@@ -1,5 +1,5 @@
 using System.Windows.Markup;
-using SelleVan.Common.AppSolution;
+using static SelleVan.Common.AppSolution;
 
 namespace SelleVan.EditingUI.UICommon
 {

@@ -1,5 +1,5 @@
+using static SelleVan.Common.AppSolution;
 using System.Windows.Markup;
-using SelleVan.Common.AppSolution;
 
 namespace SelleVan.EditingUI.UICommon
 {

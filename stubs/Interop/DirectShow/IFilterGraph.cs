@@ -13,5 +13,11 @@ namespace SelleVan.Common.Interop
 
         [PreserveSig]
         int FindFilterByName(string pName, out IBaseFilter ppFilter);
+
+        [PreserveSig]
+        int ConnectDirect(IPin ppinOut, IPin ppinIn, AMMediaType pmt);
+
+        [PreserveSig]
+        int Disconnect(IPin ppin);
     }
 }

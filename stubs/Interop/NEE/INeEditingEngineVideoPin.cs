@@ -4,5 +4,10 @@ namespace NEE
     public interface INeEditingEngineVideoPin : INeEditingEnginePin
     {
         NAQ_MODE AutoQualityMode { get; set; }
+
+        /// <summary>
+        /// The engine filter the pin belongs to.
+        /// </summary>
+        object Filter { get; }
     }
 }

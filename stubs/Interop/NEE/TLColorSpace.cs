@@ -5,5 +5,7 @@ namespace NEE
     {
         YUY2 = 0,
         RGB32 = 1,
+        eTLColorSpace_YUY2 = YUY2,
+        eTLColorSpace_RGB = RGB32,
     }
 }

@@ -75,5 +75,8 @@ namespace SelleVan.Assets.Interface
         AviVideo = 0x100,
         WmvVideo = 0x200,
         Mpeg4Video = 0x400,
+        // Drags of date-linked / date-unlinked library groups.
+        DateLinked = 0x800,
+        DateUnLinked = 0x1000,
     }
 }

@@ -23,6 +23,18 @@ namespace SelleVan.Assets.Interface
         public Uri FrameOnLocal { get; private set; }
 
         /// <summary>
+        /// Pixel width of the frame's image; 0 when it can't be read.
+        /// </summary>
+        public int Width
+        {
+            get
+            {
+                BitmapSource bitmap = FrameImage as BitmapSource;
+                return bitmap != null ? bitmap.PixelWidth : 0;
+            }
+        }
+
+        /// <summary>
         /// The frame's image; null when it can't be read.
         /// </summary>
         public ImageSource FrameImage

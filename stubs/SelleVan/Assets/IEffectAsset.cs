@@ -11,5 +11,9 @@ namespace SelleVan.Assets.Interface
         Guid NeeGuid { get; }
 
         AssetType Type { get; }
+
+        bool IsFavorite { get; set; }
+
+        AudioFadeType AudioFadeType { get; }
     }
 }

@@ -12,6 +12,18 @@ namespace SelleVan.AssetsManager
         private readonly Guid _id = Guid.NewGuid();
         private readonly List<AssetId> _assets = new List<AssetId>();
 
+        private MediaCategory _mediaCategory;
+
+        public MediaCategory MediaCategory
+        {
+            get { return _mediaCategory ?? (_mediaCategory = new MediaCategory(this)); }
+        }
+
+        public void ClearAssets()
+        {
+            _assets.Clear();
+        }
+
         public Guid ID
         {
             get { return _id; }

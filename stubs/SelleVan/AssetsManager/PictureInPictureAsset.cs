@@ -18,7 +18,7 @@ namespace SelleVan.AssetsManager
 
         public double MinDurationInSecond { get; set; }
 
-        public string PreviewVideoFile { get; set; }
+        public System.Uri PreviewVideoFile { get; set; }
 
         public Uri TemplateUri { get; set; }
 

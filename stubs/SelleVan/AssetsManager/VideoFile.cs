@@ -22,6 +22,6 @@ namespace SelleVan.AssetsManager
 
         public long VideoStreamDuration { get; set; }
 
-        public IVideoStream VideoFormat { get; set; }
+        public VideoFormat VideoFormat { get; set; }
     }
 }

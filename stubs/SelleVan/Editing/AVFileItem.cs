@@ -2,7 +2,7 @@
 
 namespace SelleVan.Editing
 {
-    public class AVFileItem : SourceItem
+    public class AVFileItem : MediaItem
     {
         private int _streamIndex;
 

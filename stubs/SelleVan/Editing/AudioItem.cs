@@ -24,6 +24,7 @@ namespace SelleVan.Editing
             AssetID = assetId;
             AssetType = AssetType.Audio;
             StartTime = startTime;
+            FrameRate = frameRate;
             LeftOffset = leftOffset;
             RightOffset = rightOffset;
             long sourceFrames = frameRate > 0 ? RefTime.DurationToFrameCount(AudioStreamDuration, frameRate) : 0;

@@ -42,6 +42,16 @@ namespace SelleVan.Editing
             }
         }
 
+        /// <summary>
+        /// Moves the chapter to the wanted frame, not before the start of the movie, and gives the
+        /// frame it got.
+        /// </summary>
+        public long TryNewPosition(long wanted)
+        {
+            Position = System.Math.Max(0, wanted);
+            return Position;
+        }
+
         public bool IsEnabled
         {
             get { return _isEnabled; }

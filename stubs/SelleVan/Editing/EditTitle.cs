@@ -18,11 +18,11 @@ namespace SelleVan.Editing
 
         public MovieMode ActiveMode { get; set; }
 
-        public IEditItem EasyMovie { get; set; }
+        public EditItem EasyMovie { get; set; }
 
-        public IEditItem AdvMovie { get; set; }
+        public EditItem AdvMovie { get; set; }
 
-        public IEditItem TemplateMovie { get; set; }
+        public EditItem TemplateMovie { get; set; }
 
         public TitleOptions ProjectOption { get; set; }
 

@@ -5,7 +5,7 @@ using SelleVan.Common;
 
 namespace SelleVan.Editing
 {
-    public class EditingDialogShowedEvent : CompositeWpfEvent<EventArgs>
+    public class EditingDialogShowedEvent : CompositeWpfEvent<EditingDialogShowedEventArgs>
     {
     }
 }

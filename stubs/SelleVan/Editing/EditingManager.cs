@@ -31,6 +31,13 @@ namespace SelleVan.Editing
             get { return _saver; }
         }
 
+        /// <summary>
+        /// Loads the engine's effects before the editing page is built; the stand-in engine has none to load.
+        /// </summary>
+        public void InitEffect()
+        {
+        }
+
         public int CurrentTitleId { get; set; }
 
         public EditTitle CurrentTitle
@@ -139,7 +146,7 @@ namespace SelleVan.Editing
         {
             foreach (EditTitle title in _titles.Values)
             {
-                foreach (IEditItem item in new[] { title.EasyMovie, title.AdvMovie, title.TemplateMovie })
+                foreach (EditItem item in new[] { title.EasyMovie, title.AdvMovie, title.TemplateMovie })
                 {
                     if (item != null)
                     {
@@ -149,7 +156,7 @@ namespace SelleVan.Editing
             }
         }
 
-        private static IEditItem CreateMovie(EditTitle title, MovieMode mode)
+        private static EditItem CreateMovie(EditTitle title, MovieMode mode)
         {
             Timeline movie = new Timeline();
             movie.MovieMode = mode;

@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
+using SelleVan.Assets.Interface;
+
 namespace SelleVan.Editing
 {
     public class EffectItem : VisualItem
@@ -21,6 +23,19 @@ namespace SelleVan.Editing
                     _keyFrameSet.EndPosition = Duration;
                 }
             };
+        }
+
+        /// <summary>
+        /// The effect neeGuid of the asset at startTime, duration frames long.
+        /// </summary>
+        public EffectItem(AssetId assetId, Guid neeGuid, long startTime, long duration, double frameRate)
+            : this()
+        {
+            AssetID = assetId;
+            AssetType = assetId == null ? AssetType.Filter : assetId.Type;
+            NeeGuid = neeGuid;
+            StartTime = startTime;
+            Duration = duration;
         }
         private readonly Dictionary<string, long[]> _savedKeyFrames = new Dictionary<string, long[]>();
         private bool _isVisible = true;
@@ -185,6 +200,18 @@ namespace SelleVan.Editing
                 return _keyFrameSet.EndStickyKeyFrame;
             }
             return _keyFrameSet.Add(new KeyFrame(position));
+        }
+
+        /// <summary>
+        /// Removes the key frame at the position, if there is one.
+        /// </summary>
+        public void RemoveKeyFrame(long position)
+        {
+            KeyFrame keyFrame = KeyFrameSet.Find(position);
+            if (keyFrame != null)
+            {
+                RemoveKeyFrame(keyFrame);
+            }
         }
 
         public void RemoveKeyFrame(KeyFrame keyFrame)

@@ -12,5 +12,10 @@ namespace SelleVan.Editing
         FrameSource LastFrame { get; }
 
         ObservableCollection<FrameSource> SerialFrames { get; }
+
+        /// <summary>
+        /// Makes the first frame at the size (pixels).
+        /// </summary>
+        void LoadFirstFrame(int width, int height);
     }
 }

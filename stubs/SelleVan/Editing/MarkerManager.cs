@@ -19,9 +19,9 @@ namespace SelleVan.Editing
             get { return _markers; }
         }
 
-        public bool CanRemoveAll
+        public bool CanRemoveAll()
         {
-            get { return _markers.Count > 0; }
+            return _markers.Count > 0;
         }
 
         public void Add(Marker marker)
@@ -77,6 +77,17 @@ namespace SelleVan.Editing
         /// <summary>
         /// Removes every marker without recording an undo step.
         /// </summary>
+        /// <summary>
+        /// Removes the detected markers, keeping the ones placed by hand.
+        /// </summary>
+        public void RemoveAllButManually()
+        {
+            foreach (Marker marker in _markers.Where(m => m.MarkerType != ClipMarkerType.RhythmDefined).ToList())
+            {
+                Remove(marker);
+            }
+        }
+
         public void RemoveAllEx()
         {
             _markers.Clear();

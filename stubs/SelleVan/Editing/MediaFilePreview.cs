@@ -30,7 +30,7 @@ namespace SelleVan.Editing
 
         public string FileName { get; private set; }
 
-        public long MediaDuration { get; private set; }
+        public long MediaDuration { get; set; }
 
         public bool CanSeek
         {
@@ -59,6 +59,14 @@ namespace SelleVan.Editing
         /// Opens a media file at a position. The renderer is absent: the file is not opened and
         /// MediaFailed is reported.
         /// </summary>
+        /// <summary>
+        /// Opens a media file of any type at a position (the frame previews): as Load with AssetType.None.
+        /// </summary>
+        public void Load(string fileName, long position, double frameRate, double aspectX, double aspectY, double speedRatio)
+        {
+            Load(fileName, position, frameRate, AssetType.None, aspectX, aspectY, speedRatio);
+        }
+
         public void Load(string fileName, long position, double frameRate, AssetType type, double aspectX, double aspectY, double speedRatio)
         {
             FileName = fileName;

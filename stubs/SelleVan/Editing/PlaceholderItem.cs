@@ -8,5 +8,10 @@ namespace SelleVan.Editing
         /// Width to height of the slot as the template designed it (0: any).
         /// </summary>
         public double OriginalAR { get; set; }
+
+        /// <summary>
+        /// The item the slot stands in for in a nested template (e.g. a composite whose own slots it proxies); null for a plain slot.
+        /// </summary>
+        public VisualItem ProxyItem { get; set; }
     }
 }

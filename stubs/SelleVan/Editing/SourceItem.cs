@@ -8,27 +8,53 @@ using SelleVan.MovieOption.Interface;
 
 namespace SelleVan.Editing
 {
-    public class SourceItem : VisualItem
+    public class SourceItem : VisualItem, IStretchableItem
     {
         private readonly ObservableCollection<EffectItem> _baseEffects = new ObservableCollection<EffectItem>();
         private readonly ObservableCollection<EffectItem> _customEffects = new ObservableCollection<EffectItem>();
         private SourceItem _linkedItem;
 
+        /// <summary>
+        /// The effects the user added to the clip.
+        /// </summary>
+        public System.Collections.Generic.IList<EffectItem> CustomEffects
+        {
+            get { return _customEffects; }
+        }
+
         public TransitionItem FadeInTransition { get; set; }
+
+        /// <summary>
+        /// True while the clip's thumbnails show its pillar-box filler.
+        /// </summary>
+        public bool ShowPillarBoxThumbnail { get; set; }
+
+        public void RemoveAllCustomEffects()
+        {
+            foreach (EffectItem effect in new System.Collections.Generic.List<EffectItem>(_customEffects))
+            {
+                RemoveCustomEffect(effect);
+            }
+        }
+
+        /// <summary>
+        /// Scales the clip into the movie frame the way the settings say (the default scale).
+        /// </summary>
+        public void SetDefaultScaleEffectValueBySetting(IMovieSetting setting)
+        {
+            PrepareForBlackBarRemoval(setting);
+        }
+
+        public void SetEasyModeDefaultScaleEffectValueBySetting(IMovieSetting setting)
+        {
+            PrepareForBlackBarRemoval(setting);
+        }
 
         public TransitionItem FadeOutTransition { get; set; }
 
         public LabelType Label { get; set; }
 
-        /// <summary>
-        /// Source zoom of the clip (1 = as recorded).
-        /// </summary>
-        public double ZoomRatio { get; set; }
 
-        public bool IsZoomed
-        {
-            get { return ZoomRatio > 0 && ZoomRatio != 1.0; }
-        }
 
         /// <summary>
         /// The clip this one moves and trims with (a video's own audio), or null.
@@ -71,14 +97,18 @@ namespace SelleVan.Editing
 
         #region Effects
 
-        public ReadOnlyObservableCollection<EffectItem> ReadOnlyBaseEffects
+        private ReadOnlyObservableList<EffectItem> _roReadOnlyBaseEffects;
+
+        public ReadOnlyObservableList<EffectItem> ReadOnlyBaseEffects
         {
-            get { return new ReadOnlyObservableCollection<EffectItem>(_baseEffects); }
+            get { return _roReadOnlyBaseEffects ?? (_roReadOnlyBaseEffects = new ReadOnlyObservableList<EffectItem>(_baseEffects)); }
         }
 
-        public ReadOnlyObservableCollection<EffectItem> ReadOnlyCustomEffects
+        private ReadOnlyObservableList<EffectItem> _roReadOnlyCustomEffects;
+
+        public ReadOnlyObservableList<EffectItem> ReadOnlyCustomEffects
         {
-            get { return new ReadOnlyObservableCollection<EffectItem>(_customEffects); }
+            get { return _roReadOnlyCustomEffects ?? (_roReadOnlyCustomEffects = new ReadOnlyObservableList<EffectItem>(_customEffects)); }
         }
 
         public void AddBaseEffect(EffectItem effect)

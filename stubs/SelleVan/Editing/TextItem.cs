@@ -47,9 +47,60 @@ namespace SelleVan.Editing
             return copy;
         }
 
-        public double FrameRate { get; private set; }
 
         public bool IsCustom { get; set; }
+
+        public Guid NeeGuid
+        {
+            get { return EffectGuid; }
+        }
+
+        public bool IsPropertyExpanded { get; set; }
+
+        /// <summary>
+        /// The title's frames as thumbnails; titles are drawn by the engine, absent here, so none.
+        /// </summary>
+        public SelleVan.Assets.Interface.FrameSource FirstFrame
+        {
+            get { return null; }
+        }
+
+        public SelleVan.Assets.Interface.FrameSource LastFrame
+        {
+            get { return null; }
+        }
+
+        private readonly System.Collections.ObjectModel.ObservableCollection<SelleVan.Assets.Interface.FrameSource> _serialFrames = new System.Collections.ObjectModel.ObservableCollection<SelleVan.Assets.Interface.FrameSource>();
+
+        public System.Collections.ObjectModel.ObservableCollection<SelleVan.Assets.Interface.FrameSource> SerialFrames
+        {
+            get { return _serialFrames; }
+        }
+
+        /// <summary>
+        /// Takes the text style (every text property but the text itself) of the other title.
+        /// </summary>
+        public void CopyTextStyleProperties(TextItem other)
+        {
+            if (other == null)
+            {
+                return;
+            }
+            string text = Text;
+            _textEffectProperty.Properties.Clear();
+            foreach (FXProperty property in other._textEffectProperty.Properties)
+            {
+                _textEffectProperty.Properties.Add(property.Clone());
+            }
+            foreach (FXProperty property in _textEffectProperty.Properties)
+            {
+                FXPropertyText textProperty = property as FXPropertyText;
+                if (textProperty != null)
+                {
+                    textProperty.Value = text;
+                }
+            }
+        }
 
         public bool IsNeeVisible { get; set; }
 

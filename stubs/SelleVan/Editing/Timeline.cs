@@ -9,7 +9,7 @@ namespace SelleVan.Editing
 {
     public class Timeline : SelleVan.Common.DataNode
     {
-        private readonly List<Track> _tracks = new List<Track>();
+        private readonly System.Collections.ObjectModel.ObservableCollection<Track> _tracks = new System.Collections.ObjectModel.ObservableCollection<Track>();
         private long _currentTime;
         private string _introText;
         private string _outroText;
@@ -35,14 +35,292 @@ namespace SelleVan.Editing
             get { return _chapterManager; }
         }
 
+        /// <summary>
+        /// The height (pixels) the timeline's track area was given.
+        /// </summary>
+        public TrackHeight Height { get; set; }
+
+        /// <summary>
+        /// Raised when the movie holds more objects than the licence allows.
+        /// </summary>
+        public event EventHandler OutOfLimitationObjectsHandler;
+
+        public void RaiseOutOfLimitationObjects()
+        {
+            EventHandler handler = OutOfLimitationObjectsHandler;
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// Once a movie is loaded its views are told the content is new.
+        /// </summary>
+        public void AfterMovieLoaded()
+        {
+            RaiseTimelineChanged(TimelineChangeAction.timelineVersionChanged);
+        }
+
+        private string _savedState = string.Empty;
+
+        /// <summary>
+        /// The items of the movie (track, start, length, asset) in one text, to tell changes by.
+        /// </summary>
+        private string CurrentState()
+        {
+            System.Text.StringBuilder state = new System.Text.StringBuilder();
+            for (int t = 0; t < Tracks.Count; t++)
+            {
+                foreach (VisualItem item in Tracks[t].Items)
+                {
+                    state.Append(t).Append(':').Append(item.StartTime).Append('+').Append(item.Duration).Append('@')
+                        .Append(item.AssetID == null ? string.Empty : item.AssetID.Id.ToString()).Append(';');
+                }
+            }
+            return state.ToString();
+        }
+
+        /// <summary>
+        /// True when the movie's items changed since the last clear; clear makes the current state
+        /// the one to compare with.
+        /// </summary>
+        public bool IsChanged(bool clear)
+        {
+            string state = CurrentState();
+            bool changed = state != _savedState;
+            if (clear)
+            {
+                _savedState = state;
+            }
+            return changed;
+        }
+
+        /// <summary>
+        /// True when a video track holds a video clip.
+        /// </summary>
+        public bool HasMainVideoItem()
+        {
+            foreach (Track track in Tracks)
+            {
+                if (track is VideoTrack)
+                {
+                    foreach (VisualItem item in track.Items)
+                    {
+                        if (item is VideoItem)
+                        {
+                            return true;
+                        }
+                    }
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// True when the movie holds anything but video clips.
+        /// </summary>
+        public bool HasOtherItems()
+        {
+            foreach (Track track in Tracks)
+            {
+                foreach (VisualItem item in track.Items)
+                {
+                    if (!(item is VideoItem))
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+
         public IList<Track> Tracks
         {
             get { return _tracks; }
         }
 
-        public IEnumerable<Track> ReadOnlyTracks
+        private ReadOnlyObservableList<Track> _readOnlyTracks;
+
+        public ReadOnlyObservableList<Track> ReadOnlyTracks
         {
-            get { return _tracks.AsReadOnly(); }
+            get { return _readOnlyTracks ?? (_readOnlyTracks = new ReadOnlyObservableList<Track>(_tracks)); }
+        }
+
+        public IEnumerable<Track> AllTimelineTracks
+        {
+            get { return _tracks; }
+        }
+
+        /// <summary>
+        /// Zoom of the timeline view (kept with the movie).
+        /// </summary>
+        public double ZoomRatio { get; set; }
+
+        public bool IsWorkspaceEnabled { get; set; }
+
+        public long MarkIn { get; set; }
+
+        public long MarkOut { get; set; }
+
+        /// <summary>
+        /// True once the user placed the mark in or out himself.
+        /// </summary>
+        public bool IsMarkUserDefined { get; set; }
+
+        public bool IsModified { get; set; }
+
+        public double AppliedMovieThemeMusicBalance { get; set; }
+
+        public bool AppliedMovieThemeMusicEnabled { get; set; }
+
+        public bool AppliedMovieThemePanZoomEnabled { get; set; }
+
+        public bool AppliedSceneDetection { get; set; }
+
+        /// <summary>
+        /// The first video track.
+        /// </summary>
+        public VideoTrack MainVideoTrack
+        {
+            get { return System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OfType<VideoTrack>(_tracks)); }
+        }
+
+        /// <summary>
+        /// The narration track: the third audio track.
+        /// </summary>
+        public AudioTrack NarrationTrack
+        {
+            get { return System.Linq.Enumerable.ElementAtOrDefault(System.Linq.Enumerable.OfType<AudioTrack>(_tracks), 2); }
+        }
+
+        public List<VisualItem> AllVideoAndImageItems
+        {
+            get
+            {
+                List<VisualItem> items = new List<VisualItem>();
+                foreach (Track track in _tracks)
+                {
+                    foreach (VisualItem item in track.Items)
+                    {
+                        if (item is VideoItem || item is ImageItem)
+                        {
+                            items.Add(item);
+                        }
+                    }
+                }
+                return items;
+            }
+        }
+
+        /// <summary>
+        /// End of the movie, hidden items included.
+        /// </summary>
+        public long DurationWithInvisilbleItems
+        {
+            get
+            {
+                long end = 0;
+                foreach (Track track in _tracks)
+                {
+                    end = Math.Max(end, track.DurationWithInvisibleItems);
+                }
+                return end;
+            }
+        }
+
+        public bool HasEmptyTracks
+        {
+            get { return System.Linq.Enumerable.Any(_tracks, t => t.Items.Count == 0); }
+        }
+
+        public void RemoveEmptyTracks()
+        {
+            foreach (Track track in System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(_tracks, t => t.Items.Count == 0)))
+            {
+                _tracks.Remove(track);
+            }
+        }
+
+        /// <summary>
+        /// Removes the movie's items of the assets.
+        /// </summary>
+        public void RemoveItemsByAssetID(IList<SelleVan.Assets.Interface.AssetId> assetIds)
+        {
+            foreach (Track track in _tracks)
+            {
+                foreach (VisualItem item in System.Linq.Enumerable.ToList(track.Items))
+                {
+                    if (item.AssetID != null && assetIds.Contains(item.AssetID))
+                    {
+                        track.Remove(item, SelleVan.Common.TrackOperateMode.Normal);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Removes the span [start, start + length) from every track: items after it move left.
+        /// </summary>
+        public void ShiftRemove(long start, long length)
+        {
+            foreach (Track track in _tracks)
+            {
+                track.ShiftRemove(start, length);
+            }
+        }
+
+        /// <summary>
+        /// Empties every track.
+        /// </summary>
+        public void Clear()
+        {
+            foreach (Track track in _tracks)
+            {
+                track.RemoveAll();
+            }
+        }
+
+        /// <summary>
+        /// After the movie's frame rate changed, each item keeps its times: its frames are scaled by
+        /// the ratio of the new rate to the old.
+        /// </summary>
+        public void UpdateItemsFrameRate(double oldRate, double newRate)
+        {
+            if (oldRate <= 0 || newRate <= 0)
+            {
+                return;
+            }
+            foreach (Track track in _tracks)
+            {
+                foreach (VisualItem item in track.Items)
+                {
+                    item.StartTime = (long)Math.Round(item.StartTime * newRate / oldRate);
+                    item.Duration = (long)Math.Round(item.Duration * newRate / oldRate);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Locks every track but the main video track while exporting several movies.
+        /// </summary>
+        public void LockTrackForMultiExport(bool locked)
+        {
+            foreach (Track track in _tracks)
+            {
+                if (track != MainVideoTrack)
+                {
+                    track.IsItemsLocked = locked;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Tells the views the tracks' locks changed.
+        /// </summary>
+        public void NotifyLockEnabled()
+        {
+            NotifyPropertyChanged("IsLockEnabled");
         }
 
         public History UndoHistory { get; set; }
@@ -84,6 +362,35 @@ namespace SelleVan.Editing
                     }
                 }
                 return end;
+            }
+        }
+
+        /// <summary>
+        /// Puts the track at the index (at the end past the last track).
+        /// </summary>
+        public void AddTrack(Track track, int index)
+        {
+            track.Parent = this;
+            _tracks.Insert(System.Math.Max(0, System.Math.Min(index, _tracks.Count)), track);
+        }
+
+        /// <summary>
+        /// Adds a video track (with its own audio track) and/or an audio track.
+        /// </summary>
+        public void AddTrack(bool video, bool audio)
+        {
+            if (video)
+            {
+                VideoTrack videoTrack = new VideoTrack();
+                AddTrack(videoTrack);
+                if (audio)
+                {
+                    videoTrack.AudioTrack = new AudioTrack();
+                }
+            }
+            else if (audio)
+            {
+                AddTrack(new AudioTrack());
             }
         }
 

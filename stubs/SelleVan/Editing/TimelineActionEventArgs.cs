@@ -15,5 +15,13 @@ namespace SelleVan.Editing
         public TimelineAction TimelineAction { get; private set; }
 
         public object Data { get; private set; }
+
+        /// <summary>
+        /// What the action concerns (the item, the effect view model): the same object as Data.
+        /// </summary>
+        public object Parameter
+        {
+            get { return Data; }
+        }
     }
 }

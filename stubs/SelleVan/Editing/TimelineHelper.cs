@@ -137,5 +137,18 @@ namespace SelleVan.Editing
                 }
             }
         }
+    
+        /// <summary>
+        /// Frames to 100-ns units at the given frame rate (the pre-trim players work in time, the views in frames).
+        /// </summary>
+        public static long FrameCountToDuration(long frameCount, double frameRate)
+        {
+            return SelleVan.Common.RefTime.FrameCountToDuration(frameCount, frameRate);
+        }
+
+        public static long DurationToFrameCount(long duration, double frameRate)
+        {
+            return SelleVan.Common.RefTime.DurationToFrameCount(duration, frameRate);
+        }
     }
 }

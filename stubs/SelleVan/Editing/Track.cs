@@ -33,9 +33,11 @@ namespace SelleVan.Editing
             get { return _items; }
         }
 
-        public ReadOnlyObservableCollection<VisualItem> ReadOnlyItems
+        private ReadOnlyObservableList<VisualItem> _roReadOnlyItems;
+
+        public ReadOnlyObservableList<VisualItem> ReadOnlyItems
         {
-            get { return new ReadOnlyObservableCollection<VisualItem>(_items); }
+            get { return _roReadOnlyItems ?? (_roReadOnlyItems = new ReadOnlyObservableList<VisualItem>(_items)); }
         }
 
         public bool IsItemsVisible { get; set; }
@@ -106,6 +108,14 @@ namespace SelleVan.Editing
         }
 
         /// <summary>
+        /// Inserts the items together at position; later items move right (TrackOperateMode.Insert).
+        /// </summary>
+        public void Insert(IList<VisualItem> items, long position)
+        {
+            Insert(items, position, TrackOperateMode.Insert);
+        }
+
+        /// <summary>
         /// Puts the items on the track: at their own start times (position -1), or moved together so
         /// the first starts at position. With Insert, Ripple or MoveRight the items after each new
         /// one move right by its duration.
@@ -129,6 +139,14 @@ namespace SelleVan.Editing
                 item.Parent = this;
                 AddSorted(item);
             }
+        }
+
+        /// <summary>
+        /// Takes the item off; the other items stay where they are.
+        /// </summary>
+        public void Remove(VisualItem item)
+        {
+            Remove(item, TrackOperateMode.Normal, false);
         }
 
         public void Remove(VisualItem item, TrackOperateMode mode)
@@ -278,6 +296,181 @@ namespace SelleVan.Editing
         {
             return mode == TrackOperateMode.Insert || mode == TrackOperateMode.Ripple || mode == TrackOperateMode.RippleAll
                 || mode == TrackOperateMode.MoveRight || mode == TrackOperateMode.Shift || mode == TrackOperateMode.ShiftAndInsert;
+        }
+
+        /// <summary>
+        /// Moves every item starting at or after position by offset frames.
+        /// </summary>
+        public void Shift(long position, long offset)
+        {
+            Shift(position, offset, null);
+        }
+
+        /// <summary>
+        /// Makes room for the items at the start time (the items from there move right by the
+        /// shift), then puts them there one after another.
+        /// </summary>
+        public void ShiftInsert(IList<VisualItem> items, long startTime, long shiftDuration)
+        {
+            Shift(startTime, shiftDuration, null);
+            long start = startTime;
+            foreach (VisualItem item in items)
+            {
+                item.StartTime = start;
+                item.Parent = this;
+                AddSorted(item);
+                start += item.Duration;
+            }
+        }
+
+        /// <summary>
+        /// Moves the items from the source track to this one at the move point, after shifting this
+        /// track's items from shiftStart by shiftDuration; with copy the source keeps its items.
+        /// </summary>
+        public void ShiftMove(Track source, IList<VisualItem> items, long movePoint, long shiftStart, long shiftDuration, bool copy = false)
+        {
+            Shift(shiftStart, shiftDuration, null);
+            if (items.Count == 0)
+            {
+                return;
+            }
+            long offset = movePoint - items[0].StartTime;
+            foreach (VisualItem item in new List<VisualItem>(items))
+            {
+                VisualItem moved = copy ? item.Clone() : item;
+                if (!copy && source != null)
+                {
+                    source._items.Remove(item);
+                }
+                moved.StartTime = item.StartTime + offset;
+                moved.Parent = this;
+                AddSorted(moved);
+            }
+        }
+
+        /// <summary>
+        /// ShiftMove for a selection: the moved items keep their places relative to each other.
+        /// </summary>
+        public void ShiftMove(Track source, IList<VisualItem> items, long movePoint, long shiftStart, long shiftDuration, IList<VisualItem> selectedItems, bool copy)
+        {
+            ShiftMove(source, items, movePoint, shiftStart, shiftDuration, copy);
+        }
+
+        /// <summary>
+        /// Moves the items from the source track to this one so the first starts at the move point;
+        /// with copy the source keeps its items.
+        /// </summary>
+        public void Move(Track source, IList<VisualItem> items, long movePoint, TrackOperateMode mode, bool copy)
+        {
+            ShiftMove(source, items, movePoint, movePoint, 0, copy);
+        }
+
+        /// <summary>
+        /// Puts the new item in place of the old one; with basicEffectOnly the new item keeps only its
+        /// own effects, else it takes the old one's.
+        /// </summary>
+        public void Replace(VisualItem oldItem, VisualItem newItem, bool basicEffectOnly)
+        {
+            Replace(oldItem, newItem, false, !basicEffectOnly);
+        }
+
+        /// <summary>
+        /// The item before the given one (by start time); null for the first.
+        /// </summary>
+        public VisualItem GetPreviousItem(VisualItem item)
+        {
+            int index = _items.IndexOf(item);
+            return index > 0 ? _items[index - 1] : null;
+        }
+
+        public void RemoveAll()
+        {
+            foreach (VisualItem item in new List<VisualItem>(_items))
+            {
+                Remove(item, TrackOperateMode.Normal);
+            }
+        }
+
+        /// <summary>
+        /// End of the last item.
+        /// </summary>
+        public long Duration
+        {
+            get { return DurationWithInvisibleItems; }
+        }
+
+        public TrackHeight Height { get; set; }
+
+        /// <summary>
+        /// The height (pixels) the user dragged the track to.
+        /// </summary>
+        public double UserDefinedHeight { get; set; }
+
+        /// <summary>
+        /// True while an item of the track is being replaced.
+        /// </summary>
+        public bool IsInReplacing { get; set; }
+
+        /// <summary>
+        /// The kinds of asset the track takes; Undefined for any.
+        /// </summary>
+        public SelleVan.Assets.Interface.AssetType SupportedItemAssetTypes { get; set; }
+
+        /// <summary>
+        /// Puts a copy of the transition on the track's clips: the first (fade in), the last (fade
+        /// out) or every cut.
+        /// </summary>
+        public void ApplyTransition(ApplyTransitionType type, TransitionItem transition)
+        {
+            List<SourceItem> clips = new List<SourceItem>();
+            foreach (VisualItem item in _items)
+            {
+                SourceItem clip = item as SourceItem;
+                if (clip != null)
+                {
+                    clips.Add(clip);
+                }
+            }
+            for (int i = 0; i < clips.Count; i++)
+            {
+                TransitionItem copy = transition == null ? null : (TransitionItem)transition.Clone();
+                if (type == ApplyTransitionType.FadeIn && i == 0)
+                {
+                    clips[i].FadeInTransition = copy;
+                }
+                else if (type == ApplyTransitionType.FadeOut && i == clips.Count - 1)
+                {
+                    clips[i].FadeOutTransition = copy;
+                }
+                else if (type != ApplyTransitionType.FadeIn && type != ApplyTransitionType.FadeOut && i > 0)
+                {
+                    clips[i].FadeInTransition = copy;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Puts a copy of the effect of the given item on every other clip of the track.
+        /// </summary>
+        public void ApplyAllEffect(VisualItem appliedItem)
+        {
+            SourceItem source = appliedItem as SourceItem;
+            if (source == null)
+            {
+                return;
+            }
+            foreach (VisualItem item in _items)
+            {
+                SourceItem clip = item as SourceItem;
+                if (clip == null || clip == source)
+                {
+                    continue;
+                }
+                foreach (EffectItem effect in source.ReadOnlyCustomEffects)
+                {
+                    clip.AddCustomEffect((EffectItem)effect.Clone());
+                }
+            }
         }
 
         private void Shift(long position, long offset, VisualItem except)

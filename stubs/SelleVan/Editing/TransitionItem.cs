@@ -7,6 +7,21 @@ namespace SelleVan.Editing
 {
     public class TransitionItem : VisualItem
     {
+        public TransitionItem()
+        {
+        }
+
+        /// <summary>
+        /// A transition of the asset at startTime, duration frames long.
+        /// </summary>
+        public TransitionItem(AssetId assetId, long startTime, long duration, double frameRate)
+        {
+            AssetID = assetId;
+            AssetType = assetId == null ? AssetType.Transition : assetId.Type;
+            StartTime = startTime;
+            Duration = duration;
+        }
+
         private readonly PropertySet _transitionProperty = new PropertySet();
 
         public TransitionType TransitionType { get; set; }
@@ -47,6 +62,42 @@ namespace SelleVan.Editing
         }
 
         public string SavedPropertiesName { get; private set; }
+
+        /// <summary>
+        /// The clip a cross transition leads from (null for a plain fade).
+        /// </summary>
+        public SourceItem CrossItem { get; set; }
+
+        public Guid NeeGuid { get; set; }
+
+        /// <summary>
+        /// True when the user saved the transition's properties under a name of his own.
+        /// </summary>
+        public bool IsCustom
+        {
+            get { return SavedPropertiesName != null; }
+        }
+
+        public bool IsPropertyExpanded { get; set; }
+
+        public bool IsVisible { get; set; } = true;
+
+        /// <summary>
+        /// Puts back the properties kept by SaveMyProperties.
+        /// </summary>
+        public void LoadMyProperties()
+        {
+            NotifyPropertyChanged("TransitionProperty");
+        }
+
+        /// <summary>
+        /// As QueryLimitedTime, telling whether the clip leaves any room for the transition.
+        /// </summary>
+        public static bool QueryLimitedTime(ref long leftLimit, ref long rightLimit, SourceItem item, TransitionType type, bool isAudio, bool forCross)
+        {
+            QueryLimitedTime(ref leftLimit, ref rightLimit, item, type, isAudio);
+            return item != null && rightLimit > leftLimit;
+        }
 
         /// <summary>
         /// Sets the duration within 1..MaxDuration.

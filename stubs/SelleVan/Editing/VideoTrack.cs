@@ -6,6 +6,29 @@ namespace SelleVan.Editing
     {
         private AudioTrack _audioTrack;
 
+        /// <summary>
+        /// How the track's clips are drawn (thumbnails, film strip, ...).
+        /// </summary>
+        public TrackVideoViewMode ViewMode { get; set; }
+
+        /// <summary>
+        /// Every picture of the track gets the length (frames); the items after a changed picture
+        /// move with its end.
+        /// </summary>
+        public void SetDurationForAllImage(long duration)
+        {
+            long shift = 0;
+            foreach (VisualItem item in System.Linq.Enumerable.ToList(System.Linq.Enumerable.OrderBy(Items, i => i.StartTime)))
+            {
+                item.StartTime += shift;
+                if (item is ImageItem)
+                {
+                    shift += duration - item.Duration;
+                    item.Duration = duration;
+                }
+            }
+        }
+
         public AudioTrack AudioTrack
         {
             get { return _audioTrack; }

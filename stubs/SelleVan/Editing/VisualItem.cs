@@ -3,6 +3,8 @@
 using System;
 using SelleVan.Assets.Interface;
 
+using SelleVan.Movie.Interface;
+
 namespace SelleVan.Editing
 {
     public class VisualItem : SelleVan.Common.DataNode, SelleVan.Movie.Interface.IMovieItem
@@ -37,6 +39,56 @@ namespace SelleVan.Editing
         private SelleVan.Utilities.UndoRedo.History _undoHistory;
 
         public string Name { get; set; }
+
+        /// <summary>
+        /// A note kept with the item (e.g. what made it).
+        /// </summary>
+        public string Description { get; set; }
+
+        /// <summary>
+        /// Frames a second of the movie the item was made for.
+        /// </summary>
+        public double FrameRate { get; set; }
+
+        /// <summary>
+        /// The frame shown for the item.
+        /// </summary>
+        public FrameSource ThumbnailSource { get; set; }
+
+        /// <summary>
+        /// True while the item's black bars are removed.
+        /// </summary>
+        public bool IsRidBlackEdge { get; set; }
+
+        /// <summary>
+        /// Speed of the clip against its source (1 = as recorded).
+        /// </summary>
+        public double ZoomRatio { get; set; } = 1.0;
+
+        public bool IsZoomed
+        {
+            get { return ZoomRatio > 0 && ZoomRatio != 1.0; }
+        }
+
+        /// <summary>
+        /// Moves the part of the source the item shows by offset frames, keeping its place and length;
+        /// it stops at the source's start and end.
+        /// </summary>
+        public void Slip(long offset)
+        {
+            long limited = System.Math.Max(-LeftOffset, System.Math.Min(offset, RightOffset));
+            LeftOffset += limited;
+            RightOffset -= limited;
+        }
+
+        /// <summary>
+        /// Moves one edge by offset frames, clamped to what the source and the item allow; the left
+        /// edge moves the item's start with it.
+        /// </summary>
+        public void Trim(bool isLeft, long offset)
+        {
+            TrimEx(isLeft, offset, false);
+        }
 
         /// <summary>
         /// The history set on the item, else the one of its track.

@@ -8,5 +8,10 @@ namespace SelleVan.Movie.Interface
         /// The item shown for this one (itself for a plain item).
         /// </summary>
         object GetVirtualItem { get; }
+
+        /// <summary>
+        /// What kind of item it is (asset clip, composite, transition, ...).
+        /// </summary>
+        ItemType ItemType { get; }
     }
 }

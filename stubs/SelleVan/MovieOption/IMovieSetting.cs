@@ -14,6 +14,8 @@ namespace SelleVan.MovieOption.Interface
 
         VMDSamplingRate SamplingRate { get; set; }
 
+        VMDAudioChannel AudioChannel { get; set; }
+
         bool IsSame(IMovieSetting other);
     }
 }

@@ -18,6 +18,7 @@ namespace SelleVan.MovieOption.Interface
                 AspectRatio = other.AspectRatio;
                 FrameRate = other.FrameRate;
                 SamplingRate = other.SamplingRate;
+                AudioChannel = other.AudioChannel;
                 MovieSetting setting = other as MovieSetting;
                 if (setting != null)
                 {
@@ -35,6 +36,8 @@ namespace SelleVan.MovieOption.Interface
         public VMDFrameRate FrameRate { get; set; }
 
         public VMDSamplingRate SamplingRate { get; set; }
+
+        public VMDAudioChannel AudioChannel { get; set; }
 
         public bool IsSame(IMovieSetting other)
         {

@@ -133,6 +133,28 @@ namespace SelleVan.Utilities.UndoRedo
             }
         }
 
+        /// <summary>
+        /// Closes the step opened by the matching Start like Commit, but the outermost one drops the
+        /// step: the changes stay made and can't be undone.
+        /// </summary>
+        public void Flush()
+        {
+            if (_depth == 0)
+            {
+                throw new InvalidOperationException("Flush without Start.");
+            }
+            _depth--;
+            if (_depth > 0)
+            {
+                return;
+            }
+            _openStep = null;
+            if (_recording == this)
+            {
+                _recording = null;
+            }
+        }
+
         public void Undo()
         {
             if (!CanUndo || IsStarted)

@@ -1,6 +1,4 @@
 using System;
-using SelleVan.UI;
-using SelleVan.UI.MediaLibrary;
 using System.Windows.Threading;
 using SelleVan.Common;
 

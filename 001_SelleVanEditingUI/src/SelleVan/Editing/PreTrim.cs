@@ -5,6 +5,7 @@ using SelleVan.Assets.Interface;
 using SelleVan.Editing.Interface;
 using SelleVan.Preview.Interface;
 using SelleVan.Utilities;
+using SelleVan.Common;
 
 namespace SelleVan.Editing
 {

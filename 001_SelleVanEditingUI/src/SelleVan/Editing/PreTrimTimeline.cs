@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using SelleVan.Preview.Interface;
 using SelleVan.Utilities;
 using SelleVan.Assets.Interface;
+using SelleVan.Common;
 
 namespace SelleVan.Editing
 {

@@ -9,6 +9,7 @@ using SelleVan.Editing;
 using SelleVan.Editing.Interface;
 using SelleVan.EditingUI;
 using SelleVan.Utilities;
+using SelleVan.Common;
 namespace SelleVan.UICommon
 {
     /// <summary>

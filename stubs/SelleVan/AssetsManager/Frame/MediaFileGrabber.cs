@@ -8,7 +8,7 @@ using System.Windows.Media.Imaging;
 
 namespace SelleVan.AssetsManager.Frame
 {
-    public class MediaFileGrabber
+    public class MediaFileGrabber : FrameGrabber
     {
         private readonly string _fileName;
         private int _width;
@@ -17,6 +17,32 @@ namespace SelleVan.AssetsManager.Frame
         public MediaFileGrabber(string fileName)
         {
             _fileName = fileName;
+        }
+
+        /// <summary>
+        /// A grabber over one stream of the file, up to <paramref name="stopPosition"/> (-1: to the end).
+        /// </summary>
+        public MediaFileGrabber(string fileName, int streamIndex, long stopPosition)
+            : this(fileName)
+        {
+            StreamIndex = streamIndex;
+            StopPosition = stopPosition;
+        }
+
+        public int StreamIndex { get; private set; }
+
+        public long StopPosition { get; private set; }
+
+        /// <summary>
+        /// Only picture files have a frame here: the picture file itself.
+        /// </summary>
+        public override SelleVan.Assets.Interface.FrameSource GrabFrame(long position, System.Drawing.Size size)
+        {
+            if (string.IsNullOrEmpty(_fileName) || !File.Exists(_fileName) || Grab(position) == null)
+            {
+                return null;
+            }
+            return new SelleVan.Assets.Interface.FrameSource(new Uri(Path.GetFullPath(_fileName)));
         }
 
         public void Initialize(int width, int height)

@@ -1,6 +1,6 @@
 // Stand-in for the editing engine's ItemType: the kind of a timeline item.
 
-namespace SelleVan.Editing
+namespace SelleVan.Movie.Interface
 {
     public enum ItemType
     {

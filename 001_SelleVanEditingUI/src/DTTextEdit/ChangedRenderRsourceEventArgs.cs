@@ -1,0 +1,11 @@
+using System;
+
+namespace DTTextEdit
+{
+    /// <summary>
+    /// Notice that a rendering resource changed.
+    /// </summary>
+    class ChangedRenderRsourceEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,529 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Windows;
+using SelleVan.Common;
+using SelleVan.Editing;
+using SelleVan.Utilities.UndoRedo;
+
+namespace SelleVan.EditingUI
+{
+    /// <summary>
+    /// The preview panel's view model: the main player of the movie being edited (play, pause,
+    /// seek and shuttle over the current timeline), the items drawn over the preview frame with
+    /// their selection, the guide lines and safe area, and the tilt-shift overlay.
+    /// Positions are in frames of the timeline.
+    /// </summary>
+    public class PreviewViewModel : TreeViewItemViewModel, IPreviewView
+    {
+        private readonly ObservableCollection<ItemPreviewViewModel> _previewItems = new ObservableCollection<ItemPreviewViewModel>();
+        private readonly ObservableCollection<ItemPreviewViewModel> _selectablePreviewItems = new ObservableCollection<ItemPreviewViewModel>();
+        private readonly ObservableCollection<GuideLine> _guideLines = new ObservableCollection<GuideLine>();
+        private readonly List<ItemPreviewViewModel> _selectedItems = new List<ItemPreviewViewModel>();
+        private Timeline _currentTimeline;
+        private PreviewEventHelper _eventHelper;
+        private PlaybackState _playbackState = PlaybackState.Stopped;
+        private long _currentPlayPosition;
+        private long _duration;
+        private double _ratioValue = 16.0 / 9.0;
+        private double _savedVolume = -1;
+        private double _volume = 1.0;
+        private double _shuttleFactor;
+        private bool _isSeeking;
+        private PlaybackState _stateBeforeSeek;
+        private bool _isGuideLineVisible;
+        private bool _isSafeAreaVisible;
+        private bool _isSnapToGuide;
+        private bool _isSnapToObject;
+        private bool _isFullScreen;
+        private bool _tiltShiftSelectedOnly;
+        private EffectItemViewModel _tiltShiftEffectItem;
+        private double _tiltShiftAngle;
+        private double _tiltShiftDistanceA;
+        private double _tiltShiftDistanceB;
+        private double _tiltShiftOvalCenterValueX = 0.5;
+        private double _tiltShiftOvalCenterValueY = 0.5;
+        private double _tiltShiftOvalInsideValueX;
+        private double _tiltShiftOvalInsideValueY;
+        private double _tiltShiftOvalOutsideValueX;
+        private double _tiltShiftOvalOutsideValueY;
+
+        public PreviewViewModel(TreeViewItemViewModel parent)
+            : base(parent)
+        {
+        }
+
+        #region IPreviewView Members
+
+        public PreviewViewModel MainPlayback
+        {
+            get { return this; }
+        }
+
+        /// <summary>
+        /// Set by the player that shows the movie when it renders in the background.
+        /// </summary>
+        public IBackgroundRender BGRendering { get; set; }
+
+        public void ClearPreviewSelection()
+        {
+            ClearSelectedItem();
+        }
+
+        #endregion
+
+        #region Player
+
+        /// <summary>
+        /// Hooks the mouse and slider handling of the panel to this view model once the panel is
+        /// shown.
+        /// </summary>
+        public void AttachView(FrameworkElement controller, FrameworkElement playback)
+        {
+            if (_eventHelper == null)
+            {
+                _eventHelper = new PreviewEventHelper(this, controller, playback);
+            }
+        }
+
+        public PreviewEventHelper EventHelper
+        {
+            get { return _eventHelper; }
+        }
+
+        internal History History
+        {
+            get { return EditingViewSolution.Current != null ? EditingViewSolution.Current.History : null; }
+        }
+
+        public Timeline CurrentTimeline
+        {
+            get { return _currentTimeline; }
+        }
+
+        public PlaybackState PlaybackState
+        {
+            get { return _playbackState; }
+            private set
+            {
+                if (_playbackState != value)
+                {
+                    _playbackState = value;
+                    OnPropertyChanged("PlaybackState");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Length of the current timeline in frames.
+        /// </summary>
+        public long Duration
+        {
+            get { return _duration; }
+        }
+
+        public long TotalDuration
+        {
+            get { return _duration; }
+        }
+
+        public long CurrentPlayPosition
+        {
+            get { return _currentPlayPosition; }
+            private set
+            {
+                long position = value < 0 ? 0 : (value > _duration ? _duration : value);
+                if (_currentPlayPosition != position)
+                {
+                    _currentPlayPosition = position;
+                    OnPropertyChanged("CurrentPlayPosition");
+                }
+            }
+        }
+
+        public double Volume
+        {
+            get { return _volume; }
+            set
+            {
+                _volume = value;
+                OnPropertyChanged("Volume");
+            }
+        }
+
+        public double ShuttleFactor
+        {
+            get { return _shuttleFactor; }
+        }
+
+        public bool IsFullScreen
+        {
+            get { return _isFullScreen; }
+        }
+
+        /// <summary>
+        /// Takes the movie being edited (and its length) again after the timeline changed.
+        /// </summary>
+        public void UpdateCurrentTimeline(bool bFlush, bool bRebuildTimeline = false)
+        {
+            _currentTimeline = EditingViewSolution.Current != null ? EditingViewSolution.Current.Movie as Timeline : null;
+            _duration = _currentTimeline != null ? _currentTimeline.Duration : 0;
+            OnPropertyChanged("Duration");
+            OnPropertyChanged("TotalDuration");
+            CurrentPlayPosition = _currentPlayPosition;
+            if (bFlush)
+            {
+                Flush();
+            }
+        }
+
+        /// <summary>
+        /// Nothing is played past the end: at the end the play head starts over from the beginning.
+        /// </summary>
+        public void Play()
+        {
+            if (_currentTimeline == null)
+            {
+                UpdateCurrentTimeline(false);
+            }
+            if (_duration <= 0)
+            {
+                return;
+            }
+            if (_currentPlayPosition >= _duration)
+            {
+                CurrentPlayPosition = 0;
+            }
+            PlaybackState = PlaybackState.Running;
+        }
+
+        public void Pause()
+        {
+            _shuttleFactor = 0;
+            if (PlaybackState == PlaybackState.Running)
+            {
+                PlaybackState = PlaybackState.Paused;
+            }
+        }
+
+        public void Seek(long position)
+        {
+            Seek(position, false);
+        }
+
+        public void Seek(long position, bool async)
+        {
+            CurrentPlayPosition = position;
+        }
+
+        public void SeekToNextFrame()
+        {
+            Pause();
+            CurrentPlayPosition = _currentPlayPosition + 1;
+        }
+
+        public void SeekToPreviousFrame()
+        {
+            Pause();
+            CurrentPlayPosition = _currentPlayPosition - 1;
+        }
+
+        public void StartSeek()
+        {
+            _isSeeking = true;
+            _stateBeforeSeek = PlaybackState;
+            Pause();
+        }
+
+        public void FinishSeek()
+        {
+            if (_isSeeking && _stateBeforeSeek == PlaybackState.Running)
+            {
+                Play();
+            }
+            _isSeeking = false;
+        }
+
+        public void Shuttle(double factor)
+        {
+            _shuttleFactor = factor;
+            if (factor == 0)
+            {
+                Pause();
+            }
+            else
+            {
+                PlaybackState = PlaybackState.Running;
+            }
+        }
+
+        public void FinishShuttle()
+        {
+            Pause();
+        }
+
+        public void Refresh()
+        {
+            OnPropertyChanged("CurrentPlayPosition");
+        }
+
+        public void Flush()
+        {
+            UpdatePreviewItems();
+            Refresh();
+        }
+
+        /// <summary>
+        /// The shuttle wheel mutes the sound while it runs; the volume comes back afterwards.
+        /// </summary>
+        public void SaveVolume()
+        {
+            if (_savedVolume < 0)
+            {
+                _savedVolume = _volume;
+                Volume = 0;
+            }
+        }
+
+        public void RestoreVolume()
+        {
+            if (_savedVolume >= 0)
+            {
+                Volume = _savedVolume;
+                _savedVolume = -1;
+            }
+        }
+
+        public void SwitchToFullScreen()
+        {
+            _isFullScreen = true;
+            OnPropertyChanged("IsFullScreen");
+        }
+
+        public void SwitchToNormal()
+        {
+            _isFullScreen = false;
+            OnPropertyChanged("IsFullScreen");
+        }
+
+        /// <summary>
+        /// The hardware decoding setting changed: the player has to be opened again.
+        /// </summary>
+        public void UpdateHWAState()
+        {
+            Pause();
+            UpdateCurrentTimeline(true);
+        }
+
+        #endregion
+
+        #region Items over the preview
+
+        public ObservableCollection<ItemPreviewViewModel> PreviewItems
+        {
+            get { return _previewItems; }
+        }
+
+        public ObservableCollection<ItemPreviewViewModel> SelectablePreviewItems
+        {
+            get { return _selectablePreviewItems; }
+        }
+
+        /// <summary>
+        /// Width to height of the movie.
+        /// </summary>
+        public double RatioValue
+        {
+            get { return _ratioValue; }
+            set
+            {
+                if (_ratioValue != value)
+                {
+                    _ratioValue = value;
+                    OnPropertyChanged("RatioValue");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Shows the source items that lie under the play head.
+        /// </summary>
+        public void UpdatePreviewItems()
+        {
+            _previewItems.Clear();
+            if (_currentTimeline == null)
+            {
+                return;
+            }
+
+            foreach (Track track in _currentTimeline.Tracks)
+            {
+                foreach (VisualItem item in track.Items)
+                {
+                    SourceItem source = item as SourceItem;
+                    if (source != null && source.StartTime <= _currentPlayPosition && _currentPlayPosition < source.StartTime + source.Duration)
+                    {
+                        _previewItems.Add(new ItemPreviewViewModel(source, track, this));
+                    }
+                }
+            }
+
+            _selectedItems.RemoveAll(selected => !_previewItems.Contains(selected));
+            NotifySelectableChanged();
+        }
+
+        public void RefreshSelectedItem(ItemPreviewViewModel item)
+        {
+            _selectedItems.Clear();
+            if (item != null)
+            {
+                _selectedItems.Add(item);
+            }
+            OnPropertyChanged("SelectedItems");
+        }
+
+        public IList<ItemPreviewViewModel> SelectedItems
+        {
+            get { return _selectedItems.AsReadOnly(); }
+        }
+
+        public bool ContainsSelectedItem(IEnumerable<ItemPreviewViewModel> items)
+        {
+            foreach (ItemPreviewViewModel item in items)
+            {
+                if (_selectedItems.Contains(item))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public void ClearSelectedItem()
+        {
+            if (_selectedItems.Count > 0)
+            {
+                _selectedItems.Clear();
+                OnPropertyChanged("SelectedItems");
+            }
+        }
+
+        public void NotifySelectableChanged()
+        {
+            OnPropertyChanged("SelectablePreviewItems");
+        }
+
+        #endregion
+
+        #region Guide lines and safe area
+
+        public ObservableCollection<GuideLine> GuideLines
+        {
+            get { return _guideLines; }
+        }
+
+        public void RemoveGuideLine(GuideLine guideLine)
+        {
+            _guideLines.Remove(guideLine);
+        }
+
+        public bool IsGuideLineVisible
+        {
+            get { return _isGuideLineVisible; }
+            set { _isGuideLineVisible = value; OnPropertyChanged("IsGuideLineVisible"); }
+        }
+
+        public bool IsSafeAreaVisible
+        {
+            get { return _isSafeAreaVisible; }
+            set { _isSafeAreaVisible = value; OnPropertyChanged("IsSafeAreaVisible"); }
+        }
+
+        public bool IsSnapToGuide
+        {
+            get { return _isSnapToGuide; }
+            set { _isSnapToGuide = value; OnPropertyChanged("IsSnapToGuide"); }
+        }
+
+        public bool IsSnapToObject
+        {
+            get { return _isSnapToObject; }
+            set { _isSnapToObject = value; OnPropertyChanged("IsSnapToObject"); }
+        }
+
+        #endregion
+
+        #region Tilt shift
+
+        /// <summary>
+        /// The tilt-shift effect whose area is edited over the preview, or null.
+        /// </summary>
+        public EffectItemViewModel TiltShiftEffectItem
+        {
+            get { return _tiltShiftEffectItem; }
+            set { _tiltShiftEffectItem = value; OnPropertyChanged("TiltShiftEffectItem"); }
+        }
+
+        public bool TiltShiftSelectedOnly
+        {
+            get { return _tiltShiftSelectedOnly; }
+            set { _tiltShiftSelectedOnly = value; OnPropertyChanged("TiltShiftSelectedOnly"); }
+        }
+
+        public double TiltShiftAngle
+        {
+            get { return _tiltShiftAngle; }
+            set { _tiltShiftAngle = value; OnPropertyChanged("TiltShiftAngle"); }
+        }
+
+        public double TiltShiftDistanceA
+        {
+            get { return _tiltShiftDistanceA; }
+            set { _tiltShiftDistanceA = value; OnPropertyChanged("TiltShiftDistanceA"); }
+        }
+
+        public double TiltShiftDistanceB
+        {
+            get { return _tiltShiftDistanceB; }
+            set { _tiltShiftDistanceB = value; OnPropertyChanged("TiltShiftDistanceB"); }
+        }
+
+        public double TiltShiftOvalCenterValueX
+        {
+            get { return _tiltShiftOvalCenterValueX; }
+            set { _tiltShiftOvalCenterValueX = value; OnPropertyChanged("TiltShiftOvalCenterValueX"); }
+        }
+
+        public double TiltShiftOvalCenterValueY
+        {
+            get { return _tiltShiftOvalCenterValueY; }
+            set { _tiltShiftOvalCenterValueY = value; OnPropertyChanged("TiltShiftOvalCenterValueY"); }
+        }
+
+        public double TiltShiftOvalInsideValueX
+        {
+            get { return _tiltShiftOvalInsideValueX; }
+            set { _tiltShiftOvalInsideValueX = value; OnPropertyChanged("TiltShiftOvalInsideValueX"); }
+        }
+
+        public double TiltShiftOvalInsideValueY
+        {
+            get { return _tiltShiftOvalInsideValueY; }
+            set { _tiltShiftOvalInsideValueY = value; OnPropertyChanged("TiltShiftOvalInsideValueY"); }
+        }
+
+        public double TiltShiftOvalOutsideValueX
+        {
+            get { return _tiltShiftOvalOutsideValueX; }
+            set { _tiltShiftOvalOutsideValueX = value; OnPropertyChanged("TiltShiftOvalOutsideValueX"); }
+        }
+
+        public double TiltShiftOvalOutsideValueY
+        {
+            get { return _tiltShiftOvalOutsideValueY; }
+            set { _tiltShiftOvalOutsideValueY = value; OnPropertyChanged("TiltShiftOvalOutsideValueY"); }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for the asset manager's Face: one recognised face (the person's name).
+
+namespace SelleVan.AssetsManager
+{
+    public class Face
+    {
+        public Face(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; private set; }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the editing engine's EffectTrack: the track of effects laid over the whole movie.
+
+namespace SelleVan.Editing
+{
+    public class EffectTrack : Track
+    {
+    }
+}

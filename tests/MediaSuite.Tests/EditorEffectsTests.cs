@@ -1,0 +1,205 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SelleVan.EditingUI;
+using Xunit;
+
+namespace MediaSuite.Tests
+{
+    /// <summary>
+    /// The editor (001), areas 3-7, in the parts that load without WPF: the angle arithmetic of the
+    /// rotation and tilt-shift properties (key frames store radians, the sliders show degrees), the
+    /// frame and pixel arithmetic of the pre-trim bar, the speech recognition runner's rules
+    /// (progress band, retry without a run, cancel) with its language lists, and the TV-standard tip
+    /// list of the timeline settings. The dialogs, players, previews, converters and settings pages
+    /// are WPF types and do not load here.
+    /// </summary>
+    public class EditorEffectsTests
+    {
+        #region Effects and properties: angles
+
+        [Theory]
+        [InlineData(0.0, 0.0)]
+        [InlineData(Math.PI / 2, 90.0)]
+        [InlineData(-Math.PI / 2, 270.0)]
+        [InlineData(3 * Math.PI, 180.0)]
+        [InlineData(-5 * Math.PI / 2, 270.0)]
+        public void RotationPropertyShowsEngineRadiansAsDegreesWithinOneTurn(double radian, double expectedDegrees)
+        {
+            Assert.Equal(expectedDegrees, AnglePropertyHelper.ConvertToUIAngle(radian), 6);
+        }
+
+        [Theory]
+        [InlineData(90.0, Math.PI / 2)]
+        [InlineData(180.0, Math.PI)]
+        [InlineData(270.0, -Math.PI / 2)]
+        [InlineData(-270.0, Math.PI / 2)]
+        [InlineData(720.0, 0.0)]
+        public void RotationPropertyStoresSliderDegreesAsRadiansBetweenMinusPiAndPi(double degrees, double expectedRadian)
+        {
+            Assert.Equal(expectedRadian, AnglePropertyHelper.ConvertToEERadian(degrees), 6);
+        }
+
+        [Fact]
+        public void RotationAngleSurvivesTheRoundTripThroughTheSlider()
+        {
+            double radian = -2.0;
+            double back = AnglePropertyHelper.ConvertToEERadian(AnglePropertyHelper.ConvertToUIAngle(radian));
+            Assert.Equal(radian, back, 6);
+        }
+
+        #endregion
+
+        #region Tools: pre-trim bar
+
+        [Theory]
+        [InlineData(1.0, 10L, 220.0)]
+        [InlineData(0.5, 100L, 1100.0)]
+        [InlineData(2.0, 0L, 0.0)]
+        public void PreTrimBarDrawsTwentyTwoPixelsAFrameAtZoomOne(double zoom, long frames, double expectedWidth)
+        {
+            Assert.Equal(expectedWidth, PreTrimConstant.ConvertTimeToUIWidth(zoom, frames), 6);
+        }
+
+        [Theory]
+        [InlineData(1.0, 220.0, 10L)]
+        [InlineData(1.0, 230.0, 10L)]
+        [InlineData(1.0, 234.0, 11L)]
+        [InlineData(0.5, 1100.0, 100L)]
+        public void PreTrimBarTurnsAClickIntoTheNearestFrame(double zoom, double width, long expectedFrame)
+        {
+            Assert.Equal(expectedFrame, PreTrimConstant.ConvertUIWidthToTime(zoom, width));
+        }
+
+        [Fact]
+        public void PreTrimBarZoomFitsAllFramesAndOneSecondFillsTheMaximum()
+        {
+            Assert.Equal(514.0 / (1000 * 22), PreTrimConstant.ComputeMinZoom(1000, 514), 9);
+            Assert.Equal(1.0, PreTrimConstant.ComputeMaxZoom(30, 660), 9);
+        }
+
+        [Theory]
+        [InlineData(900L, 1000L)]
+        [InlineData(0L, 0L)]
+        [InlineData(-90L, -90L)]
+        public void PreTrimScrollRangeIsWidenedButNeverShrunk(long time, long expected)
+        {
+            Assert.Equal(expected, PreTrimConstant.GetScrollViewerTime(time, 30));
+        }
+
+        [Fact]
+        public void PreTrimMinimumLengthIsSixHundredOneSecondsAtTheRoundedUpRate()
+        {
+            Assert.Equal(18030L, PreTrimConstant.GetMinTime(29.97));
+        }
+
+        [Theory]
+        [InlineData(1920, 1080, 120)]
+        [InlineData(1080, 1920, 120)]
+        [InlineData(0, 576, 576)]
+        [InlineData(0, 0, 0)]
+        [InlineData(7, 5, 1)]
+        public void PreTrimAspectRatioIsReducedByTheGreatestCommonDivisor(int width, int height, int expected)
+        {
+            Assert.Equal(expected, PreTrimConstant.CalMaxDivisor(width, height));
+        }
+
+        #endregion
+
+        #region Subtitles and speech
+
+        [Fact]
+        public void SpeechRetryWithoutARunReportsFailed()
+        {
+            var runner = new SpeechRecognitionRunner();
+
+            SpeechRecognitionResult result = runner.RetryAsync().GetAwaiter().GetResult();
+
+            Assert.Equal(SpeechResultKind.Failed, result.Kind);
+            Assert.Empty(result.Entries);
+        }
+
+        [Theory]
+        [InlineData(-5, 0)]
+        [InlineData(0, 0)]
+        [InlineData(20, 20)]
+        [InlineData(100, 100)]
+        [InlineData(150, 100)]
+        public void SpeechProgressIsKeptBetweenZeroAndHundred(int reported, int expected)
+        {
+            var runner = new SpeechRecognitionRunner();
+            var seen = new List<int>();
+            runner.ProgressChanged += (sender, value) => seen.Add(value);
+
+            runner.ReportProgress(reported);
+
+            Assert.Equal(new[] { expected }, seen);
+        }
+
+        [Fact]
+        public void SpeechCancelBeforeARunDoesNothing()
+        {
+            var runner = new SpeechRecognitionRunner();
+            runner.Cancel();
+            Assert.Equal(SpeechResultKind.Failed, runner.RetryAsync().GetAwaiter().GetResult().Kind);
+        }
+
+        [Fact]
+        public void SpeechTranslationLanguagesAreAFreshListWithDistinctCodes()
+        {
+            List<SpeechLanguageOption> first = SpeechRecognitionLanguages.GetTranslateLanguages();
+            List<SpeechLanguageOption> second = SpeechRecognitionLanguages.GetTranslateLanguages();
+
+            first.Clear();
+
+            Assert.NotEmpty(second);
+            Assert.Equal(second.Count, second.Select(o => o.Code).Distinct().Count());
+            Assert.DoesNotContain(second, o => o.Code == "auto");
+        }
+
+        #endregion
+
+        #region Settings: timeline format
+
+        [Theory]
+        [InlineData(SelleVan.Common.SampleFormat.PAL, "Germany [PAL]")]
+        [InlineData(SelleVan.Common.SampleFormat.NTSC, "Germany [NTSC]")]
+        [InlineData(SelleVan.Common.SampleFormat.SECAM, "Germany [NTSC]")]
+        public void TimelineSettingsTipListShowsPalOrElseNtsc(SelleVan.Common.SampleFormat format, string expected)
+        {
+            Assert.Equal(expected, new CountryInfo("Germany", format).ToString());
+        }
+
+        #endregion
+    
+        #region Media description values back to the editor's enums (VMDTypeExtensions)
+
+        [Theory]
+        [InlineData(4, 3, SelleVan.Common.AspectRatio.AR_4_3)]
+        [InlineData(16, 9, SelleVan.Common.AspectRatio.AR_16_9)]
+        [InlineData(1920, 1080, SelleVan.Common.AspectRatio.AR_16_9)]
+        [InlineData(2, 1, SelleVan.Common.AspectRatio.AR_2_1)]
+        [InlineData(221, 100, SelleVan.Common.AspectRatio.AR_221x100)]
+        [InlineData(5, 4, SelleVan.Common.AspectRatio.Custom)]
+        public void ToAspectRatio_MapsKnownRatiosAndCallsTheRestCustom(int width, int height, SelleVan.Common.AspectRatio expected)
+        {
+            Assert.Equal(expected, SelleVan.Common.VMDAspectRatio.FromInt(width, height).ToAspectRatio());
+        }
+
+        [Fact]
+        public void ToAspectRatio_ZeroSideIsUnknown()
+        {
+            Assert.Equal(SelleVan.Common.AspectRatio.Unknown, new SelleVan.Common.VMDAspectRatio().ToAspectRatio());
+            Assert.Equal(SelleVan.Common.AspectRatio.Unknown, SelleVan.Common.VMDAspectRatio.FromInt(16, 0).ToAspectRatio());
+        }
+
+        [Fact]
+        public void ToFrameStruct_InterlacedOrProgressive()
+        {
+            Assert.Equal(SelleVan.Common.FrameStruct.Interlaced, new SelleVan.Common.VMDFrameStruct { IsInterlaced = true }.ToFrameStruct());
+            Assert.Equal(SelleVan.Common.FrameStruct.Progressive, new SelleVan.Common.VMDFrameStruct().ToFrameStruct());
+        }
+
+        #endregion
+    }
+}
