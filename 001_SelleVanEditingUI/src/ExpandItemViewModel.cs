@@ -496,7 +496,7 @@ namespace SelleVan.EditingUI
                 // On the timeline, the trim dialog opens only when the licence limitation value is
                 // above zero. Otherwise the call returns after the licence helper has had the
                 // chance to show its toast.
-                if (SelleVan.Common.LicenseHelper.GetLimitationValue(Ellemex.License.LicenseLimitationId.TLIDVisionLimitationEditPreTrimOption, isEnabled: false, showToast: true) <= 0)
+                if (SelleVan.Common.LicenseHelper.GetLimitationValue(Ellemex.License.LicenseLimitationId.TLIDVisionLimitationEditPreTrimOption, false, true) <= 0)
                     return;
 
                 PreTrimHelper.ShowPreTrimDlg(this.DataModel, type, PreTrimPlace.Timeline);

@@ -69,5 +69,23 @@ namespace SelleVan.EditingUI
                 }
             }
         }
+
+        private MediaGroupType _selectedMediaType;
+
+        /// <summary>
+        /// The kind of media on the library tab the user picked (video, picture, audio; None for others).
+        /// </summary>
+        public MediaGroupType SelectedMediaType
+        {
+            get { return _selectedMediaType; }
+            set
+            {
+                if (_selectedMediaType != value)
+                {
+                    _selectedMediaType = value;
+                    OnPropertyChanged("SelectedMediaType");
+                }
+            }
+        }
     }
 }

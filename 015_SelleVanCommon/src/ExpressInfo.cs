@@ -46,6 +46,8 @@ namespace SelleVan.Common
     {
         public MenuItemID ID { get; set; }
 
+        public bool Show { get; set; }
+
         public bool Enable { get; set; }
     }
 

@@ -124,6 +124,36 @@ namespace SelleVan.Common
             }
         }
 
+        /// <summary>
+        /// An event that carries a count or amount (the event value) with it.
+        /// </summary>
+        public void TrackEvent(string category, string action, string label, string screen, long value)
+        {
+            try
+            {
+                if (!CanCollectData)
+                    return;
+
+                if (string.IsNullOrEmpty(category))
+                    return;
+
+                TrackEvent trackEvent = new TrackEvent
+                {
+                    Category = category,
+                    Label = label,
+                    Action = action,
+                    Screen = screen,
+                    Value = value
+                };
+
+                trackerManager.TrackItem(trackEvent);
+            }
+            catch (Exception e)
+            {
+                NVTrace.ExceptionOutput(e);
+            }
+        }
+
         public void TrackPageView(string screen, string path)
         {
             try

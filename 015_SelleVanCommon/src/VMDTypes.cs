@@ -47,6 +47,19 @@ namespace SelleVan.Common
             return !(a == b);
         }
 
+        /// <summary>
+        /// The larger frame is the one with more pixels.
+        /// </summary>
+        public static bool operator >(VMDResolution a, VMDResolution b)
+        {
+            return (long)a._width * a._height > (long)b._width * b._height;
+        }
+
+        public static bool operator <(VMDResolution a, VMDResolution b)
+        {
+            return b > a;
+        }
+
         public override bool Equals(object obj)
         {
             return obj is VMDResolution && this == (VMDResolution)obj;

@@ -1,4 +1,4 @@
-// Stand-in for the analytics library's event item: keeps the category, action and label set on it.
+// Stand-in for the analytics library's event item: keeps the category, action, label and value set on it.
 namespace NeGA
 {
     public class TrackEvent : TrackItem
@@ -6,5 +6,6 @@ namespace NeGA
         public string Category { get; set; }
         public string Action { get; set; }
         public string Label { get; set; }
+        public long Value { get; set; }
     }
 }
