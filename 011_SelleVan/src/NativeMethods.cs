@@ -40,18 +40,12 @@ namespace SelleVan
         #region Structures
         public enum CombineRgnStyles
         {
-            RGN_AND = 1,
             RGN_OR = 2,
-            RGN_XOR = 3,
-            RGN_DIFF = 4,
-            RGN_COPY = 5,
         }
 
         public enum ACLineStatus : byte
         {
             Offline = 0,
-            Online = 1,
-            Unknown = 255,
         }
 
         [StructLayout(LayoutKind.Sequential)]

@@ -8,7 +8,6 @@ namespace SelleVan.Common
     [Flags]
     public enum AMCHwDecoding : long
     {
-        HW_4_DECODE_NONE = 0,
         HW_4_DECODE_NVIDIA = 0x1,
         HW_4_DECODE_AMD = 0x2,
         HW_4_DECODE_INTEL = 0x4,

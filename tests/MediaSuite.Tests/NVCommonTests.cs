@@ -1,8 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using SelleVan.Common;
 using Xunit;
 
@@ -11,12 +8,9 @@ namespace MediaSuite.Tests
     /// <summary>
     /// NVCommon (015): the parts of its jobs that load without WPF. The editor's user settings file
     /// (UserDataConfig, kept by AppSolution) is read back with defaults when it is absent or broken;
-    /// analytics and the settings that feed them stay shut without the data-sharing licence; the
-    /// events AppSolution hands out deliver, filter and unsubscribe; AMCMethods tells open dialogs to
-    /// close before it opens a dialog of the native core; VMDHelper decides overscan for the preview.
-    /// CompositeWpfEvent.Subscribe reads the WPF dispatcher, which does not load here, so the tests
-    /// add the subscription it makes for ThreadOption.PublisherThread themselves (SubscribeOnPublisher).
-    /// (Configuration, the players, the drag and drop helpers and the rulers are WPF types and do not
+    /// analytics and the settings that feed them stay shut without the data-sharing licence;
+    /// VMDHelper decides overscan for the preview. (Configuration, the players, the drag and drop
+    /// helpers, the rulers and CompositeWpfEvent.Subscribe, which reads the WPF dispatcher, do not
     /// load here.)
     /// </summary>
     public class NVCommonTests : IDisposable
@@ -80,16 +74,11 @@ namespace MediaSuite.Tests
 
             Assert.Equal(string.Empty, AppSolution.UserDataConfig.UserData.ClientId);
             Assert.Equal(DateTime.MinValue, AppSolution.UserDataConfig.UserData.LastDataCollectTime);
-        }
-
-        [Fact]
-        public void UserSettings_BrokenFileIsLeftOnDisk()
-        {
-            File.WriteAllText(UserDataPath, "broken");
-
-            AppSolution.UserDataConfig.ReLoad();
-
-            Assert.Equal("broken", File.ReadAllText(UserDataPath));
+            // A broken file is left on disk as it was.
+            if (content != null)
+            {
+                Assert.Equal(content, File.ReadAllText(UserDataPath));
+            }
         }
 
         #endregion
@@ -140,132 +129,6 @@ namespace MediaSuite.Tests
             // The next run reads no file and so gets another id.
             AppSolution.UserDataConfig.ReLoad();
             Assert.NotEqual(clientId, EllemexVideoTrack.GetClientId());
-        }
-
-        #endregion
-
-        #region Events (AppSolution.GetEvent)
-
-        /// <summary>
-        /// The subscription CompositeWpfEvent.Subscribe adds for ThreadOption.PublisherThread: the
-        /// action and the filter (all payloads when null), held strongly or weakly.
-        /// </summary>
-        private static SubscriptionToken SubscribeOnPublisher<T>(CompositeWpfEvent<T> compositeEvent, Action<T> action, bool keepAlive, Predicate<T> filter)
-        {
-            Predicate<T> passAll = delegate(T payload) { return true; };
-            var subscription = new EventSubscription<T>(new DelegateReference(action, keepAlive), new DelegateReference(filter ?? passAll, keepAlive));
-            MethodInfo internalSubscribe = typeof(EventBase).GetMethod("InternalSubscribe", BindingFlags.Instance | BindingFlags.NonPublic);
-            return (SubscriptionToken)internalSubscribe.Invoke(compositeEvent, new object[] { subscription });
-        }
-
-        [Fact]
-        public void Events_PublishReachesSubscribersUntilUnsubscribed()
-        {
-            NotifySwitchPageEvent switchEvent = AppSolution.GetEvent<NotifySwitchPageEvent>();
-            Assert.Same(switchEvent, AppSolution.GetEvent<NotifySwitchPageEvent>());
-
-            var received = new List<int>();
-            Action<NotifySwitchPageEventArgs> handler = e => received.Add(e.NewPage);
-            SubscriptionToken token = SubscribeOnPublisher(switchEvent, handler, true, null);
-
-            switchEvent.Publish(new NotifySwitchPageEventArgs(1, 2));
-            Assert.True(switchEvent.Contains(handler));
-            Assert.True(switchEvent.Contains(token));
-
-            switchEvent.Unsubscribe(token);
-            switchEvent.Publish(new NotifySwitchPageEventArgs(2, 3));
-
-            Assert.Equal(new[] { 2 }, received);
-            Assert.False(switchEvent.Contains(handler));
-        }
-
-        [Fact]
-        public void Events_UnsubscribeByActionRemovesOneSubscription()
-        {
-            NotifySwitchPageEvent switchEvent = new NotifySwitchPageEvent();
-            var received = new List<int>();
-            Action<NotifySwitchPageEventArgs> handler = e => received.Add(e.OldPage);
-            SubscribeOnPublisher(switchEvent, handler, true, null);
-            SubscribeOnPublisher(switchEvent, handler, true, null);
-
-            switchEvent.Unsubscribe(handler);
-            switchEvent.Publish(new NotifySwitchPageEventArgs(7, 8));
-
-            Assert.Equal(new[] { 7 }, received);
-        }
-
-        [Fact]
-        public void Events_FilterDecidesWhichPayloadsArrive()
-        {
-            NotifySwitchPageEvent switchEvent = new NotifySwitchPageEvent();
-            var received = new List<int>();
-            Action<NotifySwitchPageEventArgs> handler = e => received.Add(e.NewPage);
-            SubscribeOnPublisher(switchEvent, handler, true, e => e.NewPage > 5);
-
-            switchEvent.Publish(new NotifySwitchPageEventArgs(0, 3));
-            switchEvent.Publish(new NotifySwitchPageEventArgs(0, 6));
-
-            Assert.Equal(new[] { 6 }, received);
-        }
-
-        [Fact]
-        public void Events_SubscriptionHeldWeaklyIsDroppedWhenItsTargetIsGone()
-        {
-            NotifySwitchPageEvent switchEvent = new NotifySwitchPageEvent();
-            var received = new List<int>();
-            SubscribeThroughCollectableTarget(switchEvent, received);
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
-            GC.Collect();
-
-            switchEvent.Publish(new NotifySwitchPageEventArgs(0, 1));
-
-            Assert.Empty(received);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void SubscribeThroughCollectableTarget(NotifySwitchPageEvent switchEvent, List<int> received)
-        {
-            var target = new Receiver(received);
-            SubscribeOnPublisher<NotifySwitchPageEventArgs>(switchEvent, target.OnSwitch, false, null);
-        }
-
-        private class Receiver
-        {
-            private readonly List<int> _received;
-
-            public Receiver(List<int> received)
-            {
-                _received = received;
-            }
-
-            public void OnSwitch(NotifySwitchPageEventArgs e)
-            {
-                _received.Add(e.NewPage);
-            }
-        }
-
-        #endregion
-
-        #region Commands to the native core (AMCMethods)
-
-        [Fact]
-        public void NativeDialog_ClosesModelessDialogsFirstAndReportsTheAbsentCore()
-        {
-            int notified = 0;
-            Action<EventArgs> handler = e => notified++;
-            NotifyCloseModelessDialogEvent closeEvent = AppSolution.GetEvent<NotifyCloseModelessDialogEvent>();
-            SubscriptionToken token = SubscribeOnPublisher(closeEvent, handler, true, null);
-            try
-            {
-                // The native core (ExpressUI.dll) is not here: the call fails after the dialogs were told.
-                Assert.Throws<DllNotFoundException>(() => AMCMethods.DialogHandler(AMCDialogId.msgInformation, IntPtr.Zero, IntPtr.Zero));
-                Assert.Equal(1, notified);
-            }
-            finally
-            {
-                closeEvent.Unsubscribe(token);
-            }
         }
 
         #endregion

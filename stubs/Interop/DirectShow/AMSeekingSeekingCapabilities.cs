@@ -1,4 +1,4 @@
-// Stand-in for the DirectShow seeking capabilities.
+// Stand-in for the DirectShow seeking capabilities: the capabilities the players ask a graph for.
 using System;
 
 namespace SelleVan.Common.Interop

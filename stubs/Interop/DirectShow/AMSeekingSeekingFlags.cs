@@ -1,4 +1,4 @@
-// Stand-in for the DirectShow seeking flags.
+// Stand-in for the DirectShow seeking flags: the flags the players pass when they seek.
 using System;
 
 namespace SelleVan.Common.Interop

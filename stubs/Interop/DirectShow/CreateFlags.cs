@@ -1,4 +1,4 @@
-// Stand-in for the Direct3D 9 device creation flags.
+// Stand-in for the Direct3D 9 device creation flags: the flags the players pass when they create a device.
 using System;
 
 namespace SelleVan.Common.Interop

@@ -1,4 +1,4 @@
-// Stand-in for the DirectShow nullable 64-bit value passed to seeking calls.
+// Stand-in for the DirectShow nullable 64-bit value passed to seeking calls: keeps the value it is given and hands it back.
 namespace SelleVan.Common.Interop
 {
     public class DsLong

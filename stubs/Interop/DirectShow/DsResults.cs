@@ -1,4 +1,4 @@
-// Stand-in for the DirectShow success codes.
+// Stand-in for the DirectShow success codes: the codes the players compare the graph's answers with.
 namespace SelleVan.Common.Interop
 {
     public enum DsResults

@@ -1,4 +1,4 @@
-// Stand-in for the DirectShow graph event codes.
+// Stand-in for the DirectShow graph event codes: the codes the players read from the graph's event queue.
 namespace SelleVan.Common.Interop
 {
     public enum EventCode

@@ -1,4 +1,4 @@
-// Stand-in for the DirectShow audio volume and balance interface of a graph.
+// Stand-in for the DirectShow audio volume and balance interface of a graph: the volume and balance calls the players make on a graph.
 using System.Runtime.InteropServices;
 
 namespace SelleVan.Common.Interop

@@ -1,4 +1,4 @@
-// Stand-in for the DirectShow media type enumerator interface.
+// Stand-in for the DirectShow media type enumerator interface: the call the players make to walk a pin's media types.
 using System;
 using System.Runtime.InteropServices;
 

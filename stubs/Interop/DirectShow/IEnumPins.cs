@@ -1,4 +1,4 @@
-// Stand-in for the DirectShow pin enumerator interface.
+// Stand-in for the DirectShow pin enumerator interface: the call the players make to walk a filter's pins.
 using System;
 using System.Runtime.InteropServices;
 

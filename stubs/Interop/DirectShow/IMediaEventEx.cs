@@ -1,4 +1,4 @@
-// Stand-in for the DirectShow graph event interface with window notification.
+// Stand-in for the DirectShow graph event interface with window notification: the call the players make to have graph events posted to their window.
 using System;
 using System.Runtime.InteropServices;
 

@@ -1,4 +1,4 @@
-// Stand-in for the DirectShow seeking interface of a graph.
+// Stand-in for the DirectShow seeking interface of a graph: the seeking calls the players make on a graph.
 using System;
 using System.Runtime.InteropServices;
 

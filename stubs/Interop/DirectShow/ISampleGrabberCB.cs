@@ -1,5 +1,5 @@
-// Stand-in for DirectShow's ISampleGrabberCB (qedit): the callback a sample grabber calls with each sample; the editor's
-// sample playback implements it (NVCommon keeps its own internal copy for its players).
+// Stand-in for DirectShow's ISampleGrabberCB (qedit): the callback a sample grabber calls with each sample.
+// The editor's sample playback implements it (NVCommon keeps its own internal copy for its players).
 
 using System;
 using System.Runtime.InteropServices;

@@ -1,4 +1,4 @@
-// Stand-in for the DirectShow VMR-9 configuration interface.
+// Stand-in for the DirectShow VMR-9 configuration interface: the calls the players make to set up the renderer.
 using System.Runtime.InteropServices;
 
 namespace SelleVan.Common.Interop

@@ -1,4 +1,4 @@
-// Stand-in for the DirectShow major media type ids.
+// Stand-in for the DirectShow major media type ids: the ids the players compare a pin's media type with.
 using System;
 
 namespace SelleVan.Common.Interop

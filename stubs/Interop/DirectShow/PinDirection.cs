@@ -1,4 +1,4 @@
-// Stand-in for the DirectShow pin directions.
+// Stand-in for the DirectShow pin directions: the directions the players look pins up by.
 namespace SelleVan.Common.Interop
 {
     public enum PinDirection

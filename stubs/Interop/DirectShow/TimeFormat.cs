@@ -1,4 +1,4 @@
-// Stand-in for the DirectShow time format ids.
+// Stand-in for the DirectShow time format ids: the time format the players set on a graph.
 using System;
 
 namespace SelleVan.Common.Interop

@@ -1,4 +1,4 @@
-// Stand-in for the DirectShow VMR-9 surface allocation flags.
+// Stand-in for the DirectShow VMR-9 surface allocation flags: the flags the players' surface allocator receives.
 using System;
 
 namespace SelleVan.Common.Interop

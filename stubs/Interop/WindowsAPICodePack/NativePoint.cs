@@ -1,4 +1,4 @@
-// Stand-in for the Windows API Code Pack native POINT structure.
+// Stand-in for the Windows API Code Pack native POINT structure: a point the thumbnail toolbar code passes to Windows.
 using System.Runtime.InteropServices;
 
 namespace Microsoft.WindowsAPICodePack.Taskbar

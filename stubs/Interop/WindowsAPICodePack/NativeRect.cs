@@ -1,4 +1,4 @@
-// Stand-in for the Windows API Code Pack native RECT structure.
+// Stand-in for the Windows API Code Pack native RECT structure: a rectangle the thumbnail toolbar code passes to Windows.
 using System.Runtime.InteropServices;
 
 namespace Microsoft.WindowsAPICodePack.Taskbar

@@ -1,15 +1,9 @@
-// Stand-in for the Windows API Code Pack thumbnail button click data: the button that was clicked.
+// Stand-in for the Windows API Code Pack thumbnail button click data: the type the click handlers take; with no taskbar here no click is raised.
 using System;
 
 namespace Microsoft.WindowsAPICodePack.Taskbar
 {
     public class ThumbnailButtonClickedEventArgs : EventArgs
     {
-        public ThumbnailButtonClickedEventArgs(ThumbnailToolBarButton button)
-        {
-            ThumbnailButton = button;
-        }
-
-        public ThumbnailToolBarButton ThumbnailButton { get; private set; }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Ellemex 11 application policy: a policy for one application id, holding no licence.
+// Stand-in for the Ellemex 11 application policy: the policy the programs start with, holding no licence.
 using Ellemex.License;
 
 namespace Ellemex.Framework.Policy
@@ -7,9 +7,6 @@ namespace Ellemex.Framework.Policy
     {
         public Ellemex11Policy(EllemexApplicationId applicationId)
         {
-            ApplicationId = applicationId;
         }
-
-        public EllemexApplicationId ApplicationId { get; private set; }
     }
 }
