@@ -467,6 +467,7 @@ namespace SelleVan.EditingUI
 
         private void OnLoaded(object sender)
         {
+            RegisterDetectionCommands(true);
             FrameworkElement view = sender as FrameworkElement;
             if (view == null)
             {
@@ -482,11 +483,37 @@ namespace SelleVan.EditingUI
 
         private void OnUnLoaded(object sender)
         {
+            RegisterDetectionCommands(false);
             FrameworkElement view = sender as FrameworkElement;
             if (_easyModeEventHelper != null && view != null)
             {
                 _easyModeEventHelper.DetachUIEvent(view);
             }
+        }
+
+        /// <summary>
+        /// The storyboard's detection menu items (music, commercial, scene, beat, beat readjust) run
+        /// through EasyModeDetectionCommandHelper on this model while its view is loaded.
+        /// </summary>
+        private void RegisterDetectionCommands(bool register)
+        {
+            RegisterDetectionCommand(GeneralCommands.OpenMusicDetectionCommand, EasyModeDetectionCommandHelper.DetectionType.Music, register);
+            RegisterDetectionCommand(GeneralCommands.OpenCommercialDetectionCommand, EasyModeDetectionCommandHelper.DetectionType.Commerical, register);
+            RegisterDetectionCommand(GeneralCommands.OpenSceneDetectionCommand, EasyModeDetectionCommandHelper.DetectionType.Scene, register);
+            RegisterDetectionCommand(GeneralCommands.OpenBeatDetectionCommand, EasyModeDetectionCommandHelper.DetectionType.Beat, register);
+            RegisterDetectionCommand(EasyModeCommands.BeatDetectReadjustCommand, EasyModeDetectionCommandHelper.DetectionType.BeatReadjust, register);
+        }
+
+        private void RegisterDetectionCommand(CompositeCommand command, EasyModeDetectionCommandHelper.DetectionType type, bool register)
+        {
+            if (!register)
+            {
+                command.UnregisterCommand(GetHashCode());
+                return;
+            }
+            command.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(
+                param => EasyModeDetectionCommandHelper.Execute(type, this),
+                param => EasyModeDetectionCommandHelper.CanExecute(type, this)));
         }
 
         protected override void Dispose(bool disposing)

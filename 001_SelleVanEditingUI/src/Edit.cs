@@ -18,6 +18,23 @@ namespace SelleVan.EditingUI
         {
             DataContext = viewModel;
             InitializeComponent();
+
+            // The effects panel (the EditEffect its palette model expects) with the property panel
+            // (the element PropertyManager finds its tree views in) under it.
+            EditProperty property = new EditProperty { DataContext = viewModel.PropertyViewModel };
+            property.Loaded += delegate { viewModel.PropertyViewModel.LoadedCommand.Execute(property); };
+            property.Unloaded += delegate { viewModel.PropertyViewModel.UnLoadedCommand.Execute(property); };
+            EditEffect effect = new EditEffect { DataContext = viewModel.EffectPaletteViewModel, PropertyContent = property };
+            effect.Loaded += delegate { viewModel.EffectPaletteViewModel.LoadedCommand.Execute(effect); };
+            effect.Unloaded += delegate { viewModel.EffectPaletteViewModel.UnLoadedCommand.Execute(effect); };
+            EditEffectCtrl.Content = effect;
+
+            // The media library panel over the library model each movie load makes; its drag
+            // adorners are laid over this view.
+            EditMediaData media = new EditMediaData();
+            media.SetBinding(DataContextProperty, "MediaDataViewModel");
+            media.DataContextChanged += delegate { if (media.DataContext != null) ((MediaDataViewModel)media.DataContext).View = media; };
+            EditMediaDataCtrl.Content = media;
         }
 
         /// <summary>
@@ -245,6 +262,24 @@ namespace SelleVan.EditingUI
             }
 
             ScaleUIToolTipHelper.Showed(); 
+        }
+
+        /// <summary>
+        /// The tool buttons (rhythm, fit to music, subtitle, detect) open their menu on a click.
+        /// </summary>
+        private void ToolMenuButton_Click(object sender, RoutedEventArgs e)
+        {
+            ContextMenu menu = (sender as FrameworkElement).ContextMenu;
+            menu.PlacementTarget = sender as UIElement;
+            menu.IsOpen = true;
+        }
+
+        /// <summary>
+        /// The mode texts switch the title to expert (AdvancedModeText) or easy (ExpressModeText) mode.
+        /// </summary>
+        private void ModeText_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            EditingViewSwitcher.SwitchEditingMode(sender == ExpressModeText);
         }
     }
 }

@@ -49,6 +49,7 @@ namespace SelleVan.EditingUI
         private PreviewViewModel _previewViewModel;
         private EffectPaletteViewModel _effectPaletteViewModel;
         private PropertyManager _propertyViewModel;
+        private MediaDataViewModel _mediaDataViewModel;
         private bool _isEffectPaletteExpanded;
         private bool _isExpandVisible;
 
@@ -59,6 +60,7 @@ namespace SelleVan.EditingUI
             _effectPaletteViewModel = new EffectPaletteViewModel();
             _propertyViewModel = new PropertyManager();
             EditingSolution.GetEvent<EditingLoadedEvent>().Subscribe(OnMovieLoaded);
+            EditingSolution.GetEvent<EditingSwitchViewModeEvent>().Subscribe(OnViewModeSwitched);
             BuildMovieViews();
         }
 
@@ -101,6 +103,15 @@ namespace SelleVan.EditingUI
         public PropertyManager PropertyViewModel
         {
             get { return _propertyViewModel; }
+        }
+
+        /// <summary>
+        /// The media library panel's model over the current movie's library; made again each time
+        /// a movie finishes loading.
+        /// </summary>
+        public MediaDataViewModel MediaDataViewModel
+        {
+            get { return _mediaDataViewModel; }
         }
 
         public bool IsEffectPaletteExpanded
@@ -171,6 +182,7 @@ namespace SelleVan.EditingUI
         public void ExitUI()
         {
             EditingSolution.GetEvent<EditingLoadedEvent>().Unsubscribe(OnMovieLoaded);
+            EditingSolution.GetEvent<EditingSwitchViewModeEvent>().Unsubscribe(OnViewModeSwitched);
             CloseEditExpand();
         }
 
@@ -198,6 +210,14 @@ namespace SelleVan.EditingUI
         }
 
         private void OnMovieLoaded(EditingLoadedEventArgs args)
+        {
+            BuildMovieViews();
+        }
+
+        /// <summary>
+        /// After EditingViewSwitcher switched the title's mode, the view of the other movie is shown.
+        /// </summary>
+        private void OnViewModeSwitched(EventArgs args)
         {
             BuildMovieViews();
         }
@@ -233,7 +253,18 @@ namespace SelleVan.EditingUI
                     _currentTimeline.Dispose();
                 }
                 _currentTimeline = new TimelineViewModel(advMovie);
+                _propertyViewModel.SetDataSource(_currentTimeline);
                 OnPropertyChanged("CurrentTimeline");
+            }
+
+            if (EditingViewSolution.Current != null)
+            {
+                if (_mediaDataViewModel != null)
+                {
+                    _mediaDataViewModel.Dispose();
+                }
+                _mediaDataViewModel = new MediaDataViewModel(this, true);
+                OnPropertyChanged("MediaDataViewModel");
             }
             OnPropertyChanged("CurrentViewMode");
             OnPropertyChanged("IsEasyModeView");

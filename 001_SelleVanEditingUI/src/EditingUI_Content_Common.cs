@@ -953,6 +953,7 @@ namespace SelleVan.EditingUI
                         x = dtX.Year * 100 + dtX.Month;
                         y = dtY.Year * 100 + dtY.Month;
                     } break;
+                case GroupMode.GroupByDate:
                 case GroupMode.GroupByDay:
                     {
                         x = dtX.Year * 10000 + dtX.Month * 100 + dtX.Day;

@@ -99,14 +99,14 @@ namespace SelleVan.EditingUI
         {
             switch (e.Event)
             {
-                case SelleVan.Preview.Interface.PlaybackEvent.Load:
+                case PlaybackEvent.Load:
 
                     if (null != SingleFramePreviewWindow)
                     {
                         SingleFramePreviewWindow.InvalidateVideoImage();
                     }
                     break;
-                case SelleVan.Preview.Interface.PlaybackEvent.Play:
+                case PlaybackEvent.Play:
                     if (null != SingleFramePreviewWindow)
                     {
                         // The cast assumes Play events always carry a PresentHelper in Data.
@@ -114,8 +114,8 @@ namespace SelleVan.EditingUI
                     }
                     break;
 
-                case SelleVan.Preview.Interface.PlaybackEvent.Stop:
-                case SelleVan.Preview.Interface.PlaybackEvent.Pause:
+                case PlaybackEvent.Stop:
+                case PlaybackEvent.Pause:
                     if (null != SingleFramePreviewWindow)
                     {
                         SingleFramePreviewWindow.PresentHelper = null;
@@ -131,22 +131,22 @@ namespace SelleVan.EditingUI
         {
             switch (e.Event)
             {
-                case SelleVan.Preview.Interface.PlaybackEvent.Load:
+                case PlaybackEvent.Load:
 
                     if (null != RightFramePreviewWindow)
                     {
                         RightFramePreviewWindow.InvalidateVideoImage();
                     }
                     break;
-                case SelleVan.Preview.Interface.PlaybackEvent.Play:
+                case PlaybackEvent.Play:
                     if (null != RightFramePreviewWindow)
                     {
                         RightFramePreviewWindow.PresentHelper = (PresentHelper)e.Data;
                     }
                     break;
 
-                case SelleVan.Preview.Interface.PlaybackEvent.Stop:
-                case SelleVan.Preview.Interface.PlaybackEvent.Pause:
+                case PlaybackEvent.Stop:
+                case PlaybackEvent.Pause:
                     if (null != RightFramePreviewWindow)
                     {
                         RightFramePreviewWindow.PresentHelper = null;
@@ -162,22 +162,22 @@ namespace SelleVan.EditingUI
         {
             switch (e.Event)
             {
-                case SelleVan.Preview.Interface.PlaybackEvent.Load:
+                case PlaybackEvent.Load:
 
                     if (null != LeftFramePreviewWindow)
                     {
                         LeftFramePreviewWindow.InvalidateVideoImage();
                     }
                     break;
-                case SelleVan.Preview.Interface.PlaybackEvent.Play:
+                case PlaybackEvent.Play:
                     if (null != LeftFramePreviewWindow)
                     {
                         LeftFramePreviewWindow.PresentHelper = (PresentHelper)e.Data;
                     }
                     break;
 
-                case SelleVan.Preview.Interface.PlaybackEvent.Stop:
-                case SelleVan.Preview.Interface.PlaybackEvent.Pause:
+                case PlaybackEvent.Stop:
+                case PlaybackEvent.Pause:
                     if (null != LeftFramePreviewWindow)
                     {
                         LeftFramePreviewWindow.PresentHelper = null;
@@ -492,7 +492,7 @@ namespace SelleVan.EditingUI
             if (_rightFramePreview == null)
             {
                 _rightFramePreview = new SelleVan.Editing.MediaFilePreview(false, EditingSolution.Configuration.Preview.RenderMode);
-                _rightFramePreview.PlaybackEventChanged += new EventHandler<PlaybackEventArgs>(_leftFramePreview_PlaybackEventHandler);
+                _rightFramePreview.PlaybackEventChanged += new EventHandler<PlaybackEventArgs>(_rightFramePreview_PlaybackEventHandler);
             }
 
             if (Visibility.Visible == visibility)
@@ -514,7 +514,7 @@ namespace SelleVan.EditingUI
             if (_singleFramePreview == null)
             {
                 _singleFramePreview = new SelleVan.Editing.MediaFilePreview(false, EditingSolution.Configuration.Preview.RenderMode);
-                _singleFramePreview.PlaybackEventChanged += new EventHandler<PlaybackEventArgs>(_leftFramePreview_PlaybackEventHandler);
+                _singleFramePreview.PlaybackEventChanged += new EventHandler<PlaybackEventArgs>(_singleFramePreview_PlaybackEventHandler);
             }
 
             if (Visibility.Visible == visibility)

@@ -1,28 +1,38 @@
 using System.Windows;
+using SelleVan.AssetsManager;
 using SelleVan.Common;
+using SelleVan.Editing;
 
 namespace SelleVan.EditingUI
 {
     /// <summary>
-    /// The media library panel (DataContext of EditMediaData): its media groups and how they are shown.
+    /// The media library panel (DataContext of EditMediaData): the media category of a movie's
+    /// library, one MediaGroupViewModel per group (video, picture, audio), and how they are shown.
     /// </summary>
-    public class MediaDataViewModel : TreeViewItemViewModel
+    public class MediaDataViewModel : CategoryViewModel
     {
         private AssetsViewMode _viewMode;
-
-        public MediaDataViewModel(TreeViewItemViewModel parent)
-            : base(parent)
-        {
-        }
+        private readonly Library _library;
 
         /// <summary>
-        /// A media panel of its own (e.g. the template dialog's); with isMain it is the editing
-        /// screen's library panel.
+        /// With isMain the editing screen's library panel over the current movie's library, shown
+        /// in the configured view mode; else a media panel of its own over the template movie's
+        /// library (the template dialog's).
         /// </summary>
         public MediaDataViewModel(TreeViewItemViewModel parent, bool isMain)
-            : base(parent)
+            : this(parent, (isMain ? EditingViewSolution.Current.Library : EditingSolution.Manager.CurrentTitle.TemplateMovie.Library) as Library)
         {
             IsMain = isMain;
+            if (isMain)
+            {
+                ViewMode = (AssetsViewMode)EditingSolution.Configuration.Assets.MediaDataViewMode;
+            }
+        }
+
+        private MediaDataViewModel(TreeViewItemViewModel parent, Library library)
+            : base(library.MediaCategory, parent)
+        {
+            _library = library;
         }
 
         public bool IsMain { get; private set; }
@@ -38,18 +48,18 @@ namespace SelleVan.EditingUI
         public bool IsAddingAssets { get; private set; }
 
         /// <summary>
-        /// Adds the files to the movie's library.
+        /// Adds the files to the panel's library; its groups list them.
         /// </summary>
         public void AddMediaFiles(string[] fileNames, bool selectAdded)
         {
-            if (fileNames == null || fileNames.Length == 0 || EditingViewSolution.Current == null)
+            if (fileNames == null || fileNames.Length == 0)
             {
                 return;
             }
             IsAddingAssets = true;
             try
             {
-                EditingViewSolution.Current.Library.AddMediaAssetAsync(fileNames, selectAdded);
+                _library.AddMediaAssetAsync(fileNames, selectAdded);
             }
             finally
             {

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using SelleVan.Common;
 using SelleVan.Editing;
+using SelleVan.Preview.Interface;
 using SelleVan.Utilities.UndoRedo;
 
 namespace SelleVan.EditingUI
@@ -31,8 +32,6 @@ namespace SelleVan.EditingUI
         private double _shuttleFactor;
         private bool _isSeeking;
         private PlaybackState _stateBeforeSeek;
-        private bool _isGuideLineVisible;
-        private bool _isSafeAreaVisible;
         private bool _isSnapToGuide;
         private bool _isSnapToObject;
         private bool _isFullScreen;
@@ -51,6 +50,52 @@ namespace SelleVan.EditingUI
         public PreviewViewModel(TreeViewItemViewModel parent)
             : base(parent)
         {
+            RegisterCommand();
+        }
+
+        /// <summary>
+        /// Joins the preview commands of the taskbar buttons and the editing view's keys to this
+        /// player, under this instance's hash code; the last preview created takes them over.
+        /// </summary>
+        private void RegisterCommand()
+        {
+            PreviewCommands.PlayCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(delegate(object param) { Play(); }));
+            PreviewCommands.PauseCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(delegate(object param) { Pause(); }));
+            PreviewCommands.PlayPauseCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(
+                delegate(object param)
+                {
+                    if (PlaybackState == PlaybackState.Running)
+                    {
+                        Pause();
+                    }
+                    else
+                    {
+                        Play();
+                    }
+                }));
+            // Stop leaves the play head at the beginning, so Enter (stop, then play) starts over.
+            PreviewCommands.StopCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(delegate(object param) { Pause(); Seek(0); }));
+            // The frame buttons pass -1 or 1.
+            PreviewCommands.SeekFrameCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(
+                delegate(object param)
+                {
+                    if ((long)param < 0)
+                    {
+                        SeekToPreviousFrame();
+                    }
+                    else
+                    {
+                        SeekToNextFrame();
+                    }
+                },
+                delegate(object param)
+                {
+                    return param is long;
+                }));
+            PreviewCommands.JumpToFirstFrameCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(delegate(object param) { Seek(0); }));
+            PreviewCommands.JumpToLastFrameCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(delegate(object param) { Seek(TotalDuration - 1); }));
+            PreviewCommands.SetSafeAreaCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(delegate(object param) { IsSafeAreaVisible = !IsSafeAreaVisible; }));
+            PreviewCommands.SetRulersCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(delegate(object param) { IsRulerVisible = !IsRulerVisible; }));
         }
 
         #region IPreviewView Members
@@ -75,14 +120,15 @@ namespace SelleVan.EditingUI
         #region Player
 
         /// <summary>
-        /// Hooks the mouse and slider handling of the panel to this view model once the panel is
-        /// shown.
+        /// Hooks the mouse, slider and tilt-shift handling of the panel to this view model once the
+        /// panel is shown (PlaybackPanel calls it when loaded).
         /// </summary>
         public void AttachView(FrameworkElement controller, FrameworkElement playback)
         {
             if (_eventHelper == null)
             {
                 _eventHelper = new PreviewEventHelper(this, controller, playback);
+                _eventHelper.AttachUI();
             }
         }
 
@@ -110,6 +156,7 @@ namespace SelleVan.EditingUI
                 {
                     _playbackState = value;
                     OnPropertyChanged("PlaybackState");
+                    EditingSolution.GetEvent<PlaybackStateChangedEvent>().Publish(new PlaybackStateChangedEventArgs(value));
                 }
             }
         }
@@ -427,16 +474,26 @@ namespace SelleVan.EditingUI
             _guideLines.Remove(guideLine);
         }
 
+        /// <summary>
+        /// The guide lines, rulers and safe area are shown as the preview settings say, and kept
+        /// there.
+        /// </summary>
         public bool IsGuideLineVisible
         {
-            get { return _isGuideLineVisible; }
-            set { _isGuideLineVisible = value; OnPropertyChanged("IsGuideLineVisible"); }
+            get { return AppSolution.Configuration.Preview.IsGuidelineVisible; }
+            set { AppSolution.Configuration.Preview.IsGuidelineVisible = value; OnPropertyChanged("IsGuideLineVisible"); }
+        }
+
+        public bool IsRulerVisible
+        {
+            get { return AppSolution.Configuration.Preview.IsRulerVisible; }
+            set { AppSolution.Configuration.Preview.IsRulerVisible = value; OnPropertyChanged("IsRulerVisible"); }
         }
 
         public bool IsSafeAreaVisible
         {
-            get { return _isSafeAreaVisible; }
-            set { _isSafeAreaVisible = value; OnPropertyChanged("IsSafeAreaVisible"); }
+            get { return AppSolution.Configuration.Preview.IsSafeAreaVisible; }
+            set { AppSolution.Configuration.Preview.IsSafeAreaVisible = value; OnPropertyChanged("IsSafeAreaVisible"); }
         }
 
         public bool IsSnapToGuide

@@ -80,6 +80,7 @@ namespace SelleVan.EditingUI
 			TimelineCommands.RemoveAllBeatRhythmMarkersCommand.UnregisterCommand(this.GetHashCode());
 			TimelineCommands.ReadjustToRhythmCommand.UnregisterCommand(this.GetHashCode());
 			TimelineCommands.AddNewRhythmMarkerCommand.UnregisterCommand(this.GetHashCode());
+			GeneralCommands.OpenTimeStretchCommand.UnregisterCommand(this.GetHashCode());
 		}
 		#endregion
 		#region Unit Operation execute

@@ -903,6 +903,16 @@ namespace SelleVan.EditingUI
                 {
                     return CanAddNewRhythmMarker();
                 }));
+            // The clips' "Set duration" menu item.
+            GeneralCommands.OpenTimeStretchCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(
+                delegate(object param)
+                {
+                    TrySetDuration();
+                },
+                delegate(object param)
+                {
+                    return CanSetDuration();
+                }));
             #endregion
         }
         

@@ -116,11 +116,16 @@ namespace SelleVan.EditingUI
         }
 
         /// <summary>
-        /// A user group gets the editable view model, any other group the static one.
+        /// A group of the media library gets the media group view model, another user group the
+        /// editable view model, any other group the static one.
         /// </summary>
         public static StaticGroupViewModel CreateGroupViewModel(StaticGroup group, TreeViewItemViewModel parent)
         {
             EditableGroup editable = group as EditableGroup;
+            if (editable != null && parent is MediaDataViewModel)
+            {
+                return new MediaGroupViewModel(editable, parent);
+            }
             return editable != null ? new EditableGroupViewModel(editable, parent) : new StaticGroupViewModel(group, parent);
         }
 

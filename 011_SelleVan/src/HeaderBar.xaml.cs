@@ -318,6 +318,9 @@ namespace SelleVan
                 MainWindow main = System.Windows.Application.Current.MainWindow as MainWindow;
                 main.NotifyConfigurationChanged();
             }, param => !this.isBurning));
+            GeneralCommands.TimelineSettingCommand.RegisterOnlyCommand(base.GetHashCode(), new DelegateCommand<object>(param => {
+                TimelineSettingHelper.ChangeMovieOption();
+            }, param => !this.isBurning));
             HeaderBarCommands.OptionsRecordingFormatCommand.RegisterOnlyCommand(base.GetHashCode(), new DelegateCommand<object>(param => {
                 AMCMethods.DialogHandler(AMCDialogId.RecordingFormatDlg, IntPtr.Zero, IntPtr.Zero);
             }, delegate (object param) {
@@ -344,6 +347,7 @@ namespace SelleVan
             HeaderBarCommands.ToolsKwikMediaCommand.RaiseCanExecuteChanged();
             HeaderBarCommands.ToolsBurnDiscImageCommand.RaiseCanExecuteChanged();
             HeaderBarCommands.OptionsAppSettingsCommand.RaiseCanExecuteChanged();
+            GeneralCommands.TimelineSettingCommand.RaiseCanExecuteChanged();
             HeaderBarCommands.OptionsRecordingFormatCommand.RaiseCanExecuteChanged();
         }
     }

@@ -60,25 +60,5 @@ namespace SelleVan
                 ViewModel.RecentProjectsManager.OpenProject(project);
             }
         }
-
-        private void DropZone_DragEnter(object sender, DragEventArgs e)
-        {
-            ViewModel.DropZoneDragDrop.OnDragEnter(sender, e);
-        }
-
-        private void DropZone_DragOver(object sender, DragEventArgs e)
-        {
-            ViewModel.DropZoneDragDrop.OnDragOver(sender, e);
-        }
-
-        private void DropZone_DragLeave(object sender, DragEventArgs e)
-        {
-            ViewModel.DropZoneDragDrop.OnDragLeave(sender, e);
-        }
-
-        private void DropZone_Drop(object sender, DragEventArgs e)
-        {
-            ViewModel.DropZoneDragDrop.OnDrop(sender, e);
-        }
     }
 }

@@ -467,6 +467,9 @@ namespace SelleVan.Common
         StatsChanged = 26,
         Stop = 27,
         VideoFormatConfiged = 28,
+        Load = 29,
+        Play = 30,
+        Pause = 31,
     }
     /// <summary>
     /// The definition of Stretch option

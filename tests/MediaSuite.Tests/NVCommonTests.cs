@@ -1,5 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Threading;
 using SelleVan.Common;
 using Xunit;
 
@@ -9,9 +14,12 @@ namespace MediaSuite.Tests
     /// NVCommon (015): the parts of its jobs that load without WPF. The editor's user settings file
     /// (UserDataConfig, kept by AppSolution) is read back with defaults when it is absent or broken;
     /// analytics and the settings that feed them stay shut without the data-sharing licence;
-    /// VMDHelper decides overscan for the preview. (Configuration, the players, the drag and drop
-    /// helpers, the rulers and CompositeWpfEvent.Subscribe, which reads the WPF dispatcher, do not
-    /// load here.)
+    /// VMDHelper decides overscan for the preview; AMCMethods tells modeless dialogs to close before
+    /// a native dialog and hands the core ids it knows; the event aggregator's events deliver,
+    /// filter, drop and keep their subscribers. (Configuration (Rect), DirectShowBuilder
+    /// (DispatcherObject), PlayBackSource (Size), the players, the drag and drop helpers and drop
+    /// event args, the rulers and the film strip, and CompositeWpfEvent's own Subscribe, which
+    /// reaches for the WPF dispatcher, do not load here.)
     /// </summary>
     public class NVCommonTests : IDisposable
     {
@@ -129,6 +137,209 @@ namespace MediaSuite.Tests
             // The next run reads no file and so gets another id.
             AppSolution.UserDataConfig.ReLoad();
             Assert.NotEqual(clientId, EllemexVideoTrack.GetClientId());
+        }
+
+        #endregion
+
+        #region Commands and page switches to the native core (AMCMethods)
+
+        [Fact]
+        public void NativeCore_DialogFirstClosesModelessDialogs_ThenReportsTheCoreAbsent()
+        {
+            // CompositeWpfEvent's own Subscribe reaches for the WPF dispatcher, so the publisher-thread
+            // subscription it makes is added to the program's event as it would add it.
+            NotifyCloseModelessDialogEvent closeEvent = AppSolution.GetEvent<NotifyCloseModelessDialogEvent>();
+            var published = new List<EventArgs>();
+            Action<EventArgs> onClose = published.Add;
+            var subscription = new EventSubscription<EventArgs>(new DelegateReference(onClose, true),
+                new DelegateReference((Predicate<EventArgs>)(e => true), true));
+            var token = (SubscriptionToken)typeof(EventBase)
+                .GetMethod("InternalSubscribe", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(closeEvent, new object[] { subscription });
+            try
+            {
+                var ex = Assert.Throws<DllNotFoundException>(() => AMCMethods.DialogHandler(AMCDialogId.KeysDlg, IntPtr.Zero, IntPtr.Zero));
+
+                Assert.Contains("ExpressUI", ex.Message);
+                Assert.Equal(new[] { EventArgs.Empty }, published);
+            }
+            finally
+            {
+                closeEvent.Unsubscribe(token);
+            }
+        }
+
+        /// <summary>
+        /// The core reads each id as a number: the first-commit members keep their places and no two
+        /// names share a number.
+        /// </summary>
+        [Theory]
+        [InlineData(typeof(AMCCommandId), "EditingPageLoaded", 37)]
+        [InlineData(typeof(AMCPageCmdId), "GetStartPageType", 6)]
+        [InlineData(typeof(AMCDialogId), "KwikMediaDlg", 9)]
+        public void NativeCore_IdsKeepTheirNumbersAndNeverCollide(Type idType, string lastFirstCommitId, int expected)
+        {
+            int[] values = Enum.GetValues(idType).Cast<object>().Select(v => Convert.ToInt32(v)).ToArray();
+
+            Assert.Equal(expected, Convert.ToInt32(Enum.Parse(idType, lastFirstCommitId)));
+            Assert.Equal(Enum.GetNames(idType).Length, values.Distinct().Count());
+        }
+
+        #endregion
+
+        #region Event aggregator (EventAggregator, CompositeWpfEvent, subscriptions)
+
+        /// <summary>
+        /// An event of the program's kind. Only the subscription-making step is given here, as
+        /// CompositeWpfEvent makes it for the publisher and background threads (its own reaches for
+        /// the WPF dispatcher); the other Subscribe forms, Publish, Unsubscribe and Contains are its own.
+        /// </summary>
+        private class TextEvent : CompositeWpfEvent<string>
+        {
+            public override SubscriptionToken Subscribe(Action<string> action, ThreadOption threadOption, bool keepSubscriberReferenceAlive, Predicate<string> filter)
+            {
+                IDelegateReference actionReference = new DelegateReference(action, keepSubscriberReferenceAlive);
+                IDelegateReference filterReference = new DelegateReference(filter, keepSubscriberReferenceAlive);
+                IEventSubscription subscription = threadOption == ThreadOption.BackgroundThread
+                    ? new BackgroundEventSubscription<string>(actionReference, filterReference)
+                    : new EventSubscription<string>(actionReference, filterReference);
+                return InternalSubscribe(subscription);
+            }
+        }
+
+        private class Subscriber
+        {
+            private readonly List<string> _received;
+
+            public Subscriber(List<string> received)
+            {
+                _received = received;
+            }
+
+            public void OnText(string text)
+            {
+                _received.Add(text);
+            }
+        }
+
+        [Fact]
+        public void Events_OneInstancePerTypeThroughTheProgramsAggregator()
+        {
+            Assert.Same(AppSolution.GetEvent<NotifySwitchPageEvent>(), AppSolution.GetEvent<NotifySwitchPageEvent>());
+
+            var aggregator = new EventAggregator();
+            Assert.Same(aggregator.GetEvent<TextEvent>(), aggregator.GetEvent<TextEvent>());
+            Assert.NotSame(aggregator.GetEvent<TextEvent>(), new EventAggregator().GetEvent<TextEvent>());
+        }
+
+        [Fact]
+        public void Events_PublishReachesSubscribersUntilUnsubscribed()
+        {
+            TextEvent textEvent = new EventAggregator().GetEvent<TextEvent>();
+            var first = new List<string>();
+            var second = new List<string>();
+            Action<string> onFirst = first.Add;
+            Action<string> onSecond = second.Add;
+
+            SubscriptionToken firstToken = textEvent.Subscribe(onFirst);
+            textEvent.Subscribe(onSecond);
+            textEvent.Subscribe(onSecond);
+            textEvent.Publish("a");
+
+            textEvent.Unsubscribe(firstToken);
+            // Unsubscribing by handler removes one of its two subscriptions.
+            textEvent.Unsubscribe(onSecond);
+            textEvent.Publish("b");
+
+            Assert.Equal(new[] { "a" }, first);
+            Assert.Equal(new[] { "a", "a", "b" }, second);
+            Assert.False(textEvent.Contains(firstToken));
+            Assert.False(textEvent.Contains(onFirst));
+            Assert.True(textEvent.Contains(onSecond));
+        }
+
+        [Fact]
+        public void Events_FilterDecidesWhichPayloadsArrive()
+        {
+            TextEvent textEvent = new EventAggregator().GetEvent<TextEvent>();
+            var received = new List<string>();
+
+            textEvent.Subscribe(received.Add, ThreadOption.PublisherThread, true, text => text.StartsWith("page"));
+            textEvent.Publish("page 2");
+            textEvent.Publish("undo");
+            textEvent.Publish("page 3");
+
+            Assert.Equal(new[] { "page 2", "page 3" }, received);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static SubscriptionToken SubscribeOnlyTheEventHolds(TextEvent textEvent, List<string> received, bool keepAlive)
+        {
+            return textEvent.Subscribe(new Subscriber(received).OnText, keepAlive);
+        }
+
+        /// <summary>
+        /// By default the event holds a subscriber weakly: once nothing else holds it, it is dropped at
+        /// the next publish. Kept alive, the event holds it itself.
+        /// </summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Events_WeakSubscriberIsDroppedOnceCollected_KeptAliveOneStays(bool keepAlive)
+        {
+            TextEvent textEvent = new EventAggregator().GetEvent<TextEvent>();
+            var received = new List<string>();
+            SubscriptionToken token = SubscribeOnlyTheEventHolds(textEvent, received, keepAlive);
+
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            textEvent.Publish("after collect");
+
+            Assert.Equal(keepAlive, textEvent.Contains(token));
+            Assert.Equal(keepAlive ? new[] { "after collect" } : new string[0], received);
+        }
+
+        [Fact]
+        public void Events_BackgroundSubscriberRunsOffThePublishingThread()
+        {
+            TextEvent textEvent = new EventAggregator().GetEvent<TextEvent>();
+            int publisherThread = Thread.CurrentThread.ManagedThreadId;
+            int subscriberThread = publisherThread;
+            string payload = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                Action<string> onText = text =>
+                {
+                    payload = text;
+                    subscriberThread = Thread.CurrentThread.ManagedThreadId;
+                    done.Set();
+                };
+                textEvent.Subscribe(onText, ThreadOption.BackgroundThread, true);
+                textEvent.Publish("in background");
+
+                Assert.True(done.Wait(TimeSpan.FromSeconds(10)));
+            }
+
+            Assert.Equal("in background", payload);
+            Assert.NotEqual(publisherThread, subscriberThread);
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void Events_SubscribingNothingIsRefused(bool withoutHandler)
+        {
+            TextEvent textEvent = new EventAggregator().GetEvent<TextEvent>();
+
+            if (withoutHandler)
+            {
+                Assert.Throws<ArgumentNullException>(() => textEvent.Subscribe(null));
+            }
+            else
+            {
+                Assert.Throws<ArgumentNullException>(() => textEvent.Subscribe(text => { }, ThreadOption.PublisherThread, true, null));
+            }
         }
 
         #endregion

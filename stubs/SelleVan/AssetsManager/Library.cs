@@ -1,4 +1,4 @@
-// Stand-in for the asset manager's Library: the media assets of an open movie, one per file.
+// Stand-in for the asset manager's Library: the media assets of an open movie, one per file, listed in its media category's groups.
 
 using System;
 using System.Collections.Generic;
@@ -43,7 +43,9 @@ namespace SelleVan.AssetsManager
             {
                 if (File.Exists(file) && GetMediaAsset(file) == null)
                 {
-                    _assets.Add(AssetId.FromFile(file));
+                    AssetId asset = AssetId.FromFile(file);
+                    _assets.Add(asset);
+                    MediaCategory.AddFile(asset);
                 }
             }
         }
@@ -60,6 +62,7 @@ namespace SelleVan.AssetsManager
                 if (!_assets.Contains(asset))
                 {
                     _assets.Add(asset);
+                    MediaCategory.AddFile(asset);
                 }
             }
         }

@@ -1,4 +1,4 @@
-// Stand-in for the asset manager of the editor's media library: adds files to the library in the background; the stand-in library adds none, so nothing is ever being added.
+// Stand-in for the asset manager of the editor's media library: adds files to the library in the background; the stand-in library adds files at once, so nothing is ever being added.
 namespace SelleVan.AssetsManager
 {
     public class MediaAssetManager
@@ -14,7 +14,7 @@ namespace SelleVan.AssetsManager
         {
         }
 
-        /// <summary>Whether files are being added to the library: never, the library is absent.</summary>
+        /// <summary>Whether files are being added to the library in the background: never here.</summary>
         public bool IsAddingFiles()
         {
             return false;

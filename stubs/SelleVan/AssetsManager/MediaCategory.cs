@@ -1,8 +1,9 @@
-// Stand-in for the asset manager's MediaCategory: the media files of a movie's library as a category; adding files reports each one taken in.
+// Stand-in for the asset manager's MediaCategory: the media files of a movie's library as a category, in a video, a picture and an audio group; adding files reports each one taken in.
 
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using SelleVan.Assets.Interface;
 using SelleVan.Utilities.UndoRedo;
 
 namespace SelleVan.AssetsManager
@@ -15,6 +16,9 @@ namespace SelleVan.AssetsManager
             : base("Media", CategoryType.MediaCollage)
         {
             _library = library;
+            AddGroup(new EditableGroup("Video", MediaTypes.Video));
+            AddGroup(new EditableGroup("Picture", MediaTypes.Picture));
+            AddGroup(new EditableGroup("Audio", MediaTypes.Audio));
         }
 
         public History UndoHistory { get; set; }
@@ -51,6 +55,33 @@ namespace SelleVan.AssetsManager
         public void ClearMediaFiles()
         {
             _library.ClearAssets();
+            foreach (StaticGroup group in ReadOnlyGroups)
+            {
+                EditableGroup editable = (EditableGroup)group;
+                while (editable.ReadOnlyAssets.Count > 0)
+                {
+                    editable.RemoveAsset(editable.ReadOnlyAssets[0], false);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Lists the library's new media file in the group of its kind (picture, audio, else video).
+        /// </summary>
+        internal void AddFile(AssetId assetId)
+        {
+            if (assetId.Type == AssetType.Picture)
+            {
+                ReadOnlyGroups[1].AddAsset(new PictureFile(assetId, assetId.FileName));
+            }
+            else if (assetId.Type == AssetType.Audio)
+            {
+                ReadOnlyGroups[2].AddAsset(new AudioFile(assetId, assetId.FileName));
+            }
+            else
+            {
+                ReadOnlyGroups[0].AddAsset(new VideoFile(assetId, assetId.FileName));
+            }
         }
     }
 }

@@ -16,6 +16,8 @@ namespace SelleVan.Editing
         public EditItem(Timeline movie, IMovieSetting setting, ILibrary library)
         {
             _movie = movie;
+            // The movie's undo history is the item's.
+            _movie.UndoHistory = _history;
             Setting = setting;
             _library = library;
         }

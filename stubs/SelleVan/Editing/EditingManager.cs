@@ -108,12 +108,13 @@ namespace SelleVan.Editing
 
         public void CreateEasyMovie(EditTitle title)
         {
-            title.EasyMovie = CreateMovie(title, MovieMode.Easy);
+            // A title keeps the movie it has (the mode switch calls this on every switch).
+            title.EasyMovie = title.EasyMovie ?? CreateMovie(title, MovieMode.Easy);
         }
 
         public void CreateAdvMovie(EditTitle title)
         {
-            title.AdvMovie = CreateMovie(title, MovieMode.Expert);
+            title.AdvMovie = title.AdvMovie ?? CreateMovie(title, MovieMode.Expert);
         }
 
         /// <summary>

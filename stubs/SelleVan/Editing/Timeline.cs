@@ -14,6 +14,36 @@ namespace SelleVan.Editing
         private string _introText;
         private string _outroText;
 
+        public Timeline()
+        {
+            _tracks.CollectionChanged += RecordTracksChange;
+        }
+
+        /// <summary>
+        /// Records a track added or removed into the open undo step: undo takes the added track off
+        /// its index and puts the removed one back there, redo the other way round.
+        /// </summary>
+        private void RecordTracksChange(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+            Track added = e.NewItems != null ? (Track)e.NewItems[0] : null;
+            Track removed = e.OldItems != null ? (Track)e.OldItems[0] : null;
+            int index = added != null ? e.NewStartingIndex : e.OldStartingIndex;
+            History.Record(new DelegateUndoUnit(() => SwapTrack(index, added, removed), () => SwapTrack(index, removed, added)));
+        }
+
+        private void SwapTrack(int index, Track from, Track to)
+        {
+            if (from != null)
+            {
+                _tracks.RemoveAt(index);
+            }
+            if (to != null)
+            {
+                _tracks.Insert(index, to);
+                to.Parent = this;
+            }
+        }
+
         /// <summary>
         /// Raised when the movie's content or a track's visibility changed.
         /// </summary>

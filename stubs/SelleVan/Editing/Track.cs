@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using SelleVan.Utilities.UndoRedo;
 
 using SelleVan.Common;
@@ -20,6 +21,7 @@ namespace SelleVan.Editing
         {
             IsItemsVisible = true;
             IsVisible = true;
+            _items.CollectionChanged += RecordItemsChange;
         }
 
         public TrackType Type { get; set; }
@@ -481,6 +483,32 @@ namespace SelleVan.Editing
                 {
                     item.StartTime = Math.Max(0, item.StartTime + offset);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Records an item put on or taken off the track into the open undo step: undo takes the added
+        /// item off its index and puts the removed one back there, redo the other way round.
+        /// </summary>
+        private void RecordItemsChange(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            VisualItem added = e.NewItems != null ? (VisualItem)e.NewItems[0] : null;
+            VisualItem removed = e.OldItems != null ? (VisualItem)e.OldItems[0] : null;
+            int index = added != null ? e.NewStartingIndex : e.OldStartingIndex;
+            History.Record(new DelegateUndoUnit(() => SwapItem(index, added, removed), () => SwapItem(index, removed, added)));
+        }
+
+        private void SwapItem(int index, VisualItem from, VisualItem to)
+        {
+            if (from != null)
+            {
+                _items.RemoveAt(index);
+                from.Parent = null;
+            }
+            if (to != null)
+            {
+                _items.Insert(index, to);
+                to.Parent = this;
             }
         }
 

@@ -16,7 +16,8 @@ namespace SelleVan.Editing
         Background,
         Digital,
         Visual,
-        VideoTrack,
-        AudioTrack,
+        // The editor names a video or audio track's kind both ways.
+        VideoTrack = Video,
+        AudioTrack = Audio,
     }
 }

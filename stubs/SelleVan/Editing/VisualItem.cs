@@ -2,6 +2,7 @@
 
 using System;
 using SelleVan.Assets.Interface;
+using SelleVan.Utilities.UndoRedo;
 
 using SelleVan.Movie.Interface;
 
@@ -29,6 +30,8 @@ namespace SelleVan.Editing
 
         private long _startTime;
         private long _duration;
+        private long _leftOffset;
+        private long _rightOffset;
         private bool _isSelected;
 
         public VisualItem()
@@ -122,7 +125,9 @@ namespace SelleVan.Editing
             {
                 if (_startTime != value)
                 {
+                    long old = _startTime;
                     _startTime = value;
+                    History.Record(new DelegateUndoUnit(() => StartTime = old, () => StartTime = value));
                     NotifyPropertyChanged("StartTime");
                 }
             }
@@ -135,7 +140,9 @@ namespace SelleVan.Editing
             {
                 if (_duration != value)
                 {
+                    long old = _duration;
                     _duration = value;
+                    History.Record(new DelegateUndoUnit(() => Duration = old, () => Duration = value));
                     NotifyPropertyChanged("Duration");
                 }
             }
@@ -149,12 +156,36 @@ namespace SelleVan.Editing
         /// <summary>
         /// Frames of the source cut away before the shown part.
         /// </summary>
-        public long LeftOffset { get; set; }
+        public long LeftOffset
+        {
+            get { return _leftOffset; }
+            set
+            {
+                if (_leftOffset != value)
+                {
+                    long old = _leftOffset;
+                    _leftOffset = value;
+                    History.Record(new DelegateUndoUnit(() => LeftOffset = old, () => LeftOffset = value));
+                }
+            }
+        }
 
         /// <summary>
         /// Frames of the source cut away after the shown part.
         /// </summary>
-        public long RightOffset { get; set; }
+        public long RightOffset
+        {
+            get { return _rightOffset; }
+            set
+            {
+                if (_rightOffset != value)
+                {
+                    long old = _rightOffset;
+                    _rightOffset = value;
+                    History.Record(new DelegateUndoUnit(() => RightOffset = old, () => RightOffset = value));
+                }
+            }
+        }
 
         /// <summary>
         /// Length of the whole source in frames.
