@@ -23,15 +23,15 @@ namespace SelleVan.EditingUI
 		public override DataTemplate SelectTemplate( object item, DependencyObject container )
 		{
 			AssetViewModel asset = item as AssetViewModel;
+			FileAssetViewModel file = item as FileAssetViewModel;
 			FrameworkElement uiContainer = container as FrameworkElement;
 			if ( ( asset != null ) && ( uiContainer != null ) )
 			{
 				switch ( asset.Type )
 				{
 					case MediaTypes.MEDIATYPE_VIDEO:
-						// Assumes every video asset is a FileAssetViewModel; another subclass
-						// makes this throw a null reference.
-						if((asset as FileAssetViewModel).IsSampleFile)
+						// A sub-clip is no file asset: it takes the plain video template.
+						if((file != null) && file.IsSampleFile)
 						{
 						if ((_SampleVideoFileTemplate) == null)
 							_SampleVideoFileTemplate = uiContainer.FindResource("SampleVideoFileTemplate") as DataTemplate;
@@ -50,7 +50,7 @@ namespace SelleVan.EditingUI
 							_AudioFileTemplate = uiContainer.FindResource("AudioFileTemplate") as DataTemplate;
 						return _AudioFileTemplate;
 					case MediaTypes.MEDIATYPE_PICTURE:
-						if((asset as FileAssetViewModel).IsSampleFile) 
+						if((file != null) && file.IsSampleFile) 
 						{                        
 						if ((_SamplePictureFileTemplate) == null)
 							_SamplePictureFileTemplate = uiContainer.FindResource("SamplePictureFileTemplate") as DataTemplate;

@@ -473,7 +473,7 @@ namespace SelleVan.EditingUI
             {
                 return;
             }
-            EasyModeBoardContainer = view.FindName("EasyModeBoardContainer") as ScrollViewer;
+            EasyModeBoardContainer = view.FindName("EasyModeContentScrollViewer") as ScrollViewer;
             if (_easyModeEventHelper == null)
             {
                 _easyModeEventHelper = new EasyModeEventHelper(view, this);

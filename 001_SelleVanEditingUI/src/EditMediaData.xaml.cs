@@ -114,6 +114,49 @@ namespace SelleVan.EditingUI
         }
 
         /// <summary>
+        /// A thumbnail item hands its view to its asset; list rows are handled by EditAssetGroup.
+        /// </summary>
+        private void Asset_Loaded(object sender, RoutedEventArgs e)
+        {
+            FrameworkElement element = (FrameworkElement)sender;
+            AssetViewModel asset = element.DataContext as AssetViewModel;
+            MediaDataViewModel vm = DataContext as MediaDataViewModel;
+            if (asset != null && vm != null && vm.ViewMode != AssetsViewMode.ListMode)
+            {
+                AssetViewModeHelper.SetViewMode(element, vm.ViewMode);
+                asset.LoadedCommand.Execute(element);
+            }
+        }
+
+        private void Asset_Unloaded(object sender, RoutedEventArgs e)
+        {
+            FrameworkElement element = (FrameworkElement)sender;
+            AssetViewModel asset = element.DataContext as AssetViewModel;
+            if (asset != null && AssetViewModeHelper.GetViewMode(element) != AssetsViewMode.Unknown)
+            {
+                asset.UnLoadedCommand.Execute(element);
+            }
+        }
+
+        /// <summary>
+        /// Opens the media hub's library browser on the selected tab's kind; the files picked there
+        /// are added to the library. Nothing happens when the media hub is not installed.
+        /// </summary>
+        private void MiniHub_Click(object sender, RoutedEventArgs e)
+        {
+            MediaDataViewModel vm = DataContext as MediaDataViewModel;
+            if (vm == null || !EllemexSolution.Instance.IsMediaHubInstalled)
+            {
+                return;
+            }
+            ImportOlympHost host = new ImportOlympHost();
+            host.OnFileAdding += delegate(object s, AddingFileEventArgs args) { vm.AddMediaFiles(args.FilePaths, true); };
+            host.StartImport(vm.SelectedMediaType == MediaGroupType.Picture ? ImportOlympHost.ImportType.Picture
+                : vm.SelectedMediaType == MediaGroupType.Audio ? ImportOlympHost.ImportType.Audio : ImportOlympHost.ImportType.Video);
+            host.Close();
+        }
+
+        /// <summary>
         /// SelectionChanged bubbles up from nested selectors such as list boxes inside a category;
         /// only changes raised by a TabControl itself are handled.
         /// </summary>

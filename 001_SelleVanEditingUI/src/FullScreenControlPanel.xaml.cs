@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using SelleVan.Common;
 
 namespace SelleVan.EditingUI
@@ -14,6 +15,19 @@ namespace SelleVan.EditingUI
 			// Creates the named buttons and the PlayerSlider declared in the XAML; they are null
 			// until this runs.
 			InitializeComponent();
+
+			// FullScreenPlayerWindow sets the preview view model as the bar's DataContext. The
+			// buttons take the preview commands of the taskbar buttons (EditingToolBarManager).
+			Stop.Command = PreviewCommands.StopCommand;
+			PreviousEdit.Command = PreviewCommands.JumpToPreviousCutCommand;
+			PreviousFrame.Command = PreviewCommands.SeekFrameCommand;
+			PreviousFrame.CommandParameter = -1L;
+			PlayPause.Command = PreviewCommands.PlayPauseCommand;
+			NextFrame.Command = PreviewCommands.SeekFrameCommand;
+			NextFrame.CommandParameter = 1L;
+			NextEdit.Command = PreviewCommands.JumpToNextCutCommand;
+			PlayerSlider.SetBinding(Slider.MaximumProperty, new Binding("TotalDuration") { Converter = new PlayerSliderMaximumConverter() });
+			PlayerSlider.SetBinding(Slider.ValueProperty, new Binding("CurrentPlayPosition") { Mode = BindingMode.OneWay });
 		}
 
 

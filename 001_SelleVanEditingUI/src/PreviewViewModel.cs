@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
+using System.Windows.Controls;
 using SelleVan.Common;
 using SelleVan.Editing;
 using SelleVan.Preview.Interface;
@@ -35,6 +36,9 @@ namespace SelleVan.EditingUI
         private bool _isSnapToGuide;
         private bool _isSnapToObject;
         private bool _isFullScreen;
+        private FrameworkElement _playbackView;
+        private FrameworkElement _fullScreenPlayer;
+        private FullScreenPlayerWindow _fullScreenWindow;
         private bool _tiltShiftSelectedOnly;
         private EffectItemViewModel _tiltShiftEffectItem;
         private double _tiltShiftAngle;
@@ -96,6 +100,7 @@ namespace SelleVan.EditingUI
             PreviewCommands.JumpToLastFrameCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(delegate(object param) { Seek(TotalDuration - 1); }));
             PreviewCommands.SetSafeAreaCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(delegate(object param) { IsSafeAreaVisible = !IsSafeAreaVisible; }));
             PreviewCommands.SetRulersCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(delegate(object param) { IsRulerVisible = !IsRulerVisible; }));
+            PreviewCommands.FullScreenCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(delegate(object param) { SwitchToFullScreen(); }));
         }
 
         #region IPreviewView Members
@@ -125,6 +130,7 @@ namespace SelleVan.EditingUI
         /// </summary>
         public void AttachView(FrameworkElement controller, FrameworkElement playback)
         {
+            _playbackView = playback;
             if (_eventHelper == null)
             {
                 _eventHelper = new PreviewEventHelper(this, controller, playback);
@@ -341,14 +347,47 @@ namespace SelleVan.EditingUI
             }
         }
 
+        /// <summary>
+        /// Moves the player out of the panel's "SamplePlayer" border into a full-screen window, on
+        /// another screen when the preview settings ask for the extended mode.
+        /// </summary>
         public void SwitchToFullScreen()
         {
+            Border slot = _playbackView != null ? _playbackView.FindName("SamplePlayer") as Border : null;
+            if (_fullScreenWindow != null || slot == null)
+            {
+                return;
+            }
+            _fullScreenPlayer = slot.Child as FrameworkElement;
+            slot.Child = null;
+            _fullScreenWindow = new FullScreenPlayerWindow(this, _fullScreenPlayer, AppSolution.Configuration.Preview.FullScreenMode == FullScreenMode.FullScreenExtend);
+            _fullScreenWindow.Closed += FullScreenWindow_Closed;
+            _fullScreenWindow.Show();
             _isFullScreen = true;
             OnPropertyChanged("IsFullScreen");
         }
 
+        /// <summary>
+        /// The full-screen window asks for this (Escape, F11, double click, switch-back button);
+        /// closing it gives the player back to the panel.
+        /// </summary>
         public void SwitchToNormal()
         {
+            if (_fullScreenWindow != null)
+            {
+                _fullScreenWindow.Close();
+            }
+        }
+
+        /// <summary>
+        /// The window let go of the player while closing; it goes back into the panel's border.
+        /// </summary>
+        private void FullScreenWindow_Closed(object sender, EventArgs e)
+        {
+            _fullScreenWindow.Closed -= FullScreenWindow_Closed;
+            _fullScreenWindow = null;
+            (_playbackView.FindName("SamplePlayer") as Border).Child = _fullScreenPlayer;
+            _fullScreenPlayer = null;
             _isFullScreen = false;
             OnPropertyChanged("IsFullScreen");
         }

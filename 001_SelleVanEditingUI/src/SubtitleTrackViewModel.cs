@@ -25,6 +25,19 @@ namespace SelleVan.EditingUI
             : base(track, parent)
         {
             _vModelTrackType = TrackViewModelType.SubtitleTrack;
+            // The editing view's subtitle menu reaches the subtitle track through these.
+            GeneralCommands.ImportSubtitleFileCommand.RegisterOnlyCommand(GetHashCode(), IImportSubtitleFileCommand);
+            GeneralCommands.SpeechRecognitionCommand.RegisterOnlyCommand(GetHashCode(), ISpeechRecognitionCommand);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                GeneralCommands.ImportSubtitleFileCommand.UnregisterCommand(GetHashCode());
+                GeneralCommands.SpeechRecognitionCommand.UnregisterCommand(GetHashCode());
+            }
+            base.Dispose(disposing);
         }
 
         bool _isShowSubtitleTrackTip;

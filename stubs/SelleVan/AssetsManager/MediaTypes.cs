@@ -2,19 +2,23 @@
 
 namespace SelleVan.AssetsManager
 {
+    /// <summary>
+    /// The library's kinds are flags, as the editor tests them bitwise: video, picture, and audio (my music
+    /// with seamless audio); the MEDIATYPE_ names are the same kinds. The other kinds count on from 0x100.
+    /// </summary>
     public enum MediaTypes
     {
         None,
-        MediaTypeVisualEffect,
+        MediaTypeVisualEffect = 0x100,
         MediaTypeVideo,
         MediaTypeTitle,
         MediaTypePhoto,
         MediaTypeDTTransition,
         Unknown,
-        Video,
-        Audio,
-        Picture,
-        Image,
+        Video = 0x01,
+        Audio = MyMusic | MEDIATYPE_SEAMLESSAUDIO,
+        Picture = 0x02,
+        Image = 0x106,
         Text,
         Title,
         Caption,
@@ -28,8 +32,8 @@ namespace SelleVan.AssetsManager
         Videos,
         Audios,
         Pictures,
-        MyMusic,
-        MusicProfile,
+        MyMusic = 0x04,
+        MusicProfile = 0x114,
         PhotoSlideShow,
         DTMF,
         Q_A,
@@ -40,9 +44,9 @@ namespace SelleVan.AssetsManager
         PHOTOMONTAGE,
         DVD_VIDEO,
         DVD_SLIDESHOW,
-        MEDIATYPE_VIDEO,
-        MEDIATYPE_AUDIO,
-        MEDIATYPE_PICTURE,
-        MEDIATYPE_SEAMLESSAUDIO,
+        MEDIATYPE_VIDEO = Video,
+        MEDIATYPE_AUDIO = Audio,
+        MEDIATYPE_PICTURE = Picture,
+        MEDIATYPE_SEAMLESSAUDIO = 0x10,
     }
 }
