@@ -115,7 +115,7 @@ namespace SelleVan.EditingUI
         }
 
         /// <summary>
-        /// True when the audio item lies on the narration track (the movie's third audio track).
+        /// True when the audio item lies on the movie's narration track.
         /// </summary>
         public static bool IsInNarrationTrack(AudioItem item)
         {
@@ -125,8 +125,7 @@ namespace SelleVan.EditingUI
             {
                 return false;
             }
-            List<AudioTrack> audioTracks = movie.ReadOnlyTracks.OfType<AudioTrack>().ToList();
-            return audioTracks.Count > 2 && audioTracks[2] == track;
+            return movie.NarrationTrack == track;
         }
 
         /// <summary>

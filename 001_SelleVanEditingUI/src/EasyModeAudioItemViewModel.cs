@@ -246,7 +246,9 @@ namespace SelleVan.EditingUI
 			get
 			{
 				// Neighbours are found through the parent's video item, so audio order follows
-				// video order. This throws if the parent is not an EasyModeNoEasyItemViewModel.
+				// video order. A music or narration item has no clip: its neighbours are on its track.
+				if (NoEasyItem == null)
+					return base.NextItem as EasyModeAudioItemViewModel;
 				EasyModeNoEasyItemViewModel nextVideoItem = NoEasyItem.VideoItem.NextItem as EasyModeNoEasyItemViewModel;
 				if (nextVideoItem != null)
 				{
@@ -294,6 +296,8 @@ namespace SelleVan.EditingUI
 		{
 			get
 			{
+				if (NoEasyItem == null)
+					return base.PreviousItem as EasyModeAudioItemViewModel;
 				EasyModeNoEasyItemViewModel preVideoItem = NoEasyItem.VideoItem.PreviousItem as EasyModeNoEasyItemViewModel;
 				if (preVideoItem != null)
 				{

@@ -1,3 +1,6 @@
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Input;
 using SelleVan.Common;
 using SelleVan.Editing;
 
@@ -10,6 +13,7 @@ namespace SelleVan.EditingUI
     public class EasyModeMusicItemViewModel : EasyModeAudioItemViewModel
     {
         private bool _isDoubleFadeIn;
+        private EasyModeTransitionItemViewModel _fadeOutTransition;
 
         public EasyModeMusicItemViewModel(VisualItem item, TreeViewItemViewModel parent)
             : base(item, parent)
@@ -17,15 +21,34 @@ namespace SelleVan.EditingUI
         }
 
         /// <summary>
-        /// The fade out of the item (the fade into the next item).
+        /// The fade out of the item (the fade into the next item). One slot for the item's life, so
+        /// the transition views can tell it by reference; it follows the model's fade out.
         /// </summary>
         public EasyModeTransitionItemViewModel FadeOutTransition
         {
             get
             {
-                SourceItem source = DataModel as SourceItem;
-                return new EasyModeTransitionItemViewModel(source == null ? null : source.FadeOutTransition, this);
+                if (_fadeOutTransition == null)
+                {
+                    SourceItem source = DataModel as SourceItem;
+                    _fadeOutTransition = new EasyModeTransitionItemViewModel(source == null ? null : source.FadeOutTransition, this);
+                }
+                return _fadeOutTransition;
             }
+        }
+
+        /// <summary>
+        /// The item's view hands itself over here (not to ILoadedCommand, whose clicks select the
+        /// clip a linked audio belongs to; a music item belongs to no clip).
+        /// </summary>
+        public ICommand LoadedCommand
+        {
+            get { return new DelegateCommand<object>(OnMusicLoaded); }
+        }
+
+        public ICommand UnLoadedCommand
+        {
+            get { return new DelegateCommand<object>(OnMusicUnLoaded); }
         }
 
         /// <summary>
@@ -97,6 +120,36 @@ namespace SelleVan.EditingUI
             }
         }
 
+        /// <summary>
+        /// Selects this item alone and moves the time cursor to its start.
+        /// </summary>
+        public override void SelectAndSeekToItem()
+        {
+            EasyModeViewModel easyMode = EditingViewSolution.EditViewModel.CurrentEasyModel;
+            if (!IsSelected)
+            {
+                easyMode.ClearAllSelectors();
+                IsSelected = true;
+                easyMode.AddSelector(this);
+            }
+            SeekToItem();
+        }
+
+        public override void SeekToItem()
+        {
+            EditingViewSolution.EditViewModel.CurrentEasyModel.SeekToPosition(StartTime);
+        }
+
+        public override void Model_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            base.Model_PropertyChanged(sender, e);
+            SourceItem source = DataModel as SourceItem;
+            if (e.PropertyName == "FadeOutTransition" && _fadeOutTransition != null && source != null)
+            {
+                _fadeOutTransition.DataModel = source.FadeOutTransition;
+            }
+        }
+
         public void AudioPreTrim()
         {
             if (IAudioPreTrimCommand.CanExecute(null))
@@ -122,6 +175,68 @@ namespace SelleVan.EditingUI
                 return 0;
             }
             return (_view.ActualWidth * position) / Duration;
+        }
+
+        /// <summary>
+        /// Keeps the view (the beat markers' places and the drag-over border are measured on it),
+        /// shows the fades the item shares with its neighbours, and selects the item on a click
+        /// (Ctrl adds it to or takes it from the selection).
+        /// </summary>
+        private void OnMusicLoaded(object sender)
+        {
+            _view = sender as FrameworkElement;
+            if (_view != null)
+            {
+                _view.PreviewMouseLeftButtonDown += View_PreviewMouseLeftButtonDown;
+                _view.PreviewMouseRightButtonDown += View_PreviewMouseRightButtonDown;
+            }
+            Update();
+        }
+
+        private void OnMusicUnLoaded(object sender)
+        {
+            if (_view != null)
+            {
+                _view.PreviewMouseLeftButtonDown -= View_PreviewMouseLeftButtonDown;
+                _view.PreviewMouseRightButtonDown -= View_PreviewMouseRightButtonDown;
+            }
+            _view = null;
+        }
+
+        private void View_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            if ((Keyboard.Modifiers & ModifierKeys.Control) > 0)
+            {
+                EasyModeViewModel easyMode = EditingViewSolution.EditViewModel.CurrentEasyModel;
+                IsSelected = !IsSelected;
+                if (IsSelected)
+                {
+                    easyMode.AddSelector(this);
+                }
+                else
+                {
+                    easyMode.RemoveSelector(this);
+                }
+                SeekToItem();
+            }
+            else
+            {
+                SelectAndSeekToItem();
+            }
+        }
+
+        private void View_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            SelectAndSeekToItem();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (_fadeOutTransition != null)
+            {
+                _fadeOutTransition.Dispose();
+            }
+            base.Dispose(disposing);
         }
     }
 }

@@ -2,6 +2,7 @@ namespace SelleVan.EditingUI
 {
     using System.Windows;
     using System.Windows.Controls;
+    using SelleVan.Common;
 
     /// <summary>
     /// The easy mode's storyboard; DataContext is an EasyModeViewModel.
@@ -36,6 +37,8 @@ namespace SelleVan.EditingUI
                 if (loaded)
                 {
                     easyMode.EasyModeUIHeight = EasyMode_MainGrid.ActualHeight;
+                    // Drops on the board outside a clip (files from the explorer, library assets).
+                    DragDropHelper.SetDragDropHandler(this, new EasyModeDragDrop(this, easyMode));
                 }
                 (loaded ? easyMode.LoadedCommand : easyMode.UnLoadedCommand).Execute(this);
             }
@@ -55,16 +58,37 @@ namespace SelleVan.EditingUI
 
         /// <summary>
         /// A track's, item's, transition's or beat marker's view hands itself to its view model's
-        /// loaded or unloaded command.
+        /// loaded command, and to the same view model's unloaded command when it goes. The view
+        /// model is kept from the load: a removed container has lost its DataContext by the time it
+        /// unloads. The view's own Unloaded call does nothing.
         /// </summary>
         private void Part_LoadedChanged(object sender, RoutedEventArgs e)
         {
-            bool loaded = e.RoutedEvent == LoadedEvent;
-            object part = ((FrameworkElement)sender).DataContext;
+            FrameworkElement view = (FrameworkElement)sender;
+            object part = view.DataContext;
+            if (e.RoutedEvent == LoadedEvent)
+            {
+                JoinPart(part, true, view);
+                RoutedEventHandler unloaded = null;
+                unloaded = delegate
+                {
+                    view.Unloaded -= unloaded;
+                    JoinPart(part, false, view);
+                };
+                view.Unloaded += unloaded;
+            }
+        }
+
+        private static void JoinPart(object part, bool loaded, object sender)
+        {
             System.Windows.Input.ICommand command = null;
             if (part is EasyModeVideoItemViewModel)
             {
                 command = loaded ? ((EasyModeVideoItemViewModel)part).ILoadedCommand : ((EasyModeVideoItemViewModel)part).IUnLoadedCommand;
+            }
+            else if (part is EasyModeMusicItemViewModel)
+            {
+                command = loaded ? ((EasyModeMusicItemViewModel)part).LoadedCommand : ((EasyModeMusicItemViewModel)part).UnLoadedCommand;
             }
             else if (part is EasyModeAudioItemViewModel)
             {

@@ -47,11 +47,7 @@ namespace SelleVan.EditingUI
         /// </summary>
         private void ContentTrack_LoadedChanged(object sender, RoutedEventArgs e)
         {
-            TrackViewModel track = ((FrameworkElement)sender).DataContext as TrackViewModel;
-            if (track != null)
-            {
-                (e.RoutedEvent == LoadedEvent ? track.ContentTrackLoaded : track.ContentTrackUnLoaded).Execute(sender);
-            }
+            JoinView<TrackViewModel>(sender, e, track => track.ContentTrackLoaded, track => track.ContentTrackUnLoaded);
         }
 
         /// <summary>
@@ -59,11 +55,7 @@ namespace SelleVan.EditingUI
         /// </summary>
         private void HeaderTrack_LoadedChanged(object sender, RoutedEventArgs e)
         {
-            TrackViewModel track = ((FrameworkElement)sender).DataContext as TrackViewModel;
-            if (track != null)
-            {
-                (e.RoutedEvent == LoadedEvent ? track.HeaderTrackLoaded : track.HeaderTrackUnLoaded).Execute(sender);
-            }
+            JoinView<TrackViewModel>(sender, e, track => track.HeaderTrackLoaded, track => track.HeaderTrackUnLoaded);
         }
 
         /// <summary>
@@ -71,10 +63,38 @@ namespace SelleVan.EditingUI
         /// </summary>
         private void Item_LoadedChanged(object sender, RoutedEventArgs e)
         {
-            VisualItemViewModel item = ((FrameworkElement)sender).DataContext as VisualItemViewModel;
-            if (item != null)
+            JoinView<VisualItemViewModel>(sender, e, item => item.LoadedCommand, item => item.UnLoadedCommand);
+        }
+
+        /// <summary>
+        /// A key frame's thumb hands itself to the key frame's IKeyFrameThumbLoaded (the magnet
+        /// arrow is drawn from it) and to IKeyFrameThumbUnLoaded when it goes.
+        /// </summary>
+        private void KeyFrameThumb_Loaded(object sender, RoutedEventArgs e)
+        {
+            JoinView<KeyFramePropertyViewModel>(sender, e, keyFrame => keyFrame.IKeyFrameThumbLoaded, keyFrame => keyFrame.IKeyFrameThumbUnLoaded);
+        }
+
+        /// <summary>
+        /// On load, runs the loaded command of the view model the view shows with the view, and
+        /// the unloaded command of that same view model when the view unloads. The view model is
+        /// kept from the load: a removed container has lost its DataContext (DisconnectedItem) by
+        /// the time it unloads. The view's own Unloaded call does nothing.
+        /// </summary>
+        private static void JoinView<T>(object sender, RoutedEventArgs e, System.Func<T, System.Windows.Input.ICommand> loaded, System.Func<T, System.Windows.Input.ICommand> unloaded) where T : class
+        {
+            FrameworkElement view = (FrameworkElement)sender;
+            T viewModel = view.DataContext as T;
+            if (e.RoutedEvent == LoadedEvent && viewModel != null)
             {
-                (e.RoutedEvent == LoadedEvent ? item.LoadedCommand : item.UnLoadedCommand).Execute(sender);
+                loaded(viewModel).Execute(view);
+                RoutedEventHandler unload = null;
+                unload = delegate
+                {
+                    view.Unloaded -= unload;
+                    unloaded(viewModel).Execute(view);
+                };
+                view.Unloaded += unload;
             }
         }
     }

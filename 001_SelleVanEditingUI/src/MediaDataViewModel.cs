@@ -1,7 +1,9 @@
+using System.IO;
 using System.Windows;
 using SelleVan.AssetsManager;
 using SelleVan.Common;
 using SelleVan.Editing;
+using SelleVan.NVResources;
 
 namespace SelleVan.EditingUI
 {
@@ -26,6 +28,7 @@ namespace SelleVan.EditingUI
             if (isMain)
             {
                 ViewMode = (AssetsViewMode)EditingSolution.Configuration.Assets.MediaDataViewMode;
+                RegisterCommand();
             }
         }
 
@@ -36,6 +39,95 @@ namespace SelleVan.EditingUI
         }
 
         public bool IsMain { get; private set; }
+
+        #region Import
+
+        /// <summary>
+        /// The import menu's File item (ImportCommand) and the import the start page asks for
+        /// (ImportAVCHDCommand, through EditingMethods.ImportAVCHD) add media to this library.
+        /// </summary>
+        private void RegisterCommand()
+        {
+            DelegateCommand<object> importCommand = new DelegateCommand<object>(Import, CanImport);
+            AssetCommands.ImportCommand.RegisterOnlyCommand(GetHashCode(), importCommand);
+            AssetCommands.ImportAVCHDCommand.RegisterOnlyCommand(GetHashCode(), importCommand);
+        }
+
+        /// <summary>
+        /// "File" and "FOLDER" are taken while no other import runs. "CAMCORDER" and "AVCHD:x" are
+        /// refused: they need the capture engine, which finds no device here.
+        /// </summary>
+        private bool CanImport(object param)
+        {
+            return ("File".Equals(param) || "FOLDER".Equals(param)) && !MediaAssetManager.Instant.IsAddingFiles();
+        }
+
+        private void Import(object param)
+        {
+            if ("File".Equals(param))
+            {
+                ImportFiles();
+            }
+            else if ("FOLDER".Equals(param))
+            {
+                ImportFolder();
+            }
+        }
+
+        /// <summary>
+        /// Adds the media files picked in the file dialog.
+        /// </summary>
+        private void ImportFiles()
+        {
+            System.Windows.Forms.OpenFileDialog dlg = new System.Windows.Forms.OpenFileDialog();
+
+            string initialDir = EditingSolution.Configuration.Editing.OpenFileDialogInitialDirectory;
+            if (!string.IsNullOrEmpty(initialDir))
+            {
+                DirectoryInfo d = new DirectoryInfo(initialDir);
+                if (d.Exists)
+                {
+                    dlg.InitialDirectory = d.FullName;
+                }
+            }
+
+            dlg.Multiselect = true;
+            dlg.RestoreDirectory = true;
+            dlg.CheckFileExists = true;
+            dlg.Filter = Strings.EditingUIEditPageFileBrowserFilter;
+            dlg.FilterIndex = 1;
+            if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            {
+                AddMediaFiles(dlg.FileNames, true);
+                GAnalyticsHelper.Instance.TrackEvent(EventCategories.Level2, EventActions.ImportFileInEditing, EventLabels.Editing, EventScreens.EditingScreen);
+            }
+        }
+
+        /// <summary>
+        /// Adds the supported media files directly in the picked folder.
+        /// </summary>
+        private void ImportFolder()
+        {
+            System.Windows.Forms.FolderBrowserDialog dlg = new System.Windows.Forms.FolderBrowserDialog();
+            dlg.SelectedPath = EditingSolution.Configuration.Editing.OpenFileDialogInitialDirectory;
+            if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            {
+                AddMediaFiles(AssetCommands.GetFolderImportFiles(dlg.SelectedPath, Strings.EditingUIEditPageFileBrowserFilter), true);
+                GAnalyticsHelper.Instance.TrackEvent(EventCategories.Level2, EventActions.ImportAVCHDInEditing, EventLabels.Editing, EventScreens.EditingScreen);
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && IsMain)
+            {
+                AssetCommands.ImportCommand.UnregisterCommand(GetHashCode());
+                AssetCommands.ImportAVCHDCommand.UnregisterCommand(GetHashCode());
+            }
+            base.Dispose(disposing);
+        }
+
+        #endregion Import
 
         /// <summary>
         /// The panel's view, set when it is loaded; drag adorners are laid over it.

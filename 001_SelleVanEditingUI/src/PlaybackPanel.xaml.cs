@@ -27,5 +27,27 @@ namespace SelleVan.EditingUI
                 viewModel.AttachView(this.PreviewWindow, this);
             }
         }
+
+        /// <summary>
+        /// A preview item's view hands itself to the item's LoadedCommand (which makes the item's
+        /// event helper, used by the hit test), and to its UnLoadedCommand when it goes. The item is
+        /// kept from the load: a removed view has lost its DataContext by the time it unloads.
+        /// </summary>
+        private void PreviewItem_Loaded(object sender, RoutedEventArgs e)
+        {
+            FrameworkElement view = (FrameworkElement)sender;
+            ItemPreviewViewModel item = view.DataContext as ItemPreviewViewModel;
+            if (item != null)
+            {
+                item.LoadedCommand.Execute(view);
+                RoutedEventHandler unloaded = null;
+                unloaded = delegate
+                {
+                    view.Unloaded -= unloaded;
+                    item.UnLoadedCommand.Execute(view);
+                };
+                view.Unloaded += unloaded;
+            }
+        }
     }
 }

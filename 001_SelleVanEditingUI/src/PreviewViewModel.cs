@@ -432,25 +432,57 @@ namespace SelleVan.EditingUI
         }
 
         /// <summary>
-        /// Shows the source items that lie under the play head.
+        /// Shows the visual source items that lie under the play head (an audio clip has no place
+        /// on the frame). An item still there keeps its view model, and so its view and selection;
+        /// the view models of the items gone are disposed.
         /// </summary>
         public void UpdatePreviewItems()
         {
-            _previewItems.Clear();
-            if (_currentTimeline == null)
+            List<ItemPreviewViewModel> items = new List<ItemPreviewViewModel>();
+            if (_currentTimeline != null)
             {
-                return;
+                foreach (Track track in _currentTimeline.Tracks)
+                {
+                    foreach (VisualItem item in track.Items)
+                    {
+                        SourceItem source = item as SourceItem;
+                        if (source != null && !(source is AudioItem) && source.StartTime <= _currentPlayPosition && _currentPlayPosition < source.StartTime + source.Duration)
+                        {
+                            ItemPreviewViewModel kept = null;
+                            foreach (ItemPreviewViewModel previewItem in _previewItems)
+                            {
+                                if (previewItem.Model == source)
+                                {
+                                    kept = previewItem;
+                                    break;
+                                }
+                            }
+                            items.Add(kept ?? new ItemPreviewViewModel(source, track, this));
+                        }
+                    }
+                }
             }
 
-            foreach (Track track in _currentTimeline.Tracks)
+            for (int i = _previewItems.Count - 1; i >= 0; i--)
             {
-                foreach (VisualItem item in track.Items)
+                ItemPreviewViewModel gone = _previewItems[i];
+                if (!items.Contains(gone))
                 {
-                    SourceItem source = item as SourceItem;
-                    if (source != null && source.StartTime <= _currentPlayPosition && _currentPlayPosition < source.StartTime + source.Duration)
-                    {
-                        _previewItems.Add(new ItemPreviewViewModel(source, track, this));
-                    }
+                    _previewItems.RemoveAt(i);
+                    gone.IsSelected = false;
+                    gone.Dispose();
+                }
+            }
+            for (int i = 0; i < items.Count; i++)
+            {
+                int at = _previewItems.IndexOf(items[i]);
+                if (at < 0)
+                {
+                    _previewItems.Insert(i, items[i]);
+                }
+                else if (at != i)
+                {
+                    _previewItems.Move(at, i);
                 }
             }
 
@@ -460,10 +492,18 @@ namespace SelleVan.EditingUI
 
         public void RefreshSelectedItem(ItemPreviewViewModel item)
         {
+            foreach (ItemPreviewViewModel selected in _selectedItems)
+            {
+                if (selected != item)
+                {
+                    selected.IsSelected = false;
+                }
+            }
             _selectedItems.Clear();
             if (item != null)
             {
                 _selectedItems.Add(item);
+                item.IsSelected = true;
             }
             OnPropertyChanged("SelectedItems");
         }
@@ -489,6 +529,10 @@ namespace SelleVan.EditingUI
         {
             if (_selectedItems.Count > 0)
             {
+                foreach (ItemPreviewViewModel selected in _selectedItems)
+                {
+                    selected.IsSelected = false;
+                }
                 _selectedItems.Clear();
                 OnPropertyChanged("SelectedItems");
             }

@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Linq;
 using SelleVan.Assets.Interface;
 using SelleVan.Common;
 using SelleVan.EditingUI;
@@ -40,6 +42,28 @@ namespace MediaSuite.Tests
             GroupNoneCompare compare = new GroupNoneCompare { GroupbyDir = MediaSortDirection.Ascending, SortbyDir = direction, SortbyMode = SortMode.SortByDuration };
 
             Assert.Equal(expected, Math.Sign(compare.Compare(new LibraryItem(xName, xDuration), new LibraryItem(yName, yDuration))));
+        }
+
+        [Fact]
+        public void LibraryFolderImportTakesTheFilesTheDialogFilterShows()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "library-import-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(folder, "sub"));
+            try
+            {
+                foreach (string name in new[] { "a.MP4", "b.jpg", "c.dvr-ms", "d.txt", "e.mpg.bak", Path.Combine("sub", "f.mp3") })
+                {
+                    File.WriteAllText(Path.Combine(folder, name), string.Empty);
+                }
+
+                string[] files = AssetCommands.GetFolderImportFiles(folder, "All Supported Files|*.mpg;*.mp4;*.dvr-ms;*.jpg;*.mp3|All Files|*.*");
+
+                Assert.Equal(new[] { "a.MP4", "b.jpg", "c.dvr-ms" }, files.Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
     }
 }

@@ -96,26 +96,6 @@ namespace MediaSuite.Tests
             GC.KeepAlive(movie);
         }
 
-        [Theory]
-        [InlineData(0, false)]
-        [InlineData(1, false)]
-        [InlineData(2, true)]
-        public void RhythmTreatsOnlyTheThirdAudioTrackAsNarration(int audioTrackIndex, bool expected)
-        {
-            Timeline movie = new Timeline();
-            movie.AddTrack(new VideoTrack());
-            List<AudioTrack> audioTracks = new List<AudioTrack> { new AudioTrack(), new AudioTrack(), new AudioTrack() };
-            foreach (AudioTrack track in audioTracks)
-            {
-                movie.AddTrack(track);
-            }
-            AudioItem voice = MusicWithBeats(0, 100);
-            audioTracks[audioTrackIndex].Insert(voice, TrackOperateMode.Normal);
-
-            Assert.Equal(expected, AudioBeatRuleHelper.IsInNarrationTrack(voice));
-            GC.KeepAlive(movie);
-        }
-
         [Fact]
         public void RhythmNarrationCheckRefusesAClipOnNoTrack()
         {

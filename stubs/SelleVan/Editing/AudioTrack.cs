@@ -8,6 +8,7 @@ namespace SelleVan.Editing
 
         public AudioTrack()
         {
+            Type = TrackType.Audio;
             _audioLevel = new EffectItem();
             _audioLevel.Name = "AudioLevel";
             _audioLevel.EffectType = EffectType.Volume;

@@ -161,8 +161,34 @@ namespace SelleVan.Editing
         {
             Timeline movie = new Timeline();
             movie.MovieMode = mode;
+            AddEmptyTracks(movie, mode);
             IMovieSetting setting = title.ActiveMovie != null ? title.ActiveMovie.Setting : null;
             return new EditItem(movie, setting, new SelleVan.AssetsManager.Library());
+        }
+
+        /// <summary>
+        /// A new movie starts with the empty tracks its editor reads. The easy movie: the video, the
+        /// video's audio, the text (a second video track), the music and the narration. The expert
+        /// movie: the effect track on top, the main video track with its own audio track, then the
+        /// music and the narration last.
+        /// </summary>
+        private static void AddEmptyTracks(Timeline movie, MovieMode mode)
+        {
+            if (mode == MovieMode.Easy)
+            {
+                movie.AddTrack(new VideoTrack());
+                movie.AddTrack(new AudioTrack());
+                movie.AddTrack(new VideoTrack());
+                movie.AddTrack(new AudioTrack());
+                movie.AddTrack(new AudioTrack());
+            }
+            else if (mode == MovieMode.Expert)
+            {
+                movie.AddTrack(new EffectTrack());
+                movie.AddTrack(true, true);
+                movie.AddTrack(new AudioTrack());
+                movie.AddTrack(new AudioTrack());
+            }
         }
     }
 }

@@ -4,5 +4,9 @@ namespace SelleVan.Editing
 {
     public class EffectTrack : Track
     {
+        public EffectTrack()
+        {
+            Type = TrackType.Effect;
+        }
     }
 }

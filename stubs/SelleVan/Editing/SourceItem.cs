@@ -15,6 +15,34 @@ namespace SelleVan.Editing
         private SourceItem _linkedItem;
 
         /// <summary>
+        /// A clip the frame shows (any but audio) comes with the motion effects the preview moves
+        /// it by, at rest: scale 100 %, anchor and position in the middle of the frame (0..1 of it),
+        /// no rotation (degrees); an audio clip with its volume at 1 (of 0..2).
+        /// </summary>
+        public SourceItem()
+        {
+            if (!(this is AudioItem))
+            {
+                AddBaseEffect(CreateBaseEffect(EffectType.Scale, new FXPropertyScale { Type = FXPropertyType.Scale, Horizontal = 100, Vertical = 100, DefaultHorizontal = 100, DefaultVertical = 100, MaxHorizontal = 1000, MaxVertical = 1000 }));
+                AddBaseEffect(CreateBaseEffect(EffectType.Anchor, new FXPropertyPosition { Type = FXPropertyType.Position, ValueX = 0.5, ValueY = 0.5, DefaultValueX = 0.5, DefaultValueY = 0.5 }));
+                AddBaseEffect(CreateBaseEffect(EffectType.Position, new FXPropertyPosition { Type = FXPropertyType.Position, ValueX = 0.5, ValueY = 0.5, DefaultValueX = 0.5, DefaultValueY = 0.5 }));
+                AddBaseEffect(CreateBaseEffect(EffectType.Rotation, new FXPropertyDouble { Type = FXPropertyType.Double, Min = -360, Max = 360 }));
+            }
+            else
+            {
+                AddBaseEffect(CreateBaseEffect(EffectType.Volume, new FXPropertyDouble { Type = FXPropertyType.Double, Value = 1, DefaultValue = 1, Min = 0, Max = 2 }));
+            }
+        }
+
+        private static EffectItem CreateBaseEffect(EffectType type, FXProperty property)
+        {
+            EffectItem effect = new EffectItem { EffectType = type, IsBasicEffect = true, Name = type.ToString() };
+            property.Name = property.InternalName = type.ToString();
+            effect.EffectProperty.Properties.Add(property);
+            return effect;
+        }
+
+        /// <summary>
         /// The effects the user added to the clip.
         /// </summary>
         public System.Collections.Generic.IList<EffectItem> CustomEffects
@@ -84,6 +112,8 @@ namespace SelleVan.Editing
             copy.FadeOutTransition = FadeOutTransition;
             copy.Label = Label;
             copy.ZoomRatio = ZoomRatio;
+            // The copy's own new base effects give way to copies of these.
+            copy._baseEffects.Clear();
             foreach (EffectItem effect in _baseEffects)
             {
                 copy.AddBaseEffect((EffectItem)effect.Clone());

@@ -217,11 +217,11 @@ namespace SelleVan.Editing
         }
 
         /// <summary>
-        /// The narration track: the third audio track.
+        /// The narration track: the last track, an audio track, in the easy and in the expert movie.
         /// </summary>
         public AudioTrack NarrationTrack
         {
-            get { return System.Linq.Enumerable.ElementAtOrDefault(System.Linq.Enumerable.OfType<AudioTrack>(_tracks), 2); }
+            get { return System.Linq.Enumerable.LastOrDefault(_tracks) as AudioTrack; }
         }
 
         public List<VisualItem> AllVideoAndImageItems
@@ -405,14 +405,17 @@ namespace SelleVan.Editing
         }
 
         /// <summary>
-        /// Adds a video track (with its own audio track) and/or an audio track.
+        /// Adds a video track (with its own audio track) and/or an audio track. The effect track
+        /// stays first and the music and narration tracks last: a video track goes on top, under
+        /// the effect track; an audio track comes as the audio half of a video track just above the
+        /// music.
         /// </summary>
         public void AddTrack(bool video, bool audio)
         {
             if (video)
             {
                 VideoTrack videoTrack = new VideoTrack();
-                AddTrack(videoTrack);
+                AddTrack(videoTrack, System.Linq.Enumerable.Count(System.Linq.Enumerable.TakeWhile(_tracks, t => t is EffectTrack)));
                 if (audio)
                 {
                     videoTrack.AudioTrack = new AudioTrack();
@@ -420,7 +423,9 @@ namespace SelleVan.Editing
             }
             else if (audio)
             {
-                AddTrack(new AudioTrack());
+                VideoTrack pair = new VideoTrack();
+                AddTrack(pair, NarrationTrack == null ? _tracks.Count : _tracks.Count - 2);
+                pair.AudioTrack = new AudioTrack();
             }
         }
 

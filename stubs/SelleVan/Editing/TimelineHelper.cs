@@ -41,7 +41,9 @@ namespace SelleVan.Editing
         }
 
         /// <summary>
-        /// The expert timeline gets a copy of each item of the easy movie, track by track.
+        /// The expert timeline gets a copy of each item of the easy movie, track by track: the video
+        /// on the main video track and the video's audio on its audio track, the text on a video
+        /// track added above them, the music and the narration on the expert movie's audio tracks.
         /// </summary>
         public static void ExpressToAdvancedTimeline(Timeline easyMovie, Timeline advancedMovie)
         {
@@ -49,9 +51,34 @@ namespace SelleVan.Editing
             {
                 return;
             }
-            List<Track> sourceTracks = easyMovie.ReadOnlyTracks.ToList();
-            List<Track> targetTracks = advancedMovie.ReadOnlyTracks.ToList();
-            for (int i = 0; i < sourceTracks.Count && i < targetTracks.Count; i++)
+            List<VideoTrack> easyVideoTracks = easyMovie.ReadOnlyTracks.OfType<VideoTrack>().ToList();
+            List<AudioTrack> easyAudioTracks = easyMovie.ReadOnlyTracks.OfType<AudioTrack>().ToList();
+            List<AudioTrack> advancedAudioTracks = advancedMovie.ReadOnlyTracks.OfType<AudioTrack>().ToList();
+            VideoTrack mainTrack = advancedMovie.MainVideoTrack;
+            List<Track> sourceTracks = new List<Track>();
+            List<Track> targetTracks = new List<Track>();
+            if (easyVideoTracks.Count > 0 && mainTrack != null)
+            {
+                sourceTracks.Add(easyVideoTracks[0]);
+                targetTracks.Add(mainTrack);
+                if (easyAudioTracks.Count > 0 && mainTrack.AudioTrack != null)
+                {
+                    sourceTracks.Add(easyAudioTracks[0]);
+                    targetTracks.Add(mainTrack.AudioTrack);
+                }
+            }
+            if (easyVideoTracks.Count > 1 && easyVideoTracks[1].Items.Count > 0)
+            {
+                advancedMovie.AddTrack(true, true);
+                sourceTracks.Add(easyVideoTracks[1]);
+                targetTracks.Add(advancedMovie.ReadOnlyTracks.OfType<VideoTrack>().First());
+            }
+            for (int i = 1; i < easyAudioTracks.Count && i <= advancedAudioTracks.Count; i++)
+            {
+                sourceTracks.Add(easyAudioTracks[i]);
+                targetTracks.Add(advancedAudioTracks[i - 1]);
+            }
+            for (int i = 0; i < sourceTracks.Count; i++)
             {
                 foreach (VisualItem item in sourceTracks[i].Items.ToList())
                 {
