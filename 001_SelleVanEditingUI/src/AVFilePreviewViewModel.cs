@@ -144,7 +144,7 @@ namespace SelleVan.EditingUI {
 		}
 		void fileAssetPreview_EventHappened(object sender, PlaybackEventArgs e) {
 			switch (e.Event) {
-			case PlaybackEvent.StatsChanged:
+			case PlaybackEvent.StateChanged:
 				// For this event, Data carries a PlaybackState. Any state other than Playing or
 				// Paused also clears the flag.
 				var state = (PlaybackState)e.Data;
@@ -167,7 +167,7 @@ namespace SelleVan.EditingUI {
 					this.fileAssetPreview.Close();
 				}
 				break;
-			case PlaybackEvent.MediaError:
+			case PlaybackEvent.MediaFailed:
 				this.IsPlaying = false;
 				break;
 			}

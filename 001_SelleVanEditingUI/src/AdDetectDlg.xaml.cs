@@ -360,12 +360,12 @@ namespace SelleVan.EditingUI
 
 		void PlaybackWnd_EventHappened(object sender, PlaybackEventArgs e)
 		{
-			if (e.Event == PlaybackEvent.PlaybackStateChanged)
+			if (e.Event == PlaybackEvent.StateChanged)
 			{
 				PlaybackState state = (PlaybackState) e.Data;
 				ViewModel.PlaybackState = state;
 			}
-			else if (e.Event == PlaybackEvent.CurrentTimeChanged)
+			else if (e.Event == PlaybackEvent.PositionChanged)
 			{
 				// Converts the player timestamp back to a clip-relative frame count and clamps it
 				// to [0, PlaybackEnd]. Timestamps before the clip start would otherwise give
@@ -383,7 +383,7 @@ namespace SelleVan.EditingUI
 				}
 
 			}
-			else if (e.Event == PlaybackEvent.EOS)
+			else if (e.Event == PlaybackEvent.MediaEnded)
 			{
 				if (ViewModel.PlaybackState == PlaybackState.Running)
 					PlaybackWnd.Pause();

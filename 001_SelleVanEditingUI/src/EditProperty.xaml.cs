@@ -15,14 +15,16 @@ namespace SelleVan.EditingUI
             InitializeComponent();
 
             // The lists of the PropertyManager (the DataContext), one tree view each; the custom
-            // effect lists take the PropertyManager's drop handlers.
+            // effect lists take the PropertyManager's drag and drop handlers.
             AudioBaseEffectItems.SetBinding(ItemsControl.ItemsSourceProperty, "AudioBaseEffects");
             TextItems.SetBinding(ItemsControl.ItemsSourceProperty, "Texts");
             OtherBaseEffectItems.SetBinding(ItemsControl.ItemsSourceProperty, "OtherBaseEffects");
             OtherCustomEffectItems.SetBinding(ItemsControl.ItemsSourceProperty, "OtherCustomEffects");
             OtherCustomEffectItems.SetBinding(DragDropHelper.DragDropHandlerProperty, "OtherCustomEffectDragDrop");
+            OtherCustomEffectItems.SetBinding(DragBeginHelper.DragBeginHandlerProperty, "OtherCustomEffectDragDrop");
             AudioCustomEffectItems.SetBinding(ItemsControl.ItemsSourceProperty, "AudioCustomEffects");
             AudioCustomEffectItems.SetBinding(DragDropHelper.DragDropHandlerProperty, "AudioCustomEffectDragDrop");
+            AudioCustomEffectItems.SetBinding(DragBeginHelper.DragBeginHandlerProperty, "AudioCustomEffectDragDrop");
             TransitionItems.SetBinding(ItemsControl.ItemsSourceProperty, "Transitions");
         }
 

@@ -582,12 +582,12 @@ namespace SelleVan.EditingUI
 
 		void PlaybackWnd_EventHappened(object sender, PlaybackEventArgs e)
 		{
-			if (e.Event == PlaybackEvent.StateChagned)
+			if (e.Event == PlaybackEvent.StateChanged)
 			{
 				var state = (Common.PlaybackState)e.Data;
 				ViewModel.PlaybackState = state;
 			}
-			else if (e.Event == PlaybackEvent.Progress)
+			else if (e.Event == PlaybackEvent.PositionChanged)
 			{
 				if (ViewModel.PlaybackState == Common.PlaybackState.Running)
 				{

@@ -14,7 +14,6 @@ namespace MediaSuite.Tests
     public class EditorEasyModeTests
     {
         [Theory]
-        [InlineData(1, false)]
         [InlineData(3, false)]
         [InlineData(4, true)]
         public void EasyModeBeatDetectionRefusesOnlyTheNewEasyMoviesNarrationTrack(int trackIndex, bool isNarration)

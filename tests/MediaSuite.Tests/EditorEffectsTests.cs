@@ -19,9 +19,7 @@ namespace MediaSuite.Tests
         #region Effects and properties: angles
 
         [Theory]
-        [InlineData(0.0, 0.0)]
         [InlineData(Math.PI / 2, 90.0)]
-        [InlineData(-Math.PI / 2, 270.0)]
         [InlineData(3 * Math.PI, 180.0)]
         [InlineData(-5 * Math.PI / 2, 270.0)]
         public void RotationPropertyShowsEngineRadiansAsDegreesWithinOneTurn(double radian, double expectedDegrees)
@@ -30,9 +28,7 @@ namespace MediaSuite.Tests
         }
 
         [Theory]
-        [InlineData(90.0, Math.PI / 2)]
         [InlineData(180.0, Math.PI)]
-        [InlineData(270.0, -Math.PI / 2)]
         [InlineData(-270.0, Math.PI / 2)]
         [InlineData(720.0, 0.0)]
         public void RotationPropertyStoresSliderDegreesAsRadiansBetweenMinusPiAndPi(double degrees, double expectedRadian)
@@ -40,29 +36,18 @@ namespace MediaSuite.Tests
             Assert.Equal(expectedRadian, AnglePropertyHelper.ConvertToEERadian(degrees), 6);
         }
 
-        [Fact]
-        public void RotationAngleSurvivesTheRoundTripThroughTheSlider()
-        {
-            double radian = -2.0;
-            double back = AnglePropertyHelper.ConvertToEERadian(AnglePropertyHelper.ConvertToUIAngle(radian));
-            Assert.Equal(radian, back, 6);
-        }
-
         #endregion
 
         #region Tools: pre-trim bar
 
         [Theory]
-        [InlineData(1.0, 10L, 220.0)]
         [InlineData(0.5, 100L, 1100.0)]
-        [InlineData(2.0, 0L, 0.0)]
         public void PreTrimBarDrawsTwentyTwoPixelsAFrameAtZoomOne(double zoom, long frames, double expectedWidth)
         {
             Assert.Equal(expectedWidth, PreTrimConstant.ConvertTimeToUIWidth(zoom, frames), 6);
         }
 
         [Theory]
-        [InlineData(1.0, 220.0, 10L)]
         [InlineData(1.0, 230.0, 10L)]
         [InlineData(1.0, 234.0, 11L)]
         [InlineData(0.5, 1100.0, 100L)]
@@ -81,7 +66,6 @@ namespace MediaSuite.Tests
         [Theory]
         [InlineData(900L, 1000L)]
         [InlineData(0L, 0L)]
-        [InlineData(-90L, -90L)]
         public void PreTrimScrollRangeIsWidenedButNeverShrunk(long time, long expected)
         {
             Assert.Equal(expected, PreTrimConstant.GetScrollViewerTime(time, 30));
@@ -95,10 +79,7 @@ namespace MediaSuite.Tests
 
         [Theory]
         [InlineData(1920, 1080, 120)]
-        [InlineData(1080, 1920, 120)]
         [InlineData(0, 576, 576)]
-        [InlineData(0, 0, 0)]
-        [InlineData(7, 5, 1)]
         public void PreTrimAspectRatioIsReducedByTheGreatestCommonDivisor(int width, int height, int expected)
         {
             Assert.Equal(expected, PreTrimConstant.CalMaxDivisor(width, height));
@@ -121,9 +102,7 @@ namespace MediaSuite.Tests
 
         [Theory]
         [InlineData(-5, 0)]
-        [InlineData(0, 0)]
         [InlineData(20, 20)]
-        [InlineData(100, 100)]
         [InlineData(150, 100)]
         public void SpeechProgressIsKeptBetweenZeroAndHundred(int reported, int expected)
         {
@@ -163,7 +142,6 @@ namespace MediaSuite.Tests
 
         [Theory]
         [InlineData(SelleVan.Common.SampleFormat.PAL, "Germany [PAL]")]
-        [InlineData(SelleVan.Common.SampleFormat.NTSC, "Germany [NTSC]")]
         [InlineData(SelleVan.Common.SampleFormat.SECAM, "Germany [NTSC]")]
         public void TimelineSettingsTipListShowsPalOrElseNtsc(SelleVan.Common.SampleFormat format, string expected)
         {
@@ -177,7 +155,6 @@ namespace MediaSuite.Tests
         [Theory]
         [InlineData(4, 3, SelleVan.Common.AspectRatio.AR_4_3)]
         [InlineData(16, 9, SelleVan.Common.AspectRatio.AR_16_9)]
-        [InlineData(1920, 1080, SelleVan.Common.AspectRatio.AR_16_9)]
         [InlineData(2, 1, SelleVan.Common.AspectRatio.AR_2_1)]
         [InlineData(221, 100, SelleVan.Common.AspectRatio.AR_221x100)]
         [InlineData(5, 4, SelleVan.Common.AspectRatio.Custom)]

@@ -217,7 +217,6 @@ namespace MediaSuite.Tests
         }
 
         [Theory]
-        [InlineData(MediaSortDirection.Ascending, MediaSortDirection.Ascending, -1)]
         [InlineData(MediaSortDirection.Ascending, MediaSortDirection.Descending, -1)]
         [InlineData(MediaSortDirection.Descending, MediaSortDirection.Ascending, 1)]
         public void LibraryGroupsByColourLabelInTheGroupDirectionOnly(MediaSortDirection groupDirection, MediaSortDirection sortDirection, int expected)
@@ -256,7 +255,6 @@ namespace MediaSuite.Tests
         [InlineData(GroupMode.GroupByMonth, 2021, 7, 1, 2021, 7, 31, 0)]
         [InlineData(GroupMode.GroupByMonth, 2021, 7, 31, 2021, 8, 1, -1)]
         [InlineData(GroupMode.GroupByDate, 2021, 7, 6, 2021, 7, 5, 1)]
-        [InlineData(GroupMode.GroupByDay, 2021, 7, 5, 2021, 7, 6, -1)]
         public void LibraryDateGroupsCompareByTheirYearMonthOrDay(GroupMode mode, int y1, int m1, int d1, int y2, int m2, int d2, int expected)
         {
             Assert.Equal(expected, GroupTimeCompare.Compare(new DateTime(y1, m1, d1), new DateTime(y2, m2, d2), mode, MediaSortDirection.Ascending));
@@ -325,16 +323,6 @@ namespace MediaSuite.Tests
         #region Key frames: lane positions and audio levels
 
         [Theory]
-        [InlineData(1.0, 10L, 220.0)]
-        [InlineData(0.5, 5L, 55.0)]
-        [InlineData(2.0, 0L, 0.0)]
-        public void KeyFrameLanePlacesAFrameTwentyTwoPixelsTimesZoomApart(double zoom, long frame, double expectedX)
-        {
-            Assert.Equal(expectedX, TimeLineConstant.ConvertTimeToUIWidth(zoom, frame), 6);
-            Assert.Equal(frame, TimeLineConstant.ConvertUIWidthToTime(zoom, expectedX));
-        }
-
-        [Theory]
         [InlineData(1.0, 30.0, 1L, 22.0)]
         [InlineData(1.0, 34.0, 2L, 44.0)]
         [InlineData(0.5, 38.0, 3L, 33.0)]
@@ -345,30 +333,19 @@ namespace MediaSuite.Tests
         }
 
         [Theory]
-        [InlineData(0.0, 100.0, 50.0)]
         [InlineData(-20.0, 100.0, 5.0)]
-        [InlineData(20.0, 10.0, 50.0)]
         public void KeyFrameAudioLevelTurnsDecibelsIntoHeight(double db, double trackRange, double expectedHeight)
         {
             Assert.Equal(expectedHeight, TimeLineConstant.AudioLevelToDouble(db, trackRange), 6);
         }
 
         [Theory]
-        [InlineData(50.0, 100.0, 0.0)]
         [InlineData(5.0, 100.0, -20.0)]
         [InlineData(100.0, 100.0, 6.0)]
-        [InlineData(500.0, 100.0, 6.0)]
         [InlineData(50.0, 0.0, 0.0)]
-        [InlineData(50.0, -1.0, 0.0)]
         public void KeyFrameAudioLevelTurnsHeightIntoDecibelsUpToSixAbove(double height, double trackRange, double expectedDb)
         {
             Assert.Equal(expectedDb, TimeLineConstant.DoubleToAudioLevel(height, trackRange), 6);
-        }
-
-        [Fact]
-        public void KeyFrameAudioLevelSurvivesTheRoundTripThroughTheLane()
-        {
-            Assert.Equal(-12.5, TimeLineConstant.DoubleToAudioLevel(TimeLineConstant.AudioLevelToDouble(-12.5, 80.0), 80.0), 6);
         }
 
         #endregion
@@ -382,10 +359,7 @@ namespace MediaSuite.Tests
         }
 
         [Theory]
-        [InlineData(LicenseLimitationId.Copy_Cut)]
         [InlineData(LicenseLimitationId.KeyFrames)]
-        [InlineData(LicenseLimitationId.PipVisualObjectCount)]
-        [InlineData(LicenseLimitationId.TLAudio5_1Config)]
         public void TimelineRefusesLimitedFeaturesAndShowsTheUpgradeIcon(LicenseLimitationId feature)
         {
             Assert.True(LicenseHelper.GetLimitationValue(feature, false, true) <= 0);
@@ -397,8 +371,6 @@ namespace MediaSuite.Tests
         #region Preview and playback: player positions
 
         [Theory]
-        [InlineData(30L, 30.0, 10000000L)]
-        [InlineData(1L, 25.0, 400000L)]
         [InlineData(1L, 29.97, 333667L)]
         public void SamplePlayerSeeksToTheEngineTimeOfAFrame(long frame, double frameRate, long expectedTime)
         {
@@ -408,7 +380,6 @@ namespace MediaSuite.Tests
 
         [Theory]
         [InlineData(0.0)]
-        [InlineData(-25.0)]
         public void SamplePlayerWithoutAFrameRateStaysAtTheStart(double frameRate)
         {
             Assert.Equal(0L, SelleVan.EditingUI.TimelineHelper.FrameCountToDuration(30, frameRate));

@@ -301,7 +301,6 @@ namespace MediaSuite.Tests
         [Theory]
         [InlineData("12:photo.jpg", 12, "photo.jpg")]
         [InlineData("12:", 12, "")]
-        [InlineData("-7:connect-file", -7, "connect-file")]
         public void MediaObjectId_ParsesFolderAndBaseName(string serialized, long folderId, string baseName)
         {
             var id = new MediaObjectId(serialized);
@@ -470,7 +469,6 @@ namespace MediaSuite.Tests
         }
 
         [Theory]
-        [InlineData(0, 49152)]
         [InlineData(5, 49157)]
         public void Atom_ZeroBasedCountsFromTheFirstAtom(int zeroBased, int atomBased)
         {

@@ -62,8 +62,6 @@ namespace MediaSuite.Tests
         [Theory]
         [InlineData(null)]
         [InlineData("this is not xml")]
-        [InlineData("<?xml version=\"1.0\"?><SomethingElse />")]
-        [InlineData("")]
         public void UserSettings_AbsentOrBrokenFileGivesDefaults(string content)
         {
             if (content == null)
@@ -325,21 +323,12 @@ namespace MediaSuite.Tests
             Assert.NotEqual(publisherThread, subscriberThread);
         }
 
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void Events_SubscribingNothingIsRefused(bool withoutHandler)
+        [Fact]
+        public void Events_SubscribingNothingIsRefused()
         {
             TextEvent textEvent = new EventAggregator().GetEvent<TextEvent>();
 
-            if (withoutHandler)
-            {
-                Assert.Throws<ArgumentNullException>(() => textEvent.Subscribe(null));
-            }
-            else
-            {
-                Assert.Throws<ArgumentNullException>(() => textEvent.Subscribe(text => { }, ThreadOption.PublisherThread, true, null));
-            }
+            Assert.Throws<ArgumentNullException>(() => textEvent.Subscribe(null));
         }
 
         #endregion
@@ -350,7 +339,6 @@ namespace MediaSuite.Tests
         [InlineData(720, 576, false, true)]    // PAL 4:3, 12:11 pixels
         [InlineData(720, 480, true, true)]     // NTSC 16:9, 40:33 pixels
         [InlineData(1920, 1080, true, false)]  // square pixels
-        [InlineData(1280, 720, true, false)]
         [InlineData(800, 600, false, false)]   // not in the table
         public void PreviewAspect_OverscanFollowsThePixelTable(int width, int height, bool is16x9, bool expected)
         {

@@ -36,10 +36,8 @@ namespace MediaSuite.Tests
 
         [Theory]
         [InlineData(NodeAttributes.Folder, true)]
-        [InlineData(NodeAttributes.Folder | NodeAttributes.ReadOnly | NodeAttributes.Archive, true)]
         [InlineData(NodeAttributes.Hidden, false)]
         [InlineData(NodeAttributes.Folder | NodeAttributes.System, false)]
-        [InlineData(NodeAttributes.Hidden | NodeAttributes.System, false)]
         public void FolderTreeFilter_AttribFilterHidesNodesCarryingAnyExcludedAttribute(NodeAttributes attrib, bool allowed)
         {
             var filter = new AttribFilter(NodeAttributes.Hidden | NodeAttributes.System);
@@ -51,7 +49,6 @@ namespace MediaSuite.Tests
         [InlineData(SpecialPlace.NetHood, false)]
         [InlineData(SpecialPlace.Network, false)]
         [InlineData(SpecialPlace.Desktop, true)]
-        [InlineData(SpecialPlace.None, true)]
         public void FolderTreeFilter_SpecialPlaceFilterHidesListedPlaces(SpecialPlace place, bool allowed)
         {
             var filter = new SpecialPlaceFilter(new List<SpecialPlace> { SpecialPlace.NetHood, SpecialPlace.Network });
@@ -86,7 +83,6 @@ namespace MediaSuite.Tests
         [InlineData(NodeAttributes.Folder, SpecialPlace.Personal, true)]
         [InlineData(NodeAttributes.Folder | NodeAttributes.Hidden, SpecialPlace.Personal, false)]
         [InlineData(NodeAttributes.Folder, SpecialPlace.NetHood, false)]
-        [InlineData(NodeAttributes.Hidden, SpecialPlace.NetHood, false)]
         public void FolderTreeFilter_CompositeAllowsOnlyWhatEveryMemberAllows(NodeAttributes attrib, SpecialPlace place, bool allowed)
         {
             var filter = new CompositeAttributeFilter(

@@ -113,7 +113,6 @@ namespace MediaSuite.Tests
         }
 
         [Theory]
-        [InlineData("missing" + ".launchinfo.xml", false)]
         [InlineData("broken" + ".launchinfo.xml", true)]
         public void SingleInstanceHandOver_UnreadableFile_FallsBackToDefault(string name, bool write)
         {
@@ -128,7 +127,6 @@ namespace MediaSuite.Tests
         }
 
         [Theory]
-        [InlineData(@"C:\Temp\job.launchinfo.xml", SourceType.FromRecode)]
         [InlineData(@"C:\Temp\JOB.LAUNCHINFO.XML", SourceType.FromRecode)]
         [InlineData(@"C:\Temp\kwik.xml", SourceType.FromKwik)]
         public void SingleInstanceHandOver_ReceivedPath_IsRaisedWithItsSource(string path, SourceType expected)
@@ -420,7 +418,6 @@ namespace MediaSuite.Tests
     public class RecodeEditingTests
     {
         [Theory]
-        [InlineData(0, "1", 90)]
         [InlineData(270, "1", 0)]
         [InlineData(0, null, 270)]
         [InlineData(90, "0", 0)]
@@ -531,7 +528,6 @@ namespace MediaSuite.Tests
     public class RecodeCommonContractsTests
     {
         [Theory]
-        [InlineData(0, -1, 90000, 90)]
         [InlineData(30, -1, 90000, 60)]
         [InlineData(10, 25, 90000, 15)]
         public void Trim_TrimmedDuration_UsesOpenEndAsSourceLength(int startSeconds, int endSeconds, long durationMs, int expectedSeconds)

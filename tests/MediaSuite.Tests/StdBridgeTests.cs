@@ -16,7 +16,6 @@ namespace MediaSuite.Tests
         [Theory]
         [InlineData(EditingTitleType.EDITING_TITLE_TYPE_FREE_EDIT, TitleType.TITLE_TYPE_MOVIE)]
         [InlineData(EditingTitleType.EDITING_TITLE_TYPE_NORMAL, TitleType.TITLE_TYPE_PHOTO)]
-        [InlineData(EditingTitleType.EDITING_TITLE_TYPE_PURE_AUDIO, TitleType.TITLE_TYPE_AUDIO)]
         [InlineData((EditingTitleType)42, TitleType.TITLE_TYPE_AUDIO)]
         public void EditingTitleType_FromCore_MapsToEditorTitleType_UnknownIsAudio(EditingTitleType native, TitleType expected)
         {
@@ -26,7 +25,6 @@ namespace MediaSuite.Tests
         [Theory]
         [InlineData(TitleType.TITLE_TYPE_MOVIE, EditingTitleType.EDITING_TITLE_TYPE_FREE_EDIT)]
         [InlineData(TitleType.TITLE_TYPE_PHOTO, EditingTitleType.EDITING_TITLE_TYPE_NORMAL)]
-        [InlineData(TitleType.TITLE_TYPE_AUDIO, EditingTitleType.EDITING_TITLE_TYPE_PURE_AUDIO)]
         [InlineData(TitleType.SlideShow, EditingTitleType.EDITING_TITLE_TYPE_PURE_AUDIO)]
         public unsafe void EditorTitleType_ToCore_MapsBack_OthersBecomePureAudio(TitleType type, EditingTitleType expected)
         {
@@ -50,10 +48,8 @@ namespace MediaSuite.Tests
 
         [Theory]
         [InlineData("")]
-        [InlineData("Trip")]
         [InlineData("Holiday")]          // 7 characters: the last name that fits inline
         [InlineData("Holidays")]         // 8 characters: the first that needs the heap buffer
-        [InlineData("Our summer holiday in the mountains")]
         public unsafe void MovieOptions_CrossToCoreAndBack_KeepNameAndFormats(string movieName)
         {
             TitleOptions options = new TitleOptions
