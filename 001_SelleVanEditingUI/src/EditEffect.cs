@@ -4,12 +4,13 @@ using System.Windows.Controls;
 namespace SelleVan.EditingUI
 {
     /// <summary>
-    /// The effects panel of the editing screen: the effect categories above, the properties of the
-    /// selected item below; the property part can be shown or hidden.
+    /// The effects panel of the editing screen: the effect categories above (a tab each, shown by
+    /// EditEffectCategory), the properties of the selected item below; the property part can be
+    /// shown or hidden.
     /// </summary>
     public class EditEffect : UserControl
     {
-        private readonly ContentControl _categories = new ContentControl();
+        private readonly TabControl _categories = new TabControl { DisplayMemberPath = "Type" };
         private readonly ContentControl _properties = new ContentControl();
         private readonly RowDefinition _propertyRow = new RowDefinition();
 
@@ -22,7 +23,8 @@ namespace SelleVan.EditingUI
             grid.Children.Add(_categories);
             grid.Children.Add(_properties);
             Content = grid;
-            _categories.SetBinding(ContentControl.ContentProperty, new System.Windows.Data.Binding("AllCategories"));
+            _categories.SetBinding(ItemsControl.ItemsSourceProperty, new System.Windows.Data.Binding("AllCategories"));
+            _categories.ContentTemplate = new DataTemplate { VisualTree = new FrameworkElementFactory(typeof(EditEffectCategory)) };
         }
 
         /// <summary>
