@@ -40,7 +40,7 @@ namespace SelleVan.EditingUI
 		{
 			_fileName = fileName;
 			_clipInfo = itemInfo;
-			// The clip start on the source timeline. Seek adds it and the CurrentTimeChanged
+			// The clip start on the source timeline. Seek adds it and the PositionChanged
 			// handler subtracts it, so the view model only ever sees times relative to the clip.
 			_leftOffset = _clipInfo.StartTime;
 			_detectType = detectType;

@@ -248,7 +248,9 @@ namespace SelleVan.EditingUI
 				// Neighbours are found through the parent's video item, so audio order follows
 				// video order. A music or narration item has no clip: its neighbours are on its track.
 				if (NoEasyItem == null)
+				{
 					return base.NextItem as EasyModeAudioItemViewModel;
+				}
 				EasyModeNoEasyItemViewModel nextVideoItem = NoEasyItem.VideoItem.NextItem as EasyModeNoEasyItemViewModel;
 				if (nextVideoItem != null)
 				{
@@ -297,7 +299,9 @@ namespace SelleVan.EditingUI
 			get
 			{
 				if (NoEasyItem == null)
+				{
 					return base.PreviousItem as EasyModeAudioItemViewModel;
+				}
 				EasyModeNoEasyItemViewModel preVideoItem = NoEasyItem.VideoItem.PreviousItem as EasyModeNoEasyItemViewModel;
 				if (preVideoItem != null)
 				{

@@ -61,6 +61,9 @@ namespace SelleVan.EditingUI
             _propertyViewModel = new PropertyManager();
             EditingSolution.GetEvent<EditingLoadedEvent>().Subscribe(OnMovieLoaded);
             EditingSolution.GetEvent<EditingSwitchViewModeEvent>().Subscribe(OnViewModeSwitched);
+            DelegateCommand<object> importCommand = new DelegateCommand<object>(Import, CanImport);
+            AssetCommands.ImportCommand.RegisterOnlyCommand(GetHashCode(), importCommand);
+            AssetCommands.ImportAVCHDCommand.RegisterOnlyCommand(GetHashCode(), importCommand);
             BuildMovieViews();
         }
 
@@ -183,7 +186,29 @@ namespace SelleVan.EditingUI
         {
             EditingSolution.GetEvent<EditingLoadedEvent>().Unsubscribe(OnMovieLoaded);
             EditingSolution.GetEvent<EditingSwitchViewModeEvent>().Unsubscribe(OnViewModeSwitched);
+            AssetCommands.ImportCommand.UnregisterCommand(GetHashCode());
+            AssetCommands.ImportAVCHDCommand.UnregisterCommand(GetHashCode());
             CloseEditExpand();
+        }
+
+        /// <summary>
+        /// The library panel's import (its menu's File item, and the import the start page asks for
+        /// while the movie loads) goes to the current movie's library, whose panel model is made
+        /// first when it still shows another movie's library.
+        /// </summary>
+        private bool CanImport(object param)
+        {
+            UpdateMediaData();
+            return _mediaDataViewModel != null && _mediaDataViewModel.CanImport(param);
+        }
+
+        private void Import(object param)
+        {
+            UpdateMediaData();
+            if (_mediaDataViewModel != null)
+            {
+                _mediaDataViewModel.Import(param);
+            }
         }
 
         protected override void Dispose(bool disposing)
@@ -257,7 +282,17 @@ namespace SelleVan.EditingUI
                 OnPropertyChanged("CurrentTimeline");
             }
 
-            if (EditingViewSolution.Current != null)
+            UpdateMediaData();
+            OnPropertyChanged("CurrentViewMode");
+            OnPropertyChanged("IsEasyModeView");
+        }
+
+        /// <summary>
+        /// The library panel shows the current movie's library: made anew when that library changed.
+        /// </summary>
+        private void UpdateMediaData()
+        {
+            if (EditingViewSolution.Current != null && (_mediaDataViewModel == null || _mediaDataViewModel.Library != EditingViewSolution.Current.Library))
             {
                 if (_mediaDataViewModel != null)
                 {
@@ -266,8 +301,6 @@ namespace SelleVan.EditingUI
                 _mediaDataViewModel = new MediaDataViewModel(this, true);
                 OnPropertyChanged("MediaDataViewModel");
             }
-            OnPropertyChanged("CurrentViewMode");
-            OnPropertyChanged("IsEasyModeView");
         }
     }
 }

@@ -301,9 +301,7 @@ namespace SelleVan.EditingUI
                 return;
             }
 
-            // Queued: this runs while the movie's load is announced, before the editing view has
-            // made the loaded movie's library panel, which takes the command.
-            System.Windows.Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
+            System.Windows.Application.Current.Dispatcher.TryInvoke(DispatcherPriority.Normal, new Action(() =>
             {
                 // The command may refuse the parameter, for example while another import is
                 // running; in that case nothing happens and no error is reported.

@@ -28,7 +28,6 @@ namespace SelleVan.EditingUI
             if (isMain)
             {
                 ViewMode = (AssetsViewMode)EditingSolution.Configuration.Assets.MediaDataViewMode;
-                RegisterCommand();
             }
         }
 
@@ -43,26 +42,24 @@ namespace SelleVan.EditingUI
         #region Import
 
         /// <summary>
-        /// The import menu's File item (ImportCommand) and the import the start page asks for
-        /// (ImportAVCHDCommand, through EditingMethods.ImportAVCHD) add media to this library.
+        /// The library of this panel, which the import (ImportCommand, ImportAVCHDCommand: the
+        /// editing view model hands them on) adds media to.
         /// </summary>
-        private void RegisterCommand()
+        internal Library Library
         {
-            DelegateCommand<object> importCommand = new DelegateCommand<object>(Import, CanImport);
-            AssetCommands.ImportCommand.RegisterOnlyCommand(GetHashCode(), importCommand);
-            AssetCommands.ImportAVCHDCommand.RegisterOnlyCommand(GetHashCode(), importCommand);
+            get { return _library; }
         }
 
         /// <summary>
         /// "File" and "FOLDER" are taken while no other import runs. "CAMCORDER" and "AVCHD:x" are
         /// refused: they need the capture engine, which finds no device here.
         /// </summary>
-        private bool CanImport(object param)
+        internal bool CanImport(object param)
         {
             return ("File".Equals(param) || "FOLDER".Equals(param)) && !MediaAssetManager.Instant.IsAddingFiles();
         }
 
-        private void Import(object param)
+        internal void Import(object param)
         {
             if ("File".Equals(param))
             {
@@ -115,16 +112,6 @@ namespace SelleVan.EditingUI
                 AddMediaFiles(AssetCommands.GetFolderImportFiles(dlg.SelectedPath, Strings.EditingUIEditPageFileBrowserFilter), true);
                 GAnalyticsHelper.Instance.TrackEvent(EventCategories.Level2, EventActions.ImportAVCHDInEditing, EventLabels.Editing, EventScreens.EditingScreen);
             }
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && IsMain)
-            {
-                AssetCommands.ImportCommand.UnregisterCommand(GetHashCode());
-                AssetCommands.ImportAVCHDCommand.UnregisterCommand(GetHashCode());
-            }
-            base.Dispose(disposing);
         }
 
         #endregion Import

@@ -591,7 +591,7 @@ namespace SelleVan.EditingUI
 			{
 				if (ViewModel.PlaybackState == Common.PlaybackState.Running)
 				{
-					// Progress arrives as a duration and is turned into a frame count, then
+					// The position arrives as a duration and is turned into a frame count, then
 					// clamped to 0..TotalFrameCount before it is shown.
 					long val = Common.RefTime.DurationToFrameCount((long)e.Data, ViewModel.TimelineFrameRate);
 					val = val >= 0 ? val : 0;

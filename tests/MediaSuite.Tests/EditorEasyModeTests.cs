@@ -11,6 +11,7 @@ namespace MediaSuite.Tests
     /// storyboard (EasyModeDetectionCommandHelper through AudioBeatRuleHelper) refuses only a clip
     /// on its narration track. The storyboard's view models derive from WPF types and do not load here.
     /// </summary>
+    [Collection("EditingTitles")]
     public class EditorEasyModeTests
     {
         [Theory]

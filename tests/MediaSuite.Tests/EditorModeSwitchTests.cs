@@ -11,6 +11,7 @@ namespace MediaSuite.Tests
     /// configuration (WPF types) or opens the project selector (a Window), and the announcement the
     /// editing view model listens to subscribes through the WPF dispatcher: none of these loads here.
     /// </summary>
+    [Collection("EditingTitles")]
     public class EditorModeSwitchTests
     {
         [Fact]

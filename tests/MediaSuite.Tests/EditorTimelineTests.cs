@@ -20,6 +20,7 @@ namespace MediaSuite.Tests
     /// selection they act on (SelectionHelper) touches SourceItemViewModel on every change; neither
     /// loads here.
     /// </summary>
+    [Collection("EditingTitles")]
     public class EditorTimelineTests
     {
         #region Timeline: rhythm over the engine stand-in
@@ -104,7 +105,7 @@ namespace MediaSuite.Tests
         }
 
         [Fact]
-        public void RhythmReadjustLaysTheClipsOverTheMusicOnItsNewBeats()
+        public void RhythmReadjustLaysTheClipsOnTheMusicsNewBeatsAsOneUndoStep()
         {
             const int titleId = 60601;
             EditTitle title = EditingSolution.Manager.AddEditTitle(titleId);
@@ -126,11 +127,18 @@ namespace MediaSuite.Tests
                 ImageItem second = Picture(130, 30);
                 pictures.Insert(new List<VisualItem> { before, first, second }, -1, TrackOperateMode.Normal);
 
+                SelleVan.Utilities.UndoRedo.History history = EditingViewSolution.Current.History;
                 AudioBeatRuleHelper.BeatDetectionReadjust(music);
 
                 Assert.Equal(new long[] { 0, 100, 100, 140, 60 }, new[] { before.StartTime, before.Duration, first.StartTime, second.StartTime, second.Duration });
                 Assert.Equal(40, first.Duration);
-                Assert.False(EditingViewSolution.Current.History.IsStarted);
+                Assert.False(history.IsStarted);
+                Assert.Equal("UndoUnit_ReadjustToRhythm", history.UndoName);
+                // The step's changes are taken back first; then its view refresh
+                // (EditingViewSolution.OnTimelineChanged) needs WPF, which does not load here.
+                Assert.Throws<TypeLoadException>(() => history.Undo());
+                Assert.Equal(new long[] { 100, 30, 130, 30 }, new[] { first.StartTime, first.Duration, second.StartTime, second.Duration });
+                Assert.Equal(new[] { before, first, second }, pictures.Items);
                 GC.KeepAlive(movie);
             }
             finally
@@ -152,46 +160,6 @@ namespace MediaSuite.Tests
             AudioBeatRuleHelper.BeatDetectionReadjust(null);
 
             Assert.Equal(30, picture.Duration);
-        }
-
-        [Fact]
-        public void RhythmReadjustIsOneUndoStepThatUndoTakesBack()
-        {
-            const int titleId = 60602;
-            EditTitle title = EditingSolution.Manager.AddEditTitle(titleId);
-            int previousTitle = EditingSolution.Manager.CurrentTitleId;
-            try
-            {
-                EditingSolution.Manager.CreateAdvMovie(title);
-                title.ActiveMode = SelleVan.Movie.Interface.MovieMode.Expert;
-                EditingSolution.Manager.CurrentTitleId = titleId;
-                Timeline movie = EditingViewSolution.Current.Movie;
-                VideoTrack pictures = new VideoTrack();
-                AudioTrack musicTrack = new AudioTrack();
-                movie.AddTrack(pictures);
-                movie.AddTrack(musicTrack);
-                AudioItem music = MusicWithBeats(100, 300, 40, 100);
-                musicTrack.Insert(music, TrackOperateMode.Normal);
-                ImageItem first = Picture(100, 30);
-                ImageItem second = Picture(130, 30);
-                pictures.Insert(new List<VisualItem> { first, second }, -1, TrackOperateMode.Normal);
-                SelleVan.Utilities.UndoRedo.History history = EditingViewSolution.Current.History;
-                AudioBeatRuleHelper.BeatDetectionReadjust(music);
-
-                Assert.Equal("UndoUnit_ReadjustToRhythm", history.UndoName);
-                Assert.Equal(new long[] { 100, 40, 140, 60 }, new[] { first.StartTime, first.Duration, second.StartTime, second.Duration });
-                // The step's changes are taken back first; then its view refresh
-                // (EditingViewSolution.OnTimelineChanged) needs WPF, which does not load here.
-                Assert.Throws<TypeLoadException>(() => history.Undo());
-                Assert.Equal(new long[] { 100, 30, 130, 30 }, new[] { first.StartTime, first.Duration, second.StartTime, second.Duration });
-                Assert.Equal(new[] { first, second }, pictures.Items);
-                GC.KeepAlive(movie);
-            }
-            finally
-            {
-                EditingSolution.Manager.RemoveEditTitle(titleId);
-                EditingSolution.Manager.CurrentTitleId = previousTitle;
-            }
         }
 
         #endregion

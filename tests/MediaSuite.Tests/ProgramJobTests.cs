@@ -11,11 +11,11 @@ using Xunit;
 namespace MediaSuite.Tests
 {
     /// <summary>
-    /// The tests below open a title in the editing manager the editor tests also use, and set the
-    /// header bar's shared commands, so they run alone.
+    /// The tests that open a title in the editing manager (the program's and the editor's), and set
+    /// the header bar's shared commands, run alone.
     /// </summary>
-    [CollectionDefinition("ProgramJob", DisableParallelization = true)]
-    public class ProgramJobCollection
+    [CollectionDefinition("EditingTitles", DisableParallelization = true)]
+    public class EditingTitlesCollection
     {
     }
 
@@ -30,7 +30,7 @@ namespace MediaSuite.Tests
     /// reaches for the WPF dispatcher, and the crash recovery and NewProjectSaved read
     /// Configuration, which holds a Rect: none of them loads here.)
     /// </summary>
-    [Collection("ProgramJob")]
+    [Collection("EditingTitles")]
     public class ProgramJobTests
     {
         #region Edit a movie (PageEditing -> the editor's EditingMethods)
