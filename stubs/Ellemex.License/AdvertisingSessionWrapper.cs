@@ -7,10 +7,7 @@ namespace Ellemex.License
     {
         public AdvertisingSessionWrapper(EllemexAdverSessionMode mode)
         {
-            Mode = mode;
         }
-
-        public EllemexAdverSessionMode Mode { get; private set; }
 
         /// <summary>No licence is installed: MissingLicense.</summary>
         public DisplayMessagesResult DisplayMessages(string message)

@@ -1,9 +1,8 @@
-// Stand-in for the licence system's answer after showing its messages: go on, restart the run, or the licence is missing.
+// Stand-in for the licence system's answer after showing its messages: restart the run, or the licence is missing.
 namespace Ellemex.License
 {
     public enum DisplayMessagesResult
     {
-        None,
         RestartTranscoding,
         MissingLicense,
     }

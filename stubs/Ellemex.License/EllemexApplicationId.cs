@@ -3,8 +3,7 @@ namespace Ellemex.License
 {
     public enum EllemexApplicationId
     {
-        None = 0,
-        SelleVan,
+        SelleVan = 1,
         Recode,
         StartScreen,
         MovieTemplateApp,

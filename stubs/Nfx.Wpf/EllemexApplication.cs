@@ -12,10 +12,6 @@ namespace Ellemex.Framework.Wpf
     {
         private readonly ApplicationPolicy _applicationPolicy;
 
-        public EllemexApplication()
-        {
-        }
-
         public EllemexApplication(ApplicationPolicy policy)
         {
             _applicationPolicy = policy;

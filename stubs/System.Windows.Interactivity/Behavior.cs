@@ -1,22 +1,10 @@
-// Stand-in for Blend's behavior base: a piece of logic attached to one element; Attach sets AssociatedObject and calls OnAttached, Detach calls OnDetaching and clears it.
+// Stand-in for Blend's behavior base: a piece of logic for one element (AssociatedObject), with the OnAttached and OnDetaching hooks its subclasses override; nothing here attaches one.
 namespace System.Windows.Interactivity
 {
     public abstract class Behavior<T> : DependencyObject where T : DependencyObject
     {
         /// <summary>The element the behavior is attached to (null when detached).</summary>
         protected T AssociatedObject { get; private set; }
-
-        public void Attach(DependencyObject dependencyObject)
-        {
-            AssociatedObject = (T)dependencyObject;
-            OnAttached();
-        }
-
-        public void Detach()
-        {
-            OnDetaching();
-            AssociatedObject = null;
-        }
 
         protected virtual void OnAttached()
         {

@@ -13,11 +13,6 @@ namespace Ellemex.Framework.Toolkit
         /// </summary>
         public static bool IsComException(this Exception exception)
         {
-            if (exception == null)
-            {
-                return false;
-            }
-
             if (exception is COMException || exception is InvalidComObjectException)
             {
                 return true;

@@ -28,7 +28,6 @@ namespace Ellemex.Recode.JobManager
         public List<ProfileAttributeItem<T>> SupportedItems
         {
             get { return _supportedItems; }
-            set { _supportedItems = value ?? new List<ProfileAttributeItem<T>>(); }
         }
 
         public List<T> SupportedIDs
@@ -101,11 +100,6 @@ namespace Ellemex.Recode.JobManager
             catch (System.FormatException)
             {
             }
-        }
-
-        public bool IsEqualTo(ProfileAttribute<T> other)
-        {
-            return other != null && EqualityComparer<T>.Default.Equals(ID, other.ID) && NumValue == other.NumValue;
         }
     }
 }

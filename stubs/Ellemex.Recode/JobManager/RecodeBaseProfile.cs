@@ -52,7 +52,6 @@ namespace Ellemex.Recode.JobManager
             Transform8x8 = new ProfileAttribute<int?>();
             PictureLevel = new ProfileAttribute<int?>();
             MacroblockLevel = new ProfileAttribute<int?>();
-            BitrateLimitations = new Dictionary<VideoEncoding, Tuple<int, int>>();
         }
 
         /// <summary>
@@ -129,26 +128,21 @@ namespace Ellemex.Recode.JobManager
         public ProfileAttribute<int?> PictureLevel { get; set; }
         public ProfileAttribute<int?> MacroblockLevel { get; set; }
 
-        /// <summary>
-        /// The lowest and highest video bit rate the profile allows per video encoding.
-        /// </summary>
-        private Dictionary<VideoEncoding, Tuple<int, int>> BitrateLimitations { get; set; }
-
         /// <summary>The name shown: the profile name (profiles carry no translations here).</summary>
         public string LocalizedProfileName
         {
             get { return ProfileName; }
         }
 
+        /// <summary>Profiles here carry no video bit rate limits.</summary>
         public bool HasBitrateLimitation(VideoEncoding encoding)
         {
-            return BitrateLimitations.ContainsKey(encoding);
+            return false;
         }
 
         public Tuple<int, int> GetBitrateLimitation(VideoEncoding encoding)
         {
-            Tuple<int, int> limitation;
-            return BitrateLimitations.TryGetValue(encoding, out limitation) ? limitation : Tuple.Create(0, int.MaxValue);
+            return Tuple.Create(0, int.MaxValue);
         }
 
         /// <summary>
@@ -177,7 +171,6 @@ namespace Ellemex.Recode.JobManager
             ResolutionX = other.ResolutionX;
             ResolutionY = other.ResolutionY;
             HardwareAcceleration = other.HardwareAcceleration;
-            BitrateLimitations = new Dictionary<VideoEncoding, Tuple<int, int>>(other.BitrateLimitations);
             Audio.CopyFrom(other.Audio);
             foreach (PropertyInfo property in AttributeProperties(typeof(RecodeBaseProfile)))
             {

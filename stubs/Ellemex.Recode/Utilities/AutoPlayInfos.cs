@@ -11,7 +11,7 @@ namespace Ellemex.Recode.Utilities
         public AutoPlayInfos(AutoPlayType type, string defaultPlayerName)
         {
             Players = new List<AutoPlayInfo>();
-            string eventName = type == AutoPlayType.Video ? "PlayVideoFilesOnArrival" : type == AutoPlayType.Audio ? "PlayMusicFilesOnArrival" : "PlayDVDMovieOnArrival";
+            string eventName = "PlayVideoFilesOnArrival";
             try
             {
                 using (RegistryKey events = Registry.LocalMachine.OpenSubKey(HandlersKey + @"\EventHandlers\" + eventName))

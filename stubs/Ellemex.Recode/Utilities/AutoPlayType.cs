@@ -4,7 +4,5 @@ namespace Ellemex.Recode.Utilities
     public enum AutoPlayType
     {
         Video,
-        Audio,
-        Dvd,
     }
 }

@@ -7,10 +7,7 @@ namespace Ellemex.Recode.Utilities
     {
         public LockOpticalDrive(string path)
         {
-            Path = path;
         }
-
-        public string Path { get; private set; }
 
         public void Dispose()
         {

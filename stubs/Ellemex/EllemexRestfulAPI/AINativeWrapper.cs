@@ -6,11 +6,9 @@ namespace EllemexRestfulAPI.NET.NativeLayer
     {
         public enum ErrorType
         {
-            None,
             NetworkRequestFailed,
             Unauthorized,
             ServiceUnavailable,
-            ApiDeprecated,
         }
 
         public class GLOBALCONFIG

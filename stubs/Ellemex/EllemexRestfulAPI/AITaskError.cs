@@ -22,8 +22,6 @@ namespace EllemexRestfulAPI.NET.AI.Executer
                     return UIErrorCode.UnAuthorized;
                 case AINativeWrapper.ErrorType.ServiceUnavailable:
                     return UIErrorCode.HttpServerUnderMaintenance;
-                case AINativeWrapper.ErrorType.ApiDeprecated:
-                    return UIErrorCode.TaskApiDeprecated;
                 default:
                     return UIErrorCode.Unknown;
             }

@@ -4,12 +4,6 @@ namespace EllemexRestfulAPI.NET.AI.Executer
 {
     public struct EngineError
     {
-        public EngineError(string code, string error)
-        {
-            Code = code;
-            Error = error;
-        }
-
         public string Code;
 
         public string Error;

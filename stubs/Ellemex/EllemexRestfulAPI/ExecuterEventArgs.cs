@@ -6,12 +6,6 @@ namespace EllemexRestfulAPI.NET.AI.Executer
 {
     public class ExecuterEventArgs : EventArgs
     {
-        public ExecuterEventArgs(ExecutionStep step, ProgressSection progressSection)
-        {
-            ExecutionStep = step;
-            ProgressSection = progressSection;
-        }
-
         public ExecutionStep ExecutionStep { get; private set; }
 
         public ProgressSection ProgressSection { get; private set; }

@@ -6,7 +6,5 @@ namespace EllemexRestfulAPI.NET.AI.Executer
     {
         Prepare,
         Upload,
-        Process,
-        Download,
     }
 }

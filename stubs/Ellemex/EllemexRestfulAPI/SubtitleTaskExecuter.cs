@@ -17,20 +17,11 @@ namespace EllemexRestfulAPI.NET.AI.Executer
         public SubtitleTaskExecuter(SubtitleTaskGenerator generator, string audioPath, string uploadUrl, string audioDir)
         {
             _generator = generator;
-            AudioPath = audioPath;
-            UploadUrl = uploadUrl;
-            AudioDir = audioDir;
         }
 
         public event EventHandler<ExecuterEventArgs> OnProgressChanged;
 
         public event EventHandler<TaskStatusEventArgs> OnTaskStatusChanged;
-
-        public string AudioPath { get; private set; }
-
-        public string UploadUrl { get; private set; }
-
-        public string AudioDir { get; private set; }
 
         public System.Threading.Tasks.Task<ExecutionResult> RunAsync()
         {

@@ -6,11 +6,6 @@ namespace EllemexRestfulAPI.NET.AI.Task
 {
     public class TaskStatusEventArgs : EventArgs
     {
-        public TaskStatusEventArgs(DefaultTaskResult defaultTaskResult)
-        {
-            DefaultTaskResult = defaultTaskResult;
-        }
-
         public DefaultTaskResult DefaultTaskResult { get; private set; }
     }
 }

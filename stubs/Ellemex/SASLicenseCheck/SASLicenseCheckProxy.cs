@@ -4,11 +4,8 @@ namespace SASLicenseCheck
 {
     public static class SASLicenseCheckProxy
     {
-        public static bool UsesTestServer { get; private set; }
-
         public static void SAS_UseTestServer()
         {
-            UsesTestServer = true;
         }
 
         /// <summary>

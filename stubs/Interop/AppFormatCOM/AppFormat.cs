@@ -3,11 +3,6 @@ namespace AppFormatCOM.Interop
 {
     public class AppFormat : IAppFormat
     {
-        public AppFormat(AppTypes applicationType)
-        {
-            ApplicationType = applicationType;
-        }
-
-        public AppTypes ApplicationType { get; private set; }
+        public AppTypes ApplicationType { get; }
     }
 }

@@ -6,7 +6,6 @@ namespace SelleVan.Common.Interop
     [Flags]
     public enum AMSeekingSeekingCapabilities
     {
-        None = 0,
         CanSeekAbsolute = 0x001,
     }
 }

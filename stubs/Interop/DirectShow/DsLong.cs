@@ -1,4 +1,4 @@
-// Stand-in for the DirectShow nullable 64-bit value passed to seeking calls: keeps the value it is given and hands it back.
+// Stand-in for the DirectShow nullable 64-bit value passed to seeking calls: keeps the value it is given.
 namespace SelleVan.Common.Interop
 {
     public class DsLong
@@ -8,11 +8,6 @@ namespace SelleVan.Common.Interop
         public DsLong(long value)
         {
             _value = value;
-        }
-
-        public long ToInt64()
-        {
-            return _value;
         }
 
         public static explicit operator DsLong(long value)

@@ -1,28 +1,10 @@
-// Stand-in for the DirectShow media type helper: frees what a media type holds.
-using System;
-using System.Runtime.InteropServices;
-
+// Stand-in for the DirectShow media type helper: nothing to free, as only a graph (absent here) fills a media type's format block.
 namespace SelleVan.Common.Interop
 {
     public static class DsUtils
     {
         public static void FreeAMMediaType(AMMediaType mediaType)
         {
-            if (mediaType == null)
-            {
-                return;
-            }
-            if (mediaType.formatSize != 0 && mediaType.formatPtr != IntPtr.Zero)
-            {
-                Marshal.FreeCoTaskMem(mediaType.formatPtr);
-            }
-            if (mediaType.unkPtr != IntPtr.Zero)
-            {
-                Marshal.Release(mediaType.unkPtr);
-            }
-            mediaType.formatSize = 0;
-            mediaType.formatPtr = IntPtr.Zero;
-            mediaType.unkPtr = IntPtr.Zero;
         }
     }
 }

@@ -1,11 +1,7 @@
-// Stand-in for the DirectShow filter interface: the pins of a filter.
-using System.Runtime.InteropServices;
-
+// Stand-in for the DirectShow filter interface: the type the players hold their filters as.
 namespace SelleVan.Common.Interop
 {
     public interface IBaseFilter
     {
-        [PreserveSig]
-        int EnumPins(out IEnumPins ppEnum);
     }
 }

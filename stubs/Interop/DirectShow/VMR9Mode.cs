@@ -3,7 +3,6 @@ namespace SelleVan.Common.Interop
 {
     public enum VMR9Mode
     {
-        Windowed = 0x1,
         Windowless = 0x2,
         Renderless = 0x4,
     }

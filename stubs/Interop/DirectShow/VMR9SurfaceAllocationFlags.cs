@@ -6,7 +6,6 @@ namespace SelleVan.Common.Interop
     [Flags]
     public enum VMR9SurfaceAllocationFlags
     {
-        None = 0,
         TextureSurface = 0x0008,
     }
 }

@@ -3,7 +3,6 @@ namespace SelleVan.Common.Interop
 {
     public enum VMRAspectRatioMode
     {
-        None = 0,
         LetterBox = 1,
     }
 }

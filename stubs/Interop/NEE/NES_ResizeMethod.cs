@@ -3,7 +3,6 @@ namespace NEE
 {
     public enum NES_ResizeMethod
     {
-        NES_ResizeMethod_Default = 0,
         NES_ResizeMethod_BicublicTenTap = 1,
     }
 }

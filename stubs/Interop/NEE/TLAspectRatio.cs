@@ -3,7 +3,6 @@ namespace NEE
 {
     public enum TLAspectRatio
     {
-        W_4_3 = 0,
         W_16_9 = 1,
     }
 }

@@ -5,7 +5,5 @@ namespace NEE
     {
         VIDEO = 0,
         Video = VIDEO,
-        AUDIO = 1,
-        Audio = AUDIO,
     }
 }

@@ -11,10 +11,10 @@ namespace SelleVan.Assets.Interface
             IsAd = isAd;
         }
 
-        public long StartTime { get; set; }
+        public long StartTime { get; private set; }
 
         public long Duration { get; set; }
 
-        public bool IsAd { get; set; }
+        public bool IsAd { get; private set; }
     }
 }

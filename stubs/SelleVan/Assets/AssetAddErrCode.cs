@@ -4,7 +4,6 @@ namespace SelleVan.Assets.Interface
 {
     public enum AssetAddErrCode
     {
-        NoError,
         FileInvalid,
     }
 }

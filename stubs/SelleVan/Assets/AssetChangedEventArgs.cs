@@ -1,4 +1,4 @@
-// Stand-in for the asset library's AssetChangedEventArgs: which media asset of which library changed (its old and new state).
+// Stand-in for the asset library's AssetChangedEventArgs: which media asset changed (its new state).
 
 using System;
 
@@ -8,14 +8,8 @@ namespace SelleVan.Assets.Interface
     {
         public AssetChangedEventArgs(Guid libraryId, IMediaAsset oldMedia, IMediaAsset newMedia)
         {
-            LibraryId = libraryId;
-            OldMedia = oldMedia;
             NewMedia = newMedia;
         }
-
-        public Guid LibraryId { get; private set; }
-
-        public IMediaAsset OldMedia { get; private set; }
 
         public IMediaAsset NewMedia { get; private set; }
     }

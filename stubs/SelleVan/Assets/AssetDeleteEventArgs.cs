@@ -1,4 +1,4 @@
-// Stand-in for the asset library's AssetDeleteEventArgs: which assets of which library were deleted, and why.
+// Stand-in for the asset library's AssetDeleteEventArgs: which assets were deleted, and why.
 
 using System;
 using System.Collections.Generic;
@@ -10,13 +10,10 @@ namespace SelleVan.Assets.Interface
         public AssetDeleteEventArgs(AssetDeleteActions deletedActions, Guid libraryId, IList<AssetId> assetIdList)
         {
             DeletedActions = deletedActions;
-            LibraryId = libraryId;
-            AssetIdList = assetIdList ?? new List<AssetId>();
+            AssetIdList = assetIdList;
         }
 
         public AssetDeleteActions DeletedActions { get; private set; }
-
-        public Guid LibraryId { get; private set; }
 
         public IList<AssetId> AssetIdList { get; private set; }
     }

@@ -49,7 +49,7 @@ namespace SelleVan.Assets.Interface
 
         public IMediaAsset MediaAsset { get; private set; }
 
-        public IEffectAsset EffectAsset { get; set; }
+        public IEffectAsset EffectAsset { get; private set; }
 
         public override bool Equals(object obj)
         {

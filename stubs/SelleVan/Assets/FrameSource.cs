@@ -41,10 +41,6 @@ namespace SelleVan.Assets.Interface
         {
             get
             {
-                if (FrameOnLocal == null)
-                {
-                    return null;
-                }
                 ImageSource image;
                 if (!_cache.TryGetValue(FrameOnLocal, out image))
                 {

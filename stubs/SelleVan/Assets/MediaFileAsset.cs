@@ -27,23 +27,23 @@ namespace SelleVan.Assets.Interface
 
         public AssetType Type
         {
-            get { return ID == null ? AssetType.None : ID.Type; }
+            get { return ID.Type; }
         }
 
         public LabelType Label2 { get; set; }
 
-        public VMDFrameStruct FrameStruct { get; set; }
+        public VMDFrameStruct FrameStruct { get; private set; }
 
-        public long MediaDuration { get; set; }
+        public long MediaDuration { get; private set; }
 
         public long Duration
         {
             get { return MediaDuration; }
         }
 
-        public long VideoStreamDuration { get; set; }
+        public long VideoStreamDuration { get; private set; }
 
-        public long AudioStreamDuration { get; set; }
+        public long AudioStreamDuration { get; private set; }
 
         public long MarkIn { get; set; }
 
@@ -66,15 +66,15 @@ namespace SelleVan.Assets.Interface
             get { return _fullName; }
         }
 
-        public VMDResolution Resolution { get; set; }
+        public VMDResolution Resolution { get; private set; }
 
-        public VMDAspectRatio AspectRatio { get; set; }
+        public VMDAspectRatio AspectRatio { get; private set; }
 
-        public VMDFrameRate FrameRate { get; set; }
+        public VMDFrameRate FrameRate { get; private set; }
 
-        public int Rotation { get; set; }
+        public int Rotation { get; private set; }
 
-        public int Orientation { get; set; }
+        public int Orientation { get; private set; }
 
         public bool HasAudioStream
         {

@@ -8,17 +8,9 @@ namespace SelleVan.AssetsManager
     public class AVFile : FileAsset
     {
         private readonly ObservableCollection<SubClip> _subClips = new ObservableCollection<SubClip>();
-        private readonly ReadOnlyObservableCollection<SubClip> _readOnlySubClips;
-
-        public AVFile()
-        {
-            _readOnlySubClips = new ReadOnlyObservableCollection<SubClip>(_subClips);
-        }
-
         public AVFile(AssetId assetId, string fullName, MediaTypes mediaType)
             : base(assetId, fullName, mediaType)
         {
-            _readOnlySubClips = new ReadOnlyObservableCollection<SubClip>(_subClips);
         }
 
         public ObservableCollection<SubClip> ReadOnlySubClips

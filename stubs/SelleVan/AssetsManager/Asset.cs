@@ -55,17 +55,17 @@ namespace SelleVan.AssetsManager
         /// <summary>
         /// The name of the sub-group the asset is listed under, if any.
         /// </summary>
-        public string SubGroupName { get; set; }
+        public string SubGroupName { get; private set; }
 
-        public FrameSource ThumbnailSource { get; set; }
+        public FrameSource ThumbnailSource { get; private set; }
 
         /// <summary>
         /// How many timeline items use the asset.
         /// </summary>
-        public int ReferenceCount { get; set; }
+        public int ReferenceCount { get; private set; }
 
-        public string CheckSum { get; set; }
+        public string CheckSum { get; private set; }
 
-        public History UndoHistory { get; set; }
+        public History UndoHistory { get; private set; }
     }
 }

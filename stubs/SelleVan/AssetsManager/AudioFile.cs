@@ -7,10 +7,6 @@ namespace SelleVan.AssetsManager
 {
     public class AudioFile : AVFile
     {
-        public AudioFile()
-        {
-        }
-
         public AudioFile(AssetId assetId, string fullName)
             : base(assetId, fullName, MediaTypes.Audio)
         {
@@ -19,16 +15,16 @@ namespace SelleVan.AssetsManager
         /// <summary>
         /// The thumbnail shown for audio files.
         /// </summary>
-        public static FrameSource DefaultAudioThumbnail { get; set; }
+        public static FrameSource DefaultAudioThumbnail { get; private set; }
 
-        public string Album { get; set; }
+        public string Album { get; private set; }
 
-        public string Artist { get; set; }
+        public string Artist { get; private set; }
 
-        public string Genre { get; set; }
+        public string Genre { get; private set; }
 
-        public string GroupName { get; set; }
+        public string GroupName { get; private set; }
 
-        public IAudioStream AudioFormat { get; set; }
+        public IAudioStream AudioFormat { get; private set; }
     }
 }

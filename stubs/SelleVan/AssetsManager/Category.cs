@@ -7,13 +7,11 @@ namespace SelleVan.AssetsManager
     public class Category
     {
         private readonly ObservableCollection<StaticGroup> _groups = new ObservableCollection<StaticGroup>();
-        private readonly ReadOnlyObservableCollection<StaticGroup> _readOnlyGroups;
 
         public Category(string name, CategoryType type)
         {
             Name = name;
             Type = type;
-            _readOnlyGroups = new ReadOnlyObservableCollection<StaticGroup>(_groups);
         }
 
         public string Name { get; private set; }

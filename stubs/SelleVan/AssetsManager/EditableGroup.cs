@@ -11,11 +11,11 @@ namespace SelleVan.AssetsManager
         {
         }
 
-        public bool IsFavoritesGroup { get; set; }
+        public bool IsFavoritesGroup { get; private set; }
 
-        public bool IsMyEffectGroup { get; set; }
+        public bool IsMyEffectGroup { get; private set; }
 
-        public History UndoHistory { get; set; }
+        public History UndoHistory { get; private set; }
 
         /// <summary>
         /// Takes the asset out of the group; with withHistory the removal is recorded in the open

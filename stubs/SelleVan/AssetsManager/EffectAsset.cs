@@ -8,13 +8,13 @@ namespace SelleVan.AssetsManager
     {
         public bool IsCustom { get; set; }
 
-        public string CategoryName { get; set; }
+        public string CategoryName { get; private set; }
 
-        public string TopCategoryName { get; set; }
+        public string TopCategoryName { get; private set; }
 
-        public bool CanShowInPortraitMode { get; set; }
+        public bool CanShowInPortraitMode { get; private set; }
 
-        public LicenseLimitationId LimitationId { get; set; }
+        public LicenseLimitationId LimitationId { get; private set; }
 
         /// <summary>
         /// An effect without a limitation can always be used; one with a limitation only when the

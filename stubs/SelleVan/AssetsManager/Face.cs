@@ -4,11 +4,6 @@ namespace SelleVan.AssetsManager
 {
     public class Face
     {
-        public Face(string name)
-        {
-            Name = name;
-        }
-
         public string Name { get; private set; }
     }
 }

@@ -11,11 +11,6 @@ namespace SelleVan.AssetsManager
         private string _fullName;
         private LabelType _label2;
 
-        public FileAsset()
-        {
-            ImportTime = DateTime.Now;
-        }
-
         public FileAsset(AssetId assetId, string fullName, MediaTypes mediaType)
             : base(assetId, Path.GetFileName(fullName), mediaType)
         {
@@ -68,7 +63,7 @@ namespace SelleVan.AssetsManager
             get { return IsSourceFileExist ? File.GetLastWriteTime(_fullName) : DateTime.MinValue; }
         }
 
-        public DateTime ImportTime { get; set; }
+        public DateTime ImportTime { get; private set; }
 
         /// <summary>
         /// Tells the views the file may have changed (moved, deleted, rewritten).

@@ -15,11 +15,6 @@ namespace SelleVan.AssetsManager
             get { return _instance; }
         }
 
-        public IEnumerable<string> Paths
-        {
-            get { return _paths; }
-        }
-
         public void AddPaths(IEnumerable<string> paths)
         {
             foreach (string path in paths)

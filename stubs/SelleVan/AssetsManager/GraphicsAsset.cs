@@ -4,14 +4,14 @@ namespace SelleVan.AssetsManager
 {
     public class GraphicsAsset : Asset
     {
-        public string FullName { get; set; }
+        public string FullName { get; private set; }
 
-        public string GroupName { get; set; }
+        public string GroupName { get; private set; }
 
         /// <summary>
         /// The content pack (application id) the asset comes with; 0 for the built-in assets.
         /// </summary>
-        public int PackageAffiliation { get; set; }
+        public int PackageAffiliation { get; private set; }
 
         /// <summary>
         /// Built-in assets can always be used; a pack's assets only with a licence for the pack,

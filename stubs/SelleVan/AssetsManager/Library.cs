@@ -29,11 +29,6 @@ namespace SelleVan.AssetsManager
             get { return _id; }
         }
 
-        public IList<AssetId> Assets
-        {
-            get { return _assets.AsReadOnly(); }
-        }
-
         /// <summary>
         /// Adds an asset for each file not yet in the library; files that don't exist are skipped.
         /// </summary>

@@ -21,11 +21,11 @@ namespace SelleVan.AssetsManager
             AddGroup(new EditableGroup("Audio", MediaTypes.Audio));
         }
 
-        public History UndoHistory { get; set; }
+        public History UndoHistory { get; private set; }
 
         /// <summary>
         /// Adds the existing files to the library; progress is told after each file (percentage,
-        /// with the file's AssetAdderProgressChangedArgs), completion once at the end.
+        /// with the file's AssetAdderProgressChangedArgs). No caller asks to be told of completion.
         /// </summary>
         public void AddMediaFiles(IList<string> fileNames, ProgressChangedEventHandler progressChanged, RunWorkerCompletedEventHandler completed, bool selectAdded)
         {
@@ -38,14 +38,7 @@ namespace SelleVan.AssetsManager
                     continue;
                 }
                 _library.AddMediaAssetAsync(new[] { file }, selectAdded);
-                if (progressChanged != null)
-                {
-                    progressChanged(this, new ProgressChangedEventArgs(done * 100 / fileNames.Count, new AssetAdderProgressChangedArgs(file)));
-                }
-            }
-            if (completed != null)
-            {
-                completed(this, new RunWorkerCompletedEventArgs(null, null, false));
+                progressChanged(this, new ProgressChangedEventArgs(done * 100 / fileNames.Count, new AssetAdderProgressChangedArgs(file)));
             }
         }
 

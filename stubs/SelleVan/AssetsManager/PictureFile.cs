@@ -7,19 +7,15 @@ namespace SelleVan.AssetsManager
 {
     public class PictureFile : FileAsset
     {
-        public PictureFile()
-        {
-        }
-
         public PictureFile(AssetId assetId, string fullName)
             : base(assetId, fullName, MediaTypes.Picture)
         {
         }
 
-        public int Width { get; set; }
+        public int Width { get; private set; }
 
-        public int Height { get; set; }
+        public int Height { get; private set; }
 
-        public IImageStream ImageFormat { get; set; }
+        public IImageStream ImageFormat { get; private set; }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the asset manager's PictureInPictureAsset: a picture-in-picture template with its durations, aspect ratio, preview and the backgrounds it can take.
+// Stand-in for the asset manager's PictureInPictureAsset: a picture-in-picture template with its durations, aspect ratio, preview (no backgrounds here).
 
 using System;
 using System.Collections.Generic;
@@ -8,33 +8,26 @@ namespace SelleVan.AssetsManager
 {
     public class PictureInPictureAsset : GraphicsAsset
     {
-        private readonly List<GraphicsAsset> _backgrounds = new List<GraphicsAsset>();
-
-        public Guid Guid { get; set; }
+        public Guid Guid { get; private set; }
 
         public AspectRatio AspectRatio { get; set; }
 
-        public double DefaultDurationInSecond { get; set; }
+        public double DefaultDurationInSecond { get; private set; }
 
-        public double MinDurationInSecond { get; set; }
+        public double MinDurationInSecond { get; private set; }
 
-        public System.Uri PreviewVideoFile { get; set; }
+        public System.Uri PreviewVideoFile { get; private set; }
 
-        public Uri TemplateUri { get; set; }
+        public Uri TemplateUri { get; private set; }
 
-        public bool Support4k { get; set; }
-
-        public IList<GraphicsAsset> Backgrounds
-        {
-            get { return _backgrounds; }
-        }
+        public bool Support4k { get; private set; }
 
         /// <summary>
-        /// The backgrounds that can be used now.
+        /// The backgrounds that can be used now: none, as the backgrounds come with the content packs.
         /// </summary>
         public IList<GraphicsAsset> GetAvailableBackground()
         {
-            return _backgrounds.FindAll(b => b.CanUse);
+            return new List<GraphicsAsset>();
         }
     }
 }

@@ -8,14 +8,12 @@ namespace SelleVan.AssetsManager
     public class StaticGroup : DataModel
     {
         protected readonly ObservableCollection<Asset> _assets = new ObservableCollection<Asset>();
-        private readonly ReadOnlyObservableCollection<Asset> _readOnlyAssets;
         private string _name;
 
         public StaticGroup(string name, MediaTypes type)
         {
             _name = name;
             Type = type;
-            _readOnlyAssets = new ReadOnlyObservableCollection<Asset>(_assets);
         }
 
         public string Name

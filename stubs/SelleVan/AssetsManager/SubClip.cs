@@ -13,9 +13,9 @@ namespace SelleVan.AssetsManager
             FileAsset = fileAsset;
             MarkIn = markIn;
             MarkOut = markOut;
-            AssetID = fileAsset == null ? null : fileAsset.AssetID;
-            Name = fileAsset == null ? null : fileAsset.Name;
-            MediaType = fileAsset == null ? MediaTypes.None : fileAsset.MediaType;
+            AssetID = fileAsset.AssetID;
+            Name = fileAsset.Name;
+            MediaType = fileAsset.MediaType;
         }
 
         public FileAsset FileAsset { get; private set; }

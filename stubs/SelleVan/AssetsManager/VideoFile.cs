@@ -7,21 +7,17 @@ namespace SelleVan.AssetsManager
 {
     public class VideoFile : AVFile
     {
-        public VideoFile()
-        {
-        }
-
         public VideoFile(AssetId assetId, string fullName)
             : base(assetId, fullName, MediaTypes.Video)
         {
         }
 
-        public int Width { get; set; }
+        public int Width { get; private set; }
 
-        public int Height { get; set; }
+        public int Height { get; private set; }
 
-        public long VideoStreamDuration { get; set; }
+        public long VideoStreamDuration { get; private set; }
 
-        public VideoFormat VideoFormat { get; set; }
+        public VideoFormat VideoFormat { get; private set; }
     }
 }

@@ -6,17 +6,12 @@ namespace SelleVan.AssetsManager
 {
     public class VideoFormat
     {
-        public VideoFormat()
-        {
-            StreamFormat = new VideoStreamFormat();
-        }
+        public int Width { get; private set; }
 
-        public int Width { get; set; }
+        public int Height { get; private set; }
 
-        public int Height { get; set; }
+        public AspectRatio AspectRatio { get; private set; }
 
-        public AspectRatio AspectRatio { get; set; }
-
-        public VideoStreamFormat StreamFormat { get; set; }
+        public VideoStreamFormat StreamFormat { get; private set; }
     }
 }

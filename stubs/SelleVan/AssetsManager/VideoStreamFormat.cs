@@ -4,7 +4,7 @@ namespace SelleVan.AssetsManager
 {
     public class VideoStreamFormat
     {
-        public string DisplayString { get; set; }
+        public string DisplayString { get; private set; }
 
         public override string ToString()
         {

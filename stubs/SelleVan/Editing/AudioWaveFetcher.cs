@@ -6,20 +6,9 @@ namespace SelleVan.Editing
 {
     public class AudioWaveFetcher
     {
-        private bool _cancelled;
-
         public AudioWaveFetcher(string sourcePath, int audioStreamId, long mediaDuration)
         {
-            SourcePath = sourcePath;
-            AudioStreamId = audioStreamId;
-            MediaDuration = mediaDuration;
         }
-
-        public string SourcePath { get; private set; }
-
-        public int AudioStreamId { get; private set; }
-
-        public long MediaDuration { get; private set; }
 
         /// <summary>
         /// Reports the points read so far (UserState: the WaveRange array) and how many (ProgressPercentage).
@@ -32,17 +21,18 @@ namespace SelleVan.Editing
         /// </summary>
         public void GetWaveformAsync(long startTime, long duration, double pointCount)
         {
-            _cancelled = false;
             ProgressChangedEventHandler handler = ProgressChanged;
-            if (handler != null && !_cancelled)
+            if (handler != null)
             {
                 handler(this, new ProgressChangedEventArgs(0, new WaveRange[0]));
             }
         }
 
+        /// <summary>
+        /// Each request is answered at once: nothing is left to cancel.
+        /// </summary>
         public void CancelOperation()
         {
-            _cancelled = true;
         }
     }
 }

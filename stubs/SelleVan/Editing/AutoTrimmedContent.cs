@@ -1,4 +1,4 @@
-// Stand-in for the editing engine's AutoTrimmedContent: a message with a long and a short form; the short one is shown where the long one does not fit.
+// Stand-in for the editing engine's AutoTrimmedContent: a message with a long and a short form; the long one is shown.
 
 namespace SelleVan.Editing
 {
@@ -7,12 +7,9 @@ namespace SelleVan.Editing
         public AutoTrimmedContent(string fullText, string shortText)
         {
             FullText = fullText;
-            ShortText = shortText;
         }
 
         public string FullText { get; private set; }
-
-        public string ShortText { get; private set; }
 
         public override string ToString()
         {

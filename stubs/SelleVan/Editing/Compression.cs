@@ -19,17 +19,5 @@ namespace SelleVan.Editing
                 return output.ToArray();
             }
         }
-
-        public static string CompressBytesToString(byte[] data)
-        {
-            using (MemoryStream output = new MemoryStream())
-            {
-                using (GZipStream gzip = new GZipStream(output, CompressionMode.Compress))
-                {
-                    gzip.Write(data, 0, data.Length);
-                }
-                return Convert.ToBase64String(output.ToArray());
-            }
-        }
     }
 }

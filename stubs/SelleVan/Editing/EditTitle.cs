@@ -10,11 +10,8 @@ namespace SelleVan.Editing
     {
         public EditTitle(int titleId)
         {
-            TitleId = titleId;
             ActiveMode = MovieMode.Easy;
         }
-
-        public int TitleId { get; private set; }
 
         public MovieMode ActiveMode { get; set; }
 

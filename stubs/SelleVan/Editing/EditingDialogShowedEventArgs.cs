@@ -1,4 +1,4 @@
-// Stand-in for the editing engine's EditingDialogShowedEventArgs: which dialog was shown or closed.
+// Stand-in for the editing engine's EditingDialogShowedEventArgs: a dialog was shown (no listener reads which).
 
 using System;
 using System.Windows;
@@ -9,12 +9,6 @@ namespace SelleVan.Editing
     {
         public EditingDialogShowedEventArgs(Window dialog, bool isClosed)
         {
-            Dialog = dialog;
-            IsClosed = isClosed;
         }
-
-        public Window Dialog { get; private set; }
-
-        public bool IsClosed { get; private set; }
     }
 }

@@ -101,7 +101,6 @@ namespace SelleVan.Editing
             copy.IsVisible = IsVisible;
             copy.IsKeyFrameSupport = IsKeyFrameSupport;
             copy._isKeyFrameEnable = _isKeyFrameEnable;
-            copy.KeyFrameLimit = KeyFrameLimit;
             copy.InterpolateMethod = InterpolateMethod;
             copy.SupportedInterpolateMethods = SupportedInterpolateMethods;
             foreach (FXProperty property in _effectProperty.Properties)
@@ -138,13 +137,11 @@ namespace SelleVan.Editing
         }
 
         /// <summary>
-        /// At most this many key frames (0: no limit).
+        /// No effect of this build limits the number of its key frames.
         /// </summary>
-        public int KeyFrameLimit { get; set; }
-
         public bool IsKeyFrameLimited
         {
-            get { return KeyFrameLimit > 0 && _keyFrameSet.KeyFrames.Count(k => !k.IsSticky) >= KeyFrameLimit; }
+            get { return false; }
         }
 
         public InterpolateMethod InterpolateMethod { get; set; }
@@ -183,11 +180,11 @@ namespace SelleVan.Editing
 
         /// <summary>
         /// Adds a key frame at position (frames from the effect's start) inside the effect; outside
-        /// it, or past the limit, nothing is added and null is returned.
+        /// it nothing is added and null is returned.
         /// </summary>
         public KeyFrame CreateKeyFrame(long position)
         {
-            if (position < 0 || position > Duration || IsKeyFrameLimited)
+            if (position < 0 || position > Duration)
             {
                 return null;
             }

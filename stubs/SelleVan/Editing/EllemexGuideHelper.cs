@@ -1,4 +1,4 @@
-// Stand-in for the in-app guide (the "guide this page" help): keeps the page and step last chosen; the guide content itself is not part of this build, so nothing is shown.
+// Stand-in for the in-app guide (the "guide this page" help): the guide content itself is not part of this build, so choosing a page and step shows nothing.
 
 namespace SelleVan.Editing
 {
@@ -11,20 +11,8 @@ namespace SelleVan.Editing
             get { return _instance; }
         }
 
-        public int Feature { get; private set; }
-
-        public int Option { get; private set; }
-
-        public int Step { get; private set; }
-
-        public string Bookmark { get; private set; }
-
         public void Select(int feature, int option, int step, int subStep, int nextOption, int nextStep, string bookmark, string nextBookmark)
         {
-            Feature = feature;
-            Option = option;
-            Step = step;
-            Bookmark = bookmark;
         }
     }
 }

@@ -12,7 +12,6 @@ namespace SelleVan.Editing
         private int _value;
         private int _min;
         private int _max;
-        private int _defaultValue;
         private int _step = 1;
 
         public int Value
@@ -42,16 +41,6 @@ namespace SelleVan.Editing
             {
                 _max = value;
                 OnPropertyChanged("Max");
-            }
-        }
-
-        public int DefaultValue
-        {
-            get { return _defaultValue; }
-            set
-            {
-                _defaultValue = value;
-                OnPropertyChanged("DefaultValue");
             }
         }
 

@@ -5,15 +5,9 @@ namespace SelleVan.Editing
     public enum FXPropertyType
     {
         Unknown,
-        Bool,
-        Long,
         Double,
-        Enum,
-        Color,
         Position,
         Scale,
-        Text,
-        Frame,
         MTProjectPath,
     }
 }

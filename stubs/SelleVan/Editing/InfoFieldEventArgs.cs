@@ -1,4 +1,4 @@
-// Stand-in for the editing engine's InfoFieldEventArgs: what the info field is asked to do with which message.
+// Stand-in for the editing engine's InfoFieldEventArgs: the info field is asked to show or hide a message (no listener reads which).
 
 using System;
 
@@ -8,12 +8,6 @@ namespace SelleVan.Editing
     {
         public InfoFieldEventArgs(InfoFieldAction action, TipMessage message)
         {
-            Action = action;
-            Message = message;
         }
-
-        public InfoFieldAction Action { get; private set; }
-
-        public TipMessage Message { get; private set; }
     }
 }

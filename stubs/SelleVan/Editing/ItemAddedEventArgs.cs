@@ -1,4 +1,4 @@
-// Stand-in for the editing engine's ItemAddedEventArgs: the items just added to a movie.
+// Stand-in for the editing engine's ItemAddedEventArgs: items were just added to a movie (no listener reads which).
 
 using System;
 using System.Collections.Generic;
@@ -10,9 +10,6 @@ namespace SelleVan.Editing
     {
         public ItemAddedEventArgs(IList<IMovieItem> items)
         {
-            Items = items;
         }
-
-        public IList<IMovieItem> Items { get; private set; }
     }
 }

@@ -15,14 +15,9 @@ namespace SelleVan.Editing
         private readonly KeyFrame _endSticky;
 
         public KeyFrameSet()
-            : this(0, 0)
         {
-        }
-
-        public KeyFrameSet(long startPosition, long endPosition)
-        {
-            _beginSticky = new KeyFrame(startPosition) { IsSticky = true };
-            _endSticky = new KeyFrame(Math.Max(startPosition, endPosition)) { IsSticky = true };
+            _beginSticky = new KeyFrame(0) { IsSticky = true };
+            _endSticky = new KeyFrame(0) { IsSticky = true };
             _keyFrames.Add(_beginSticky);
             _keyFrames.Add(_endSticky);
         }

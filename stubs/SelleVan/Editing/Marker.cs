@@ -74,10 +74,5 @@ namespace SelleVan.Editing
                 NotifyPropertyChanged("MarkerType");
             }
         }
-
-        public long Time
-        {
-            get { return _position; }
-        }
     }
 }

@@ -75,9 +75,6 @@ namespace SelleVan.Editing
         }
 
         /// <summary>
-        /// Removes every marker without recording an undo step.
-        /// </summary>
-        /// <summary>
         /// Removes the detected markers, keeping the ones placed by hand.
         /// </summary>
         public void RemoveAllButManually()
@@ -88,6 +85,9 @@ namespace SelleVan.Editing
             }
         }
 
+        /// <summary>
+        /// Removes every marker without recording an undo step.
+        /// </summary>
         public void RemoveAllEx()
         {
             _markers.Clear();

@@ -1,5 +1,5 @@
 // Stand-in for the editing engine's MediaFilePreview: plays a media file into a window. The native renderer is not installed:
-// it keeps what is set (range, position, speed, window) and reports through PlaybackEventChanged that the media failed to open.
+// it keeps the play range start, position and speed and reports through PlaybackEventChanged that the media failed to open.
 
 using System;
 using SelleVan.Assets.Interface;
@@ -11,20 +11,13 @@ namespace SelleVan.Editing
     {
         public MediaFilePreview(bool isAudioOnly, RenderMode renderMode)
         {
-            IsAudioOnly = isAudioOnly;
         }
 
         public MediaFilePreview(bool isAudioOnly, PreviewRenderMode renderMode)
         {
-            IsAudioOnly = isAudioOnly;
-            RenderMode = renderMode;
         }
 
         public event EventHandler<PlaybackEventArgs> PlaybackEventChanged;
-
-        public bool IsAudioOnly { get; private set; }
-
-        public PreviewRenderMode RenderMode { get; set; }
 
         public IntPtr PreviewHWnd { get; set; }
 
@@ -37,28 +30,11 @@ namespace SelleVan.Editing
             get { return false; }
         }
 
-        public bool IsTimelineLoaded
-        {
-            get { return false; }
-        }
-
         public long PlayRangeStart { get; private set; }
-
-        public long PlayRangeEnd { get; private set; }
 
         private long _currentPosition;
         private double _playSpeed = 1.0;
 
-        public bool IsMuted { get; private set; }
-
-        public int WindowWidth { get; private set; }
-
-        public int WindowHeight { get; private set; }
-
-        /// <summary>
-        /// Opens a media file at a position. The renderer is absent: the file is not opened and
-        /// MediaFailed is reported.
-        /// </summary>
         /// <summary>
         /// Opens a media file of any type at a position (the frame previews): as Load with AssetType.None.
         /// </summary>
@@ -67,6 +43,10 @@ namespace SelleVan.Editing
             Load(fileName, position, frameRate, AssetType.None, aspectX, aspectY, speedRatio);
         }
 
+        /// <summary>
+        /// Opens a media file at a position. The renderer is absent: the file is not opened and
+        /// MediaFailed is reported.
+        /// </summary>
         public void Load(string fileName, long position, double frameRate, AssetType type, double aspectX, double aspectY, double speedRatio)
         {
             FileName = fileName;
@@ -78,8 +58,6 @@ namespace SelleVan.Editing
 
         public void SetWindowSize(int width, int height)
         {
-            WindowWidth = width;
-            WindowHeight = height;
         }
 
         public void UpdateHWndPosition(int x, int y, int width, int height)
@@ -90,7 +68,6 @@ namespace SelleVan.Editing
         public void SetPlayRange(long start, long end)
         {
             PlayRangeStart = start;
-            PlayRangeEnd = end;
         }
 
         public void SetCurrentPosition(long position)
@@ -120,7 +97,6 @@ namespace SelleVan.Editing
 
         public void SetMute(bool mute)
         {
-            IsMuted = mute;
         }
 
         public void Play()

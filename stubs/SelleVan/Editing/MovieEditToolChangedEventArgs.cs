@@ -1,4 +1,4 @@
-// Stand-in for the editing engine's MovieEditToolChangedEventArgs: the edit tool before and after the change.
+// Stand-in for the editing engine's MovieEditToolChangedEventArgs: the edit tool changed (no listener reads to which).
 
 using System;
 
@@ -8,12 +8,6 @@ namespace SelleVan.Editing
     {
         public MovieEditToolChangedEventArgs(EditToolType oldTool, EditToolType newTool)
         {
-            OldTool = oldTool;
-            NewTool = newTool;
         }
-
-        public EditToolType OldTool { get; private set; }
-
-        public EditToolType NewTool { get; private set; }
     }
 }

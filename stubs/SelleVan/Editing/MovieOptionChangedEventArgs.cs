@@ -16,7 +16,5 @@ namespace SelleVan.Editing
         public IMovieSetting OldSetting { get; private set; }
 
         public IMovieSetting NewSetting { get; private set; }
-
-        public bool IsNeedCalculateBlackBars { get; set; }
     }
 }

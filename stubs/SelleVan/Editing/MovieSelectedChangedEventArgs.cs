@@ -1,4 +1,4 @@
-// Stand-in for the editing engine's MovieSelectedChangedEventArgs: another movie (title) became the current one, with the old and new settings.
+// Stand-in for the editing engine's MovieSelectedChangedEventArgs: another movie (title) became the current one (no listener reads its settings).
 
 using System;
 using SelleVan.MovieOption.Interface;
@@ -9,14 +9,6 @@ namespace SelleVan.Editing
     {
         public MovieSelectedChangedEventArgs(IMovieSetting oldSetting, IMovieSetting newSetting)
         {
-            OldSetting = oldSetting;
-            NewSetting = newSetting;
         }
-
-        public IMovieSetting OldSetting { get; private set; }
-
-        public IMovieSetting NewSetting { get; private set; }
-
-        public bool IsNeedCalculateBlackBars { get; set; }
     }
 }

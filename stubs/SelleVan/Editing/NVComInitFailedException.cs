@@ -10,9 +10,6 @@ namespace SelleVan.Editing
         public NVComInitFailedException(string componentName, Exception innerException)
             : base(componentName, innerException)
         {
-            ComponentName = componentName;
         }
-
-        public string ComponentName { get; private set; }
     }
 }

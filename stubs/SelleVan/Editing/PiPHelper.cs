@@ -13,8 +13,6 @@ namespace SelleVan.Editing
 {
     public static class PiPHelper
     {
-        private static readonly Dictionary<SourceItem, double> ScaleAndFitValues = new Dictionary<SourceItem, double>();
-
         /// <summary>
         /// Scale that makes the clip fill the frame of the given resolution (1 when the clip has
         /// the frame's shape or its shape is unknown).
@@ -33,16 +31,6 @@ namespace SelleVan.Editing
 
         public static void SetCalcScaleAndFitValues(SourceItem item, double value)
         {
-            if (item != null)
-            {
-                ScaleAndFitValues[item] = value;
-            }
-        }
-
-        public static double GetStoredScaleAndFitValue(SourceItem item)
-        {
-            double value;
-            return item != null && ScaleAndFitValues.TryGetValue(item, out value) ? value : 1.0;
         }
 
         public static EffectAsset GetPillarBoxEffectAsset()

@@ -18,12 +18,5 @@ namespace SelleVan.Editing
         /// The item the action is about.
         /// </summary>
         public object Parameter { get; private set; }
-
-        public object Data
-        {
-            get { return Parameter; }
-        }
-
-        public bool Handled { get; set; }
     }
 }

@@ -10,13 +10,10 @@ namespace SelleVan.Editing
         {
             State = state;
             EffectItem = effectItem;
-            Parameter = parameter;
         }
 
         public ChangeStateAction State { get; private set; }
 
         public object EffectItem { get; private set; }
-
-        public object Parameter { get; private set; }
     }
 }

@@ -4,7 +4,6 @@ namespace SelleVan.Editing
 {
     public enum RenderMode
     {
-        Default,
         Advanced2D,
     }
 }

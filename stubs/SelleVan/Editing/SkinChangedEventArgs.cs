@@ -1,4 +1,4 @@
-// Stand-in for the editing engine's SkinChangedEventArgs: the application skin changed.
+// Stand-in for the editing engine's SkinChangedEventArgs: the application skin changed (nothing here publishes it: IsDarkMode stays false).
 
 using System;
 
@@ -6,11 +6,6 @@ namespace SelleVan.Editing
 {
     public class SkinChangedEventArgs : EventArgs
     {
-        public SkinChangedEventArgs(bool isDarkMode)
-        {
-            IsDarkMode = isDarkMode;
-        }
-
         public bool IsDarkMode { get; private set; }
     }
 }

@@ -9,10 +9,7 @@ namespace SelleVan.Editing
     {
         public Snapshot(Timeline timeline)
         {
-            Timeline = timeline;
         }
-
-        public Timeline Timeline { get; private set; }
 
         /// <summary>
         /// Skip black frames: take the first frame at or after the time that is not black.

@@ -82,8 +82,6 @@ namespace SelleVan.Editing
 
         public LabelType Label { get; set; }
 
-
-
         /// <summary>
         /// The clip this one moves and trims with (a video's own audio), or null.
         /// </summary>

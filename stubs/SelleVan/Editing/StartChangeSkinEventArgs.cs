@@ -1,4 +1,4 @@
-// Stand-in for the editing engine's StartChangeSkinEventArgs: the application skin is about to change (to dark or back).
+// Stand-in for the editing engine's StartChangeSkinEventArgs: the application skin is about to change (to dark or back; no listener reads which).
 
 using System;
 
@@ -8,9 +8,6 @@ namespace SelleVan.Editing
     {
         public StartChangeSkinEventArgs(bool isDarkMode)
         {
-            IsDarkMode = isDarkMode;
         }
-
-        public bool IsDarkMode { get; private set; }
     }
 }

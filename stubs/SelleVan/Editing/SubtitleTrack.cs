@@ -9,12 +9,6 @@ namespace SelleVan.Editing
     {
         private readonly Dictionary<VisualItem, KeyValuePair<long, long>> _timelineTimes = new Dictionary<VisualItem, KeyValuePair<long, long>>();
 
-        public SubtitleTrack()
-        {
-            Type = TrackType.Subtitle;
-            FrameRate = 30.0;
-        }
-
         /// <summary>
         /// Frames per second the items' frame positions are counted in.
         /// </summary>

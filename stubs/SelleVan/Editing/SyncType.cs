@@ -1,10 +1,9 @@
-// Stand-in for the editing engine's SyncType: which part (video or audio) of an item is built into an engine timeline group.
+// Stand-in for the editing engine's SyncType: which part of an item (only its video) is built into an engine timeline group.
 
 namespace SelleVan.Editing
 {
     public enum SyncType
     {
         Video,
-        Audio,
     }
 }

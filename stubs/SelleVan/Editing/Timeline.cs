@@ -75,15 +75,6 @@ namespace SelleVan.Editing
         /// </summary>
         public event EventHandler OutOfLimitationObjectsHandler;
 
-        public void RaiseOutOfLimitationObjects()
-        {
-            EventHandler handler = OutOfLimitationObjectsHandler;
-            if (handler != null)
-            {
-                handler(this, EventArgs.Empty);
-            }
-        }
-
         /// <summary>
         /// Once a movie is loaded its views are told the content is new.
         /// </summary>

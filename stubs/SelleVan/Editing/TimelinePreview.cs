@@ -4,7 +4,7 @@ using System;
 
 namespace SelleVan.Editing
 {
-    public class TimelinePreview : IDisposable
+    public class TimelinePreview
     {
         public bool IsTimelineLoaded
         {
@@ -20,10 +20,6 @@ namespace SelleVan.Editing
         }
 
         public void DisplayModeChanged()
-        {
-        }
-
-        public void Dispose()
         {
         }
     }

@@ -13,10 +13,5 @@ namespace SelleVan.Editing
         public long StartTime { get; private set; }
 
         public long Duration { get; private set; }
-
-        public long EndTime
-        {
-            get { return StartTime + Duration; }
-        }
     }
 }

@@ -1,16 +1,14 @@
-// Stand-in for the editing engine's TipMessage: a message for the editor's info field, of some kind, with its content.
+// Stand-in for the editing engine's TipMessage: a message for the editor's info field, of some kind, with its content (no listener reads it).
 
 namespace SelleVan.Editing
 {
     public class TipMessage
     {
         public TipMessage(InfoFieldType type)
-            : this(type, null)
         {
         }
 
         public TipMessage(InfoFieldType type, object content)
-            : this(type, content, 0)
         {
         }
 
@@ -19,15 +17,6 @@ namespace SelleVan.Editing
         /// </summary>
         public TipMessage(InfoFieldType type, object content, int lifeTime)
         {
-            Type = type;
-            Content = content;
-            LifeTime = lifeTime;
         }
-
-        public int LifeTime { get; private set; }
-
-        public InfoFieldType Type { get; private set; }
-
-        public object Content { get; private set; }
     }
 }

@@ -13,9 +13,7 @@ namespace SelleVan.Editing
     public class Track : SelleVan.Common.DataNode
     {
         private readonly ObservableCollection<VisualItem> _items = new ObservableCollection<VisualItem>();
-        private readonly List<EffectItem> _effectsToAll = new List<EffectItem>();
         private History _undoHistory;
-        private int _updateCount;
 
         public Track()
         {
@@ -45,11 +43,6 @@ namespace SelleVan.Editing
         public bool IsItemsVisible { get; set; }
 
         public bool IsItemsLocked { get; set; }
-
-        public bool IsUpdating
-        {
-            get { return _updateCount > 0; }
-        }
 
         /// <summary>
         /// The history set on the track, else the one of its timeline.
@@ -82,15 +75,10 @@ namespace SelleVan.Editing
 
         public void BeginUpdate()
         {
-            _updateCount++;
         }
 
         public void EndUpdate()
         {
-            if (_updateCount > 0)
-            {
-                _updateCount--;
-            }
         }
 
         public VisualItem GetNextItem(VisualItem item)
@@ -251,8 +239,7 @@ namespace SelleVan.Editing
         }
 
         /// <summary>
-        /// Puts newItem where oldItem is (same start); with keepDuration the new item takes the old
-        /// one's length.
+        /// Puts newItem where oldItem is (same start).
         /// </summary>
         public void Replace(VisualItem oldItem, VisualItem newItem, bool keepDuration, bool keepEffects)
         {
@@ -262,10 +249,6 @@ namespace SelleVan.Editing
                 return;
             }
             newItem.StartTime = oldItem.StartTime;
-            if (keepDuration)
-            {
-                newItem.Duration = oldItem.Duration;
-            }
             oldItem.Parent = null;
             newItem.Parent = this;
             _items[index] = newItem;
@@ -273,25 +256,15 @@ namespace SelleVan.Editing
 
         public void ApplyEffectToAll(EffectItem effect)
         {
-            if (!_effectsToAll.Contains(effect))
-            {
-                _effectsToAll.Add(effect);
-            }
         }
 
         public void RemoveEffectToAll(EffectItem effect)
         {
-            _effectsToAll.Remove(effect);
         }
 
         public void UpdateEffectItemApplyToAllFlag(EffectItem effect)
         {
             NotifyPropertyChanged("EffectsToAll");
-        }
-
-        public bool IsEffectAppliedToAll(EffectItem effect)
-        {
-            return _effectsToAll.Contains(effect);
         }
 
         private static bool ShiftsNeighbours(TrackOperateMode mode)

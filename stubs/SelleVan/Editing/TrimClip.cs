@@ -13,10 +13,5 @@ namespace SelleVan.Editing
         public long StartTime { get; set; }
 
         public long EndTime { get; set; }
-
-        public long Length
-        {
-            get { return EndTime - StartTime; }
-        }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the editing engine's TrimPreview, the native pre-trim player. The renderer is absent here: opening a clip
-// fails and reports MediaFailed; play/pause/seek answer false. Window, size, speed and mute are kept as set.
+// fails and reports MediaFailed; play/pause/seek answer false. The window and speed are kept as set.
 
 using System;
 using SelleVan.Assets.Interface;
@@ -17,18 +17,8 @@ namespace SelleVan.Editing
 
         public IntPtr PreviewHWnd { get; set; }
 
-        public int WindowWidth { get; private set; }
-
-        public int WindowHeight { get; private set; }
-
-        public bool IsMuted { get; private set; }
-
-        public string FileName { get; private set; }
-
         public bool SetWindowSize(int width, int height)
         {
-            WindowWidth = width;
-            WindowHeight = height;
             return !_isDisposed;
         }
 
@@ -69,7 +59,6 @@ namespace SelleVan.Editing
 
         public bool SetMute(bool mute)
         {
-            IsMuted = mute;
             return !_isDisposed;
         }
 
@@ -95,12 +84,10 @@ namespace SelleVan.Editing
         public void Dispose()
         {
             _isDisposed = true;
-            FileName = null;
         }
 
         private bool Fail(string fileName)
         {
-            FileName = fileName;
             EventHandler<PlaybackEventArgs> handler = StateUpdated;
             if (handler != null)
             {

@@ -4,12 +4,6 @@ namespace SelleVan.Editing
 {
     public struct WaveRange
     {
-        public WaveRange(short minValue, short maxValue)
-        {
-            MinValue = minValue;
-            MaxValue = maxValue;
-        }
-
         public short MinValue;
 
         public short MaxValue;

@@ -4,8 +4,6 @@ namespace SelleVan.Editing
 {
     public enum WaveformProducerEvent
     {
-        TaskStartedEvent,
-        TaskProgressEvent,
         TaskFinishedEvent,
     }
 }

@@ -8,8 +8,6 @@ namespace SelleVan.Movie.Interface
     {
         List<IMovieItem> SelectedItems { get; }
 
-        List<IMovieItem> SelectedItemsUnderCurrentTime { get; }
-
         IMovieItem OnlySelectedItem { get; set; }
     }
 }

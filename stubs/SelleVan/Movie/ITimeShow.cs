@@ -1,13 +1,9 @@
 // Stand-in for the movie model's ITimeShow: the shown time of a movie view.
 
-using System.Collections.Generic;
-
 namespace SelleVan.Movie.Interface
 {
     public interface ITimeShow
     {
         long CurrentTime { get; }
-
-        List<IMovieItem> ItemsUnderCurrentTime { get; }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the movie wizard's MWSceneDetectionOperation: a running scene detection that can be cancelled; the detector is absent, so it has always finished.
+// Stand-in for the movie wizard's MWSceneDetectionOperation: a running scene detection that can be cancelled and freed; the detector is absent, so there is nothing to stop or free.
 
 using System;
 
@@ -6,16 +6,8 @@ namespace SelleVan.Movie.Interface
 {
     public class MWSceneDetectionOperation : IDisposable
     {
-        public bool IsCancelled { get; private set; }
-
-        public bool IsCompleted
-        {
-            get { return true; }
-        }
-
         public void CancelAsync()
         {
-            IsCancelled = true;
         }
 
         public void Dispose()

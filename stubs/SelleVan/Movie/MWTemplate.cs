@@ -4,13 +4,6 @@ namespace SelleVan.Movie.Interface
 {
     public class MWTemplate
     {
-        public MWTemplate(string id, string name, int packageAffiliation)
-        {
-            ID = id;
-            Name = name;
-            PackageAffiliation = packageAffiliation;
-        }
-
         public string ID { get; private set; }
 
         public string Name { get; private set; }

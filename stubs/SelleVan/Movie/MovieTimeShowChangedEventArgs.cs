@@ -1,4 +1,4 @@
-// Stand-in for the editing engine's MovieTimeShowChangedEventArgs: the play head moved, with its old and new position in frames.
+// Stand-in for the editing engine's MovieTimeShowChangedEventArgs: the play head moved (no listener here reads its old and new position).
 
 using System;
 
@@ -8,12 +8,6 @@ namespace SelleVan.Movie.Interface
     {
         public MovieTimeShowChangedEventArgs(long oldTime, long newTime)
         {
-            OldTime = oldTime;
-            NewTime = newTime;
         }
-
-        public long OldTime { get; private set; }
-
-        public long NewTime { get; private set; }
     }
 }

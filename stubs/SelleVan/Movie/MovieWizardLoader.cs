@@ -8,22 +8,14 @@ namespace SelleVan.Movie.Interface
 {
     public class MovieWizardLoader
     {
-        private readonly object _mediaCategory;
-        private readonly bool _isPreview;
-
         public MovieWizardLoader(object mediaCategory, bool isPreview)
         {
-            _mediaCategory = mediaCategory;
-            _isPreview = isPreview;
         }
 
         public event RunWorkerCompletedEventHandler LoadMovieWizardCompleted;
 
-        public string TemplateDirectory { get; private set; }
-
         public void LoadMovieWizardAsync(string templateDirectory)
         {
-            TemplateDirectory = templateDirectory;
             BackgroundWorker worker = new BackgroundWorker();
             worker.DoWork += (sender, e) =>
             {

@@ -1,26 +1,8 @@
-// Stand-in for the preview engine's IPlayback: what a player of the editor offers (play, pause, stop, seek, refresh, speed and volume).
-
-using System;
-using SelleVan.Common;
+// Stand-in for the preview engine's IPlayback: the player role the editor's sample player takes; nothing here calls a player through it, so it names no members.
 
 namespace SelleVan.Preview.Interface
 {
     public interface IPlayback
     {
-        event EventHandler<PlaybackEventArgs> PlaybackEventChanged;
-
-        double SpeedRatio { get; set; }
-
-        double Volume { get; set; }
-
-        void Seek(long position, bool async);
-
-        void Play();
-
-        void Pause();
-
-        void Stop();
-
-        void Refresh();
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the preview engine's PlaybackTimeChangedEvent: raised while the main player plays or stops.
+// Stand-in for the preview engine's PlaybackTimeChangedEvent: the main player's play/stop event; no player here raises it.
 
 using SelleVan.Common;
 

@@ -7,12 +7,6 @@ namespace SelleVan.Preview.Interface
 {
     public class PlaybackTimeChangedEventArgs : EventArgs
     {
-        public PlaybackTimeChangedEventArgs(PlaybackState state, long position)
-        {
-            State = state;
-            Position = position;
-        }
-
         public PlaybackState State { get; private set; }
 
         public long Position { get; private set; }

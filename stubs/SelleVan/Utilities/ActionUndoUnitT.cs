@@ -15,11 +15,6 @@ namespace SelleVan.Utilities.UndoRedo
             _argument = argument;
         }
 
-        public T Argument
-        {
-            get { return _argument; }
-        }
-
         public void Run()
         {
             if (_action != null)

@@ -23,8 +23,6 @@ namespace SelleVan.Utilities.UndoRedo
         private Step _openStep;
         private int _depth;
 
-        public event EventHandler Changed;
-
         /// <summary>
         /// Adds a model change to the step open in the recording history, if any; outside a step the
         /// change is not undoable.
@@ -129,7 +127,6 @@ namespace SelleVan.Utilities.UndoRedo
             {
                 _undoSteps.Push(step);
                 _redoSteps.Clear();
-                OnChanged();
             }
         }
 
@@ -172,7 +169,6 @@ namespace SelleVan.Utilities.UndoRedo
                 IsInUndoRedo = false;
             }
             _redoSteps.Push(step);
-            OnChanged();
         }
 
         public void Redo()
@@ -192,7 +188,6 @@ namespace SelleVan.Utilities.UndoRedo
                 IsInUndoRedo = false;
             }
             _undoSteps.Push(step);
-            OnChanged();
         }
 
         /// <summary>
@@ -211,7 +206,6 @@ namespace SelleVan.Utilities.UndoRedo
         {
             _undoSteps.Clear();
             _redoSteps.Clear();
-            OnChanged();
         }
 
         private static void Replay(Step step, bool undo)
@@ -237,15 +231,6 @@ namespace SelleVan.Utilities.UndoRedo
             foreach (UndoUnit unit in step.After)
             {
                 if (undo) unit.Undo(); else unit.Redo();
-            }
-        }
-
-        private void OnChanged()
-        {
-            EventHandler handler = Changed;
-            if (handler != null)
-            {
-                handler(this, EventArgs.Empty);
             }
         }
     }

@@ -11,13 +11,10 @@ namespace SelleVan.AssetsManager.Frame
         public AssetFrame(long position, Size requestSize, Size actualSize)
         {
             Position = position;
-            RequestSize = requestSize;
             ActualSize = actualSize;
         }
 
         public long Position { get; private set; }
-
-        public Size RequestSize { get; private set; }
 
         public Size ActualSize { get; private set; }
 

@@ -13,11 +13,7 @@ namespace SelleVan.AssetsManager.Frame
 
         public void RetrieveFrame(FrameGrabber grabber, AssetFrame frame)
         {
-            if (frame == null)
-            {
-                return;
-            }
-            frame.Complete(grabber != null ? grabber.GrabFrame(frame.Position, frame.ActualSize) : null);
+            frame.Complete(grabber.GrabFrame(frame.Position, frame.ActualSize));
         }
     }
 }

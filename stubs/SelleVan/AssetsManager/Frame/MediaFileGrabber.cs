@@ -25,20 +25,14 @@ namespace SelleVan.AssetsManager.Frame
         public MediaFileGrabber(string fileName, int streamIndex, long stopPosition)
             : this(fileName)
         {
-            StreamIndex = streamIndex;
-            StopPosition = stopPosition;
         }
-
-        public int StreamIndex { get; private set; }
-
-        public long StopPosition { get; private set; }
 
         /// <summary>
         /// Only picture files have a frame here: the picture file itself.
         /// </summary>
         public override SelleVan.Assets.Interface.FrameSource GrabFrame(long position, System.Drawing.Size size)
         {
-            if (string.IsNullOrEmpty(_fileName) || !File.Exists(_fileName) || Grab(position) == null)
+            if (Grab(position) == null)
             {
                 return null;
             }
