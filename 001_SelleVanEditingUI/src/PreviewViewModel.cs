@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using SelleVan.Common;
 using SelleVan.Editing;
+using SelleVan.NVResources;
 using SelleVan.Preview.Interface;
 using SelleVan.Utilities.UndoRedo;
 
@@ -37,6 +38,9 @@ namespace SelleVan.EditingUI
         private bool _isSnapToObject;
         private bool _isFullScreen;
         private FrameworkElement _playbackView;
+        private SamplePlayer _player;
+        private bool _isPlayerLoaded;
+        private string _playbackError;
         private FrameworkElement _fullScreenPlayer;
         private FullScreenPlayerWindow _fullScreenWindow;
         private bool _tiltShiftSelectedOnly;
@@ -101,6 +105,8 @@ namespace SelleVan.EditingUI
             PreviewCommands.SetSafeAreaCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(delegate(object param) { IsSafeAreaVisible = !IsSafeAreaVisible; }));
             PreviewCommands.SetRulersCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(delegate(object param) { IsRulerVisible = !IsRulerVisible; }));
             PreviewCommands.FullScreenCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(delegate(object param) { SwitchToFullScreen(); }));
+            PreviewCommands.JumpToNextCutCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(delegate(object param) { Seek(FindCut(true)); }));
+            PreviewCommands.JumpToPreviousCutCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(delegate(object param) { Seek(FindCut(false)); }));
         }
 
         #region IPreviewView Members
@@ -131,6 +137,12 @@ namespace SelleVan.EditingUI
         public void AttachView(FrameworkElement controller, FrameworkElement playback)
         {
             _playbackView = playback;
+            Border slot = playback.FindName("SamplePlayer") as Border;
+            if (_player == null && slot != null && slot.Child is SamplePlayer)
+            {
+                _player = (SamplePlayer)slot.Child;
+                _player.PlaybackEventChanged += Player_PlaybackEventChanged;
+            }
             if (_eventHelper == null)
             {
                 _eventHelper = new PreviewEventHelper(this, controller, playback);
@@ -221,6 +233,7 @@ namespace SelleVan.EditingUI
         {
             _currentTimeline = EditingViewSolution.Current != null ? EditingViewSolution.Current.Movie as Timeline : null;
             _duration = _currentTimeline != null ? _currentTimeline.Duration : 0;
+            _isPlayerLoaded = false;
             OnPropertyChanged("Duration");
             OnPropertyChanged("TotalDuration");
             CurrentPlayPosition = _currentPlayPosition;
@@ -247,7 +260,12 @@ namespace SelleVan.EditingUI
             {
                 CurrentPlayPosition = 0;
             }
+            if (!LoadPlayer())
+            {
+                return;
+            }
             PlaybackState = PlaybackState.Running;
+            _player.Play();
         }
 
         public void Pause()
@@ -256,7 +274,98 @@ namespace SelleVan.EditingUI
             if (PlaybackState == PlaybackState.Running)
             {
                 PlaybackState = PlaybackState.Paused;
+                if (_isPlayerLoaded)
+                {
+                    _player.Pause();
+                }
             }
+        }
+
+        /// <summary>
+        /// Hands the movie, built into the editing engine's timeline, to the player once after each
+        /// change, at the play head. Where the engine can't build or play it, the preview stays
+        /// stopped and says so (PlaybackError).
+        /// </summary>
+        private bool LoadPlayer()
+        {
+            if (_isPlayerLoaded || _player == null)
+            {
+                return _isPlayerLoaded;
+            }
+            try
+            {
+                _player.Load(_currentTimeline.ToTimelineCOM(), EditingViewSolution.Current.Setting.FrameRate.DoubleValue, true, string.Empty);
+                _player.Seek(_currentPlayPosition, false);
+                _isPlayerLoaded = true;
+                PlaybackError = null;
+            }
+            catch (System.Runtime.InteropServices.COMException e)
+            {
+                NVTrace.ExceptionOutput(e);
+                PlaybackError = Strings.GetString("EditingUI.PreviewCannotPlay");
+            }
+            return _isPlayerLoaded;
+        }
+
+        /// <summary>
+        /// What the player reports: its position, the end of the movie, or that it failed to open
+        /// or play the movie.
+        /// </summary>
+        private void Player_PlaybackEventChanged(object sender, PlaybackEventArgs e)
+        {
+            if (e.Event == PlaybackEvent.CurrentPositionUpdated && e.Data is long)
+            {
+                CurrentPlayPosition = (long)e.Data;
+            }
+            else if (e.Event == PlaybackEvent.MediaEnded)
+            {
+                Pause();
+            }
+            else if (e.Event == PlaybackEvent.MediaFailed || e.Event == PlaybackEvent.OutOfMemory)
+            {
+                _isPlayerLoaded = false;
+                PlaybackState = PlaybackState.Stopped;
+                PlaybackError = Strings.GetString("EditingUI.PreviewCannotPlay");
+            }
+        }
+
+        /// <summary>
+        /// Why the movie can't be played, shown over the preview; null while it can.
+        /// </summary>
+        public string PlaybackError
+        {
+            get { return _playbackError; }
+            private set
+            {
+                _playbackError = value;
+                OnPropertyChanged("PlaybackError");
+            }
+        }
+
+        /// <summary>
+        /// The nearest start or end of a clip after (or before) the play head, on any track; the
+        /// end (or the beginning) of the movie where there is none.
+        /// </summary>
+        public long FindCut(bool next)
+        {
+            long cut = next ? _duration : 0;
+            if (_currentTimeline != null)
+            {
+                foreach (Track track in _currentTimeline.Tracks)
+                {
+                    foreach (VisualItem item in track.Items)
+                    {
+                        foreach (long edge in new long[] { item.StartTime, item.StartTime + item.Duration })
+                        {
+                            if (next ? (edge > _currentPlayPosition && edge < cut) : (edge < _currentPlayPosition && edge > cut))
+                            {
+                                cut = edge;
+                            }
+                        }
+                    }
+                }
+            }
+            return cut;
         }
 
         public void Seek(long position)
@@ -267,6 +376,10 @@ namespace SelleVan.EditingUI
         public void Seek(long position, bool async)
         {
             CurrentPlayPosition = position;
+            if (_isPlayerLoaded)
+            {
+                _player.Seek(_currentPlayPosition, async);
+            }
         }
 
         public void SeekToNextFrame()

@@ -550,6 +550,7 @@ namespace SelleVan.EditingUI
                         (_model as AudioTrack).ViewMode = AConvertFromThumbNailStatus(value);
                         break;
                 }
+                OnPropertyChanged("ViewMode");
             }
         }
 

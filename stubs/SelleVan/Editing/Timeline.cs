@@ -45,6 +45,15 @@ namespace SelleVan.Editing
         }
 
         /// <summary>
+        /// Builds the movie into an editing engine timeline for the player. The engine is absent here:
+        /// creating its timeline fails as on a machine without it (class not registered).
+        /// </summary>
+        public NEE.NeTimeline ToTimelineCOM()
+        {
+            return new NEE.NeTimelineClass();
+        }
+
+        /// <summary>
         /// Raised when the movie's content or a track's visibility changed.
         /// </summary>
         public event TimelineChangedEventHandler TimelineChanged;
