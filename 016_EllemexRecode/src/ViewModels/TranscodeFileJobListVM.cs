@@ -468,6 +468,9 @@ namespace Ellemex.Recode.ViewModels
             // Update the jobs list
             JobStack.EditStackItem(newJob, insertIndex);
 
+            // Read the file into the job (FileImportTask); its end clears IsImporting.
+            ImportViewModel(newJob);
+
             // Insert positions move forward so that the files keep their scan order; -1 means
             // appending at the end.
             if (insertIndex != -1)
