@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using Ellemex.Recode.JobManager;
 using Ellemex.Recode.ViewModels;
 
@@ -12,7 +13,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
     {
         public RunnableJobContainer()
         {
-            Jobs = new List<JobVMBase>();
+            Jobs = new ObservableCollection<JobVMBase>();
         }
 
         public IList<JobVMBase> Jobs { get; private set; }
