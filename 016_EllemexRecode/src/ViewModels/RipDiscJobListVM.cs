@@ -3,6 +3,7 @@ using Ellemex.Recode.CommonContracts;
 using Ellemex.Recode.Dialogs;
 using Ellemex.Recode.Encoding;
 using Ellemex.Recode.Helper;
+using Ellemex.Recode.Helper.JobProcessing;
 using Ellemex.Recode.JobManager;
 
 namespace Ellemex.Recode.ViewModels
@@ -35,6 +36,37 @@ namespace Ellemex.Recode.ViewModels
             jobVM.Job.Title = System.IO.Path.GetFileName(path.TrimEnd('\\', '/'));
             JobStack.EditStackItem(jobVM, insertIndex);
             ImportViewModel(jobVM);
+        }
+
+        /// <summary>
+        /// Puts the imported disc jobs, ready to run, into a new entry of the job stack (as the
+        /// file job lists do) and goes back home.
+        /// </summary>
+        public override bool StartJob()
+        {
+            if (!base.StartJob())
+            {
+                return false;
+            }
+
+            IRunnableJobContainer container = JobStack.CreateRunnableJobContainer();
+            container.GlobalVideoQuality = OverallVideoQuality;
+            foreach (MediaContentJobVM item in JobStack.ActiveJobs.Items.OfType<MediaContentJobVM>().Where(i => i.JobType == JobType && i.JobContainer == null).ToList())
+            {
+                item.State = JobStack.CurrentMode == JobStackMode.Running ? RecodeJobState.ReadyToProcess : RecodeJobState.ReadyToStart;
+                item.JobContainer = container;
+                item.SaveMediaSourceSelectionToJob();
+                container.Jobs.Add(item);
+            }
+            if (container.Jobs.Count == 0)
+            {
+                return false;
+            }
+            JobStack.Items.Add(container);
+
+            Uninitialize();
+            Locator.Instance.MasterVM.TrySelectView(Locator.HomeMode);
+            return true;
         }
 
         public override long TotalEstimatedOutputSize
