@@ -5,7 +5,7 @@ namespace Ellemex.Recode.Helper.SubOptions
     /// </summary>
     public class GeneralOptions
     {
-        public string SelectedMediaPlayer;
+        public string SelectedMediaPlayer { get; set; }
         public bool PreventSleepMode = true;
     }
 }

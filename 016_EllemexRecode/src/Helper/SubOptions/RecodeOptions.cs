@@ -13,7 +13,7 @@ namespace Ellemex.Recode.Helper.SubOptions
         public WarningsOptions Warnings = new WarningsOptions();
         public OutputOptions OutputOptions = new OutputOptions();
         public PerformanceOptions PerformanceOptions = new PerformanceOptions();
-        public GeneralOptions GeneralOptions = new GeneralOptions();
+        public GeneralOptions GeneralOptions { get; set; } = new GeneralOptions();
         public ImportOptions ImportOptions = new ImportOptions();
         public DiscRippingOptions DiscRipping = new DiscRippingOptions();
         public MiscOptions Misc = new MiscOptions();
