@@ -1,0 +1,56 @@
+using System.Linq;
+using Ellemex.Recode.CommonContracts;
+using Ellemex.Recode.Helper;
+using Ellemex.Recode.JobManager;
+using Ellemex.Recode.ViewModels;
+using Xunit;
+
+namespace MediaSuite.Tests
+{
+    /// <summary>
+    /// Job 4 (convert files): a video file imported into the job list takes the device list of
+    /// its media type, the device chosen last (else the first) and that device's profiles, as
+    /// the job list's Initialize does. The job list and job view models derive from WPF types
+    /// and don't load here, so the devices come from the job manager through the selector.
+    /// </summary>
+    public class RecodeConvertFilesDeviceTests
+    {
+        private static RecodeDevice AddDevice(RecodeJobManager manager, string name, MediaSourceType mediaType)
+        {
+            var profile = new RecodeBaseProfile { ProfileName = name + " profile" };
+            profile.SupportedMediaTypes.Add(mediaType);
+            var device = new RecodeDevice { Name = name, LocalizedName = name, GUID = name + "-guid" };
+            device.BaseProfiles.Add(profile);
+            manager.AllDevices.Add(device);
+            return device;
+        }
+
+        [Theory]
+        [InlineData("TV", "TV")]
+        [InlineData("Gone", "Phone")]
+        public void ConvertFiles_ImportedVideoFile_TakesTheLastChosenDeviceElseTheFirstAndItsProfile(string lastChosen, string expected)
+        {
+            var manager = new RecodeJobManager(null);
+            AddDevice(manager, "Speaker", MediaSourceType.Audio);
+            AddDevice(manager, "Phone", MediaSourceType.Video);
+            AddDevice(manager, "TV", MediaSourceType.Video);
+            string previous = Locator.Options.VideoJobs.LastSelectedDeviceName;
+            try
+            {
+                Locator.Options.VideoJobs.LastSelectedDeviceName = lastChosen;
+
+                var devices = RecodeDeviceSelector.CreateDeviceListForMediaType(MediaSourceType.Video, manager);
+                RecodeDevice defaultDevice = RecodeDeviceSelector.GetDefaultDevice(manager, MediaSourceType.Video);
+                DevicePresenter current = devices.Single(d => d.RecodeDevice.GUID == defaultDevice.GUID);
+
+                Assert.Equal(new[] { "Phone", "TV" }, devices.Select(d => d.Name));
+                Assert.Equal(expected, current.Name);
+                Assert.Equal(expected + " profile", current.Profiles.Single().Name);
+            }
+            finally
+            {
+                Locator.Options.VideoJobs.LastSelectedDeviceName = previous;
+            }
+        }
+    }
+}
