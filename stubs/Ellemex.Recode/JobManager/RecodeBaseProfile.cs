@@ -55,28 +55,46 @@ namespace Ellemex.Recode.JobManager
         }
 
         /// <summary>
-        /// Reads a profile written by SaveToNode.
+        /// Reads a profile written by SaveToNode. A node it can't read (an unknown setting or value)
+        /// is refused: the profile keeps its defaults, with no parent, and is not available.
         /// </summary>
         public RecodeBaseProfile(XElement node)
             : this()
         {
-            GUID = (string)node.Attribute("GUID") ?? GUID;
-            ParentGUID = (string)node.Attribute("ParentGUID");
-            DeviceGUID = (string)node.Attribute("DeviceGUID");
-            ProfileName = (string)node.Attribute("Name") ?? string.Empty;
-            IsUserDefined = (bool?)node.Attribute("IsUserDefined") ?? false;
-            VideoQuality = (double?)node.Attribute("VideoQuality") ?? 0.0;
-            ResolutionX = (int?)node.Attribute("ResolutionX") ?? 0;
-            ResolutionY = (int?)node.Attribute("ResolutionY") ?? 0;
-            foreach (XElement attribute in node.Elements("Attribute"))
+            try
             {
-                string name = (string)attribute.Attribute("Name");
-                PropertyInfo property = name == null ? null : FindAttributeProperty(this, name);
-                object target = property == null ? null : property.GetValue(property.DeclaringType == typeof(ProfileAudioAttributes) ? (object)Audio : this, null);
-                if (target != null)
+                GUID = (string)node.Attribute("GUID") ?? GUID;
+                ParentGUID = (string)node.Attribute("ParentGUID");
+                DeviceGUID = (string)node.Attribute("DeviceGUID");
+                ProfileName = (string)node.Attribute("Name") ?? string.Empty;
+                IsUserDefined = (bool?)node.Attribute("IsUserDefined") ?? false;
+                VideoQuality = (double?)node.Attribute("VideoQuality") ?? 0.0;
+                ResolutionX = (int?)node.Attribute("ResolutionX") ?? 0;
+                ResolutionY = (int?)node.Attribute("ResolutionY") ?? 0;
+                foreach (string mediaType in ((string)node.Attribute("SupportedMediaTypes") ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
                 {
+                    SupportedMediaTypes.Add((MediaSourceType)Enum.Parse(typeof(MediaSourceType), mediaType));
+                }
+                foreach (XElement attribute in node.Elements("Attribute"))
+                {
+                    string name = (string)attribute.Attribute("Name");
+                    PropertyInfo property = name == null ? null : FindAttributeProperty(this, name);
+                    if (property == null)
+                    {
+                        throw new FormatException("Unknown profile setting " + name);
+                    }
+                    object target = property.GetValue(property.DeclaringType == typeof(ProfileAudioAttributes) ? (object)Audio : this, null);
                     SetAttribute(target, (string)attribute.Attribute("ID"), (int?)attribute.Attribute("NumValue") ?? 0);
                 }
+            }
+            catch (Exception ex)
+            {
+                if (!(ex is FormatException || ex is ArgumentException || ex is OverflowException))
+                {
+                    throw;
+                }
+                CopyFrom(new RecodeBaseProfile());
+                IsAvailable = false;
             }
         }
 
@@ -215,7 +233,8 @@ namespace Ellemex.Recode.JobManager
                 new XAttribute("IsUserDefined", IsUserDefined),
                 new XAttribute("VideoQuality", VideoQuality),
                 new XAttribute("ResolutionX", ResolutionX),
-                new XAttribute("ResolutionY", ResolutionY));
+                new XAttribute("ResolutionY", ResolutionY),
+                new XAttribute("SupportedMediaTypes", string.Join(" ", SupportedMediaTypes)));
             foreach (PropertyInfo property in AttributeProperties(typeof(RecodeBaseProfile)).Concat(AttributeProperties(typeof(ProfileAudioAttributes))))
             {
                 object attribute = property.GetValue(property.DeclaringType == typeof(ProfileAudioAttributes) ? (object)Audio : this, null);

@@ -12,44 +12,52 @@ namespace Ellemex.Recode.JobManager
     {
         private static RecodeJobManager _current;
         private readonly ObservableCollection<RecodeDevice> _devices = new ObservableCollection<RecodeDevice>();
+        private readonly RecodeBaseProfile _masterCustomProfile;
 
         /// <summary>
-        /// Reads the devices and profiles of the file (none when it does not exist).
+        /// Reads the devices and profiles of the file, or the profiles shipped with the engine when
+        /// the file does not exist; profiles it can't read are left out.
         /// </summary>
         public RecodeJobManager(string profilesFilePath)
         {
             ProfilesFilePath = profilesFilePath;
-            if (!string.IsNullOrEmpty(profilesFilePath) && File.Exists(profilesFilePath))
+            XElement root = !string.IsNullOrEmpty(profilesFilePath) && File.Exists(profilesFilePath)
+                ? XDocument.Load(profilesFilePath).Root
+                : XDocument.Load(typeof(RecodeJobManager).Assembly.GetManifestResourceStream("RecodeProfiles.xml")).Root;
+            foreach (XElement deviceNode in root.Elements("Device"))
             {
-                XElement root = XDocument.Load(profilesFilePath).Root;
-                foreach (XElement deviceNode in root.Elements("Device"))
+                RecodeDevice device = new RecodeDevice
                 {
-                    RecodeDevice device = new RecodeDevice
+                    Name = (string)deviceNode.Attribute("Name"),
+                    LocalizedName = (string)deviceNode.Attribute("LocalizedName") ?? (string)deviceNode.Attribute("Name"),
+                    GUID = (string)deviceNode.Attribute("GUID"),
+                    DefaultProfileGUID = (string)deviceNode.Attribute("DefaultProfileGUID"),
+                    IsUserDefined = (bool?)deviceNode.Attribute("IsUserDefined") ?? false,
+                };
+                foreach (XElement profileNode in deviceNode.Elements(RecodeBaseProfile.NodeName))
+                {
+                    RecodeBaseProfile profile = new RecodeBaseProfile(profileNode);
+                    if (profile.IsAvailable)
                     {
-                        Name = (string)deviceNode.Attribute("Name"),
-                        LocalizedName = (string)deviceNode.Attribute("LocalizedName") ?? (string)deviceNode.Attribute("Name"),
-                        GUID = (string)deviceNode.Attribute("GUID"),
-                        DefaultProfileGUID = (string)deviceNode.Attribute("DefaultProfileGUID"),
-                        IsUserDefined = (bool?)deviceNode.Attribute("IsUserDefined") ?? false,
-                    };
-                    foreach (XElement profileNode in deviceNode.Elements(RecodeBaseProfile.NodeName))
-                    {
-                        device.BaseProfiles.Add(new RecodeBaseProfile(profileNode));
+                        device.BaseProfiles.Add(profile);
                     }
-                    _devices.Add(device);
                 }
+                _devices.Add(device);
             }
+            XElement masterNode = root.Elements("MasterCustomProfile").Elements(RecodeBaseProfile.NodeName).FirstOrDefault();
+            _masterCustomProfile = masterNode == null ? null : new RecodeBaseProfile(masterNode);
             _current = this;
         }
 
         public string ProfilesFilePath { get; private set; }
 
         /// <summary>
-        /// The profile new custom profiles derive from when none is chosen; none without the engine.
+        /// The profile new custom profiles derive from when none is chosen (the profiles file's
+        /// MasterCustomProfile).
         /// </summary>
         public static object MasterCustomProfile
         {
-            get { return null; }
+            get { return _current == null ? null : _current._masterCustomProfile; }
         }
 
         public ObservableCollection<RecodeDevice> AllDevices
@@ -86,7 +94,7 @@ namespace Ellemex.Recode.JobManager
             {
                 return null;
             }
-            return AllBaseProfiles.FirstOrDefault(p => string.Equals(p.GUID, guid, StringComparison.InvariantCultureIgnoreCase));
+            return AllBaseProfiles.Concat(new[] { _masterCustomProfile }).FirstOrDefault(p => p != null && string.Equals(p.GUID, guid, StringComparison.InvariantCultureIgnoreCase));
         }
 
         public bool IsUniqueProfileName(string name)
@@ -141,7 +149,8 @@ namespace Ellemex.Recode.JobManager
                     new XAttribute("GUID", d.GUID ?? string.Empty),
                     new XAttribute("DefaultProfileGUID", d.DefaultProfileGUID ?? string.Empty),
                     new XAttribute("IsUserDefined", d.IsUserDefined),
-                    d.BaseProfiles.Select(p => p.SaveToNode()))));
+                    d.BaseProfiles.Select(p => p.SaveToNode()))),
+                _masterCustomProfile == null ? null : new XElement("MasterCustomProfile", _masterCustomProfile.SaveToNode()));
             string folder = Path.GetDirectoryName(ProfilesFilePath);
             if (!string.IsNullOrEmpty(folder))
             {
