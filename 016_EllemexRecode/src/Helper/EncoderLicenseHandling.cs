@@ -6,7 +6,8 @@ namespace Ellemex.Recode.Helper
 {
     /// <summary>
     /// Licence states of the encoders and of the playback and editing features, read through
-    /// LicenseHelper: Granted when the licence grants the limitation, else NotAllowedError.
+    /// LicenseHelper: Granted when the licence grants the limitation, else NotAllowedError. An
+    /// unknown codec asks the licence as any other; only no video at all needs no licence.
     /// </summary>
     public static class EncoderLicenseHandling
     {
@@ -22,7 +23,6 @@ namespace Ellemex.Recode.Helper
             switch (encoding)
             {
                 case VideoEncoding.NoVideo:
-                case VideoEncoding.Unknown:
                     return RecodeLimitationState.Granted;
                 case VideoEncoding.H_264:
                     return CheckLimitationID(LicenseLimitationId.LimiteEncoderResolutorAVC, showUpgradeDialog);
@@ -43,8 +43,6 @@ namespace Ellemex.Recode.Helper
         {
             switch (encoding)
             {
-                case AudioEncoding.Unknown:
-                    return RecodeLimitationState.Granted;
                 case AudioEncoding.Aac:
                 case AudioEncoding.LCAac:
                 case AudioEncoding.HEAac:

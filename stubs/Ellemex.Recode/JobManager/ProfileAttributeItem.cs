@@ -24,9 +24,17 @@ namespace Ellemex.Recode.JobManager
 
         private string _caption;
 
+        /// <summary>
+        /// An item of the value, allowed only when a licence is installed.
+        /// </summary>
         public static ProfileAttributeItem<T> Create(T id)
         {
-            return new ProfileAttributeItem<T> { ID = id, NumValue = System.Convert.ToInt32(id, System.Globalization.CultureInfo.InvariantCulture) };
+            return new ProfileAttributeItem<T>
+            {
+                ID = id,
+                NumValue = System.Convert.ToInt32(id, System.Globalization.CultureInfo.InvariantCulture),
+                LicenseLim = Ellemex.License.License.IsValid ? RecodeLimitationState.Granted : RecodeLimitationState.NotAllowedError,
+            };
         }
 
         public override string ToString()
