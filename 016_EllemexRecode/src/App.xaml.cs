@@ -247,6 +247,9 @@ namespace Ellemex.Recode
             {
                 viewMode = LaunchInfoManager.Instance.GetViewModeFromXml(
                     CommandLineArgs[0], viewMode);
+                // The files are imported into the selected job list once the main window shows it.
+                string launchInfoPath = CommandLineArgs[0];
+                Ellemex.Recode.MainWindow.LoadingCompleted += (sender, args) => LaunchInfoManager.Instance.LoadLaunchInfoXml(launchInfoPath);
             }
 
             Locator.Instance.MasterVM.TrySelectView(viewMode);

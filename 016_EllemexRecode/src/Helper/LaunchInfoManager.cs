@@ -4,7 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Xml.Linq;
+using Ellemex.Framework.UXLibrary.Dialogs;
 using Ellemex.Recode.CommonContracts;
+using Ellemex.Recode.Resources;
 using Ellemex.Recode.ViewModels;
 
 namespace Ellemex.Recode.Helper
@@ -24,6 +26,7 @@ namespace Ellemex.Recode.Helper
         public const string ViewModeAttribute = "ViewMode";
 
         private static readonly LaunchInfoManager instance = new LaunchInfoManager();
+        private static readonly string[] ViewModes = { Locator.HomeMode, Locator.VideoTranscodingMode, Locator.AudioTranscodingMode, Locator.DiscRippingMode, Locator.BDRippingMode, Locator.VideoPlaybackMode };
 
         public delegate void LaunchInfoAddEventHandler(object sender, LaunchInfoArgs e);
 
@@ -39,7 +42,7 @@ namespace Ellemex.Recode.Helper
 
         /// <summary>
         /// The view mode a launch-info file names; the default when the file can't be read or
-        /// names none.
+        /// names none that the program has.
         /// </summary>
         public string GetViewModeFromXml(string filePath, string defaultViewMode)
         {
@@ -51,7 +54,7 @@ namespace Ellemex.Recode.Helper
                     return defaultViewMode;
                 }
                 XAttribute viewMode = root.Attribute(ViewModeAttribute);
-                return viewMode != null && !string.IsNullOrEmpty(viewMode.Value) ? viewMode.Value : defaultViewMode;
+                return viewMode != null && ViewModes.Contains(viewMode.Value) ? viewMode.Value : defaultViewMode;
             }
             catch (Exception)
             {
@@ -109,7 +112,8 @@ namespace Ellemex.Recode.Helper
 
         /// <summary>
         /// Takes the path a second start handed over: a launch-info file comes from Recode, any
-        /// other file from Kwik. An empty path hands over nothing.
+        /// other file from Kwik. An empty path hands over nothing. The video conversion list takes
+        /// the hand-over while it is shown; on any other view (Home) it is taken here the same way.
         /// </summary>
         public void ReceiveHandOver(string path)
         {
@@ -124,6 +128,37 @@ namespace Ellemex.Recode.Helper
             if (handler != null)
             {
                 handler(this, new LaunchInfoArgs(path, sourceType));
+            }
+            else
+            {
+                HandOver(new LaunchInfoArgs(path, sourceType));
+            }
+        }
+
+        /// <summary>
+        /// Asks the user, opens the job list the hand-over names and imports its files there.
+        /// </summary>
+        private void HandOver(LaunchInfoArgs e)
+        {
+            if (!RecodeMessageBox.ShowYesNo(StringLoader.Load("idsImportingFromOtherApp"), StringLoader.Load("idsImportingMediaFiles"), PredefinedButtonId.ButtonNo))
+            {
+                return;
+            }
+            string targetMode = e.SourceType == SourceType.FromKwik ? Locator.VideoTranscodingMode : GetViewModeFromXml(e.FilePath, "MainViewMode.Undefined");
+            if (targetMode != "MainViewMode.Undefined")
+            {
+                CloseAllDialogs(App.Current.MainWindow);
+                if (Locator.Instance.MasterVM.TrySelectView(targetMode))
+                {
+                    if (e.SourceType == SourceType.FromRecode)
+                    {
+                        LoadLaunchInfoXml(e.FilePath.Trim());
+                    }
+                    else
+                    {
+                        ParseKwikFileList(e.FilePath.Trim());
+                    }
+                }
             }
         }
 
