@@ -3,9 +3,11 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
+using Ellemex.Recode.CommonContracts;
 using Ellemex.Recode.Dialogs;
 using Ellemex.Recode.Helper;
 using Ellemex.Recode.Helper.DragDrop;
+using Ellemex.Recode.ViewModels;
 using Ellemex.Recode.Views.ViewHelper;
 
 namespace Ellemex.Recode
@@ -64,14 +66,23 @@ namespace Ellemex.Recode
         }
 
         /// <summary>
-        /// Files dropped on the window go to the job list shown (the drop handler imports them).
+        /// Files dropped on the window go to the job list shown (the drop handler imports them); on
+        /// Home they are scanned and go to the job list of their media type, as the home tasks do.
         /// </summary>
         private void Window_Drop(object sender, DragEventArgs e)
         {
             IItemsControlDropHandler handler = new JobListDropHandler();
             if (handler.OnQueryDragDropEffects(e.Data) != DragDropEffects.None)
             {
-                handler.OnDrop(e.Data, -1);
+                HomeVM home = Locator.Instance.MasterVM.CurrentViewModel as HomeVM;
+                if (home != null)
+                {
+                    home.ImportMedia(MediaSourceType.Any, e.Data.GetData(DataFormats.FileDrop, true) as string[]);
+                }
+                else
+                {
+                    handler.OnDrop(e.Data, -1);
+                }
                 e.Handled = true;
             }
         }
