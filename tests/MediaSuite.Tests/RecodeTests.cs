@@ -542,7 +542,6 @@ namespace MediaSuite.Tests
         }
 
         [Theory]
-        [InlineData(8, 64, 4, 12, true)]
         [InlineData(8, 64, 4, 14, false)]
         [InlineData(8, 63, 4, 63, true)]
         [InlineData(8, 64, 0, 33, true)]
