@@ -355,6 +355,19 @@ namespace SelleVan.EditingUI
         private void HandlePreTrimActionEvent(PreTrimActionEventArgs arg)
         {
             PreTrimAction action = arg.PreTrimAction;
+            // The trim dialog and PreTrimHelper publish their results under these names.
+            if (action == PreTrimAction.MakeSubClip)
+            {
+                action = PreTrimAction.DoPreTrim;
+            }
+            else if (action == PreTrimAction.UpdateAssetMarkInOut)
+            {
+                action = PreTrimAction.ChangeInOut;
+            }
+            else if (action == PreTrimAction.UpdateDuration)
+            {
+                action = PreTrimAction.ChangeImageLength;
+            }
 
             switch (action)
             {

@@ -748,6 +748,11 @@ namespace SelleVan.EditingUI
 			this.DialogResult = true;
 		}
 
+		private void OnCancel(object sender, RoutedEventArgs e)
+		{
+			this.DialogResult = false;
+		}
+
 		private void ToolWindow_SizeChanged(object sender, SizeChangedEventArgs e)
 		{
 			// The dialog size is saved only when it can be resized; seamless music opens at a

@@ -8,6 +8,7 @@ namespace SelleVan.AssetsManager
     public class AVFile : FileAsset
     {
         private readonly ObservableCollection<SubClip> _subClips = new ObservableCollection<SubClip>();
+        private SubClip _innerClip;
         public AVFile(AssetId assetId, string fullName, MediaTypes mediaType)
             : base(assetId, fullName, mediaType)
         {
@@ -19,11 +20,11 @@ namespace SelleVan.AssetsManager
         }
 
         /// <summary>
-        /// The whole file as one clip.
+        /// The whole file as one clip; its marks are the file's trim.
         /// </summary>
         public SubClip InnerClip
         {
-            get { return new SubClip(this, 0, Duration); }
+            get { return _innerClip ?? (_innerClip = new SubClip(this, 0, Duration)); }
         }
 
         /// <summary>

@@ -7,6 +7,8 @@ namespace SelleVan.AssetsManager
     public class SubClip : Asset
     {
         private LabelType _label2;
+        private long _markIn;
+        private long _markOut;
 
         public SubClip(FileAsset fileAsset, long markIn, long markOut)
         {
@@ -20,9 +22,25 @@ namespace SelleVan.AssetsManager
 
         public FileAsset FileAsset { get; private set; }
 
-        public long MarkIn { get; set; }
+        public long MarkIn
+        {
+            get { return _markIn; }
+            set
+            {
+                _markIn = value;
+                NotifyPropertyChanged("MarkIn");
+            }
+        }
 
-        public long MarkOut { get; set; }
+        public long MarkOut
+        {
+            get { return _markOut; }
+            set
+            {
+                _markOut = value;
+                NotifyPropertyChanged("MarkOut");
+            }
+        }
 
         public long Duration
         {

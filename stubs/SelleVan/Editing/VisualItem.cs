@@ -90,7 +90,7 @@ namespace SelleVan.Editing
         /// </summary>
         public void Trim(bool isLeft, long offset)
         {
-            TrimEx(isLeft, offset, false);
+            TrimEx(isLeft, offset, true);
         }
 
         /// <summary>
@@ -229,17 +229,19 @@ namespace SelleVan.Editing
             return copy;
         }
 
-        public void Trim(bool isLeft, long offset, bool keepStart)
+        public void Trim(bool isLeft, long offset, bool moveStart)
         {
-            Trim(isLeft, offset, keepStart, 0);
+            Trim(isLeft, offset, moveStart, 0);
         }
 
         /// <summary>
         /// Moves one edge by offset frames within the source: a positive offset moves the edge to the
-        /// right. The left edge keeps the item's start when keepStart is set. A trim that leaves the
+        /// right. The left edge moves the item's start with it when moveStart is set, else the item keeps
+        /// its start and the following clips stay clear of it (the editor shifts them by the change in
+        /// length). A trim that leaves the
         /// item shorter than minDuration (at least one frame) or runs past the source throws.
         /// </summary>
-        public void Trim(bool isLeft, long offset, bool keepStart, long minDuration)
+        public void Trim(bool isLeft, long offset, bool moveStart, long minDuration)
         {
             long min = Math.Max(1, minDuration);
             if (isLeft)
@@ -250,7 +252,7 @@ namespace SelleVan.Editing
                 }
                 LeftOffset += offset;
                 Duration -= offset;
-                if (!keepStart)
+                if (moveStart)
                 {
                     StartTime += offset;
                 }
@@ -269,7 +271,7 @@ namespace SelleVan.Editing
         /// <summary>
         /// Trim that clamps the offset to what the source and the item allow instead of throwing.
         /// </summary>
-        public void TrimEx(bool isLeft, long offset, bool keepStart)
+        public void TrimEx(bool isLeft, long offset, bool moveStart)
         {
             long limited = offset;
             if (isLeft)
@@ -282,7 +284,7 @@ namespace SelleVan.Editing
             }
             if (limited != 0)
             {
-                Trim(isLeft, limited, keepStart, 1);
+                Trim(isLeft, limited, moveStart, 1);
             }
         }
     }
