@@ -348,10 +348,14 @@ namespace SelleVan.EditingUI
                 }
 
                 // The history is committed only when something changed; an unchanged item records
-                // no undo unit.
+                // no undo unit, and the step is closed without one.
                 if (updateHistory)
                 {
                     _history.Commit();
+                }
+                else
+                {
+                    _history.Flush();
                 }
             }
         }
@@ -412,6 +416,10 @@ namespace SelleVan.EditingUI
             if (updateHistory)
             {
                 _history.Commit();
+            }
+            else
+            {
+                _history.Flush();
             }
         }
 
