@@ -28,6 +28,7 @@ namespace SelleVan.EditingUI
             // The editing view's subtitle menu reaches the subtitle track through these.
             GeneralCommands.ImportSubtitleFileCommand.RegisterOnlyCommand(GetHashCode(), IImportSubtitleFileCommand);
             GeneralCommands.SpeechRecognitionCommand.RegisterOnlyCommand(GetHashCode(), ISpeechRecognitionCommand);
+            GeneralCommands.ExportSubtitleFileCommand.RegisterOnlyCommand(GetHashCode(), IExportSubtitleFileCommand);
         }
 
         protected override void Dispose(bool disposing)
@@ -36,6 +37,7 @@ namespace SelleVan.EditingUI
             {
                 GeneralCommands.ImportSubtitleFileCommand.UnregisterCommand(GetHashCode());
                 GeneralCommands.SpeechRecognitionCommand.UnregisterCommand(GetHashCode());
+                GeneralCommands.ExportSubtitleFileCommand.UnregisterCommand(GetHashCode());
             }
             base.Dispose(disposing);
         }
@@ -962,15 +964,19 @@ namespace SelleVan.EditingUI
             if (saveDlg.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 return;
 
-            // The second filter entry (Text file) selects plain text; any other choice writes SRT.
+            // The second filter entry (Text file) selects plain text; any other choice writes SRT,
+            // through the editor's export of the current movie's subtitles.
             string content = saveDlg.FilterIndex == 2
                 ? SrtSubtitleParser.FormatText(entries)
-                : SrtSubtitleParser.FormatSrt(entries);
+                : null;
 
             try
             {
                 // Written as UTF-8 with a byte order mark.
-                System.IO.File.WriteAllText(saveDlg.FileName, content, new System.Text.UTF8Encoding(true));
+                if (content != null)
+                    System.IO.File.WriteAllText(saveDlg.FileName, content, new System.Text.UTF8Encoding(true));
+                else if (!EditingViewSolution.ExportCurrentSubtitleToSrtFile(saveDlg.FileName))
+                    throw new System.IO.IOException();
                 MessageBox.Show(WrapMessage(Strings.GetString("EditingUI.SubtitleExportSucceeded")),//"Subtitles exported successfully."
                     null, MessageBoxButtons.OK, MessageBoxImage.Information);
                 GAnalyticsHelper.Instance.TrackEvent("Level 2", "Successfully export a subtitle file", "Export subtitle", "Timeline editing");

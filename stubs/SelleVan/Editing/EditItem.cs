@@ -12,6 +12,7 @@ namespace SelleVan.Editing
         private readonly Timeline _movie;
         private readonly History _history = new History();
         private readonly ILibrary _library;
+        private IMovieSetting _setting;
 
         public EditItem(Timeline movie, IMovieSetting setting, ILibrary library)
         {
@@ -27,7 +28,21 @@ namespace SelleVan.Editing
             get { return _movie; }
         }
 
-        public IMovieSetting Setting { get; set; }
+        /// <summary>
+        /// The movie's subtitle tracks count their frames at the setting's rate.
+        /// </summary>
+        public IMovieSetting Setting
+        {
+            get { return _setting; }
+            set
+            {
+                _setting = value;
+                foreach (SubtitleTrack track in System.Linq.Enumerable.OfType<SubtitleTrack>(_movie.ReadOnlyTracks))
+                {
+                    track.FrameRate = value != null ? value.FrameRate.DoubleValue : 0;
+                }
+            }
+        }
 
         public History History
         {

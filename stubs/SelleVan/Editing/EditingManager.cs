@@ -169,8 +169,8 @@ namespace SelleVan.Editing
         /// <summary>
         /// A new movie starts with the empty tracks its editor reads. The easy movie: the video, the
         /// video's audio, the text (a second video track), the music and the narration. The expert
-        /// movie: the effect track on top, the main video track with its own audio track, then the
-        /// music and the narration last.
+        /// movie: the effect track on top, the main video track with its own audio track, the
+        /// subtitle track, then the music and the narration last.
         /// </summary>
         private static void AddEmptyTracks(Timeline movie, MovieMode mode)
         {
@@ -186,6 +186,7 @@ namespace SelleVan.Editing
             {
                 movie.AddTrack(new EffectTrack());
                 movie.AddTrack(true, true);
+                movie.AddTrack(new SubtitleTrack());
                 movie.AddTrack(new AudioTrack());
                 movie.AddTrack(new AudioTrack());
             }

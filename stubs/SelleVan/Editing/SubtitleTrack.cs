@@ -9,8 +9,13 @@ namespace SelleVan.Editing
     {
         private readonly Dictionary<VisualItem, KeyValuePair<long, long>> _timelineTimes = new Dictionary<VisualItem, KeyValuePair<long, long>>();
 
+        public SubtitleTrack()
+        {
+            Type = TrackType.Subtitle;
+        }
+
         /// <summary>
-        /// Frames per second the items' frame positions are counted in.
+        /// Frames per second the items' frame positions are counted in: the movie setting's rate.
         /// </summary>
         public double FrameRate { get; set; }
 
