@@ -64,6 +64,21 @@ namespace SelleVan.EditingUI
             DelegateCommand<object> importCommand = new DelegateCommand<object>(Import, CanImport);
             AssetCommands.ImportCommand.RegisterOnlyCommand(GetHashCode(), importCommand);
             AssetCommands.ImportAVCHDCommand.RegisterOnlyCommand(GetHashCode(), importCommand);
+            // The tools menu's wizards work on the current movie, once one is open.
+            GeneralCommands.OpenPipWizardCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(param =>
+            {
+                if (EditingViewSolution.Current != null)
+                {
+                    PipWizardHelper.DisplayPipWizard();
+                }
+            }));
+            GeneralCommands.OpenMovieWizardCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(param =>
+            {
+                if (EditingViewSolution.Current != null)
+                {
+                    MovieWizardHelper.DiaplayMovieWizard(true);
+                }
+            }));
             BuildMovieViews();
         }
 

@@ -43,6 +43,19 @@ namespace SelleVan.EditingUI
         }
 
         /// <summary>
+        /// The theme picked in either tree becomes the wizard's current theme.
+        /// </summary>
+        private void TemplateTreeView_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            MovieWizardViewModel movieWizardVM = this.DataContext as MovieWizardViewModel;
+            MovieThemeViewModel theme = e.NewValue as MovieThemeViewModel;
+            if (movieWizardVM != null && theme != null)
+            {
+                movieWizardVM.CurrentThemeViewModel = theme;
+            }
+        }
+
+        /// <summary>
         /// Clears the margin of the element named "mainGrid" inside the template tab, if that tab
         /// contains one. Otherwise nothing changes.
         /// </summary>
