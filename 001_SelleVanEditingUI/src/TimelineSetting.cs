@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using SelleVan.Common;
 using SelleVan.MovieOption.Interface;
@@ -9,7 +10,7 @@ namespace SelleVan.EditingUI
     /// ratio and frame rate of the movie being edited, and the state the editor keeps about how the
     /// first clips set the timeline format.
     /// </summary>
-    public class TimelineSetting : ViewModeBase
+    public class TimelineSetting : ViewModelBase
     {
         public const string NTSCString = "NTSC";
         public const string PALString = "PAL";
@@ -24,8 +25,40 @@ namespace SelleVan.EditingUI
         /// </summary>
         public static readonly int[] Defined4kResolutionHeights = new int[] { 2048, 2160, 2304 };
 
+        /// <summary>
+        /// The frame rates the dialog offers.
+        /// </summary>
+        public static readonly double[] FrameRates = new double[]
+        {
+            PredefinedFrameRates.Type_8, PredefinedFrameRates.Type_12, PredefinedFrameRates.Type_15, PredefinedFrameRates.Type_20,
+            PredefinedFrameRates.Type_23_97, PredefinedFrameRates.Type_24, PredefinedFrameRates.Type_25, PredefinedFrameRates.Type_29_97,
+            PredefinedFrameRates.Type_30, PredefinedFrameRates.Type_50, PredefinedFrameRates.Type_59_94, PredefinedFrameRates.Type_60
+        };
+
+        /// <summary>
+        /// The resolutions the dialog offers, with their sizes (width, height) in the same order:
+        /// the PAL line counts, which an NTSC frame rate takes as 480 (240) lines.
+        /// </summary>
+        public static readonly MovieResolution[] Resolutions = new MovieResolution[]
+        {
+            PredefinedMovieResolutions.D1_1_4, PredefinedMovieResolutions.D1_1_2,
+            PredefinedMovieResolutions.D1_2_3_AspectRatio_4_3, PredefinedMovieResolutions.D1_2_3_AspectRatio_16_9,
+            PredefinedMovieResolutions.TVStandard_704_576_AspectRation_4_3, PredefinedMovieResolutions.TVStandard_704_576_AspectRation_16_9,
+            PredefinedMovieResolutions.TVStandard_720_576_AspectRation_4_3, PredefinedMovieResolutions.TVStandard_720_576_AspectRation_16_9,
+            PredefinedMovieResolutions.HDTV_Basic, PredefinedMovieResolutions.HDTV_Normal, PredefinedMovieResolutions.HDTV_FullHD
+        };
+
+        private static readonly int[,] ResolutionSizes = new int[,]
+        {
+            { 352, 288 }, { 352, 576 }, { 480, 576 }, { 480, 576 }, { 704, 576 }, { 704, 576 },
+            { 720, 576 }, { 720, 576 }, { 1280, 720 }, { 1440, 1080 }, { 1920, 1080 }
+        };
+
         private string _name;
         private bool _isComplete;
+        private double _frameRate;
+        private MovieResolution _selectedResolution;
+        private CountryInfo _country;
 
         static TimelineSetting()
         {
@@ -65,7 +98,53 @@ namespace SelleVan.EditingUI
 
         public VideoRatio AspectRatio { get; set; }
 
-        public double FrameRate { get; set; }
+        public double FrameRate
+        {
+            get { return _frameRate; }
+            set
+            {
+                _frameRate = value;
+                OnPropertyChanged("FrameRate");
+            }
+        }
+
+        /// <summary>
+        /// The chosen entry of Resolutions; null keeps the movie's resolution.
+        /// </summary>
+        public MovieResolution SelectedResolution
+        {
+            get { return _selectedResolution; }
+            set
+            {
+                _selectedResolution = value;
+                OnPropertyChanged("SelectedResolution");
+            }
+        }
+
+        /// <summary>
+        /// The countries and their TV standards (PAL or NTSC).
+        /// </summary>
+        public IList<CountryInfo> Countries
+        {
+            get { return PredefinedVideoFormatInfo.GetList(); }
+        }
+
+        /// <summary>
+        /// Picking a country picks the frame rate of its TV standard: 25 for PAL, 29.97 for NTSC.
+        /// </summary>
+        public CountryInfo Country
+        {
+            get { return _country; }
+            set
+            {
+                _country = value;
+                if (value != null)
+                {
+                    FrameRate = value.VideoFormat == SampleFormat.NTSC ? PredefinedFrameRates.Type_29_97 : PredefinedFrameRates.Type_25;
+                }
+                OnPropertyChanged("Country");
+            }
+        }
 
         /// <summary>
         /// True when the dialog was closed with OK, false when the user went on to the advanced
@@ -102,7 +181,29 @@ namespace SelleVan.EditingUI
             timelineSetting.Resolution = TimelineFormatConverter.ConvertToVideoResolution(setting.Resolution, setting.AspectRatio, true);
             timelineSetting.AspectRatio = setting.AspectRatio.Is4x3 ? VideoRatio.Ratio_4_3 : VideoRatio.Ratio_16_9;
             timelineSetting.FrameRate = setting.FrameRate.DoubleValue;
+            for (int i = 0; i < Resolutions.Length; i++)
+            {
+                if (GetResolutionSize(i, timelineSetting.FrameRate) == setting.Resolution
+                    && (Resolutions[i].AspectRatio == OptionsAspectRatio._16_9) == setting.AspectRatio.Is16x9)
+                {
+                    timelineSetting._selectedResolution = Resolutions[i];
+                }
+            }
             return timelineSetting;
+        }
+
+        /// <summary>
+        /// The size of Resolutions[index]; a frame rate that is no whole number (29.97, 59.94,
+        /// 23.976) is an NTSC rate, whose frames have 480 (240) lines where PAL ones have 576 (288).
+        /// </summary>
+        private static VMDResolution GetResolutionSize(int index, double frameRate)
+        {
+            int height = ResolutionSizes[index, 1];
+            if (frameRate != Math.Floor(frameRate) && (height == 576 || height == 288))
+            {
+                height = height / 288 * 240;
+            }
+            return VMDResolution.FromInt(ResolutionSizes[index, 0], height);
         }
 
         public static bool IsUHDTV4KResolution(VideoResolution resolution)
@@ -164,10 +265,33 @@ namespace SelleVan.EditingUI
                 return false;
             }
 
-            MovieSetting chosen = new MovieSetting(current);
-            chosen.MovieName = viewModel.Name;
-            setting = chosen;
+            setting = viewModel.BuildSetting(current);
             return true;
+        }
+
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// The setting chosen in the dialog: the current one with the name, the frame rate and,
+        /// when one is chosen, the size and aspect ratio of the selected resolution.
+        /// </summary>
+        public MovieSetting BuildSetting(IMovieSetting current)
+        {
+            MovieSetting chosen = new MovieSetting(current);
+            chosen.MovieName = Name;
+            if (FrameRate > 0)
+            {
+                chosen.FrameRate = VMDFrameRate.FromDouble(FrameRate);
+            }
+            int index = Array.IndexOf(Resolutions, _selectedResolution);
+            if (index >= 0)
+            {
+                chosen.Resolution = GetResolutionSize(index, FrameRate);
+                chosen.AspectRatio = _selectedResolution.AspectRatio == OptionsAspectRatio._16_9 ? VMDAspectRatio.From16x9() : VMDAspectRatio.FromInt(4, 3);
+            }
+            return chosen;
         }
 
         #endregion

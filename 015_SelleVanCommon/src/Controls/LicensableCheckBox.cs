@@ -18,10 +18,26 @@ namespace SelleVan.Common
             remove { RemoveHandler(TriggerUpgradeEvent, value); }
         }
 
+        public static readonly DependencyProperty IsLimitedProperty = DependencyProperty.Register(
+            "IsLimited", typeof(bool), typeof(LicensableCheckBox), new FrameworkPropertyMetadata(false));
+
+        /// <summary>
+        /// While the licence does not include the feature, a click only raises TriggerUpgrade and
+        /// leaves the check as it is.
+        /// </summary>
+        public bool IsLimited
+        {
+            get { return (bool)GetValue(IsLimitedProperty); }
+            set { SetValue(IsLimitedProperty, value); }
+        }
+
         protected override void OnClick()
         {
             RaiseEvent(new RoutedEventArgs(TriggerUpgradeEvent, this));
-            base.OnClick();
+            if (!IsLimited)
+            {
+                base.OnClick();
+            }
         }
     }
 }
