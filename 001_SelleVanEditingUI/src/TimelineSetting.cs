@@ -39,14 +39,20 @@ namespace SelleVan.EditingUI
         /// The resolutions the dialog offers, with their sizes (width, height) in the same order:
         /// the PAL line counts, which an NTSC frame rate takes as 480 (240) lines.
         /// </summary>
-        public static readonly MovieResolution[] Resolutions = new MovieResolution[]
+        public static MovieResolution[] Resolutions
         {
-            PredefinedMovieResolutions.D1_1_4, PredefinedMovieResolutions.D1_1_2,
-            PredefinedMovieResolutions.D1_2_3_AspectRatio_4_3, PredefinedMovieResolutions.D1_2_3_AspectRatio_16_9,
-            PredefinedMovieResolutions.TVStandard_704_576_AspectRation_4_3, PredefinedMovieResolutions.TVStandard_704_576_AspectRation_16_9,
-            PredefinedMovieResolutions.TVStandard_720_576_AspectRation_4_3, PredefinedMovieResolutions.TVStandard_720_576_AspectRation_16_9,
-            PredefinedMovieResolutions.HDTV_Basic, PredefinedMovieResolutions.HDTV_Normal, PredefinedMovieResolutions.HDTV_FullHD
-        };
+            get
+            {
+                return new MovieResolution[]
+                {
+                    PredefinedMovieResolutions.D1_1_4, PredefinedMovieResolutions.D1_1_2,
+                    PredefinedMovieResolutions.D1_2_3_AspectRatio_4_3, PredefinedMovieResolutions.D1_2_3_AspectRatio_16_9,
+                    PredefinedMovieResolutions.TVStandard_704_576_AspectRation_4_3, PredefinedMovieResolutions.TVStandard_704_576_AspectRation_16_9,
+                    PredefinedMovieResolutions.TVStandard_720_576_AspectRation_4_3, PredefinedMovieResolutions.TVStandard_720_576_AspectRation_16_9,
+                    PredefinedMovieResolutions.HDTV_Basic, PredefinedMovieResolutions.HDTV_Normal, PredefinedMovieResolutions.HDTV_FullHD
+                };
+            }
+        }
 
         private static readonly int[,] ResolutionSizes = new int[,]
         {
@@ -109,11 +115,24 @@ namespace SelleVan.EditingUI
         }
 
         /// <summary>
-        /// The chosen entry of Resolutions; null keeps the movie's resolution.
+        /// The chosen entry of Resolutions, at first the one of the movie's setting; null keeps the
+        /// movie's resolution.
         /// </summary>
         public MovieResolution SelectedResolution
         {
-            get { return _selectedResolution; }
+            get
+            {
+                MovieResolution[] resolutions = Resolutions;
+                for (int i = 0; _selectedResolution == null && Setting != null && i < resolutions.Length; i++)
+                {
+                    if (GetResolutionSize(i, FrameRate) == Setting.Resolution
+                        && (resolutions[i].AspectRatio == OptionsAspectRatio._16_9) == Setting.AspectRatio.Is16x9)
+                    {
+                        _selectedResolution = resolutions[i];
+                    }
+                }
+                return _selectedResolution;
+            }
             set
             {
                 _selectedResolution = value;
@@ -181,14 +200,6 @@ namespace SelleVan.EditingUI
             timelineSetting.Resolution = TimelineFormatConverter.ConvertToVideoResolution(setting.Resolution, setting.AspectRatio, true);
             timelineSetting.AspectRatio = setting.AspectRatio.Is4x3 ? VideoRatio.Ratio_4_3 : VideoRatio.Ratio_16_9;
             timelineSetting.FrameRate = setting.FrameRate.DoubleValue;
-            for (int i = 0; i < Resolutions.Length; i++)
-            {
-                if (GetResolutionSize(i, timelineSetting.FrameRate) == setting.Resolution
-                    && (Resolutions[i].AspectRatio == OptionsAspectRatio._16_9) == setting.AspectRatio.Is16x9)
-                {
-                    timelineSetting._selectedResolution = Resolutions[i];
-                }
-            }
             return timelineSetting;
         }
 
@@ -285,7 +296,7 @@ namespace SelleVan.EditingUI
             {
                 chosen.FrameRate = VMDFrameRate.FromDouble(FrameRate);
             }
-            int index = Array.IndexOf(Resolutions, _selectedResolution);
+            int index = _selectedResolution == null ? -1 : Array.IndexOf(Resolutions, _selectedResolution);
             if (index >= 0)
             {
                 chosen.Resolution = GetResolutionSize(index, FrameRate);
