@@ -26,13 +26,13 @@ namespace MediaSuite.Tests
         }
 
         [Theory]
-        [InlineData("TV", "TV")]
-        [InlineData("Gone", "Phone")]
-        public void ConvertFiles_ImportedVideoFile_TakesTheLastChosenDeviceElseTheFirstAndItsProfile(string lastChosen, string expected)
+        [InlineData("TV", "TV", "TV profile")]
+        [InlineData("Gone", "PC", "MP4 (H.264, AAC)")]
+        public void ConvertFiles_ImportedVideoFile_TakesTheLastChosenDeviceElseTheFirstAndItsProfile(string lastChosen, string expected, string expectedProfile)
         {
+            // The shipped profiles file gives the first device (PC); a second one is added.
             var manager = new RecodeJobManager(null);
             AddDevice(manager, "Speaker", MediaSourceType.Audio);
-            AddDevice(manager, "Phone", MediaSourceType.Video);
             AddDevice(manager, "TV", MediaSourceType.Video);
             string previous = Locator.Options.VideoJobs.LastSelectedDeviceName;
             try
@@ -43,9 +43,9 @@ namespace MediaSuite.Tests
                 RecodeDevice defaultDevice = RecodeDeviceSelector.GetDefaultDevice(manager, MediaSourceType.Video);
                 DevicePresenter current = devices.Single(d => d.RecodeDevice.GUID == defaultDevice.GUID);
 
-                Assert.Equal(new[] { "Phone", "TV" }, devices.Select(d => d.Name));
+                Assert.Equal(new[] { "PC", "TV" }, devices.Select(d => d.Name));
                 Assert.Equal(expected, current.Name);
-                Assert.Equal(expected + " profile", current.Profiles.Single().Name);
+                Assert.Equal(expectedProfile, current.Profiles.Single().Name);
             }
             finally
             {
