@@ -133,6 +133,8 @@ namespace SelleVan
                 _startupPassed.Set();
                 return ;
             }
+            // The bridge the core hands in (010's ExpressProxy); with no native interface it answers nothing.
+            if (AMCMethods.ExpressFunc == null) unsafe { AMCMethods.ExpressFunc = new ExpressProxy(null); }
 
             // Handlers are attached only without a debugger, so exceptions still break into an
             // attached debugger.

@@ -977,6 +977,8 @@ namespace SelleVan
       CreateRecordToDiscContinueMenu( );
 
       UpdateMenuStatus( );
+      // The view re-reads every menu property: the normal menus are new collections.
+      OnPropertyChanged( string.Empty );
     }
 
     public void UpdateMenuStatus()
