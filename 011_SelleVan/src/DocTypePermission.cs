@@ -4,7 +4,7 @@ namespace SelleVan
 {
     /// <summary>
     /// Asks the core whether the licence lets the user create each kind of disc or movie project.
-    /// Without the core (no express functions registered) nothing is permitted.
+    /// Over the bridge with no native interface (the stand-in core) nothing is permitted.
     /// </summary>
     public static class DocTypePermission
     {
@@ -51,11 +51,6 @@ namespace SelleVan
 
         private static bool Check(ProjectType docType, bool importVideoToHD, bool checkRecorder)
         {
-            if (AMCMethods.ExpressFunc == null)
-            {
-                return false;
-            }
-
             return AMCMethods.ExpressFunc.CheckDocTypePermission((int)docType, true, false, importVideoToHD, checkRecorder, false);
         }
     }
