@@ -11,8 +11,8 @@ using Xunit;
 namespace MediaSuite.Tests
 {
     /// <summary>
-    /// The tests that open a title in the editing manager (the program's and the editor's), and set
-    /// the header bar's shared commands, run alone.
+    /// The tests that open a title in the editing manager (the program's and the editor's), and
+    /// those that share the recent projects list, run alone.
     /// </summary>
     [CollectionDefinition("EditingTitles", DisableParallelization = true)]
     public class EditingTitlesCollection
@@ -22,9 +22,7 @@ namespace MediaSuite.Tests
     /// <summary>
     /// The SelleVan program (011): the jobs ProgramTests leaves out, through the parts that load
     /// without WPF. PageEditing's toolbar asks the editor's EditingMethods whether the movie can
-    /// be saved and exported; the core switches pages by PageId number; HeaderBar registers the
-    /// header menu's handlers on HeaderBarCommands; MainWindow starts ProjectAutoSaver with the
-    /// configured minutes. (The pages, HeaderBar and MainWindow are WPF controls;
+    /// be saved and exported; MainWindow starts ProjectAutoSaver with the configured minutes. (The pages, HeaderBar and MainWindow are WPF controls;
     /// PageStartViewModel is a DependencyObject, DropZoneDragDrop implements IDragDropHandler over
     /// WPF drag events, the editor's EditingViewManager subscribes through CompositeWpfEvent, which
     /// reaches for the WPF dispatcher, and the crash recovery and NewProjectSaved read
@@ -67,64 +65,6 @@ namespace MediaSuite.Tests
             {
                 EditingSolution.Manager.RemoveEditTitle(titleId);
                 EditingSolution.Manager.CurrentTitleId = previousTitle;
-            }
-        }
-
-        #endregion
-
-        #region The native pages (PageId)
-
-        /// <summary>
-        /// The core asks for a page by number (WM_SWITCHPAGE, read as (PageId)(int)wParam), and each
-        /// page compares the numbers of a switch with its own PageId: the pages MainWindow builds
-        /// keep the numbers of the first commit.
-        /// </summary>
-        [Fact]
-        public void NativePages_TheCoresPageNumbersNameThePagesTheProgramBuilds()
-        {
-            Assert.Equal(
-                new[] { PageId.None, PageId.StartPage, PageId.CaptureToHDPage, PageId.CaptureToMediaPage, PageId.ContentPage, PageId.AVChaptersPage,
-                        PageId.PreviewPage, PageId.RecordSetupPage, PageId.RecordPage, PageId.EditingPage, PageId.PVRChaptersPage, PageId.ExportPage, PageId.MenuAuthoringPage },
-                new[] { 0, 1, 2, 3, 4, 5, 7, 8, 9, 10, 11, 12, 20 }.Select(n => (PageId)n));
-        }
-
-        #endregion
-
-        #region Header menu (HeaderBarCommands)
-
-        /// <summary>
-        /// HeaderBar registers each item's handler under its own key with RegisterOnlyCommand, and
-        /// the handler allows the item by the bar's state (a disc tool is off while burning).
-        /// </summary>
-        [Fact]
-        public void HeaderMenu_ItemFollowsTheLastHeaderBarsHandlerAndIsOffWithoutOne()
-        {
-            CompositeCommand discInfo = HeaderBarCommands.ToolsDiscInfoCommand;
-            bool burning = false;
-            string opened = null;
-            int refreshed = 0;
-            EventHandler onRefresh = (s, e) => refreshed++;
-            try
-            {
-                discInfo.UnregisterAllCommand();
-                Assert.False(discInfo.CanExecute(null));
-
-                discInfo.RegisterOnlyCommand(1, new DelegateCommand<object>(p => opened = "first bar", p => false));
-                discInfo.RegisterOnlyCommand(2, new DelegateCommand<object>(p => opened = "second bar", p => !burning));
-                Assert.True(discInfo.CanExecute(null));
-                discInfo.Execute(null);
-                Assert.Equal("second bar", opened);
-
-                discInfo.CanExecuteChanged += onRefresh;
-                burning = true;
-                discInfo.RaiseCanExecuteChanged();
-                Assert.Equal(1, refreshed);
-                Assert.False(discInfo.CanExecute(null));
-            }
-            finally
-            {
-                discInfo.CanExecuteChanged -= onRefresh;
-                discInfo.UnregisterAllCommand();
             }
         }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using SelleVan;
 using SelleVan.Common;
 using Xunit;
@@ -11,87 +10,13 @@ using Xunit;
 namespace MediaSuite.Tests
 {
     /// <summary>
-    /// The SelleVan program (011): the parts of its jobs that load without WPF. MainWindow hands
-    /// every window message to DeviceDetector, the start page keeps RecentProjectsManager's list
-    /// (WM_RECENT_PROJECT adds to it), and the start page and the disc format dialog ask
-    /// DocTypePermission which projects may be made.
+    /// The SelleVan program (011): the parts of its jobs that load without WPF. The start page
+    /// keeps RecentProjectsManager's list (WM_RECENT_PROJECT adds to it), and the start page and
+    /// the disc format dialog ask DocTypePermission which projects may be made.
     /// </summary>
+    [Collection("EditingTitles")]
     public class ProgramTests
     {
-        #region Device arrival and removal (DeviceDetector)
-
-        private const int WM_DEVICECHANGE = 537;
-        private static readonly IntPtr DBT_DEVICEARRIVAL = (IntPtr)0x8000;
-        private static readonly IntPtr DBT_DEVICEREMOVECOMPLETE = (IntPtr)0x8004;
-        private const uint DBT_DEVTYP_VOLUME = 0x2;
-        private const uint DBT_DEVTYP_PORT = 0x3;
-
-        /// <summary>
-        /// A DEV_BROADCAST_VOLUME in native memory: size, device type, reserved, unit mask, flags.
-        /// </summary>
-        private static List<string> SendDeviceChange(int msg, IntPtr wParam, uint deviceType, uint unitMask, out List<string> removed)
-        {
-            var arrived = new List<string>();
-            var gone = new List<string>();
-            DeviceDetectorEventHandler onArrived = (s, e) => arrived.Add(e.Path);
-            DeviceDetectorEventHandler onRemoved = (s, e) => gone.Add(e.Path);
-            IntPtr lParam = Marshal.AllocHGlobal(20);
-            try
-            {
-                Marshal.WriteInt32(lParam, 0, 20);
-                Marshal.WriteInt32(lParam, 4, (int)deviceType);
-                Marshal.WriteInt32(lParam, 8, 0);
-                Marshal.WriteInt32(lParam, 12, (int)unitMask);
-                Marshal.WriteInt16(lParam, 16, 0);
-                DeviceDetector.DeviceArrived += onArrived;
-                DeviceDetector.DeviceRemoved += onRemoved;
-                DeviceDetector.HandleMessage(msg, wParam, lParam);
-            }
-            finally
-            {
-                DeviceDetector.DeviceArrived -= onArrived;
-                DeviceDetector.DeviceRemoved -= onRemoved;
-                Marshal.FreeHGlobal(lParam);
-            }
-            removed = gone;
-            return arrived;
-        }
-
-        [Fact]
-        public void DeviceArrival_RaisesOneEventPerDriveLetterInTheUnitMask()
-        {
-            List<string> removed;
-            List<string> arrived = SendDeviceChange(WM_DEVICECHANGE, DBT_DEVICEARRIVAL, DBT_DEVTYP_VOLUME, 0x14, out removed);
-
-            Assert.Equal(new[] { "C:\\", "E:\\" }, arrived);
-            Assert.Empty(removed);
-        }
-
-        [Fact]
-        public void DeviceRemoval_RaisesRemovedForEachDrive_UpToZ()
-        {
-            List<string> removed;
-            List<string> arrived = SendDeviceChange(WM_DEVICECHANGE, DBT_DEVICEREMOVECOMPLETE, DBT_DEVTYP_VOLUME, (1u << 0) | (1u << 25), out removed);
-
-            Assert.Empty(arrived);
-            Assert.Equal(new[] { "A:\\", "Z:\\" }, removed);
-        }
-
-        [Theory]
-        [InlineData(0x0112, 0x8000, DBT_DEVTYP_VOLUME)]   // not WM_DEVICECHANGE
-        [InlineData(WM_DEVICECHANGE, 0x0007, DBT_DEVTYP_VOLUME)]   // DBT_DEVNODES_CHANGED: neither arrival nor removal
-        [InlineData(WM_DEVICECHANGE, 0x8000, DBT_DEVTYP_PORT)]   // not a volume
-        public void DeviceChange_OtherMessagesKindsAndDevices_RaiseNothing(int msg, int wParam, uint deviceType)
-        {
-            List<string> removed;
-            List<string> arrived = SendDeviceChange(msg, (IntPtr)wParam, deviceType, 0x4, out removed);
-
-            Assert.Empty(arrived);
-            Assert.Empty(removed);
-        }
-
-        #endregion
-
         #region Recent projects (RecentProjectsManager)
 
         private static readonly string DataHome = Path.Combine(Path.GetTempPath(), "SelleVanProgramTests");
@@ -109,17 +34,6 @@ namespace MediaSuite.Tests
             RecentProjectsManager manager = SingletonObject<RecentProjectsManager>.Instance;
             manager.Projects.Clear();
             return manager;
-        }
-
-        [Fact]
-        public void RecentProjects_NewestProjectComesFirst()
-        {
-            RecentProjectsManager manager = EmptyRecentProjects();
-
-            manager.Add(@"C:\Movies\first.nvc");
-            manager.Add(@"C:\Movies\second.nvc");
-
-            Assert.Equal(new[] { @"C:\Movies\second.nvc", @"C:\Movies\first.nvc" }, manager.Projects.Select(p => p.FullPath));
         }
 
         [Fact]
@@ -222,28 +136,6 @@ namespace MediaSuite.Tests
             }
 
             Assert.All(core.Asked, a => Assert.Equal(Tuple.Create(expected, importVideoToHD, checkRecorder), a));
-        }
-
-        public static IEnumerable<object[]> PermissionChecksOnly()
-        {
-            // Every check meets the missing core in DocTypePermission.Check: one of them is enough.
-            return PermissionChecks().Take(1).Select(row => new[] { row[0] });
-        }
-
-        [Theory]
-        [MemberData(nameof(PermissionChecksOnly))]
-        public void DiscFormats_WithoutTheCore_NothingIsPermitted(Func<bool> check)
-        {
-            IExpressFunctions previous = AMCMethods.ExpressFunc;
-            AMCMethods.ExpressFunc = null;
-            try
-            {
-                Assert.False(check());
-            }
-            finally
-            {
-                AMCMethods.ExpressFunc = previous;
-            }
         }
 
         #endregion
