@@ -8,14 +8,14 @@
 #define PageId_StartPage 1
 #define PageId_EditingPage 10
 
-/* AMCCommandId: the first commit's numbers of the commands that open a page. */
+/* AMCCommandId: the first commit's numbers, with the names the callers use for them. */
 #define StartMovieProject 4     /* VIDEOEDITING: the start page's make-a-movie and make-a-slide-show */
+#define CanExit 8               /* UnInitPre: MainWindow.OnClosing asks whether the program may close */
 #define OpenProject_NV 12       /* OPEN: the start page's open-project */
 #define StartNewProject 22      /* NEW: the start page's new project */
-/* AMCCommandId members added after the first commit, which names no such command. */
+/* AMCCommandId members of their own, added after the first commit. */
 #define CMD_EditingPageHome 42  /* the header's Home */
-#define UnInitPre 79            /* MainWindow.OnClosing asks whether the program may close */
-#define UninitUI 80
+#define UninitUI 80             /* and then whether its pages may close */
 
 static HWND mainWindow;
 
@@ -41,7 +41,7 @@ __declspec(dllexport) BOOL WINAPI CommandHandler(int cmd, WPARAM wParam, LPARAM 
         return SwitchPage(PageId_EditingPage);
     case CMD_EditingPageHome:
         return SwitchPage(PageId_StartPage);
-    case UnInitPre:
+    case CanExit:
     case UninitUI:
         /* Nothing is open in the core, so nothing holds the program. */
         return TRUE;
