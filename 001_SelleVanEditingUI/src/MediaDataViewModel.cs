@@ -27,7 +27,7 @@ namespace SelleVan.EditingUI
             IsMain = isMain;
             if (isMain)
             {
-                ViewMode = (AssetsViewMode)EditingSolution.Configuration.Assets.MediaDataViewMode;
+                _viewMode = (AssetsViewMode)EditingSolution.Configuration.Assets.MediaDataViewMode;
             }
         }
 
@@ -146,6 +146,10 @@ namespace SelleVan.EditingUI
             }
         }
 
+        /// <summary>
+        /// The view mode the user picks in the library's filter bar (EditMediaCategory's ViewModeSelector);
+        /// the main panel keeps it in the settings. The groups are regrouped and sorted for the new mode.
+        /// </summary>
         public AssetsViewMode ViewMode
         {
             get { return _viewMode; }
@@ -154,7 +158,19 @@ namespace SelleVan.EditingUI
                 if (_viewMode != value)
                 {
                     _viewMode = value;
+                    if (IsMain)
+                    {
+                        EditingSolution.Configuration.Assets.MediaDataViewMode = (SelleVan.Common.ViewMode)value;
+                    }
                     OnPropertyChanged("ViewMode");
+                    foreach (TreeViewItemViewModel child in Children)
+                    {
+                        IMediaGroupViewModel group = child as IMediaGroupViewModel;
+                        if (group != null)
+                        {
+                            group.UpdateGroupSilently(true);
+                        }
+                    }
                 }
             }
         }
