@@ -77,6 +77,21 @@ namespace SelleVan.EditingUI
             }
         }
 
+        /// <summary>
+        /// The import menu drops down from the expander when it is checked (a left click on it or on the
+        /// header); closing the menu unchecks it. A right click opens the menu as before.
+        /// </summary>
+        private void Expander_Checked(object sender, RoutedEventArgs e)
+        {
+            ImportMenu.PlacementTarget = Expander;
+            ImportMenu.IsOpen = true;
+        }
+
+        private void ImportMenu_Closed(object sender, RoutedEventArgs e)
+        {
+            Expander.IsChecked = false;
+        }
+
         private void ListHeader_MouseLeave(object sender, MouseEventArgs e)
         {
             _headerMouseDown = false;
