@@ -54,6 +54,19 @@ namespace SelleVan.EditingUI
         }
 
         /// <summary>
+        /// The category shown (a tab's content is reused for the next tab) shows its first group until the
+        /// user picks another (EffectCategoryViewModel.Onloaded through its Loaded command).
+        /// </summary>
+        private void Category_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            CategoryViewModel category = DataContext as CategoryViewModel;
+            if (category != null)
+            {
+                category.Loaded.Execute(this);
+            }
+        }
+
+        /// <summary>
         /// Picks the list style from the kind of data context: a category group, a divided
         /// collection of tree items, or any other value, including null, which gets the plain
         /// assets style.

@@ -49,7 +49,10 @@ namespace SelleVan.Assets.Interface
 
         public IMediaAsset MediaAsset { get; private set; }
 
-        public IEffectAsset EffectAsset { get; private set; }
+        /// <summary>
+        /// The effect, title or transition of the asset; set by the effect asset it identifies.
+        /// </summary>
+        public IEffectAsset EffectAsset { get; internal set; }
 
         public override bool Equals(object obj)
         {
