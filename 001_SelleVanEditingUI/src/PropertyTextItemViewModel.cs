@@ -48,12 +48,24 @@ namespace SelleVan.EditingUI
                 }
             }
 
+            // The text's fill, outline and shadow as the font view model edits them (its gradient and
+            // shadow pickers); each change it reports is written to the text's properties.
+            TextItem textItem = model.DataModel as TextItem;
+            if (textItem != null)
+            {
+                _fontProperty = new FontPropertyViewModel(textItem);
+                _fontProperty.GetOrignalFontProperties();
+                _fontProperty.PropertyChanged += OnFontPropertyChanged;
+            }
+
             // CanExpand depends on Children, which only become known here, so bindings evaluated
             // during base construction are told to read it again.
             this.OnPropertyChanged("CanExpand");
         }
 
         private bool _isHideShadowText;
+
+        private FontPropertyViewModel _fontProperty;
 
         #endregion Construct
 
@@ -185,13 +197,41 @@ namespace SelleVan.EditingUI
                     break;
             }
         }
+        /// <summary>
+        /// The text's font settings, whose commands open the gradient and shadow pickers.
+        /// </summary>
+        public FontPropertyViewModel FontProperty
+        {
+            get { return _fontProperty; }
+        }
+
         #endregion Properties
 
         #region Functions
+        /// <summary>
+        /// A change made in the pickers (TextImage) is written to the text item as one undo step.
+        /// </summary>
+        private void OnFontPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "TextImage")
+            {
+                this.History.Start("FontAndColor");
+                _fontProperty.ApplyFontChange();
+                this.History.Commit();
+            }
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing)
             {
+                if (_fontProperty != null)
+                {
+                    _fontProperty.PropertyChanged -= OnFontPropertyChanged;
+                    _fontProperty.Dispose();
+                    _fontProperty = null;
+                }
+
                 // A new delegate over the same method removes the earlier subscription, because
                 // delegate equality compares target and method.
                 model.PropertyChanged -= new PropertyChangedEventHandler(OnTextItemViewModelPropertyChanged);
