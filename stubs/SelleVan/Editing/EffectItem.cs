@@ -1,4 +1,4 @@
-// Stand-in for the editing engine's EffectItem: an effect applied to a timeline item, with its properties and key frames.
+// Stand-in for the editing engine's EffectItem: an effect applied to a timeline item, with its properties and key frames; switching its key frames or its visibility is recorded in the open undo step.
 
 using System;
 using System.Collections.Generic;
@@ -80,7 +80,9 @@ namespace SelleVan.Editing
             {
                 if (_isVisible != value)
                 {
+                    bool old = _isVisible;
                     _isVisible = value;
+                    SelleVan.Utilities.UndoRedo.History.Record(new SelleVan.Utilities.UndoRedo.DelegateUndoUnit(() => IsVisible = old, () => IsVisible = value));
                     NotifyPropertyChanged("IsVisible");
                 }
             }
@@ -131,7 +133,12 @@ namespace SelleVan.Editing
             get { return IsKeyFrameSupport && _isKeyFrameEnable; }
             set
             {
+                bool old = _isKeyFrameEnable;
                 _isKeyFrameEnable = value;
+                if (old != value)
+                {
+                    SelleVan.Utilities.UndoRedo.History.Record(new SelleVan.Utilities.UndoRedo.DelegateUndoUnit(() => IsKeyFrameEnable = old, () => IsKeyFrameEnable = value));
+                }
                 NotifyPropertyChanged("IsKeyFrameEnable");
             }
         }

@@ -17,6 +17,7 @@ namespace SelleVan.Editing
             get { return _value; }
             set
             {
+                RecordChange(_value, value, v => Value = v);
                 _value = value;
                 OnPropertyChanged("Value");
             }

@@ -19,6 +19,7 @@ namespace SelleVan.Editing
             get { return _valueIndex; }
             set
             {
+                RecordChange(_valueIndex, value, v => ValueIndex = v);
                 _valueIndex = value;
                 OnPropertyChanged("ValueIndex");
             }
@@ -29,6 +30,7 @@ namespace SelleVan.Editing
             get { return _value; }
             set
             {
+                RecordChange(_value, value, v => Value = v);
                 _value = value;
                 OnPropertyChanged("Value");
             }
@@ -39,6 +41,7 @@ namespace SelleVan.Editing
             get { return _mTContent; }
             set
             {
+                RecordChange(_mTContent, value, v => MTContent = v);
                 _mTContent = value;
                 OnPropertyChanged("MTContent");
             }

@@ -18,6 +18,7 @@ namespace SelleVan.Editing
             get { return _valueX; }
             set
             {
+                RecordChange(_valueX, value, v => ValueX = v);
                 _valueX = value;
                 OnPropertyChanged("ValueX");
             }
@@ -28,6 +29,7 @@ namespace SelleVan.Editing
             get { return _valueY; }
             set
             {
+                RecordChange(_valueY, value, v => ValueY = v);
                 _valueY = value;
                 OnPropertyChanged("ValueY");
             }

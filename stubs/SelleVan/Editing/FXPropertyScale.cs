@@ -20,6 +20,7 @@ namespace SelleVan.Editing
             get { return _horizontal; }
             set
             {
+                RecordChange(_horizontal, value, v => Horizontal = v);
                 _horizontal = value;
                 OnPropertyChanged("Horizontal");
             }
@@ -30,6 +31,7 @@ namespace SelleVan.Editing
             get { return _vertical; }
             set
             {
+                RecordChange(_vertical, value, v => Vertical = v);
                 _vertical = value;
                 OnPropertyChanged("Vertical");
             }
@@ -100,6 +102,7 @@ namespace SelleVan.Editing
             get { return _isProportion; }
             set
             {
+                RecordChange(_isProportion, value, v => IsProportion = v);
                 _isProportion = value;
                 OnPropertyChanged("IsProportion");
             }
@@ -110,6 +113,7 @@ namespace SelleVan.Editing
             get { return _presetTemplate; }
             set
             {
+                RecordChange(_presetTemplate, value, v => PresetTemplate = v);
                 _presetTemplate = value;
                 OnPropertyChanged("PresetTemplate");
             }

@@ -15,6 +15,7 @@ namespace SelleVan.Editing
             get { return _isAutoFillGap; }
             set
             {
+                RecordChange(_isAutoFillGap, value, v => IsAutoFillGap = v);
                 _isAutoFillGap = value;
                 OnPropertyChanged("IsAutoFillGap");
             }
@@ -25,6 +26,7 @@ namespace SelleVan.Editing
             get { return _fillMode; }
             set
             {
+                RecordChange(_fillMode, value, v => FillMode = v);
                 _fillMode = value;
                 OnPropertyChanged("FillMode");
             }
@@ -35,6 +37,7 @@ namespace SelleVan.Editing
             get { return _linkedAudioBehavior; }
             set
             {
+                RecordChange(_linkedAudioBehavior, value, v => LinkedAudioBehavior = v);
                 _linkedAudioBehavior = value;
                 OnPropertyChanged("LinkedAudioBehavior");
             }

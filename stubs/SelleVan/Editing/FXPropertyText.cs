@@ -36,6 +36,7 @@ namespace SelleVan.Editing
             get { return _value; }
             set
             {
+                RecordChange(_value, value, v => Value = v);
                 _value = value;
                 OnPropertyChanged("Value");
             }
@@ -46,6 +47,7 @@ namespace SelleVan.Editing
             get { return _fontInfo; }
             set
             {
+                RecordChange(_fontInfo, value, v => FontInfo = v);
                 _fontInfo = value;
                 OnPropertyChanged("FontInfo");
             }
@@ -56,6 +58,7 @@ namespace SelleVan.Editing
             get { return _alignment; }
             set
             {
+                RecordChange(_alignment, value, v => Alignment = v);
                 _alignment = value;
                 OnPropertyChanged("Alignment");
             }
@@ -66,6 +69,7 @@ namespace SelleVan.Editing
             get { return _color; }
             set
             {
+                RecordChange(_color, value, v => Color = v);
                 _color = value;
                 OnPropertyChanged("Color");
             }
@@ -76,6 +80,7 @@ namespace SelleVan.Editing
             get { return _fillMode; }
             set
             {
+                RecordChange(_fillMode, value, v => FillMode = v);
                 _fillMode = value;
                 OnPropertyChanged("FillMode");
             }
@@ -86,6 +91,7 @@ namespace SelleVan.Editing
             get { return _opacity; }
             set
             {
+                RecordChange(_opacity, value, v => Opacity = v);
                 _opacity = value;
                 OnPropertyChanged("Opacity");
             }
@@ -96,6 +102,7 @@ namespace SelleVan.Editing
             get { return _gradientAngle; }
             set
             {
+                RecordChange(_gradientAngle, value, v => GradientAngle = v);
                 _gradientAngle = value;
                 OnPropertyChanged("GradientAngle");
             }
@@ -106,6 +113,7 @@ namespace SelleVan.Editing
             get { return _gradientColor; }
             set
             {
+                RecordChange(_gradientColor, value, v => GradientColor = v);
                 _gradientColor = value;
                 OnPropertyChanged("GradientColor");
             }
@@ -116,6 +124,7 @@ namespace SelleVan.Editing
             get { return _texture; }
             set
             {
+                RecordChange(_texture, value, v => Texture = v);
                 _texture = value;
                 OnPropertyChanged("Texture");
             }
@@ -126,6 +135,7 @@ namespace SelleVan.Editing
             get { return _tileTex; }
             set
             {
+                RecordChange(_tileTex, value, v => TileTex = v);
                 _tileTex = value;
                 OnPropertyChanged("TileTex");
             }
@@ -136,6 +146,7 @@ namespace SelleVan.Editing
             get { return _outlineColor; }
             set
             {
+                RecordChange(_outlineColor, value, v => OutlineColor = v);
                 _outlineColor = value;
                 OnPropertyChanged("OutlineColor");
             }
@@ -146,6 +157,7 @@ namespace SelleVan.Editing
             get { return _outlineFillMode; }
             set
             {
+                RecordChange(_outlineFillMode, value, v => OutlineFillMode = v);
                 _outlineFillMode = value;
                 OnPropertyChanged("OutlineFillMode");
             }
@@ -156,6 +168,7 @@ namespace SelleVan.Editing
             get { return _outlineOpacity; }
             set
             {
+                RecordChange(_outlineOpacity, value, v => OutlineOpacity = v);
                 _outlineOpacity = value;
                 OnPropertyChanged("OutlineOpacity");
             }
@@ -166,6 +179,7 @@ namespace SelleVan.Editing
             get { return _outlineThickness; }
             set
             {
+                RecordChange(_outlineThickness, value, v => OutlineThickness = v);
                 _outlineThickness = value;
                 OnPropertyChanged("OutlineThickness");
             }
@@ -176,6 +190,7 @@ namespace SelleVan.Editing
             get { return _outlineGradientAngle; }
             set
             {
+                RecordChange(_outlineGradientAngle, value, v => OutlineGradientAngle = v);
                 _outlineGradientAngle = value;
                 OnPropertyChanged("OutlineGradientAngle");
             }
@@ -186,6 +201,7 @@ namespace SelleVan.Editing
             get { return _outlineGradientColor; }
             set
             {
+                RecordChange(_outlineGradientColor, value, v => OutlineGradientColor = v);
                 _outlineGradientColor = value;
                 OnPropertyChanged("OutlineGradientColor");
             }
@@ -196,6 +212,7 @@ namespace SelleVan.Editing
             get { return _outlineTexture; }
             set
             {
+                RecordChange(_outlineTexture, value, v => OutlineTexture = v);
                 _outlineTexture = value;
                 OnPropertyChanged("OutlineTexture");
             }
@@ -206,6 +223,7 @@ namespace SelleVan.Editing
             get { return _outlineTileTex; }
             set
             {
+                RecordChange(_outlineTileTex, value, v => OutlineTileTex = v);
                 _outlineTileTex = value;
                 OnPropertyChanged("OutlineTileTex");
             }
@@ -216,6 +234,7 @@ namespace SelleVan.Editing
             get { return _shadowColor; }
             set
             {
+                RecordChange(_shadowColor, value, v => ShadowColor = v);
                 _shadowColor = value;
                 OnPropertyChanged("ShadowColor");
             }
@@ -226,6 +245,7 @@ namespace SelleVan.Editing
             get { return _shadowFillMode; }
             set
             {
+                RecordChange(_shadowFillMode, value, v => ShadowFillMode = v);
                 _shadowFillMode = value;
                 OnPropertyChanged("ShadowFillMode");
             }
@@ -236,6 +256,7 @@ namespace SelleVan.Editing
             get { return _shadowOpacity; }
             set
             {
+                RecordChange(_shadowOpacity, value, v => ShadowOpacity = v);
                 _shadowOpacity = value;
                 OnPropertyChanged("ShadowOpacity");
             }
@@ -246,6 +267,7 @@ namespace SelleVan.Editing
             get { return _shadowAngle; }
             set
             {
+                RecordChange(_shadowAngle, value, v => ShadowAngle = v);
                 _shadowAngle = value;
                 OnPropertyChanged("ShadowAngle");
             }
@@ -256,6 +278,7 @@ namespace SelleVan.Editing
             get { return _shadowDistance; }
             set
             {
+                RecordChange(_shadowDistance, value, v => ShadowDistance = v);
                 _shadowDistance = value;
                 OnPropertyChanged("ShadowDistance");
             }
@@ -266,6 +289,7 @@ namespace SelleVan.Editing
             get { return _shadowSmooth; }
             set
             {
+                RecordChange(_shadowSmooth, value, v => ShadowSmooth = v);
                 _shadowSmooth = value;
                 OnPropertyChanged("ShadowSmooth");
             }
@@ -276,6 +300,7 @@ namespace SelleVan.Editing
             get { return _shadowGradientAngle; }
             set
             {
+                RecordChange(_shadowGradientAngle, value, v => ShadowGradientAngle = v);
                 _shadowGradientAngle = value;
                 OnPropertyChanged("ShadowGradientAngle");
             }
@@ -286,6 +311,7 @@ namespace SelleVan.Editing
             get { return _shadowGradientColor; }
             set
             {
+                RecordChange(_shadowGradientColor, value, v => ShadowGradientColor = v);
                 _shadowGradientColor = value;
                 OnPropertyChanged("ShadowGradientColor");
             }

@@ -1,4 +1,4 @@
-// Stand-in for the editing engine's KeyFrame: a property value fixed at a position (frames from the start of its effect).
+// Stand-in for the editing engine's KeyFrame: a property value fixed at a position (frames from the start of its effect); a change of its value is recorded in the open undo step.
 
 namespace SelleVan.Editing
 {
@@ -32,7 +32,12 @@ namespace SelleVan.Editing
             get { return _value; }
             set
             {
+                double old = _value;
                 _value = value;
+                if (old != value)
+                {
+                    SelleVan.Utilities.UndoRedo.History.Record(new SelleVan.Utilities.UndoRedo.DelegateUndoUnit(() => Value = old, () => Value = value));
+                }
                 NotifyPropertyChanged("Value");
             }
         }

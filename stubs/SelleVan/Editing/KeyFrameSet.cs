@@ -1,10 +1,11 @@
 // Stand-in for the editing engine's KeyFrameSet: the key frames of an effect in position order, between a sticky key frame at
-// the effect's start and one at its end; a key frame moved onto another one is disabled until it is moved away or removed.
+// the effect's start and one at its end; a key frame moved onto another one is disabled until it is moved away or removed; adding, removing and moving key frames is recorded in the open undo step.
 
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
+using SelleVan.Utilities.UndoRedo;
 
 namespace SelleVan.Editing
 {
@@ -84,6 +85,7 @@ namespace SelleVan.Editing
                 return null;
             }
             _keyFrames.Insert(IndexFor(keyFrame.Position), keyFrame);
+            History.Record(new DelegateUndoUnit(() => Remove(keyFrame), () => Add(keyFrame)));
             OnPropertyChanged("KeyFrames");
             return keyFrame;
         }
@@ -97,6 +99,7 @@ namespace SelleVan.Editing
             {
                 return false;
             }
+            History.Record(new DelegateUndoUnit(() => Add(keyFrame), () => Remove(keyFrame)));
             OnPropertyChanged("KeyFrames");
             return true;
         }
@@ -112,6 +115,8 @@ namespace SelleVan.Editing
                 return;
             }
             long newPosition = Math.Min(Math.Max(position, StartPosition + 1), EndPosition - 1);
+            long oldPosition = keyFrame.Position;
+            History.Record(new DelegateUndoUnit(() => ChangeKeyFramePosition(keyFrame, oldPosition), () => ChangeKeyFramePosition(keyFrame, newPosition)));
             _keyFrames.Remove(keyFrame);
             keyFrame.Position = newPosition;
             keyFrame.IsEnable = true;
@@ -149,7 +154,10 @@ namespace SelleVan.Editing
         {
             foreach (KeyFrame keyFrame in _keyFrames.Where(k => !k.IsSticky && !k.IsEnable && k.Position >= StartPosition && k.Position <= EndPosition).ToList())
             {
+                int index = _keyFrames.IndexOf(keyFrame);
                 _keyFrames.Remove(keyFrame);
+                KeyFrame removed = keyFrame;
+                History.Record(new DelegateUndoUnit(() => _keyFrames.Insert(index, removed), () => _keyFrames.Remove(removed)));
             }
             OnPropertyChanged("KeyFrames");
         }

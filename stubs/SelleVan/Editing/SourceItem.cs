@@ -1,10 +1,11 @@
-// Stand-in for the editing engine's SourceItem: a media clip on a track with its fades, its linked clip and the effects applied to it.
+// Stand-in for the editing engine's SourceItem: a media clip on a track with its fades, its linked clip and the effects applied to it; putting on, taking off or moving an effect or fade is recorded in the open undo step.
 
 using System;
 using System.Collections.ObjectModel;
 using SelleVan.Assets.Interface;
 using SelleVan.Common;
 using SelleVan.MovieOption.Interface;
+using SelleVan.Utilities.UndoRedo;
 
 namespace SelleVan.Editing
 {
@@ -50,7 +51,27 @@ namespace SelleVan.Editing
             get { return _customEffects; }
         }
 
-        public TransitionItem FadeInTransition { get; set; }
+        private TransitionItem _fadeInTransition;
+        private TransitionItem _fadeOutTransition;
+
+        /// <summary>
+        /// The transition at the clip's start; putting one on or taking it off is recorded in the open
+        /// undo step.
+        /// </summary>
+        public TransitionItem FadeInTransition
+        {
+            get { return _fadeInTransition; }
+            set
+            {
+                TransitionItem old = _fadeInTransition;
+                _fadeInTransition = value;
+                if (old != value)
+                {
+                    History.Record(new DelegateUndoUnit(() => FadeInTransition = old, () => FadeInTransition = value));
+                    NotifyPropertyChanged("FadeInTransition");
+                }
+            }
+        }
 
         /// <summary>
         /// True while the clip's thumbnails show its pillar-box filler.
@@ -78,7 +99,20 @@ namespace SelleVan.Editing
             PrepareForBlackBarRemoval(setting);
         }
 
-        public TransitionItem FadeOutTransition { get; set; }
+        public TransitionItem FadeOutTransition
+        {
+            get { return _fadeOutTransition; }
+            set
+            {
+                TransitionItem old = _fadeOutTransition;
+                _fadeOutTransition = value;
+                if (old != value)
+                {
+                    History.Record(new DelegateUndoUnit(() => FadeOutTransition = old, () => FadeOutTransition = value));
+                    NotifyPropertyChanged("FadeOutTransition");
+                }
+            }
+        }
 
         public LabelType Label { get; set; }
 
@@ -156,14 +190,18 @@ namespace SelleVan.Editing
             }
             effect.Parent = this;
             _customEffects.Add(effect);
+            History.Record(new DelegateUndoUnit(() => RemoveCustomEffect(effect), () => AddCustomEffect(effect)));
             return true;
         }
 
         public bool RemoveCustomEffect(EffectItem effect)
         {
-            if (effect != null && _customEffects.Remove(effect))
+            int index = effect != null ? _customEffects.IndexOf(effect) : -1;
+            if (index >= 0)
             {
+                _customEffects.RemoveAt(index);
                 effect.Parent = null;
+                History.Record(new DelegateUndoUnit(() => { effect.Parent = this; _customEffects.Insert(index, effect); }, () => RemoveCustomEffect(effect)));
                 return true;
             }
             return false;
@@ -179,6 +217,7 @@ namespace SelleVan.Editing
             if (oldIndex >= 0 && oldIndex < _customEffects.Count && newIndex >= 0 && newIndex < _customEffects.Count)
             {
                 _customEffects.Move(oldIndex, newIndex);
+                History.Record(new DelegateUndoUnit(() => MoveCustomEffect(newIndex, oldIndex), () => MoveCustomEffect(oldIndex, newIndex)));
             }
         }
 
@@ -218,6 +257,8 @@ namespace SelleVan.Editing
                 old.Parent = null;
                 effect.Parent = this;
                 _customEffects[index] = effect;
+                History.Record(new DelegateUndoUnit(() => { effect.Parent = null; old.Parent = this; _customEffects[index] = old; },
+                    () => { old.Parent = null; effect.Parent = this; _customEffects[index] = effect; }));
                 return true;
             }
             return AddCustomEffect(effect);

@@ -1,4 +1,4 @@
-// Stand-in for the editing engine's TransitionItem: a transition between or at the ends of clips, with its duration limits.
+// Stand-in for the editing engine's TransitionItem: a transition between or at the ends of clips, with its duration limits; a change of its alignment is recorded in the open undo step.
 
 using System;
 using SelleVan.Assets.Interface;
@@ -110,6 +110,11 @@ namespace SelleVan.Editing
 
         public void ChangeAlignment(TransitionAlignment alignment)
         {
+            TransitionAlignment old = Alignment;
+            if (old != alignment)
+            {
+                SelleVan.Utilities.UndoRedo.History.Record(new SelleVan.Utilities.UndoRedo.DelegateUndoUnit(() => ChangeAlignment(old), () => ChangeAlignment(alignment)));
+            }
             Alignment = alignment;
             NotifyPropertyChanged("Alignment");
         }
