@@ -44,8 +44,9 @@ namespace SelleVan.AssetsManager
 
         /// <summary>
         /// The effects of the kinds the editor applies (Helper.CreateItem): video and audio effects are
-        /// filters, titles text, and transitions video transitions and audio fades. The first group,
-        /// "All", lists every effect of the category; the named groups follow.
+        /// filters, titles text, and transitions video transitions and audio fades; the names and effect
+        /// ids are those of the editor's effect table (EffectControlHelper). The first group, "All",
+        /// lists every effect of the category; the named groups follow.
         /// </summary>
         private static void AddPaletteGroups(Category category)
         {
@@ -54,21 +55,28 @@ namespace SelleVan.AssetsManager
             {
                 case CategoryType.VideoEffect:
                     category.AddGroup(all);
-                    AddGroup(category, all, "Video effect", "Basic", MediaTypes.VideoEffect, AssetType.Filter, "Blur", "Sepia", "Black and white");
-                    AddGroup(category, all, "Video effect", "Artistic", MediaTypes.VideoEffect, AssetType.Filter, "Old film", "Mosaic");
+                    AddGroup(category, all, "Video effect", "Color", MediaTypes.VideoEffect, AssetType.Filter,
+                        "Brightness & Contrast", "4b05396e-5e8e-4ac0-9e9f-bbdb61c655e1", "Old Film", "2b99d9af-3dc1-4ac9-9948-657580a10180");
+                    AddGroup(category, all, "Video effect", "Blur and mosaic", MediaTypes.VideoEffect, AssetType.Filter,
+                        "Gaussian Blur", "0ab48dfd-4aa3-46cb-b4b3-3b5f3b96f83b", "Mosaic", "e791106B-A446-4DB1-A8A0-33EC4E1B9DD2");
                     break;
                 case CategoryType.AudioEffect:
                     category.AddGroup(all);
-                    AddGroup(category, all, "Audio effect", "Basic", MediaTypes.AudioEffect, AssetType.Filter, "Echo", "Reverb");
+                    AddGroup(category, all, "Audio effect", "Basic", MediaTypes.AudioEffect, AssetType.Filter,
+                        "NoiseReduction", "A0437D64-C321-4703-AE63-BEEC8A80F433", "Compressor", "1DF13AAF-699A-48A6-9E4A-B8497023C7CC", "Reverb", "6F20E338-CDEC-4DEB-92C0-535061FF38F0");
                     break;
                 case CategoryType.Text:
                     category.AddGroup(all);
-                    AddGroup(category, all, "Text", "Basic", MediaTypes.Text, AssetType.Title, "Default title", "Scrolling credits", "Caption");
+                    AddGroup(category, all, "Text", "Basic", MediaTypes.Text, AssetType.Title,
+                        "StaticText", "481c4a28-9147-4bbd-bce9-472b2bd4714d", "StraightScroller", "595e1567-4f6b-4201-b68f-fec96e0924aa", "TypewriterText", "3c7ea755-5f1c-40b1-915b-6795bf664e46");
                     break;
                 case CategoryType.Transition:
                     category.AddGroup(all);
-                    AddGroup(category, all, "Transition", "Video transitions", MediaTypes.VideoTransition, AssetType.Transition, "Cross fade", "Wipe", "Slide");
-                    StaticGroup fades = AddGroup(category, all, "Transition", "Audio fades", MediaTypes.Transition, AssetType.AudioTransition, "Fade in", "Fade out", "Cross fade");
+                    AddGroup(category, all, "Transition", "Video transitions", MediaTypes.VideoTransition, AssetType.Transition,
+                        "Push", "13029f2e-674e-455f-b79e-a61efdf65727", "Linear Wipe", "003991c0-9791-4ff5-8b9f-2e520fe3b316", "Zoom fade", "d8f1f733-577e-44cd-b626-66df6458ce62");
+                    // Audio fades are told apart by their fade, not by an effect id.
+                    StaticGroup fades = AddGroup(category, all, "Transition", "Audio fades", MediaTypes.Transition, AssetType.AudioTransition,
+                        "Fade in", Guid.Empty.ToString(), "Fade out", Guid.Empty.ToString(), "Cross fade", Guid.Empty.ToString());
                     AudioFadeType[] fadeTypes = { AudioFadeType.FadeIn, AudioFadeType.FadeOut, AudioFadeType.CrossFade };
                     for (int i = 0; i < fadeTypes.Length; i++)
                     {
@@ -78,12 +86,15 @@ namespace SelleVan.AssetsManager
             }
         }
 
-        private static StaticGroup AddGroup(Category category, StaticGroup all, string topCategoryName, string groupName, MediaTypes mediaType, AssetType type, params string[] names)
+        /// <summary>
+        /// A group of effects given as name, effect id pairs, each also listed in the All group.
+        /// </summary>
+        private static StaticGroup AddGroup(Category category, StaticGroup all, string topCategoryName, string groupName, MediaTypes mediaType, AssetType type, params string[] namesAndIds)
         {
             StaticGroup group = new StaticGroup(groupName, mediaType);
-            foreach (string name in names)
+            for (int i = 0; i + 1 < namesAndIds.Length; i += 2)
             {
-                EffectAsset asset = new EffectAsset(name, mediaType, type, Guid.NewGuid(), groupName, topCategoryName);
+                EffectAsset asset = new EffectAsset(namesAndIds[i], mediaType, type, new Guid(namesAndIds[i + 1]), groupName, topCategoryName);
                 group.AddAsset(asset);
                 all.AddAsset(asset);
             }
