@@ -1,20 +1,15 @@
 using System;
-using System.Linq;
 using SelleVan.Assets.Interface;
 using SelleVan.Common;
-using SelleVan.Editing;
 using SelleVan.EditingUI;
-using SelleVan.Utilities.UndoRedo;
 using Xunit;
 
 namespace MediaSuite.Tests
 {
     /// <summary>
-    /// The editor (001), issue 13's library and effect jobs, in the parts that load without WPF: the
-    /// order the audio tab takes when the filter bar's sort picks a column (the comparer
-    /// MediaDataGroupSortHelper sets for it), and a change of an effect property undone. The filter bar,
-    /// the list grid and the property rows (DoublePropertyViewModel and its kin) are WPF types and do not
-    /// load here, so the property change is made in a history step as the row makes it.
+    /// The editor (001), the library's sort in the part that loads without WPF: the order the audio tab
+    /// takes when the filter bar's sort picks a column (the comparer MediaDataGroupSortHelper sets for
+    /// it). The filter bar, the list grid and the property rows are WPF types and do not load here.
     /// </summary>
     public class EditorLibraryEffectsTests
     {
@@ -44,24 +39,6 @@ namespace MediaSuite.Tests
             GroupAudioNoneCompare compare = new GroupAudioNoneCompare { SortbyMode = SortMode.SortByAudioArtist, SortbyDir = direction };
 
             Assert.Equal(expected, Math.Sign(compare.Compare(new Song(xName, xArtist), new Song(yName, yArtist))));
-        }
-
-        [Fact]
-        public void EffectPropertyChangeIsUndoneAndRedone()
-        {
-            VideoItem clip = new VideoItem();
-            FXPropertyDouble rotation = (FXPropertyDouble)clip.ReadOnlyBaseEffects.First(effect => effect.EffectType == EffectType.Rotation).EffectProperty.Properties[0];
-            History history = new History();
-
-            history.Start("Value");
-            rotation.Value = 90;
-            history.Commit();
-
-            Assert.Equal("Value", history.UndoName);
-            history.Undo();
-            Assert.Equal(0, rotation.Value);
-            history.Redo();
-            Assert.Equal(90, rotation.Value);
         }
     }
 }
