@@ -10,8 +10,9 @@ using SelleVan.NVResources;
 namespace SelleVan.EditingUI
 {
     /// <summary>
-    /// Mouse handling of one timeline item's view: the cut position shown under the cutter tool,
-    /// trimming the item from its left and right edges, and thumbnail refresh.
+    /// Mouse handling of one timeline item's view: a click selects the item (Shift adds the span
+    /// from the last clicked item) or, with the cutter tool, splits it; the cut position shown
+    /// under the cutter tool, trimming the item from its left and right edges, and thumbnail refresh.
     /// </summary>
     public class ItemEventHelper : IEventHelper
     {
@@ -54,6 +55,7 @@ namespace SelleVan.EditingUI
             _view = element;
             _view.MouseMove += View_MouseMove;
             _view.MouseLeave += View_MouseLeave;
+            _view.MouseLeftButtonDown += View_MouseLeftButtonDown;
         }
 
         public void DetachUIEvent(FrameworkElement element)
@@ -62,6 +64,7 @@ namespace SelleVan.EditingUI
             {
                 element.MouseMove -= View_MouseMove;
                 element.MouseLeave -= View_MouseLeave;
+                element.MouseLeftButtonDown -= View_MouseLeftButtonDown;
             }
             _view = null;
             _isCutting = false;
@@ -241,6 +244,43 @@ namespace SelleVan.EditingUI
             if (_timeline != null && _timeline.SelectedTool == ToolButtonValue.Blade)
             {
                 UpdateCut();
+            }
+        }
+
+        /// <summary>
+        /// The cutter tool splits the item where it is clicked. The select tool's press on the
+        /// tracks (TimelineEventHelper) has already selected what lies under the mouse; Shift
+        /// widens that to the span from the last clicked item, and the item becomes the last clicked.
+        /// </summary>
+        private void View_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            if (_timeline == null || _item.IsLocked)
+            {
+                return;
+            }
+            if (_timeline.SelectedTool == ToolButtonValue.Blade)
+            {
+                UpdateCut();
+                DoCutting();
+                e.Handled = true;
+                return;
+            }
+            TimelineEventHelper helper = _timeline.TimelineEventHelper;
+            if (_timeline.SelectedTool != ToolButtonValue.Select || helper == null)
+            {
+                return;
+            }
+            if ((Keyboard.Modifiers & ModifierKeys.Shift) != 0 && helper.HasLastClickedItem())
+            {
+                helper.ShiftSelect(_item, true);
+            }
+            else
+            {
+                if (!_item.IsSelected)
+                {
+                    _timeline.SetSelector(_item);
+                }
+                helper.UpdateLastClickedItem(_item);
             }
         }
 
