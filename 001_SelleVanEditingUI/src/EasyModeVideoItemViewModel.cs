@@ -766,6 +766,7 @@ namespace SelleVan.EditingUI
                 menuItems.Add(removeBlackBarsMenuItem);
 
                 menuItems.Add(new MenuItemSource(Strings.EditingUIStoryboardMenuItemTrim, IVideoPreTrimCommand));
+                menuItems.Add(new MenuItemSource(Strings.EditingUIStoryboardMenuItemSplit, IVideoCutCommand));
                 menuItems.Add(new MenuItemSource(Strings.EditingUIBeatDetectReadjust, this.BeatDetectReadjusCommand));
                 menuItems.Add(null);
                 menuItems.Add(new MenuItemSource(Strings.EditingUIStoryboardMenuItemDeleteLinkedAudio, this.DeleteLinkedAudioCommand));
@@ -804,6 +805,7 @@ namespace SelleVan.EditingUI
                 menuItems.Add(removeBlackBarsMenuItem);
 
                 menuItems.Add(new MenuItemSource(Strings.EditingUIStoryboardMenuItemTrim, IVideoPreTrimCommand));
+                menuItems.Add(new MenuItemSource(Strings.EditingUIStoryboardMenuItemSplit, IVideoCutCommand));
                 menuItems.Add(new MenuItemSource(Strings.EditingUIStoryboardMenuItemSetDuration, this.SetDurationCommand));
                 menuItems.Add(new MenuItemSource(Strings.EditingUIStoryboardMenuItemSetDurationForAllPictures, this.SetDurationForAllPictureCommand));
                 menuItems.Add(new MenuItemSource(Strings.EditingUIBeatDetectReadjust, this.BeatDetectReadjusCommand));

@@ -27,6 +27,7 @@ namespace SelleVan.EditingUI
         private readonly EasyModeNarrationTrackViewModel _narrationTrack;
         private readonly List<EasyModeVisualItemViewModel> _selectedItems = new List<EasyModeVisualItemViewModel>();
         private readonly List<long> _needToSeekPosList = new List<long>();
+        private readonly List<VisualItem> _copyItems = new List<VisualItem>();
         private EasyModeEventHelper _easyModeEventHelper;
         private long _currentTime;
         private double _easyModeUIHeight;
@@ -465,9 +466,108 @@ namespace SelleVan.EditingUI
 
         #endregion
 
+        #region Cut, copy and paste
+
+        /// <summary>
+        /// The selected clips of the video track (not the empty slot), in their order.
+        /// </summary>
+        private List<EasyModeVideoItemViewModel> SelectedClips
+        {
+            get { return _selectedItems.OfType<EasyModeVideoItemViewModel>().Where(i => i.IsValid).OrderBy(i => i.StartTime).ToList(); }
+        }
+
+        /// <summary>
+        /// Copies of the selected clips go to the clipboard. The licence limits copy and cut as it
+        /// does in the expert timeline (TimelineViewModel.CopyItems); false when refused.
+        /// </summary>
+        public bool CopyItems()
+        {
+            List<EasyModeVideoItemViewModel> clips = SelectedClips;
+            if (clips.Count == 0 || LicenseHelper.GetLimitationValue(Ellemex.License.LicenseLimitationId.Copy_Cut, false, true) <= 0)
+            {
+                return false;
+            }
+            _copyItems.Clear();
+            _copyItems.AddRange(clips.Select(clip => clip.DataModel.Clone() as VisualItem));
+            EasyModeCommands.PasteItemsCommand.RaiseCanExecuteChanged();
+            return true;
+        }
+
+        /// <summary>
+        /// Copies the selected clips, then takes them off the storyboard as one undo step.
+        /// </summary>
+        public void CutItems()
+        {
+            List<EasyModeVideoItemViewModel> clips = SelectedClips;
+            if (!CopyItems())
+            {
+                return;
+            }
+            ClearAllSelectors();
+            UndoHistory.Start("UndoUnit_Cut", EditingViewSolution.OnTimelineChanged);
+            _videoTrack.Remove(clips.Select(clip => clip.DataModel).ToList());
+            UndoHistory.Commit();
+        }
+
+        /// <summary>
+        /// Puts copies of the clipboard's clips after the last selected clip, or at the end of the
+        /// movie, as one undo step.
+        /// </summary>
+        public void PasteItems()
+        {
+            List<EasyModeVideoItemViewModel> clips = SelectedClips;
+            IList<VisualItem> onTrack = _videoTrack.DataModel.ReadOnlyItems;
+            int index = clips.Count == 0 ? onTrack.Count : onTrack.IndexOf(clips[clips.Count - 1].DataModel) + 1;
+            _videoTrack.InsetItems(index, _copyItems.Select(item => item.Clone() as VisualItem).ToList(), true, true);
+        }
+
+        /// <summary>
+        /// The selected text over a clip (or the one whose menu was used) is split at the time
+        /// cursor, as one undo step; null when the cursor is not inside it.
+        /// </summary>
+        private EasyModeTextItemViewModel GetTextToCut(object param)
+        {
+            EasyModeTextItemViewModel text = param as EasyModeTextItemViewModel ?? _selectedItems.OfType<EasyModeTextItemViewModel>().FirstOrDefault();
+            return text != null && text.DataModel != null && CurrentTime > text.MarkIn && CurrentTime < text.MarkOut ? text : null;
+        }
+
+        private void CutText(object param)
+        {
+            EasyModeTextItemViewModel text = GetTextToCut(param);
+            if (text != null)
+            {
+                UndoHistory.Start("UndoUnit_Cut", EditingViewSolution.OnTimelineChanged);
+                _videoTrack.CutText(text.DataModel, CurrentTime);
+                UndoHistory.Commit();
+            }
+        }
+
+        /// <summary>
+        /// The storyboard's menus use these commands while its view is loaded.
+        /// </summary>
+        private void RegisterEditCommands(bool register)
+        {
+            if (!register || _videoTrack == null)
+            {
+                CompositeCommand[] commands = { EasyModeCommands.CutItemsCommand, EasyModeCommands.CopyItemsCommand, EasyModeCommands.PasteItemsCommand, EasyModeCommands.TextCutCommand };
+                foreach (CompositeCommand command in commands)
+                {
+                    command.UnregisterCommand(GetHashCode());
+                }
+                return;
+            }
+            EasyModeCommands.CutItemsCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(param => CutItems(), param => SelectedClips.Count > 0));
+            EasyModeCommands.CopyItemsCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(param => CopyItems(), param => SelectedClips.Count > 0));
+            EasyModeCommands.PasteItemsCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(param => PasteItems(), param => _copyItems.Count > 0));
+            EasyModeCommands.TextCutCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(CutText, param => GetTextToCut(param) != null));
+        }
+
+        #endregion
+
         private void OnLoaded(object sender)
         {
             RegisterDetectionCommands(true);
+            RegisterEditCommands(true);
             FrameworkElement view = sender as FrameworkElement;
             if (view == null)
             {
@@ -484,6 +584,7 @@ namespace SelleVan.EditingUI
         private void OnUnLoaded(object sender)
         {
             RegisterDetectionCommands(false);
+            RegisterEditCommands(false);
             FrameworkElement view = sender as FrameworkElement;
             if (_easyModeEventHelper != null && view != null)
             {
