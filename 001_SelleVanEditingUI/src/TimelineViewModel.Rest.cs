@@ -266,6 +266,12 @@ namespace SelleVan.EditingUI
             {
                 return;
             }
+            // The licence gates chapter markers as it gates clip markers
+            // (VisualItemViewModel.AddClipMarker): refused, nothing is added.
+            if (LicenseHelper.GetLimitationValue(Ellemex.License.LicenseLimitationId.Marker, false, true) <= 0)
+            {
+                return;
+            }
             UndoHistory.Start("UndoUnit_AddChapter");
             chapterManager.Add(CurrentTime, Strings.EditingChapter + " " + (chapterManager.ReadOnlyItems.Count + 1));
             UndoHistory.Commit();

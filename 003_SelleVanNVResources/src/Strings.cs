@@ -1930,6 +1930,46 @@ namespace SelleVan.NVResources
             }
         }
 
+        public static string EditingUIMenuSetChapterMarker
+        {
+            get
+            {
+                return GetString("EditingUI.MenuSetChapterMarker");
+            }
+        }
+
+        public static string EditingUIMenuDeleteChapterMarker
+        {
+            get
+            {
+                return GetString("EditingUI.MenuDeleteChapterMarker");
+            }
+        }
+
+        public static string EditingUIMenuDeleteAllChapterMarker
+        {
+            get
+            {
+                return GetString("EditingUI.MenuDeleteAllChapterMarker");
+            }
+        }
+
+        public static string EditingUIMenuNextChapterMarker
+        {
+            get
+            {
+                return GetString("EditingUI.MenuNextChapterMarker");
+            }
+        }
+
+        public static string EditingUIMenuPreviousChapterMarker
+        {
+            get
+            {
+                return GetString("EditingUI.MenuPreviousChapterMarker");
+            }
+        }
+
         public static string EditingUIMenuPreviousClipMarker
         {
             get
