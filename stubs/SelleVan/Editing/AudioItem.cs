@@ -12,6 +12,7 @@ namespace SelleVan.Editing
 
         public AudioItem()
         {
+            ItemType = SelleVan.Movie.Interface.ItemType.AudioItem;
         }
 
         /// <summary>
@@ -20,6 +21,7 @@ namespace SelleVan.Editing
         /// source's audio.
         /// </summary>
         public AudioItem(AssetId assetId, long startTime, double frameRate, long leftOffset, long rightOffset)
+            : this()
         {
             AssetID = assetId;
             AssetType = AssetType.Audio;
@@ -27,7 +29,7 @@ namespace SelleVan.Editing
             FrameRate = frameRate;
             LeftOffset = leftOffset;
             RightOffset = rightOffset;
-            long sourceFrames = frameRate > 0 ? RefTime.DurationToFrameCount(AudioStreamDuration, frameRate) : 0;
+            long sourceFrames = SourceFrames(assetId == null || assetId.MediaAsset == null ? 0 : assetId.MediaAsset.AudioStreamDuration, frameRate);
             Duration = System.Math.Max(0, sourceFrames - leftOffset - rightOffset);
         }
 

@@ -9,13 +9,20 @@ namespace SelleVan.Editing
     {
         public ImageItem()
         {
+            ItemType = SelleVan.Movie.Interface.ItemType.ImageItem;
         }
 
         /// <summary>
-        /// The picture of the asset at startTime, duration frames long.
+        /// The picture of the asset at startTime, duration frames long; a picture of unknown length
+        /// gets the configured picture length (AssetConfiguration.PictureDuration, seconds).
         /// </summary>
         public ImageItem(AssetId assetId, long startTime, long duration, double frameRate)
+            : this()
         {
+            if (duration <= 0)
+            {
+                duration = (long)System.Math.Round(SelleVan.AssetsManager.AssetConfiguration.PictureDuration * frameRate);
+            }
             AssetID = assetId;
             AssetType = assetId == null ? AssetType.Image : assetId.Type;
             StartTime = startTime;

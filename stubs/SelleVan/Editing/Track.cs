@@ -177,10 +177,18 @@ namespace SelleVan.Editing
         }
 
         /// <summary>
-        /// Removes the span [start, start + length) from the track: items after it move left.
+        /// Removes the span [start, start + length) from the track: the items inside it are taken
+        /// off, the items after it move left.
         /// </summary>
         public void ShiftRemove(long start, long length)
         {
+            foreach (VisualItem item in new List<VisualItem>(_items))
+            {
+                if (item.StartTime >= start && item.EndTime <= start + length)
+                {
+                    Remove(item);
+                }
+            }
             Shift(start + length, -length, null);
         }
 

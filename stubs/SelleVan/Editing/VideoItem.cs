@@ -8,6 +8,7 @@ namespace SelleVan.Editing
     {
         public VideoItem()
         {
+            ItemType = SelleVan.Movie.Interface.ItemType.VideoItem;
         }
 
         /// <summary>
@@ -15,6 +16,7 @@ namespace SelleVan.Editing
         /// (frames); its length is what the offsets leave of the source's video.
         /// </summary>
         public VideoItem(AssetId assetId, long startTime, double frameRate, long leftOffset, long rightOffset)
+            : this()
         {
             AssetID = assetId;
             AssetType = AssetType.Video;
@@ -22,8 +24,7 @@ namespace SelleVan.Editing
             FrameRate = frameRate;
             LeftOffset = leftOffset;
             RightOffset = rightOffset;
-            long sourceFrames = assetId == null || assetId.MediaAsset == null || frameRate <= 0 ? 0
-                : SelleVan.Common.RefTime.DurationToFrameCount(assetId.MediaAsset.VideoStreamDuration, frameRate);
+            long sourceFrames = SourceFrames(assetId == null || assetId.MediaAsset == null ? 0 : assetId.MediaAsset.VideoStreamDuration, frameRate);
             Duration = System.Math.Max(0, sourceFrames - leftOffset - rightOffset);
         }
 

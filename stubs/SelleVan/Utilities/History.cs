@@ -1,4 +1,4 @@
-// Stand-in for the editor's undo history: the editing code starts and commits named steps; the model records its changes into the open step; Undo and Redo replay them.
+// Stand-in for the editor's undo history: the editing code starts and commits named steps; the model records its changes into the open step; Undo and Redo replay them; each change of what can be undone or redone publishes UndoRedoChangedEvent.
 
 using System;
 using System.Collections.Generic;
@@ -127,6 +127,7 @@ namespace SelleVan.Utilities.UndoRedo
             {
                 _undoSteps.Push(step);
                 _redoSteps.Clear();
+                PublishChanged();
             }
         }
 
@@ -169,6 +170,7 @@ namespace SelleVan.Utilities.UndoRedo
                 IsInUndoRedo = false;
             }
             _redoSteps.Push(step);
+            PublishChanged();
         }
 
         public void Redo()
@@ -188,6 +190,7 @@ namespace SelleVan.Utilities.UndoRedo
                 IsInUndoRedo = false;
             }
             _undoSteps.Push(step);
+            PublishChanged();
         }
 
         /// <summary>
@@ -206,6 +209,11 @@ namespace SelleVan.Utilities.UndoRedo
         {
             _undoSteps.Clear();
             _redoSteps.Clear();
+        }
+
+        private static void PublishChanged()
+        {
+            SelleVan.Editing.EditingSolution.GetEvent<SelleVan.Editing.UndoRedoChangedEvent>().Publish(EventArgs.Empty);
         }
 
         private static void Replay(Step step, bool undo)
