@@ -12,7 +12,8 @@ namespace SelleVan.EditingUI
     /// <summary>
     /// Mouse handling of one timeline item's view: a click selects the item (Shift adds the span
     /// from the last clicked item) or, with the cutter tool, splits it; the cut position shown
-    /// under the cutter tool, trimming the item from its left and right edges, and thumbnail refresh.
+    /// under the cutter tool, trimming the item from its edges (the thumbs ItemLeftThumb and
+    /// ItemRightThumb of its view), and thumbnail refresh.
     /// </summary>
     public class ItemEventHelper : IEventHelper
     {
@@ -56,6 +57,20 @@ namespace SelleVan.EditingUI
             _view.MouseMove += View_MouseMove;
             _view.MouseLeave += View_MouseLeave;
             _view.MouseLeftButtonDown += View_MouseLeftButtonDown;
+            Thumb leftThumb = _view.FindName("ItemLeftThumb") as Thumb;
+            Thumb rightThumb = _view.FindName("ItemRightThumb") as Thumb;
+            if (leftThumb != null)
+            {
+                leftThumb.DragStarted += LeftThumb_DragStarted;
+                leftThumb.DragDelta += LeftThumb_DragDelta;
+                leftThumb.DragCompleted += LeftThumb_DragCompleted;
+            }
+            if (rightThumb != null)
+            {
+                rightThumb.DragStarted += RightThumb_DragStarted;
+                rightThumb.DragDelta += RightThumb_DragDelta;
+                rightThumb.DragCompleted += RightThumb_DragCompleted;
+            }
         }
 
         public void DetachUIEvent(FrameworkElement element)
@@ -65,6 +80,20 @@ namespace SelleVan.EditingUI
                 element.MouseMove -= View_MouseMove;
                 element.MouseLeave -= View_MouseLeave;
                 element.MouseLeftButtonDown -= View_MouseLeftButtonDown;
+                Thumb leftThumb = element.FindName("ItemLeftThumb") as Thumb;
+                Thumb rightThumb = element.FindName("ItemRightThumb") as Thumb;
+                if (leftThumb != null)
+                {
+                    leftThumb.DragStarted -= LeftThumb_DragStarted;
+                    leftThumb.DragDelta -= LeftThumb_DragDelta;
+                    leftThumb.DragCompleted -= LeftThumb_DragCompleted;
+                }
+                if (rightThumb != null)
+                {
+                    rightThumb.DragStarted -= RightThumb_DragStarted;
+                    rightThumb.DragDelta -= RightThumb_DragDelta;
+                    rightThumb.DragCompleted -= RightThumb_DragCompleted;
+                }
             }
             _view = null;
             _isCutting = false;
