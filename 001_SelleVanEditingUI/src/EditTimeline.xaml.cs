@@ -10,7 +10,9 @@ namespace SelleVan.EditingUI
     public partial class EditTimeline : UserControl
     {
         /// <summary>
-        /// Code-behind only loads the XAML; the view has no logic of its own here.
+        /// Loads the XAML and hands the views to their view models' loaded and unloaded commands
+        /// (the timeline, its track headers and contents, items and key frames); the editing
+        /// itself is done by the view models and their event helpers.
         /// </summary>
         public EditTimeline()
         {
