@@ -27,7 +27,7 @@ namespace SelleVan.EditingUI
         private readonly EasyModeNarrationTrackViewModel _narrationTrack;
         private readonly List<EasyModeVisualItemViewModel> _selectedItems = new List<EasyModeVisualItemViewModel>();
         private readonly List<long> _needToSeekPosList = new List<long>();
-        private readonly List<VisualItem> _copyItems = new List<VisualItem>();
+        private readonly EasyModeClipboard _clipboard = new EasyModeClipboard();
         private EasyModeEventHelper _easyModeEventHelper;
         private long _currentTime;
         private double _easyModeUIHeight;
@@ -471,54 +471,20 @@ namespace SelleVan.EditingUI
         /// <summary>
         /// The selected clips of the video track (not the empty slot), in their order.
         /// </summary>
-        private List<EasyModeVideoItemViewModel> SelectedClips
+        private List<VisualItem> SelectedClips
         {
-            get { return _selectedItems.OfType<EasyModeVideoItemViewModel>().Where(i => i.IsValid).OrderBy(i => i.StartTime).ToList(); }
+            get { return _selectedItems.OfType<EasyModeVideoItemViewModel>().Where(i => i.IsValid).OrderBy(i => i.StartTime).Select(i => i.DataModel).ToList(); }
         }
 
         /// <summary>
-        /// Copies of the selected clips go to the clipboard. The licence limits copy and cut as it
-        /// does in the expert timeline (TimelineViewModel.CopyItems); false when refused.
+        /// Pastes after the last selected clip, or at the end of the movie.
         /// </summary>
-        public bool CopyItems()
+        private void PasteItems()
         {
-            List<EasyModeVideoItemViewModel> clips = SelectedClips;
-            if (clips.Count == 0 || LicenseHelper.GetLimitationValue(Ellemex.License.LicenseLimitationId.Copy_Cut, false, true) <= 0)
-            {
-                return false;
-            }
-            _copyItems.Clear();
-            _copyItems.AddRange(clips.Select(clip => clip.DataModel.Clone() as VisualItem));
-            EasyModeCommands.PasteItemsCommand.RaiseCanExecuteChanged();
-            return true;
-        }
-
-        /// <summary>
-        /// Copies the selected clips, then takes them off the storyboard as one undo step.
-        /// </summary>
-        public void CutItems()
-        {
-            List<EasyModeVideoItemViewModel> clips = SelectedClips;
-            if (!CopyItems())
-            {
-                return;
-            }
-            ClearAllSelectors();
-            UndoHistory.Start("UndoUnit_Cut", EditingViewSolution.OnTimelineChanged);
-            _videoTrack.Remove(clips.Select(clip => clip.DataModel).ToList());
-            UndoHistory.Commit();
-        }
-
-        /// <summary>
-        /// Puts copies of the clipboard's clips after the last selected clip, or at the end of the
-        /// movie, as one undo step.
-        /// </summary>
-        public void PasteItems()
-        {
-            List<EasyModeVideoItemViewModel> clips = SelectedClips;
+            List<VisualItem> clips = SelectedClips;
             IList<VisualItem> onTrack = _videoTrack.DataModel.ReadOnlyItems;
-            int index = clips.Count == 0 ? onTrack.Count : onTrack.IndexOf(clips[clips.Count - 1].DataModel) + 1;
-            _videoTrack.InsetItems(index, _copyItems.Select(item => item.Clone() as VisualItem).ToList(), true, true);
+            int index = clips.Count == 0 ? onTrack.Count : onTrack.IndexOf(clips[clips.Count - 1]) + 1;
+            _clipboard.Paste(index, _videoTrack.ExpressTrackOperation, UndoHistory);
         }
 
         /// <summary>
@@ -556,9 +522,11 @@ namespace SelleVan.EditingUI
                 }
                 return;
             }
-            EasyModeCommands.CutItemsCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(param => CutItems(), param => SelectedClips.Count > 0));
-            EasyModeCommands.CopyItemsCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(param => CopyItems(), param => SelectedClips.Count > 0));
-            EasyModeCommands.PasteItemsCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(param => PasteItems(), param => _copyItems.Count > 0));
+            EasyModeCommands.CutItemsCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(
+                param => _clipboard.Cut(SelectedClips, _videoTrack.ExpressTrackOperation, UndoHistory), param => SelectedClips.Count > 0));
+            EasyModeCommands.CopyItemsCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(
+                param => _clipboard.Copy(SelectedClips), param => SelectedClips.Count > 0));
+            EasyModeCommands.PasteItemsCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(param => PasteItems(), param => _clipboard.HasItems));
             EasyModeCommands.TextCutCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(CutText, param => GetTextToCut(param) != null));
         }
 
