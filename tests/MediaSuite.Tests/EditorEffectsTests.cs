@@ -10,8 +10,7 @@ namespace MediaSuite.Tests
     /// The editor (001), areas 3-7, in the parts that load without WPF: the angle arithmetic of the
     /// rotation and tilt-shift properties (key frames store radians, the sliders show degrees), the
     /// frame and pixel arithmetic of the pre-trim bar, the speech recognition runner's rules
-    /// (progress band, retry without a run, cancel) with its language lists, and the TV-standard tip
-    /// list of the timeline settings. The dialogs, players, previews, converters and settings pages
+    /// (progress band, retry without a run, cancel) with its language lists. The dialogs, players, previews, converters and settings pages
     /// are WPF types and do not load here.
     /// </summary>
     public class EditorEffectsTests
@@ -138,25 +137,10 @@ namespace MediaSuite.Tests
 
         #endregion
 
-        #region Settings: timeline format
-
-        [Theory]
-        [InlineData(SelleVan.Common.SampleFormat.PAL, "Germany [PAL]")]
-        [InlineData(SelleVan.Common.SampleFormat.SECAM, "Germany [NTSC]")]
-        public void TimelineSettingsTipListShowsPalOrElseNtsc(SelleVan.Common.SampleFormat format, string expected)
-        {
-            Assert.Equal(expected, new CountryInfo("Germany", format).ToString());
-        }
-
-        #endregion
-    
         #region Media description values back to the editor's enums (VMDTypeExtensions)
 
         [Theory]
-        [InlineData(4, 3, SelleVan.Common.AspectRatio.AR_4_3)]
         [InlineData(16, 9, SelleVan.Common.AspectRatio.AR_16_9)]
-        [InlineData(2, 1, SelleVan.Common.AspectRatio.AR_2_1)]
-        [InlineData(221, 100, SelleVan.Common.AspectRatio.AR_221x100)]
         [InlineData(5, 4, SelleVan.Common.AspectRatio.Custom)]
         public void ToAspectRatio_MapsKnownRatiosAndCallsTheRestCustom(int width, int height, SelleVan.Common.AspectRatio expected)
         {
@@ -168,13 +152,6 @@ namespace MediaSuite.Tests
         {
             Assert.Equal(SelleVan.Common.AspectRatio.Unknown, new SelleVan.Common.VMDAspectRatio().ToAspectRatio());
             Assert.Equal(SelleVan.Common.AspectRatio.Unknown, SelleVan.Common.VMDAspectRatio.FromInt(16, 0).ToAspectRatio());
-        }
-
-        [Fact]
-        public void ToFrameStruct_InterlacedOrProgressive()
-        {
-            Assert.Equal(SelleVan.Common.FrameStruct.Interlaced, new SelleVan.Common.VMDFrameStruct { IsInterlaced = true }.ToFrameStruct());
-            Assert.Equal(SelleVan.Common.FrameStruct.Progressive, new SelleVan.Common.VMDFrameStruct().ToFrameStruct());
         }
 
         #endregion

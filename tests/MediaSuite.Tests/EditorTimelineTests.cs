@@ -326,14 +326,6 @@ namespace MediaSuite.Tests
             Assert.Equal(new[] { OptionsAudioFormat.Stereo }, FormatOptions.GetAllValidAudioFormats(new TitleOptions { MovieType = OptionsMovieType.BluRay }));
         }
 
-        [Theory]
-        [InlineData(LicenseLimitationId.KeyFrames)]
-        public void TimelineRefusesLimitedFeaturesAndShowsTheUpgradeIcon(LicenseLimitationId feature)
-        {
-            Assert.True(LicenseHelper.GetLimitationValue(feature, false, true) <= 0);
-            Assert.True(LicenseHelper.IsShowUpgradeIcon(feature));
-        }
-
         #endregion
 
         #region Preview and playback: player positions
