@@ -78,6 +78,15 @@ namespace SelleVan.EditingUI
         }
 
         /// <summary>
+        /// A chapter marker hands its panel to the marker's LoadedCommand (drag, rename) and to
+        /// UnLoadedCommand when it goes.
+        /// </summary>
+        private void ChapterMarker_Loaded(object sender, RoutedEventArgs e)
+        {
+            JoinView<ChapterMarkerViewModel>(sender, e, marker => marker.LoadedCommand, marker => marker.UnLoadedCommand);
+        }
+
+        /// <summary>
         /// On load, runs the loaded command of the view model the view shows with the view, and
         /// the unloaded command of that same view model when the view unloads. The view model is
         /// kept from the load: a removed container has lost its DataContext (DisconnectedItem) by

@@ -248,10 +248,17 @@ namespace SelleVan.EditingUI
         }
 
         /// <summary>
-        /// The chapter commands depend on the time cursor and on playback: they are asked again.
+        /// The chapter marker last right-clicked on the time bar (TimeBarEventHelper) is the selected
+        /// one, which Remove and Rename act on; the chapter commands depend on the time cursor and on
+        /// playback: they are asked again.
         /// </summary>
         public void UpdateChapterMarkerStatus()
         {
+            ChapterMarkerViewModel clicked = _tbHelper == null ? null : _tbHelper.ClickedChapterMarker;
+            foreach (ChapterMarkerViewModel marker in _chapterMarkers)
+            {
+                marker.IsItemSelected = marker == clicked;
+            }
             CommandManager.InvalidateRequerySuggested();
         }
 
