@@ -277,10 +277,18 @@ namespace SelleVan.EditingUI
         }
 
         /// <summary>
-        /// A clip's linked audio follows the clip's selection.
+        /// The selected items follow a clip's selection, and so does the clip's linked audio.
         /// </summary>
         public void UpdateLinkSelectors(EasyModeVideoItemViewModel item)
         {
+            if (item.IsSelected)
+            {
+                AddSelector(item);
+            }
+            else
+            {
+                RemoveSelector(item);
+            }
             EasyModeNoEasyItemViewModel noEasyItem = item as EasyModeNoEasyItemViewModel;
             if (noEasyItem != null && noEasyItem.AudioItem != null && noEasyItem.AudioItem.IsValid)
             {
