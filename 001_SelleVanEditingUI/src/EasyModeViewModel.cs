@@ -27,6 +27,7 @@ namespace SelleVan.EditingUI
         private readonly EasyModeNarrationTrackViewModel _narrationTrack;
         private readonly List<EasyModeVisualItemViewModel> _selectedItems = new List<EasyModeVisualItemViewModel>();
         private readonly List<long> _needToSeekPosList = new List<long>();
+        private readonly EasyModeClipboard _clipboard = new EasyModeClipboard();
         private EasyModeEventHelper _easyModeEventHelper;
         private long _currentTime;
         private double _easyModeUIHeight;
@@ -276,10 +277,18 @@ namespace SelleVan.EditingUI
         }
 
         /// <summary>
-        /// A clip's linked audio follows the clip's selection.
+        /// The selected items follow a clip's selection, and so does the clip's linked audio.
         /// </summary>
         public void UpdateLinkSelectors(EasyModeVideoItemViewModel item)
         {
+            if (item.IsSelected)
+            {
+                AddSelector(item);
+            }
+            else
+            {
+                RemoveSelector(item);
+            }
             EasyModeNoEasyItemViewModel noEasyItem = item as EasyModeNoEasyItemViewModel;
             if (noEasyItem != null && noEasyItem.AudioItem != null && noEasyItem.AudioItem.IsValid)
             {
@@ -465,9 +474,76 @@ namespace SelleVan.EditingUI
 
         #endregion
 
+        #region Cut, copy and paste
+
+        /// <summary>
+        /// The selected clips of the video track (not the empty slot), in their order.
+        /// </summary>
+        private List<VisualItem> SelectedClips
+        {
+            get { return _selectedItems.OfType<EasyModeVideoItemViewModel>().Where(i => i.IsValid).OrderBy(i => i.StartTime).Select(i => i.DataModel).ToList(); }
+        }
+
+        /// <summary>
+        /// Pastes after the last selected clip, or at the end of the movie.
+        /// </summary>
+        private void PasteItems()
+        {
+            List<VisualItem> clips = SelectedClips;
+            IList<VisualItem> onTrack = _videoTrack.DataModel.ReadOnlyItems;
+            int index = clips.Count == 0 ? onTrack.Count : onTrack.IndexOf(clips[clips.Count - 1]) + 1;
+            _clipboard.Paste(index, _videoTrack.ExpressTrackOperation, UndoHistory);
+        }
+
+        /// <summary>
+        /// The selected text over a clip (or the one whose menu was used) is split at the time
+        /// cursor, as one undo step; null when the cursor is not inside it.
+        /// </summary>
+        private EasyModeTextItemViewModel GetTextToCut(object param)
+        {
+            EasyModeTextItemViewModel text = param as EasyModeTextItemViewModel ?? _selectedItems.OfType<EasyModeTextItemViewModel>().FirstOrDefault();
+            return text != null && text.DataModel != null && CurrentTime > text.MarkIn && CurrentTime < text.MarkOut ? text : null;
+        }
+
+        private void CutText(object param)
+        {
+            EasyModeTextItemViewModel text = GetTextToCut(param);
+            if (text != null)
+            {
+                UndoHistory.Start("UndoUnit_Cut", EditingViewSolution.OnTimelineChanged);
+                _videoTrack.CutText(text.DataModel, CurrentTime);
+                UndoHistory.Commit();
+            }
+        }
+
+        /// <summary>
+        /// The storyboard's menus use these commands while its view is loaded.
+        /// </summary>
+        private void RegisterEditCommands(bool register)
+        {
+            if (!register || _videoTrack == null)
+            {
+                CompositeCommand[] commands = { EasyModeCommands.CutItemsCommand, EasyModeCommands.CopyItemsCommand, EasyModeCommands.PasteItemsCommand, EasyModeCommands.TextCutCommand };
+                foreach (CompositeCommand command in commands)
+                {
+                    command.UnregisterCommand(GetHashCode());
+                }
+                return;
+            }
+            EasyModeCommands.CutItemsCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(
+                param => _clipboard.Cut(SelectedClips, _videoTrack.ExpressTrackOperation, UndoHistory), param => SelectedClips.Count > 0));
+            EasyModeCommands.CopyItemsCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(
+                param => _clipboard.Copy(SelectedClips), param => SelectedClips.Count > 0));
+            EasyModeCommands.PasteItemsCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(param => PasteItems(), param => _clipboard.HasItems));
+            EasyModeCommands.TextCutCommand.RegisterOnlyCommand(GetHashCode(), new DelegateCommand<object>(CutText, param => GetTextToCut(param) != null));
+        }
+
+        #endregion
+
         private void OnLoaded(object sender)
         {
             RegisterDetectionCommands(true);
+            RegisterEditCommands(true);
             FrameworkElement view = sender as FrameworkElement;
             if (view == null)
             {
@@ -484,6 +560,7 @@ namespace SelleVan.EditingUI
         private void OnUnLoaded(object sender)
         {
             RegisterDetectionCommands(false);
+            RegisterEditCommands(false);
             FrameworkElement view = sender as FrameworkElement;
             if (_easyModeEventHelper != null && view != null)
             {

@@ -10,7 +10,9 @@ namespace SelleVan.EditingUI
     public partial class EditTimeline : UserControl
     {
         /// <summary>
-        /// Code-behind only loads the XAML; the view has no logic of its own here.
+        /// Loads the XAML and hands the views to their view models' loaded and unloaded commands
+        /// (the timeline, its track headers and contents, items and key frames); the editing
+        /// itself is done by the view models and their event helpers.
         /// </summary>
         public EditTimeline()
         {
@@ -73,6 +75,15 @@ namespace SelleVan.EditingUI
         private void KeyFrameThumb_Loaded(object sender, RoutedEventArgs e)
         {
             JoinView<KeyFramePropertyViewModel>(sender, e, keyFrame => keyFrame.IKeyFrameThumbLoaded, keyFrame => keyFrame.IKeyFrameThumbUnLoaded);
+        }
+
+        /// <summary>
+        /// A chapter marker hands its panel to the marker's LoadedCommand (drag, rename) and to
+        /// UnLoadedCommand when it goes.
+        /// </summary>
+        private void ChapterMarker_Loaded(object sender, RoutedEventArgs e)
+        {
+            JoinView<ChapterMarkerViewModel>(sender, e, marker => marker.LoadedCommand, marker => marker.UnLoadedCommand);
         }
 
         /// <summary>

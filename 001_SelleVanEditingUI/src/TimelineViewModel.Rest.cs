@@ -248,10 +248,17 @@ namespace SelleVan.EditingUI
         }
 
         /// <summary>
-        /// The chapter commands depend on the time cursor and on playback: they are asked again.
+        /// The chapter marker last right-clicked on the time bar (TimeBarEventHelper) is the selected
+        /// one, which Remove and Rename act on; the chapter commands depend on the time cursor and on
+        /// playback: they are asked again.
         /// </summary>
         public void UpdateChapterMarkerStatus()
         {
+            ChapterMarkerViewModel clicked = _tbHelper == null ? null : _tbHelper.ClickedChapterMarker;
+            foreach (ChapterMarkerViewModel marker in _chapterMarkers)
+            {
+                marker.IsItemSelected = marker == clicked;
+            }
             CommandManager.InvalidateRequerySuggested();
         }
 
@@ -263,6 +270,12 @@ namespace SelleVan.EditingUI
         public void AddChapterMarker()
         {
             if (!CanAddChapterMarker())
+            {
+                return;
+            }
+            // The licence gates chapter markers as it gates clip markers
+            // (VisualItemViewModel.AddClipMarker): refused, nothing is added.
+            if (LicenseHelper.GetLimitationValue(Ellemex.License.LicenseLimitationId.Marker, false, true) <= 0)
             {
                 return;
             }
