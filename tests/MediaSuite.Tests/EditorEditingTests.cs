@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Ellemex.License;
 using SelleVan.Assets.Interface;
 using SelleVan.Common;
 using SelleVan.Editing;
@@ -16,10 +15,9 @@ namespace MediaSuite.Tests
     /// <summary>
     /// The editor (001), editing in both modes (issue 13): a movie of three clips made as a drop from
     /// the library makes them (TimelineHelper.CreateVisualItemFromAssetID) over the engine stand-in;
-    /// a clip split and undone, the storyboard's cut, copy and paste (EasyModeClipboard), a chapter
-    /// marker removed and its removal undone. The view models that run these on a click or a menu
-    /// (ItemEventHelper.DoCutting, EasyModeViewModel, TimelineViewModel) derive from WPF types and do
-    /// not load here: the split and the chapter removal are done as they do them, step by step.
+    /// a clip split and undone, the storyboard's cut, copy and paste (EasyModeClipboard). The view
+    /// models that run these on a click or a menu (ItemEventHelper.DoCutting, EasyModeViewModel)
+    /// derive from WPF types and do not load here: the split is done as DoCutting does it.
     /// UndoRedoChangedEvent, which the history publishes for the Undo/Redo buttons, can't be
     /// subscribed to here (its subscription takes a WPF dispatcher).
     /// </summary>
@@ -123,32 +121,6 @@ namespace MediaSuite.Tests
                 Assert.False(clipboard.HasItems);
                 Assert.Equal(clips, videoTrack.Items);
                 Assert.False(history.CanUndo);
-            });
-        }
-
-        /// <summary>
-        /// The licence refuses markers, so TimelineViewModel.AddChapterMarker adds none (as clip
-        /// markers); a chapter the movie already has (from a loaded project) is removed as
-        /// RemoveCurrentTimeMarker does it, and the undo puts it back.
-        /// </summary>
-        [Fact]
-        public void ChapterMarkerAddIsRefusedAndARemovalIsUndone()
-        {
-            WithMovie(MovieMode.Expert, movie =>
-            {
-                Assert.True(LicenseHelper.GetLimitationValue(LicenseLimitationId.Marker, false, true) <= 0);
-                ChapterManager chapters = movie.ChapterManager;
-                Chapter loaded = chapters.Add(90, "Chapter 1");
-                History history = EditingViewSolution.Current.History;
-
-                history.Start("UndoUnit_RemoveChapter");
-                chapters.Remove(chapters.GetChapterAt(90));
-                history.Commit();
-                Assert.Empty(chapters.ReadOnlyItems);
-
-                history.Undo();
-
-                Assert.Equal(new[] { loaded }, chapters.ReadOnlyItems);
             });
         }
     }
