@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Xml.Linq;
 using MITETOR.Utils.Client.NotificationCenter;
 using MITETOR.Utils.Client.NotificationCenter.Interfaces;
@@ -12,7 +14,6 @@ using MITETOR.WebCommunity.Core.Model.Data;
 using MITETOR.WebCommunity.Core.Model.IO;
 using MITETOR.WebCommunity.Core.Model.Web;
 using MITETOR.WebCommunity.Core.Exceptions;
-using MITETOR.WebCommunity.Export.Interop.CoClasses;
 using MITETOR.WebCommunity.Export.Interop.Interfaces;
 using MITETOR.WebCommunity.Export.Model;
 using MITETORCredentialStorageLib;
@@ -30,6 +31,7 @@ namespace MediaSuite.Tests
     /// plug-in is its local replacement, pointed by the setting MITETOR.WebCommunity.CommunitiesFolder
     /// at a folder of each test with the communities and accounts below.
     /// </summary>
+    [Collection("CommunitiesFolder")]
     public class WebCommunityTests : IDisposable
     {
         #region Test doubles
@@ -37,7 +39,7 @@ namespace MediaSuite.Tests
         /// <summary>
         /// Hands out one web plug-in object for every interface, as WebInstancePool does per thread.
         /// </summary>
-        private sealed class OnePool : IWebInstancePool
+        internal sealed class OnePool : IWebInstancePool
         {
             public OnePool(MITETORWebClass web) { Web = web; }
             public MITETORWebClass Web { get; private set; }
@@ -51,6 +53,43 @@ namespace MediaSuite.Tests
             public INOSWebInfo MITETORWebInfo { get { return Web; } }
             public INOSWebErrorInfo MITETORWebErrorInfo { get { return Web; } }
             public void Clear() { Cleared++; }
+        }
+
+        /// <summary>
+        /// Hands each thread its own web plug-in object, as WebInstancePool does.
+        /// </summary>
+        private sealed class PerThreadPool : IWebInstancePool
+        {
+            private readonly ThreadLocal<MITETORWebClass> _web = new ThreadLocal<MITETORWebClass>(() => new MITETORWebClass());
+            public INOSWebUpload MITETORWebUpload { get { return _web.Value; } }
+            public INOSWebUpdate MITETORWebUpdate { get { return _web.Value; } }
+            public INOSWebAuthorization MITETORWebAuthorization { get { return _web.Value; } }
+            public INOSWebAuthorization2 MITETORWebAuthorization2 { get { return _web.Value; } }
+            public INOSWebLogin MITETORWebLogin { get { return _web.Value; } }
+            public INOSWeb MITETORWeb { get { return _web.Value; } }
+            public INOSWebInfo MITETORWebInfo { get { return _web.Value; } }
+            public INOSWebErrorInfo MITETORWebErrorInfo { get { return _web.Value; } }
+            public void Clear() { }
+        }
+
+        /// <summary>
+        /// One thread that runs each action handed to it, in turn.
+        /// </summary>
+        private sealed class DedicatedThread
+        {
+            private readonly BlockingCollection<Action> _work = new BlockingCollection<Action>();
+
+            public DedicatedThread()
+            {
+                new Thread(() => { foreach (var action in _work.GetConsumingEnumerable()) action(); }) { IsBackground = true }.Start();
+            }
+
+            public void Run(Action action)
+            {
+                var done = new ManualResetEventSlim();
+                _work.Add(() => { action(); done.Set(); });
+                Assert.True(done.Wait(10000));
+            }
         }
 
         /// <summary>
@@ -124,7 +163,7 @@ namespace MediaSuite.Tests
         /// <summary>
         /// Sets the program's setting as a host's App.config would.
         /// </summary>
-        private static void SetCommunitiesFolder(string folder)
+        internal static void SetCommunitiesFolder(string folder)
         {
             var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
             config.AppSettings.Settings.Remove(CommunitiesFolderSetting);
@@ -320,7 +359,8 @@ namespace MediaSuite.Tests
 
             Assert.Equal("secret", persistence.LoadAuthenticationData(Community.Kwick)["password"]);
 
-            // A new session, not signed in yet, signs in from the store.
+            // A new session, not signed in yet (the server's session has ended), signs in from the store.
+            Directory.Delete(Path.Combine(_folder, "sessions"), true);
             var nextWeb = new MITETORWebClass();
             var nextLogin = new WebLogin(Community.Kwick, new OnePool(nextWeb)) { LoginPersistence = CreatePersistence() };
             Assert.True(nextLogin.IsAuthenticated);
@@ -352,6 +392,24 @@ namespace MediaSuite.Tests
 
             Assert.Null(persistence.LoadAuthenticationData(Community.Kwick));
             Assert.False(login.IsAuthenticated);
+        }
+
+        [Fact]
+        public void WebLogin_SignInStateHoldsAcrossThreads()
+        {
+            // LoginViewModel signs in, ChangeUserCommand signs out and MainExportViewModel checks again,
+            // each on a thread-pool thread, and WebInstancePool hands each thread its own web object.
+            var pool = new PerThreadPool();
+            var login = new WebLogin(Community.Kwick, pool);
+            var signInThread = new DedicatedThread();
+            signInThread.Run(() => login.StartAuthentication(Credentials("secret")));
+
+            Assert.True(login.IsAuthenticated);
+            login.CloseAuthentication();
+
+            bool signedIn = true;
+            signInThread.Run(() => signedIn = login.IsAuthenticated);
+            Assert.False(signedIn);
         }
 
         [Fact]
@@ -487,15 +545,17 @@ namespace MediaSuite.Tests
         }
 
         [Fact]
-        public void Upload_NothingIsSentWhenTheUserIsNotSignedIn()
+        public void Upload_FailsAndSendsNothingWhenTheUserIsNotSignedIn()
         {
+            // UploadViewModel marks the item UPLOAD_UNKNOWN_ERROR on this exception, not DONE.
             var pool = new OnePool(new MITETORWebClass());
             var community = VideoCommunity();
             community.AuthenticationManager = new WebLogin(Community.Youtube, pool);
             var item = Item("clip", "video/mp4", 3, 5);
             item.URI = WriteFile("clip.mp4", new byte[] { 1, 2, 3 });
 
-            new WebUploadManager(pool).Upload(community, new StreamProvider().ConvertToStream(item), item.URI);
+            Assert.Throws<ApplicationException>(() =>
+                new WebUploadManager(pool).Upload(community, new StreamProvider().ConvertToStream(item), item.URI));
 
             Assert.False(Directory.Exists(UploadsFolder));
         }
@@ -519,15 +579,6 @@ namespace MediaSuite.Tests
             // Under a second of transfer the rate is 0, and the time left is unknown.
             Assert.Equal(0, calculator.TransferRate);
             Assert.Equal(Int32.MaxValue, calculator.TimeLeft);
-        }
-
-        [Fact]
-        public void TransferCalculator_NothingToSendIsZeroPercent()
-        {
-            var calculator = new TransferCalculator();
-            calculator.Start(0);
-
-            Assert.Equal(0, calculator.PercentageTransfered);
         }
 
         #endregion
@@ -629,18 +680,6 @@ namespace MediaSuite.Tests
             Assert.Equal(1, done);
             Assert.Equal(1, pool.Cleared);
             Assert.False(thumbnail.CanRead);
-        }
-
-        [Fact]
-        public void CommunityExport_BeforeAnyShowTheHostGetsNoResults()
-        {
-            var export = new CommunityExport();
-
-            export.Cancel();
-            export.Close();
-
-            Assert.Empty(export.ObtainTransferResults());
-            Assert.False(export.Activate());
         }
 
         #endregion

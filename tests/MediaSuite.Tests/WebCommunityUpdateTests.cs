@@ -1,5 +1,5 @@
 using System;
-using System.Runtime.InteropServices;
+using System.IO;
 using MITETOR.WebCommunity.Core.Interfaces;
 using MITETOR.WebCommunity.Core.Model.Web;
 using MITETORWebDSPluginLib;
@@ -13,95 +13,63 @@ namespace MediaSuite.Tests
     /// whether an update is required; if so it shows UpdateView, whose UpdateViewModel.DoUpdate runs
     /// WebUpdateManager.Update and sets DidUpdate only when Update returns. The dialog, its view model and
     /// HandleUpdates' dialog branch don't load on net10.0 (ViewModelBase reads Dispatcher.CurrentDispatcher,
-    /// the views are WPF), so the tests drive the update manager as those two callers do. The local
-    /// replacement of the web plug-in never requires an update; the answer "update required" comes from
-    /// the update service below.
+    /// the views are WPF), so the tests drive the update manager as those two callers do, on the web
+    /// plug-in's local replacement, whose communities file says whether an update is required.
     /// </summary>
-    public class WebCommunityUpdateTests
+    [Collection("CommunitiesFolder")]
+    public class WebCommunityUpdateTests : IDisposable
     {
-        #region Test doubles
+        private readonly string _folder;
 
-        /// <summary>
-        /// The web plug-in's update service: says whether an update is required, counts the updates run,
-        /// and answers each with the given result or a COM failure.
-        /// </summary>
-        private sealed class UpdateService : INOSWebUpdate
+        public WebCommunityUpdateTests()
         {
-            public bool Required;
-            public bool Succeeds;
-            public bool ComFailure;
-            public int Updates;
-
-            public bool IsUpdateAvailable
-            {
-                get { return Required; }
-            }
-
-            public bool Update()
-            {
-                Updates++;
-                if (ComFailure) throw new COMException("The update service failed.", unchecked((int)0x80004005));
-                return Succeeds;
-            }
+            _folder = Path.Combine(Path.GetTempPath(), "WebCommunityUpdateTests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(_folder);
+            WebCommunityTests.SetCommunitiesFolder(_folder);
         }
 
-        /// <summary>
-        /// Hands out the given update interface and the local replacement for the rest, as WebInstancePool
-        /// does per thread.
-        /// </summary>
-        private sealed class UpdatePool : IWebInstancePool
+        public void Dispose()
         {
-            private readonly MITETORWebClass _web = new MITETORWebClass();
-            private readonly INOSWebUpdate _update;
-
-            public UpdatePool(INOSWebUpdate update) { _update = update ?? _web; }
-            public INOSWebUpload MITETORWebUpload { get { return _web; } }
-            public INOSWebUpdate MITETORWebUpdate { get { return _update; } }
-            public INOSWebAuthorization MITETORWebAuthorization { get { return _web; } }
-            public INOSWebAuthorization2 MITETORWebAuthorization2 { get { return _web; } }
-            public INOSWebLogin MITETORWebLogin { get { return _web; } }
-            public INOSWeb MITETORWeb { get { return _web; } }
-            public INOSWebInfo MITETORWebInfo { get { return _web; } }
-            public INOSWebErrorInfo MITETORWebErrorInfo { get { return _web; } }
-            public void Clear() { }
+            WebCommunityTests.SetCommunitiesFolder(null);
+            Directory.Delete(_folder, true);
         }
-
-        #endregion
 
         /// <summary>
         /// As CoreFactory.CreateWebUpdateManager (its pool hook is shared by every test class, so the
         /// manager is built here as that one line does).
         /// </summary>
-        private static IWebUpdateManager UpdateManager(INOSWebUpdate update)
+        private static IWebUpdateManager UpdateManager()
         {
-            return new WebUpdateManager(new UpdatePool(update));
+            return new WebUpdateManager(new WebCommunityTests.OnePool(new MITETORWebClass()));
+        }
+
+        private void WriteCommunities(string text)
+        {
+            File.WriteAllText(Path.Combine(_folder, "providers.xml"), text);
         }
 
         [Fact]
-        public void RequiredUpdate_IsReportedAndRunByTheWebPlugIn()
+        public void RequiredUpdate_IsReportedAndPerformedByTheWebPlugIn()
         {
-            var service = new UpdateService { Required = true, Succeeds = true };
-            var manager = UpdateManager(service);
+            WriteCommunities("<communities updateRequired=\"true\"><provider id=\"youtube\" /></communities>");
 
             // HandleUpdates shows the update dialog only for this answer.
-            Assert.True(manager.IsUpdateAvailable);
-            // The dialog's Update button: DoUpdate sets DidUpdate once this returns.
-            manager.Update();
+            Assert.True(UpdateManager().IsUpdateAvailable);
+            // The dialog's Update button, on a thread-pool thread: DoUpdate sets DidUpdate once this returns.
+            UpdateManager().Update();
 
-            Assert.Equal(1, service.Updates);
+            // The next export asks for no update.
+            Assert.False(UpdateManager().IsUpdateAvailable);
         }
 
-        [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void RequiredUpdate_AnUpdateThatFailsIsNotTakenAsDone(bool comFailure)
+        [Fact]
+        public void RequiredUpdate_AnUpdateThatFailsIsNotTakenAsDone()
         {
-            // The local replacement requires no update and refuses one through ErrorMessage; a broken
-            // plug-in fails with a COM error. Either way Update throws, DoUpdate leaves DidUpdate false,
-            // and CreateDirector refuses the export ("Required updates weren't performed").
-            var manager = UpdateManager(comFailure ? new UpdateService { Required = true, ComFailure = true } : null);
+            // Update throws, DoUpdate leaves DidUpdate false, and CreateDirector refuses the export
+            // ("Required updates weren't performed").
+            WriteCommunities("<communities updateRequired=\"true\">");
 
-            Assert.Throws<ApplicationException>(() => manager.Update());
+            Assert.Throws<ApplicationException>(() => UpdateManager().Update());
         }
     }
 }

@@ -19,7 +19,7 @@ namespace MITETORCredentialStorageLib
         public void Init(string storageName, bool createIfMissing)
         {
             if (string.IsNullOrEmpty(storageName)) throw new COMException("No storage name given.", E_FAIL);
-            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MITETOR");
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "MITETOR");
             _path = Path.Combine(folder, storageName);
             if (!File.Exists(_path))
             {

@@ -1,4 +1,4 @@
-// Stand-in for the web plug-in COM class: a small local replacement of the community servers, in the folder the setting MITETOR.WebCommunity.CommunitiesFolder names (providers.xml: the providers, their limits, links and accounts; sign-in against those accounts; web sign-in kept under authorizations/; uploads written with their properties under uploads/), failures through ErrorMessage, no update available.
+// Stand-in for the web plug-in COM class: a small local replacement of the community servers, in the folder the setting MITETOR.WebCommunity.CommunitiesFolder names (providers.xml: the providers, their limits, links and accounts; sign-in against those accounts, its session kept once under sessions/ for every object; web sign-in kept under authorizations/; uploads written with their properties under uploads/), failures through ErrorMessage, an update required while the file's root says updateRequired="true" (the update clears it).
 namespace MITETORWebDSPluginLib
 {
     using System;
@@ -19,8 +19,9 @@ namespace MITETORWebDSPluginLib
         private const string MaxMediaSize = "MITETOR.WebDSPlugin.MaxMediaSize";
         private const int E_FAIL = unchecked((int)0x80004005);
 
+        private static readonly object SessionLock = new object();
+
         private readonly IDictionary<string, object> _properties = new Dictionary<string, object>();
-        private readonly Dictionary<string, string> _signedInUsers = new Dictionary<string, string>();
         private readonly Dictionary<string, string> _receivedTokens = new Dictionary<string, string>();
         private readonly string _folder;
         private XElement _communities;
@@ -34,7 +35,7 @@ namespace MITETORWebDSPluginLib
             string folder = ConfigurationManager.AppSettings[FolderSetting];
             if (string.IsNullOrEmpty(folder))
             {
-                folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MITETOR", "WebCommunity");
+                folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "MITETOR", "WebCommunity");
             }
             _folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, folder);
         }
@@ -124,12 +125,12 @@ namespace MITETORWebDSPluginLib
 
         public bool LoggedIn
         {
-            get { return Provider != null && _signedInUsers.ContainsKey(Provider); }
+            get { return SessionUser() != null; }
         }
 
         public string UserName
         {
-            get { return LoggedIn ? _signedInUsers[Provider] : string.Empty; }
+            get { return SessionUser() ?? string.Empty; }
         }
 
         /// <summary>
@@ -147,7 +148,7 @@ namespace MITETORWebDSPluginLib
                     ErrorMessage = "The user name or the password is wrong.";
                     return false;
                 }
-                _signedInUsers[Provider] = user;
+                KeepSession(user);
                 return true;
             }
             catch (COMException)
@@ -159,7 +160,7 @@ namespace MITETORWebDSPluginLib
         public bool Logout()
         {
             ErrorMessage = null;
-            if (Provider != null) _signedInUsers.Remove(Provider);
+            if (Provider != null) KeepSession(null);
             return true;
         }
 
@@ -293,15 +294,42 @@ namespace MITETORWebDSPluginLib
 
         #region INOSWebUpdate, INOSWebErrorInfo
 
+        /// <summary>
+        /// Whether the communities file, as it is now, requires an update.
+        /// </summary>
         public bool IsUpdateAvailable
         {
-            get { return false; }
+            get
+            {
+                ErrorMessage = null;
+                return (bool?)LoadCommunities().Attribute("updateRequired") ?? false;
+            }
         }
 
+        /// <summary>
+        /// Performs the required update: the communities file no longer requires one.
+        /// </summary>
         public bool Update()
         {
-            ErrorMessage = "No update is available.";
-            return false;
+            ErrorMessage = null;
+            string path = Path.Combine(_folder, "providers.xml");
+            try
+            {
+                if (File.Exists(path))
+                {
+                    var document = XDocument.Load(path);
+                    document.Root.SetAttributeValue("updateRequired", null);
+                    document.Save(path);
+                }
+                _communities = null;
+                return true;
+            }
+            catch (Exception e)
+            {
+                if (!(e is IOException || e is UnauthorizedAccessException || e is XmlException)) throw;
+                ErrorMessage = e.Message;
+                return false;
+            }
         }
 
         public string ErrorMessage { get; private set; }
@@ -316,17 +344,22 @@ namespace MITETORWebDSPluginLib
             {
                 if (_communities == null)
                 {
-                    string path = Path.Combine(_folder, "providers.xml");
-                    try
-                    {
-                        _communities = File.Exists(path) ? XDocument.Load(path).Root : new XElement("communities");
-                    }
-                    catch (XmlException e)
-                    {
-                        throw Fail("The community list " + path + " cannot be read: " + e.Message);
-                    }
+                    _communities = LoadCommunities();
                 }
                 return _communities.Elements("provider");
+            }
+        }
+
+        private XElement LoadCommunities()
+        {
+            string path = Path.Combine(_folder, "providers.xml");
+            try
+            {
+                return File.Exists(path) ? XDocument.Load(path).Root : new XElement("communities");
+            }
+            catch (XmlException e)
+            {
+                throw Fail("The community list " + path + " cannot be read: " + e.Message);
             }
         }
 
@@ -351,6 +384,38 @@ namespace MITETORWebDSPluginLib
         private string AuthorizationFile(XElement provider, string suffix)
         {
             return Path.Combine(_folder, "authorizations", (string)provider.Attribute("id") + suffix);
+        }
+
+        /// <summary>
+        /// The user signed in to the provider set. The servers keep one session per user and community,
+        /// so it is kept once, in sessions/, for every object on every thread.
+        /// </summary>
+        private string SessionUser()
+        {
+            if (Provider == null) return null;
+            string path = Path.Combine(_folder, "sessions", Provider);
+            lock (SessionLock)
+            {
+                return File.Exists(path) ? File.ReadAllText(path) : null;
+            }
+        }
+
+        /// <summary>
+        /// Starts the provider's session for the user, or ends it for null.
+        /// </summary>
+        private void KeepSession(string user)
+        {
+            string path = Path.Combine(_folder, "sessions", Provider);
+            lock (SessionLock)
+            {
+                if (user == null)
+                {
+                    File.Delete(path);
+                    return;
+                }
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                File.WriteAllText(path, user);
+            }
         }
 
         private string PropertyText(string name)

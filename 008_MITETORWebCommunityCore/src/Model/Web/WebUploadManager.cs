@@ -9,8 +9,8 @@ using System.Runtime.InteropServices;
 namespace MITETOR.WebCommunity.Core.Model.Web
 {
     /// <summary>
-    /// Uploads files or streams to a community through the per-thread web instance; it does
-    /// nothing, silently, when the user is not authenticated.
+    /// Uploads files or streams to a community through the per-thread web instance; when the user
+    /// is not authenticated it fails, so no file not sent is taken as uploaded.
     /// </summary>
     public class WebUploadManager : IWebUploadManager
     {
@@ -54,6 +54,10 @@ namespace MITETOR.WebCommunity.Core.Model.Web
                     throw new ApplicationException("Upload operation failed.");
                 }
             }
+            else
+            {
+                throw new ApplicationException("Not signed in.");
+            }
         }
 
         public void Upload(ICommunity community, string filename)
@@ -72,6 +76,10 @@ namespace MITETOR.WebCommunity.Core.Model.Web
                 {
                     throw new ApplicationException("Upload operation failed.");
                 }
+            }
+            else
+            {
+                throw new ApplicationException("Not signed in.");
             }
         }
 
