@@ -153,6 +153,7 @@ namespace MITETOR.WebCommunity.Export.ViewModel
 					WebExportProxy.SetAsCurrentCommunity(Providers[value].Id);
 				}
 				OnPropertyChanged(nameof(SelectedProvider));
+				OnPropertyChanged(nameof(DetailsVisibility));
                 UpdateMainControl();
 			}
 		}
