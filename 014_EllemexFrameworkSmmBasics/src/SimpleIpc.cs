@@ -1,6 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.Composition;
+using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -9,8 +9,11 @@ using Ellemex.Framework.SmmContracts;
 namespace Ellemex.Framework.SmmBasics
 {
     /// <summary>
-    /// Simple message channel: a broadcast reaches every open SimpleIpc of the same channel in this
-    /// process, the sender included, synchronously on the sender's thread.
+    /// Simple message channel between the processes that use the framework: a broadcast drops an
+    /// empty file named after the message into the channel's folder under the temporary folder, and
+    /// every open SimpleIpc of the channel, in any process, the sender included, watches that folder
+    /// and raises MessageReceived on a thread of the watcher's, never the sender's: a handler may wait
+    /// for what the sender still holds.
     /// </summary>
     [Export(typeof(ISimpleIpc))]
     public class SimpleIpc : ISimpleIpc
@@ -20,12 +23,17 @@ namespace Ellemex.Framework.SmmBasics
         /// </summary>
         public const string DefaultChannelName = "Ellemex.Framework.Smm";
 
-        private static readonly List<SimpleIpc> openChannels = new List<SimpleIpc>();
+        /// <summary>
+        /// A message file older than this has been delivered; the next broadcast deletes it.
+        /// </summary>
+        private static readonly TimeSpan delivered = TimeSpan.FromMinutes(1);
         private static int lastSenderId;
 
         private readonly string channelName;
         private readonly Guid channelId;
         private readonly int senderId;
+        private readonly string folder;
+        private readonly FileSystemWatcher watcher;
         private bool isDisposed;
 
         public event IpcMessageReceivedEventHandler MessageReceived;
@@ -48,10 +56,11 @@ namespace Ellemex.Framework.SmmBasics
             }
             senderId = Interlocked.Increment(ref lastSenderId);
 
-            lock (openChannels)
-            {
-                openChannels.Add(this);
-            }
+            folder = Path.Combine(Path.GetTempPath(), "Ellemex.SimpleIpc", channelId.ToString("N"));
+            Directory.CreateDirectory(folder);
+            watcher = new FileSystemWatcher(folder, "*.msg");
+            watcher.Created += OnMessageFile;
+            watcher.EnableRaisingEvents = true;
         }
 
         public int SenderId
@@ -72,20 +81,33 @@ namespace Ellemex.Framework.SmmBasics
                 throw new ObjectDisposedException("SimpleIpc");
             }
 
-            SimpleIpc[] receivers;
-            lock (openChannels)
+            foreach (string old in Directory.GetFiles(folder, "*.msg"))
             {
-                receivers = openChannels.FindAll(c => c.channelName == channelName).ToArray();
-            }
-
-            var args = new SimpleIpcEventArgs(senderId, message, channelId);
-            foreach (SimpleIpc receiver in receivers)
-            {
-                IpcMessageReceivedEventHandler handler = receiver.MessageReceived;
-                if (handler != null)
+                try
                 {
-                    handler(receiver, args);
+                    if (File.GetLastWriteTimeUtc(old) < DateTime.UtcNow - delivered) File.Delete(old);
                 }
+                catch (IOException)
+                {
+                }
+            }
+            string name = senderId + "." + (int)message + "." + Guid.NewGuid().ToString("N") + ".msg";
+            File.Create(Path.Combine(folder, name)).Dispose();
+        }
+
+        /// <summary>
+        /// A message file appeared: its name is sender.message.unique.msg.
+        /// </summary>
+        private void OnMessageFile(object sender, FileSystemEventArgs e)
+        {
+            string[] parts = e.Name.Split('.');
+            int sentBy, message;
+            if (parts.Length != 4 || !int.TryParse(parts[0], out sentBy) || !int.TryParse(parts[1], out message)) return;
+
+            IpcMessageReceivedEventHandler handler = MessageReceived;
+            if (handler != null)
+            {
+                handler(this, new SimpleIpcEventArgs(sentBy, (SimpleIpcMessage)message, channelId));
             }
         }
 
@@ -94,10 +116,7 @@ namespace Ellemex.Framework.SmmBasics
             if (!isDisposed)
             {
                 isDisposed = true;
-                lock (openChannels)
-                {
-                    openChannels.Remove(this);
-                }
+                watcher.Dispose();
             }
         }
 

@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Ellemex.Framework.GlobalMetadataProvider;
 using Ellemex.Framework.GlobalMetadataStore;
 using Ellemex.Framework.SmmAppConfig;
@@ -114,19 +116,43 @@ namespace MediaSuite.Tests
         }
 
         [Fact]
-        public void FactoryStore_ReportsAStoredChangeToTheMessageChannelAndTheChangeIndexes()
+        public void FactoryStore_ReportsAStoredChangeInTheChangeIndexes()
         {
             var provider = (IGlobalMetadataProvider)factory.GetMetadataProvider();
-            var messages = new List<SimpleIpcMessage>();
-            factory.GetSimpleIpc().MessageReceived += (sender, args) => messages.Add(args.Message);
             string file = CreateFile("report.mp4");
             long before = provider.LastChangeMetadataIndex;
 
             provider.StoreMetadata(new MediaPath(file, false), Titled("Report"), File.GetLastWriteTimeUtc(file));
 
-            Assert.Contains(SimpleIpcMessage.IndexChanged, messages);
             MediaObjectId id = factory.GetObjectIdPathMapper().GetObjectId(new MediaPath(file, false));
             Assert.Contains(id, provider.GetChangedObjectIds(before, provider.LastChangeMetadataIndex));
+        }
+
+        [Fact]
+        public void FactoryStore_AListenerReadsTheStoreWhenItHearsOfAChange()
+        {
+            // As the README's example: a program hears IndexChanged and reads what was stored.
+            var provider = (IGlobalMetadataProvider)factory.GetMetadataProvider();
+            var path = new MediaPath(CreateFile("heard.mp4"), false);
+            DateTime time = File.GetLastWriteTimeUtc(path.FindPathToVolume());
+            var heard = new ManualResetEventSlim();
+            IpcMessageReceivedEventHandler listener = (sender, args) =>
+            {
+                if (args.Message != SimpleIpcMessage.IndexChanged) return;
+                // It reads on a thread of its own (a window's, through its dispatcher) and waits for the answer.
+                var read = System.Threading.Tasks.Task.Run(() => provider.GetMetadata(path, TitleKey, time, GmdsUpdate.Immediate).GeneralMetadata.GetString(TitleKey[0]));
+                if (read.Wait(5000) && read.Result == "Heard") heard.Set();
+            };
+            factory.GetSimpleIpc().MessageReceived += listener;
+            try
+            {
+                Assert.True(System.Threading.Tasks.Task.Run(() => provider.StoreMetadata(path, Titled("Heard"), time)).Wait(10000));
+                Assert.True(heard.Wait(10000));
+            }
+            finally
+            {
+                factory.GetSimpleIpc().MessageReceived -= listener;
+            }
         }
 
         [Fact]
@@ -195,7 +221,7 @@ namespace MediaSuite.Tests
     {
         private readonly string directory;
         private readonly SimpleIpc channel;
-        private readonly List<SimpleIpcMessage> messages = new List<SimpleIpcMessage>();
+        private readonly BlockingCollection<SimpleIpcMessage> messages = new BlockingCollection<SimpleIpcMessage>();
 
         public FrameworkStoreTests()
         {
@@ -209,6 +235,21 @@ namespace MediaSuite.Tests
         {
             channel.Dispose();
             Directory.Delete(directory, true);
+        }
+
+        /// <summary>
+        /// The messages heard before a Ping sent now (they arrive in order, off the sender's thread).
+        /// </summary>
+        private List<SimpleIpcMessage> Heard()
+        {
+            channel.Broadcast(SimpleIpcMessage.Ping);
+            var heard = new List<SimpleIpcMessage>();
+            SimpleIpcMessage message;
+            while (messages.TryTake(out message, 10000) && message != SimpleIpcMessage.Ping)
+            {
+                heard.Add(message);
+            }
+            return heard;
         }
 
         private static IObjectMetadata Titled(IGlobalMetadataStore store, object title)
@@ -235,7 +276,7 @@ namespace MediaSuite.Tests
                 Assert.Equal(2, indexes.Count);
                 Assert.Equal(indexes.Max(), store.LastChangeIndex);
                 Assert.Equal("B", store.GetMetadata(second, DateTime.MinValue, null).GeneralMetadata.GetString(PropertyKeyFactory.Create(PredefinedPropertyKey.Title)));
-                Assert.Equal(new[] { SimpleIpcMessage.IndexChanged }, messages);
+                Assert.Equal(new[] { SimpleIpcMessage.IndexChanged }, Heard());
             }
         }
 
@@ -256,7 +297,7 @@ namespace MediaSuite.Tests
 
                 Assert.Null(store.GetMetadata(first, DateTime.MinValue, null));
                 Assert.Equal(before, store.LastChangeIndex);
-                Assert.Empty(messages);
+                Assert.Empty(Heard());
             }
         }
 
