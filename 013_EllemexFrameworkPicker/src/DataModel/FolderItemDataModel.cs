@@ -171,8 +171,9 @@ namespace Ellemex.Framework.Picker.DataModel
 
 		public void BeginPopulate()
 		{
-			// Only a Ready folder starts populating. Calls in any other state are ignored.
-			if (State == FolderItemState.Ready)
+			// A folder not populated yet (Invalid) or Ready starts populating. Calls in any other
+			// state are ignored.
+			if (State == FolderItemState.Invalid || State == FolderItemState.Ready)
 			{
 				State = FolderItemState.Populating;
 				Thread t = new Thread(new ParameterizedThreadStart(PopulatingThreadRoutine));
@@ -183,7 +184,7 @@ namespace Ellemex.Framework.Picker.DataModel
 
 		public void Populate()
 		{
-			if (State == FolderItemState.Ready)
+			if (State == FolderItemState.Invalid || State == FolderItemState.Ready)
 			{
 				State = FolderItemState.Populating;
 				Data.Populate(PopulateCallbackSynchronous);

@@ -3,13 +3,14 @@ using System;
 namespace Ellemex.Framework.Picker.DataModel
 {
     /// <summary>
-    /// Loading state of a folder's children. Ready is the default, so a new folder can be populated.
+    /// Loading state of a folder's children. A new folder starts Invalid, not populated yet, so it
+    /// shows as expandable; populating ends in Ready.
     /// </summary>
     public enum FolderItemState
     {
-        Ready = 0,
+        Invalid = 0,
+        Ready,
         Populating,
-        Aborted,
-        Invalid
+        Aborted
     }
 }
