@@ -60,9 +60,8 @@ namespace SelleVan.EditingUI
                     xResolution = GetResolution(xi);
                     yResolution = GetResolution(yi);
 
-                    // The == test is the tie check here, so resolutions that are equal only by
-                    // value do not reach the terminal tie-break and go to ResolutionCompare
-                    // instead.
+                    // The == test is the tie check here: VMDResolution compares by value, so
+                    // equal resolutions go to the terminal tie-break.
                     if (xResolution == yResolution)
                     {
                         return TerminalCompare.Compare(xi, yi, Direction);

@@ -2,6 +2,9 @@ using System.Runtime.InteropServices;
 
 namespace MITETOR.WebCommunity.Export.Interop.Interfaces
 {
+    /// <summary>
+    /// The values of the upload progress.
+    /// </summary>
     [Guid("ac04def9-6487-462e-963c-c999211ef47a")]
     [ComVisible(true)]
     public interface IUploadProgressRawData

@@ -3,6 +3,9 @@ using MITETOR.Utils.Client.Interface;
 
 namespace MITETOR.WebCommunity.Export.ViewModel.Interfaces
 {
+    /// <summary>
+    /// The web sign-in screen of a community.
+    /// </summary>
     public interface IAuthorizationViewModel : IViewModel
     {
         string CommunityName { get; }

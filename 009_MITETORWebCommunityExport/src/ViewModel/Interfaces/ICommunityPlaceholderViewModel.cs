@@ -5,6 +5,9 @@ using MITETOR.Utils.Client.Interface;
 
 namespace MITETOR.WebCommunity.Export.ViewModel.Interfaces
 {
+    /// <summary>
+    /// A signed-in community's screen: the items, their options, the user and the terms of use.
+    /// </summary>
     public interface ICommunityPlaceholderViewModel : IViewModel
     {
         IPropertyViewModel PropertyViewModel { get; }

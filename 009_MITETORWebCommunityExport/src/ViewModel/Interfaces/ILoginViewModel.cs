@@ -3,6 +3,9 @@ using MITETOR.Utils.Client.Interface;
 
 namespace MITETOR.WebCommunity.Export.ViewModel.Interfaces
 {
+    /// <summary>
+    /// The user name and password sign-in screen of a community.
+    /// </summary>
     public interface ILoginViewModel : IViewModel
     {
         string CredentialTypeLabel { get; }

@@ -7,6 +7,9 @@ using MITETOR.Utils.Client.NotificationCenter.Interfaces;
 
 namespace MITETOR.WebCommunity.Export.ViewModel.Interfaces
 {
+    /// <summary>
+    /// The export window: the communities, the current one's screen, upload and details.
+    /// </summary>
     public interface IMainExportViewModel : IViewModel, INotifier
     {
         bool HideUploadWindowWhenOpened { get; set; }

@@ -3,6 +3,9 @@ using MITETOR.Utils.Client.Interface;
 
 namespace MITETOR.WebCommunity.Export.ViewModel.Interfaces
 {
+    /// <summary>
+    /// A community in the export window's list.
+    /// </summary>
     public interface IProviderViewModel : IViewModel
     {
         string Id { get; }

@@ -3,6 +3,9 @@ using MITETOR.Utils.Client.Interface;
 
 namespace MITETOR.WebCommunity.Export.ViewModel.Interfaces
 {
+    /// <summary>
+    /// The dialog that performs the web plug-in's required update.
+    /// </summary>
     public interface IUpdateViewModel : IViewModel
     {
         bool DidUpdate { get; set; }

@@ -5,6 +5,9 @@ using MITETOR.Utils.Client.Interface;
 
 namespace MITETOR.WebCommunity.Export.ViewModel.Interfaces
 {
+    /// <summary>
+    /// The screen shown when the upload has finished.
+    /// </summary>
     public interface IUploadFinishedViewModel : IViewModel
     {
         string CommunityName { get; set; }

@@ -8,6 +8,9 @@ using MITETOR.WebCommunity.Core.Model.Data;
 
 namespace MITETOR.WebCommunity.Export.ViewModel.Interfaces
 {
+    /// <summary>
+    /// The upload of the items, with its progress.
+    /// </summary>
     public interface IUploadViewModel : IViewModel, INotifier, IObserver
     {
         IList<IMediaItem> MediaItems { get; }
