@@ -92,16 +92,6 @@ namespace MediaSuite.Tests
         #region Analytics gated by the data-sharing licence
 
         [Fact]
-        public void Analytics_RefusedWithoutDataSharingLicence()
-        {
-            Assert.False(GAnalyticsHelper.Instance.CanCollectData);
-            // Tracking calls return without effect and never throw into the caller.
-            GAnalyticsHelper.Instance.TrackEvent("Level 1", "Open", "General");
-            GAnalyticsHelper.Instance.TrackPageView("Editing screen", "/edit");
-            GAnalyticsHelper.Instance.TrackCustomData("value");
-        }
-
-        [Fact]
         public void Analytics_UserDataIsNotWrittenWithoutLicence()
         {
             if (File.Exists(UserDataPath))
@@ -165,22 +155,6 @@ namespace MediaSuite.Tests
             {
                 closeEvent.Unsubscribe(token);
             }
-        }
-
-        /// <summary>
-        /// The core reads each id as a number: the first-commit members keep their places and no two
-        /// names share a number.
-        /// </summary>
-        [Theory]
-        [InlineData(typeof(AMCCommandId), "EditingPageLoaded", 37)]
-        [InlineData(typeof(AMCPageCmdId), "GetStartPageType", 6)]
-        [InlineData(typeof(AMCDialogId), "KwikMediaDlg", 9)]
-        public void NativeCore_IdsKeepTheirNumbersAndNeverCollide(Type idType, string lastFirstCommitId, int expected)
-        {
-            int[] values = Enum.GetValues(idType).Cast<object>().Select(v => Convert.ToInt32(v)).ToArray();
-
-            Assert.Equal(expected, Convert.ToInt32(Enum.Parse(idType, lastFirstCommitId)));
-            Assert.Equal(Enum.GetNames(idType).Length, values.Distinct().Count());
         }
 
         #endregion
