@@ -24,7 +24,8 @@ namespace Ellemex.Framework.SmmBasics
         public const string DefaultChannelName = "Ellemex.Framework.Smm";
 
         /// <summary>
-        /// A message file older than this has been delivered; the next broadcast deletes it.
+        /// A message file older than this has been delivered; a broadcast deletes such files, at most
+        /// once in this time.
         /// </summary>
         private static readonly TimeSpan delivered = TimeSpan.FromMinutes(1);
         private static int lastSenderId;
@@ -34,6 +35,7 @@ namespace Ellemex.Framework.SmmBasics
         private readonly int senderId;
         private readonly string folder;
         private readonly FileSystemWatcher watcher;
+        private DateTime lastCleanup;
         private bool isDisposed;
 
         public event IpcMessageReceivedEventHandler MessageReceived;
@@ -81,14 +83,18 @@ namespace Ellemex.Framework.SmmBasics
                 throw new ObjectDisposedException("SimpleIpc");
             }
 
-            foreach (string old in Directory.GetFiles(folder, "*.msg"))
+            if (DateTime.UtcNow - lastCleanup > delivered)
             {
-                try
+                lastCleanup = DateTime.UtcNow;
+                foreach (string old in Directory.GetFiles(folder, "*.msg"))
                 {
-                    if (File.GetLastWriteTimeUtc(old) < DateTime.UtcNow - delivered) File.Delete(old);
-                }
-                catch (IOException)
-                {
+                    try
+                    {
+                        if (File.GetLastWriteTimeUtc(old) < lastCleanup - delivered) File.Delete(old);
+                    }
+                    catch (IOException)
+                    {
+                    }
                 }
             }
             string name = senderId + "." + (int)message + "." + Guid.NewGuid().ToString("N") + ".msg";
