@@ -435,6 +435,14 @@ namespace SelleVan.NVResources
             }
         }
 
+        public static string EditingUITrackMenuViewMode
+        {
+            get
+            {
+                return GetString("EditingUI.TrackMenuViewMode");
+            }
+        }
+
         public static string EditingUITrackMenuRemoveEmptyTrack
         {
             get
