@@ -20,11 +20,11 @@ namespace SelleVan.AssetsManager
         }
 
         /// <summary>
-        /// The whole file as one clip; its marks are the file's trim.
+        /// The whole file as one clip; its marks are the file's trim, kept by its media asset.
         /// </summary>
         public SubClip InnerClip
         {
-            get { return _innerClip ?? (_innerClip = new SubClip(this, 0, Duration)); }
+            get { return _innerClip ?? (_innerClip = new SubClip(this, AssetID.MediaAsset)); }
         }
 
         /// <summary>

@@ -9,6 +9,7 @@ namespace SelleVan.AssetsManager
         private LabelType _label2;
         private long _markIn;
         private long _markOut;
+        private readonly IMediaAsset _mediaAsset;
 
         public SubClip(FileAsset fileAsset, long markIn, long markOut)
         {
@@ -20,24 +21,47 @@ namespace SelleVan.AssetsManager
             MediaType = fileAsset.MediaType;
         }
 
+        /// <summary>
+        /// The whole file as a clip: its marks are kept by the file's media asset.
+        /// </summary>
+        internal SubClip(FileAsset fileAsset, IMediaAsset mediaAsset)
+            : this(fileAsset, 0, 0)
+        {
+            _mediaAsset = mediaAsset;
+        }
+
         public FileAsset FileAsset { get; private set; }
 
         public long MarkIn
         {
-            get { return _markIn; }
+            get { return _mediaAsset != null ? _mediaAsset.MarkIn : _markIn; }
             set
             {
-                _markIn = value;
+                if (_mediaAsset != null)
+                {
+                    _mediaAsset.MarkIn = value;
+                }
+                else
+                {
+                    _markIn = value;
+                }
                 NotifyPropertyChanged("MarkIn");
             }
         }
 
         public long MarkOut
         {
-            get { return _markOut; }
+            get { return _mediaAsset != null ? _mediaAsset.MarkOut : _markOut; }
             set
             {
-                _markOut = value;
+                if (_mediaAsset != null)
+                {
+                    _mediaAsset.MarkOut = value;
+                }
+                else
+                {
+                    _markOut = value;
+                }
                 NotifyPropertyChanged("MarkOut");
             }
         }
