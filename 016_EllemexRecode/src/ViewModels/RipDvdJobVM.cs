@@ -16,7 +16,8 @@ namespace Ellemex.Recode.ViewModels
         public RipDvdJobVM(RecodeJob job)
             : base(job)
         {
-            JobType = RecodeJobType.DiscRippingJob;
+            // A BD copy keeps its kind: the BD list starts only jobs of its own kind.
+            JobType = job.JobType == RecodeJobType.BDRippingJob ? RecodeJobType.BDRippingJob : RecodeJobType.DiscRippingJob;
             job.JobType = JobType;
         }
 
