@@ -73,7 +73,6 @@ namespace SelleVan.EditingUI
                 case OptionsResolution.DV50:
                     return Strings.EditingUIPixelNameHD;
                 case OptionsResolution.Video_1:
-                case OptionsResolution.Commercial_1:
                     // Wide selects the widescreen D1 caption. Any other aspect ratio value selects
                     // the standard D1 caption.
                     if (aspectRatio == OptionsAspectRatio.Wide)

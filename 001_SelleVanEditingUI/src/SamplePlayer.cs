@@ -194,7 +194,6 @@ namespace SelleVan.EditingUI
                         }
 
                     }));
-                    return;
                 }
                 else if (e.Event == PlaybackEvent.CurrentPositionUpdated)
                 {
@@ -209,8 +208,8 @@ namespace SelleVan.EditingUI
                     }));
                 }
 
-                // Invalidated and GraphLoaded return above, so they never reach this block.
-                // CurrentPositionUpdated gets here after queuing its redraw.
+                // GraphLoaded returns above. Invalidated (the same event as VideoFormatConfiged) and
+                // CurrentPositionUpdated get here after queuing their work.
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
 

@@ -883,7 +883,6 @@ namespace SelleVan.EditingUI
                             break;
 
                         case OptionsResolution.ResolutionStandard:
-                        case OptionsResolution.ResolutionWidescreen:
                         // Unknown OptionsResolution values share the SD rule with Standard and
                         // Widescreen.
                         default:

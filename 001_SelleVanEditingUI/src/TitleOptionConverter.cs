@@ -25,7 +25,6 @@ namespace SelleVan.EditingUI
                 case OptionsFrameRate.PAL_P25:
                     return 25.0;
                 case OptionsFrameRate.FrameRate_29_97:
-                case OptionsFrameRate.ForceFrameRate29_97:
                 case OptionsFrameRate.NTSC:
                 case OptionsFrameRate.OriginalFrameRate_29_97:
                 case OptionsFrameRate.OriginalFrameRate_2997_PULLUP:
@@ -36,7 +35,6 @@ namespace SelleVan.EditingUI
                 case OptionsFrameRate.FrameRate_50:
                     return 50.0;
                 case OptionsFrameRate.FrameRate_59_94:
-                case OptionsFrameRate.ForceFrameRate59_94:
                     return 60000.0 / 1001.0;
                 case OptionsFrameRate.ForceFrameRate60:
                     return 60.0;

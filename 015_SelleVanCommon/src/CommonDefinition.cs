@@ -39,12 +39,12 @@ namespace SelleVan.Common
         /// PPM format
         /// </summary>
         Ppm,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        BMP = 7,
-        GIF = 8,
-        JPG = 9,
-        PNG = 10,
-        TIF = 11,
+        // Names the snapshot writer uses for the formats above.
+        BMP = Bmp,
+        GIF = Gif,
+        JPG = Jpg,
+        PNG = Png,
+        TIF = Tif,
     }
 
     /// <summary>
@@ -120,44 +120,46 @@ namespace SelleVan.Common
         /// 4096 * 2304
         /// </summary>
         Res_4096_2304=16,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        Commercial_1 = 17,
-        Commercial_1_1 = 18,
-        Commercial_1_2 = 19,
-        Commercial_1_3 = 20,
+        // Names the settings use for the sizes above (the core hands in the numbers above): the
+        // D1 fractions (1/4 = 352x288, 1/2 = 352x576, 2/3 = 480x576) and the HD sizes as the
+        // format converter pairs them (1080p = 1440x1080, 1080i = 1920x1080).
+        Resolution_704_576 = Res_704_576,
+        Resolution_720_576 = Res_720_576,
+        Resolution_720x576 = Res_720_576,
+        ResolutionStandard = Res_720_576,
+        ResolutionWidescreen = Res_720_576,
+        Video_1 = Res_720_576,
+        Commercial_1 = Res_720_576,
+        Resolution_1_4 = Res_352_288,
+        Commercial_1_1 = Res_352_288,
+        Resolution_1_2 = Res_352_576,
+        Commercial_1_2 = Res_352_576,
+        Resolution_2_3 = Res_480_576,
+        Commercial_1_3 = Res_480_576,
+        Resolution_1280x720 = Res_1280_720,
+        Resolution_BasicHD = Res_1280_720,
+        ResolutionHD720p = Res_1280_720,
+        Resolution_1440x1080 = Res_1440_1080,
+        Resolution_NormalHD = Res_1440_1080,
+        ResolutionHD1080p = Res_1440_1080,
+        Resolution_1920x1080 = Res_1920_1080,
+        Resolution_FullHD = Res_1920_1080,
+        ResolutionHD1080i = Res_1920_1080,
+        Resolution_3840x2160 = Res_3840_2160,
+        ResolutionUHD_4K = Res_3840_2160,
+        Resolution_4096x2048 = Res_4096_2048,
+        ResolutionCinemaHDui7 = Res_4096_2048,
+        Resolution_4096x2160 = Res_4096_2160,
+        ResolutionCinemaHDui8 = Res_4096_2160,
+        Resolution_4096x2304 = Res_4096_2304,
+        ResolutionCinemaHDui9 = Res_4096_2304,
+        // Sizes of their own: the square-pixel and DV presets, and a size no preset names.
         Commercial_1_4 = 21,
         DV25_1_4 = 22,
         DV50 = 23,
         DV50_1_4 = 24,
-        ResolutionCinemaHDui7 = 25,
-        ResolutionCinemaHDui8 = 26,
-        ResolutionCinemaHDui9 = 27,
-        ResolutionHD1080i = 28,
-        ResolutionHD1080p = 29,
-        ResolutionHD720p = 30,
-        ResolutionStandard = 31,
-        ResolutionUHD_4K = 32,
-        ResolutionWidescreen = 33,
-        Resolution_1280x720 = 34,
-        Resolution_1440x1080 = 35,
-        Resolution_1920x1080 = 36,
-        Resolution_1_2 = 37,
-        Resolution_1_4 = 38,
-        Resolution_2_3 = 39,
-        Resolution_3840x2160 = 40,
-        Resolution_4096x2048 = 41,
-        Resolution_4096x2160 = 42,
-        Resolution_4096x2304 = 43,
-        Resolution_704_576 = 44,
-        Resolution_720_576 = 45,
-        Resolution_720x576 = 46,
-        Resolution_BasicHD = 47,
-        Resolution_FullHD = 48,
         Resolution_NoneComputerAspectRatio = 49,
-        Resolution_NormalHD = 50,
-        Video_1 = 51,
         Video_1_4 = 52,
-
     }
     /// <summary>
     /// options sample rate
@@ -216,10 +218,11 @@ namespace SelleVan.Common
         /// SECAM
         /// </summary>
         VideoMode_SECAM= 6,
-        // Members the callers use, added after the existing ones with values that do not collide.
+        // Names the settings use for the modes above (the core hands in the numbers above).
+        PAL = VideoMode_PAL,
+        NTSC = VideoMode_NTSC,
+        // The mode of a title that is neither PAL nor NTSC.
         HDMI = 7,
-        NTSC = 8,
-        PAL = 9,
     }
     /// <summary>
     /// Supported project type
@@ -450,26 +453,22 @@ namespace SelleVan.Common
         /// ctrl render background state has been changed.
         /// </summary>
         BGRenderingState,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        CurrentPositionUpdated = 13,
-        CurrentTimeChanged = 14,
-        EOS = 15,
-        EOS_JUMP = 16,
-        EndOfStream = 17,
-        GraphLoaded = 18,
-        Invalidated = 19,
-        MediaError = 20,
-        MediaOpend = 21,
-        PlaybackStateChanged = 22,
-        Position = 23,
-        Progress = 24,
-        StateChagned = 25,
-        StatsChanged = 26,
-        Stop = 27,
-        VideoFormatConfiged = 28,
-        Load = 29,
-        Play = 30,
-        Pause = 31,
+        // Names the listeners wait for, given to the events the players raise: the sample
+        // player's graph is loaded on MediaOpened and its video format set on VideoUpdated, the
+        // trim dialog rewinds on MediaEnded.
+        GraphLoaded = MediaOpened,
+        MediaOpend = MediaOpened,
+        VideoFormatConfiged = VideoUpdated,
+        Invalidated = VideoUpdated,
+        CurrentPositionUpdated = PositionChanged,
+        Position = PositionChanged,
+        Stop = MediaEnded,
+        EndOfStream = MediaEnded,
+        EOS_JUMP = MediaEnded,
+        // The frame previews' presenter events.
+        Load = 13,
+        Play = 14,
+        Pause = 15,
     }
     /// <summary>
     /// The definition of Stretch option
@@ -823,26 +822,32 @@ namespace SelleVan.Common
         /// Slip  is selected
         /// </summary>
         Slip = 0x80,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        AllTracks = 256,
-        Blade = 512,
-        Cutter = 1024,
-        Edit = 2048,
-        Extend = 4096,
-        None = 8192,
-        Pan = 16384,
-        Push = 32768,
-        RangeGapLeft = 65536,
-        RangeGapRight = 131072,
-        Reduce = 262144,
-        Select = 524288,
-        SelectRectangular = 1048576,
-        SelectTool = 2097152,
-        Split = 4194304,
-        Texture = 8388608,
-        ToolButtonValueCut = 16777216,
-        ToolButtonValueSelect = 33554432,
-        Tool_Edit = 67108864,
+        // Names the callers use for the tools above: the C key sets Cutter and the clips and
+        // transitions wait for Blade/ToolButtonValueCut, the H key sets SelectRectangular and the
+        // marquee waits for Select, the standard tool is set as Texture; the cursor converter
+        // gives Extend/Reduce/Push/Split the cursors of SelectLeft/SelectRight/SelectLR/Cut.
+        None = Unknown,
+        Texture = Standard,
+        SelectTool = Standard,
+        ToolButtonValueSelect = Standard,
+        Edit = Standard,
+        Tool_Edit = Standard,
+        Select = SelectRect,
+        SelectRectangular = SelectRect,
+        AllTracks = SelectLR,
+        Push = SelectLR,
+        RangeGapLeft = SelectLeft,
+        Extend = SelectLeft,
+        RangeGapRight = SelectRight,
+        Reduce = SelectRight,
+        Blade = Cut,
+        Cutter = Cut,
+        Split = Cut,
+        ToolButtonValueCut = Cut,
+        /// <summary>
+        /// Pan is selected
+        /// </summary>
+        Pan = 0x100,
     }
     /// <summary>
     /// Sort mode of the track sortable asset

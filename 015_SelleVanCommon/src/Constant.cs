@@ -269,9 +269,9 @@ namespace SelleVan.Common
         /// Interlaced
         /// </summary>
         Interlaced  = 0x02,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        FieldBased = 3,
-        Interlace = 4,
+        // Names the dialogs read for Interlaced.
+        FieldBased = Interlaced,
+        Interlace = Interlaced,
     }
 
     public enum FilterMode
@@ -315,20 +315,21 @@ namespace SelleVan.Common
         /// My Music
         /// </summary>
         MyMusic = 0x07,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        AddedWithinWeek = 8,
-        Favorite = 9,
-        FavoriteMedia = 10,
-        Favorites = 11,
-        FavoritesOnly = 12,
-        IsFavorite = 13,
-        LastImport = 14,
-        NameFilter = 15,
-        NoFilter = 16,
-        NotUsed = 17,
-        Sample = 18,
-        TypeFilter = 19,
-        WasUsed = 20,
+        // Names the library views use for the filters above.
+        NoFilter = All,
+        LastImport = LastImported,
+        AddedWithinWeek = LastImported,
+        WasUsed = Used,
+        NotUsed = Unused,
+        Favorite = MyFavorites,
+        FavoriteMedia = MyFavorites,
+        Favorites = MyFavorites,
+        FavoritesOnly = MyFavorites,
+        IsFavorite = MyFavorites,
+        Sample = SampleMusic,
+        // A name or type edit, which no filter shows by.
+        NameFilter = 8,
+        TypeFilter = 9,
     }
 
     /// <summary>
@@ -529,11 +530,11 @@ namespace SelleVan.Common
         /// Automatic
         /// </summary>
         Aspect_Automatic = 0x04,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        AspectRatio_16x9 = 5,
-        Wide = 6,
-        _16_9 = 7,
-        _4_3 = 8,
+        // Names the settings use for the ratios above (the core hands in the numbers above).
+        _4_3 = Aspect_4_3,
+        _16_9 = Aspect_16_9,
+        AspectRatio_16x9 = Aspect_16_9,
+        Wide = Aspect_16_9,
     }
     /// <summary>
     /// Automatic (4) sits between AC-3 2.0 (3) and AC-3 5.1 (5), so the codec cannot be told from a
@@ -576,13 +577,11 @@ namespace SelleVan.Common
         /// AC-3 5.0
         /// </summary>
         Audio_AC3_5_0 = 0x06,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        Stereo = 7,
-        Surround = 8,
-        Surround5_1 = 9,
-        Unknown = 10,
-
-        
+        // Names the settings use for the formats above (the core hands in the numbers above).
+        Unknown = Audio_Unknown,
+        Stereo = Audio_AC3_2_0,
+        Surround = Audio_AC3_5_1,
+        Surround5_1 = Audio_AC3_5_1,
     }
     /// <summary>
     /// The same rates as FrameRate, shifted up by one because Automatic takes 2. FrameRate_29_97 is
@@ -634,11 +633,13 @@ namespace SelleVan.Common
         /// 59.940 fps
         /// </summary>
         FrameRate_59_94  = 0x08,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        AutoFrameRate = 9,
-        ForceFrameRate29_97 = 10,
+        // Names the settings use for the rates above (the core hands in the numbers above).
+        AutoFrameRate = FrameRate_Automatic,
+        ForceFrameRate29_97 = FrameRate_29_97,
+        ForceFrameRate59_94 = FrameRate_59_94,
+        // Rates and modes of their own: forced 30/60, the source's rate, and the DV modes whose
+        // interlaced and progressive kinds share a rate.
         ForceFrameRate30 = 11,
-        ForceFrameRate59_94 = 12,
         ForceFrameRate60 = 13,
         FrameRateSource = 14,
         NTSC = 15,
@@ -650,7 +651,6 @@ namespace SelleVan.Common
         PAL = 21,
         PAL_P24 = 22,
         PAL_P25 = 23,
-        
     }
     /// <summary>
     /// Values run 0x00 to 0x10 without gaps; a new type needs a value past 0x10 so existing ones
@@ -742,24 +742,24 @@ namespace SelleVan.Common
         /// DVD3X
         /// </summary>
         Type_DVD3X = 0x10,           
-        // Members the callers use, added after the existing ones with values that do not collide.
-        AVCHD = 17,
-        BDMovie = 18,
-        BluRay = 19,
+        // Names the settings use for the types above (the core hands in the numbers above).
+        VCD = Type_VCD,
+        SVCD = Type_SVCD,
+        DVD = Type_DVDVideo,
+        DVDVideo = Type_DVDVideo,
+        MiniDVD = Type_MiniDVD,
+        DVDVideoVRExp = Type_DVDMVRVideo,
+        TimelineMovie = Type_Movie,
+        NVPC_HDVideo = Type_Movie,
+        DVDVideoFRExp = Type_DVDVFRVideo,
+        BDMovie = Type_BDMV,
+        BluRay = Type_BDMV,
+        AVCHD = Type_AVCHD,
+        // The settings' disc kinds of their own.
         DESIGNEDBLURAY = 20,
-        DVD = 21,
-        DVDVideo = 22,
-        DVDVideoFRExp = 23,
-        DVDVideoVRExp = 24,
-        MiniDVD = 25,
-        NVPC_HDVideo = 26,
         Philips = 27,
         ProfessionalBluRayInterIlaced = 28,
         ProfessionalBluRayProgressive = 29,
-        SVCD = 30,
         TVStandard = 31,
-        TimelineMovie = 32,
-        VCD = 33,
-        
     };
 }

@@ -2,11 +2,15 @@
 
 namespace SelleVan.Editing
 {
-    public enum EditToolType
+    /// <summary>
+    /// The timeline hands its ToolButtonValue (uint) through as this type, so it is a uint flag
+    /// set; SplitVideo is the cut tool's bit.
+    /// </summary>
+    public enum EditToolType : uint
     {
-        None,
-        SplitVideo,
-        AudioEffect,
-        TextAnimation,
+        None = 0,
+        SplitVideo = 0x20,
+        AudioEffect = 0x1000,
+        TextAnimation = 0x2000,
     }
 }
