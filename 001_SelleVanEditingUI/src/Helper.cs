@@ -139,7 +139,6 @@ namespace SelleVan.EditingUI
                                 break;
                             case AssetType.Video:
                             case AssetType.Audio:
-                            case AssetType.Music:
                                 // Only the marked range counts, so a 60 s clip marked from 10 s to
                                 // 25 s gives a 15 s bar.
                                 duration = RefTime.DurationToFrameCount(ma.MarkOut - ma.MarkIn, FrameRate);
@@ -147,7 +146,6 @@ namespace SelleVan.EditingUI
                                 type = id.Type == AssetType.Music ? AssetType.Audio : type;
                                 break;
                             case AssetType.Image:
-                            case AssetType.Photo:
                                 duration = RefTime.DurationToFrameCount(ma.Duration, FrameRate);
                                 type = id.Type == AssetType.Photo ? AssetType.Image : type;
                                 break;
@@ -289,7 +287,6 @@ namespace SelleVan.EditingUI
                         break;
                     }
                 case AssetType.Audio:
-                case AssetType.Music:
                     {
                         ma = assetID.MediaAsset;
                         if (ma == null)
@@ -303,7 +300,6 @@ namespace SelleVan.EditingUI
                         break;
                     }
                 case AssetType.Image:
-                case AssetType.Photo:
                     {
 
                         ma = assetID.MediaAsset;

@@ -21,21 +21,50 @@ namespace SelleVan.Assets.Interface
         }
 
         /// <summary>
-        /// The asset of a media file; its kind follows the file extension (picture, audio, else video).
+        /// The asset of a file, typed by its extension: a picture, an audio file or a video; a file
+        /// of any other kind is typed None (no media).
         /// </summary>
         public static AssetId FromFile(string fileName)
         {
             string ext = (Path.GetExtension(fileName) ?? string.Empty).ToLowerInvariant();
-            AssetType type = AssetType.Video;
+            AssetType type = AssetType.None;
             if (ext == ".jpg" || ext == ".jpeg" || ext == ".png" || ext == ".bmp" || ext == ".gif" || ext == ".tif" || ext == ".tiff")
             {
-                type = AssetType.Picture;
+                type = AssetType.Image;
             }
             else if (ext == ".mp3" || ext == ".wav" || ext == ".wma" || ext == ".m4a" || ext == ".aac" || ext == ".flac" || ext == ".ogg")
             {
                 type = AssetType.Audio;
             }
+            else if (ContainerOf(fileName) != AssetType.None || ext == ".mov" || ext == ".mpg" || ext == ".mpeg" || ext == ".m2v"
+                || ext == ".vob" || ext == ".mts" || ext == ".m2ts" || ext == ".ts" || ext == ".mkv" || ext == ".flv" || ext == ".3gp"
+                || ext == ".asf" || ext == ".dv" || ext == ".webm")
+            {
+                type = AssetType.Video;
+            }
             return new AssetId(Guid.NewGuid(), type, fileName);
+        }
+
+        /// <summary>
+        /// The container kind of a video file the drop zone tells apart: AVI, WMV or MPEG-4; None
+        /// for any other file.
+        /// </summary>
+        public static AssetType ContainerOf(string fileName)
+        {
+            string ext = (Path.GetExtension(fileName) ?? string.Empty).ToLowerInvariant();
+            if (ext == ".avi")
+            {
+                return AssetType.AviVideo;
+            }
+            if (ext == ".wmv")
+            {
+                return AssetType.WmvVideo;
+            }
+            if (ext == ".mp4" || ext == ".m4v")
+            {
+                return AssetType.Mpeg4Video;
+            }
+            return AssetType.None;
         }
 
         public Guid Id

@@ -12,7 +12,8 @@ namespace SelleVan.Assets.Interface
         private static readonly Dictionary<Guid, AssetId> _effectAssets = new Dictionary<Guid, AssetId>();
 
         /// <summary>
-        /// The asset of the file, the same one each time; null when the file does not exist.
+        /// The asset of the file, the same one each time; null when the file does not exist or is
+        /// no media (no picture, audio or video).
         /// </summary>
         public static AssetId GetMediaAssetSwiftly(string fileName)
         {
@@ -26,12 +27,22 @@ namespace SelleVan.Assets.Interface
                 assetId = AssetId.FromFile(fileName);
                 _fileAssets.Add(fileName, assetId);
             }
-            return assetId;
+            return assetId.Type == AssetType.None ? null : assetId;
         }
 
+        /// <summary>
+        /// The drop zone's quick look at a file: the kind of its asset, with the container kind of
+        /// an AVI, WMV or MPEG-4 video added; null when the file does not exist or is no media.
+        /// </summary>
         public static AssetId GetMediaAssetRapidly(string fileName)
         {
-            return GetMediaAssetSwiftly(fileName);
+            AssetId assetId = GetMediaAssetSwiftly(fileName);
+            AssetType container = AssetId.ContainerOf(fileName);
+            if (assetId == null || container == AssetType.None)
+            {
+                return assetId;
+            }
+            return new AssetId(assetId.Id, assetId.Type | container, fileName);
         }
 
         /// <summary>

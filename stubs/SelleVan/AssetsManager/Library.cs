@@ -30,7 +30,8 @@ namespace SelleVan.AssetsManager
         }
 
         /// <summary>
-        /// Adds an asset for each file not yet in the library; files that don't exist are skipped.
+        /// Adds an asset for each file not yet in the library; files that don't exist or are no
+        /// media are skipped.
         /// </summary>
         public void AddMediaAssetAsync(IEnumerable<string> files, bool selectAdded)
         {
@@ -39,8 +40,11 @@ namespace SelleVan.AssetsManager
                 if (File.Exists(file) && GetMediaAsset(file) == null)
                 {
                     AssetId asset = AssetId.FromFile(file);
-                    _assets.Add(asset);
-                    MediaCategory.AddFile(asset);
+                    if (asset.Type != AssetType.None)
+                    {
+                        _assets.Add(asset);
+                        MediaCategory.AddFile(asset);
+                    }
                 }
             }
         }

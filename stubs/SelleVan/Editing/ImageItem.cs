@@ -9,12 +9,14 @@ namespace SelleVan.Editing
     {
         public ImageItem()
         {
+            ItemType = SelleVan.Movie.Interface.ItemType.Image;
         }
 
         /// <summary>
         /// The picture of the asset at startTime, duration frames long.
         /// </summary>
         public ImageItem(AssetId assetId, long startTime, long duration, double frameRate)
+            : this()
         {
             AssetID = assetId;
             AssetType = assetId == null ? AssetType.Image : assetId.Type;

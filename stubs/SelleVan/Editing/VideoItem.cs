@@ -8,6 +8,7 @@ namespace SelleVan.Editing
     {
         public VideoItem()
         {
+            ItemType = SelleVan.Movie.Interface.ItemType.Video;
         }
 
         /// <summary>
@@ -15,6 +16,7 @@ namespace SelleVan.Editing
         /// (frames); its length is what the offsets leave of the source's video.
         /// </summary>
         public VideoItem(AssetId assetId, long startTime, double frameRate, long leftOffset, long rightOffset)
+            : this()
         {
             AssetID = assetId;
             AssetType = AssetType.Video;

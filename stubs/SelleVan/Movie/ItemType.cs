@@ -7,17 +7,18 @@ namespace SelleVan.Movie.Interface
         AudioItem,
         CompositeItem,
         Image,
-        ImageItem,
         ItemBlackVideo,
         ItemMedia,
         ItemStillVideo,
-        Photo,
         Video,
         VideoColor,
-        VideoItem,
         VisualAsset,
         PVImageDirItem,
         PVVideoItem,
         PlaceholderItem,
+        // Names the editor uses for the kinds above.
+        ImageItem = Image,
+        Photo = Image,
+        VideoItem = Video,
     }
 }
