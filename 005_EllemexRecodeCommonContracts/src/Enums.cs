@@ -69,7 +69,9 @@ namespace Ellemex.Recode.CommonContracts
         DiscBd = BD,
         DiscBdRE = BD,
         CD = AudioCD,
-        Video = VideoFile,
+        // Any video source (discs and video files): the video list asks for it, and the path
+        // scanner tells its discs from its files.
+        Video = DVD | BD | AVCHD | VideoFile,
         VIDEO = VideoFile,
         LocalVideo = VideoFile,
         MediaFile = VideoFile,

@@ -220,7 +220,7 @@ namespace MediaSuite.Tests
             var scanner = new ImportPathScanner(MediaSourceType.Any, new[] { Path.Combine(_folder, "media") });
             Assert.Equal(PathScannerResult.Success, scanner.StartScan());
 
-            Assert.Equal(2, scanner.FoundTypes[MediaSourceType.Video]);
+            Assert.Equal(2, scanner.FoundTypes[MediaSourceType.VideoFile]);
             Assert.Equal(1, scanner.FoundTypes[MediaSourceType.Audio]);
             Assert.Equal(1, scanner.FoundTypes[MediaSourceType.DVD]);
             Assert.Equal(1, scanner.FoundTypes[MediaSourceType.BD]);
@@ -238,7 +238,7 @@ namespace MediaSuite.Tests
 
             var scanner = new ImportPathScanner(MediaSourceType.Video, new[] { _folder });
             scanner.StartScan();
-            scanner.RemoveAllButThis(MediaSourceType.Video);
+            scanner.RemoveAllButThis(MediaSourceType.VideoFile);
 
             Assert.Equal(new[] { video }, scanner.ToStringArray());
             Assert.Equal(0, scanner.FoundTypes[MediaSourceType.Audio]);
@@ -260,7 +260,7 @@ namespace MediaSuite.Tests
 
         [Theory]
         [InlineData("x.iso", MediaSourceType.DVD)]
-        [InlineData("x.M2TS", MediaSourceType.Video)]
+        [InlineData("x.M2TS", MediaSourceType.VideoFile)]
         [InlineData("x.flac", MediaSourceType.Audio)]
         [InlineData("x", MediaSourceType.Unsupported)]
         public void ImportMedia_FileExtension_GivesMediaType(string name, MediaSourceType expected)

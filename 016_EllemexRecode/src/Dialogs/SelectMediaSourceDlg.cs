@@ -16,7 +16,7 @@ namespace Ellemex.Recode.Dialogs
             AddIfFound(foundTypes, MediaSourceType.DVD, "idsImportDVD");
             AddIfFound(foundTypes, MediaSourceType.BD, "idsImportBD");
             AddIfFound(foundTypes, MediaSourceType.AVCHD, "idsImportAVCHD");
-            AddIfFound(foundTypes, MediaSourceType.Video, "idsImportVideo");
+            AddIfFound(foundTypes, MediaSourceType.VideoFile, "idsImportVideo");
             AddIfFound(foundTypes, MediaSourceType.Audio, "idsImportAudio");
         }
 

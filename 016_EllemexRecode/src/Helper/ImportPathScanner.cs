@@ -115,7 +115,7 @@ namespace Ellemex.Recode.Helper
             }
             if (VideoExtensions.Contains(extension))
             {
-                return MediaSourceType.Video;
+                return MediaSourceType.VideoFile;
             }
             if (AudioExtensions.Contains(extension))
             {
@@ -173,7 +173,7 @@ namespace Ellemex.Recode.Helper
         private void ResetCounts()
         {
             FoundTypes.Clear();
-            foreach (MediaSourceType type in new[] { MediaSourceType.DVD, MediaSourceType.BD, MediaSourceType.AVCHD, MediaSourceType.Video, MediaSourceType.Audio, MediaSourceType.Unsupported })
+            foreach (MediaSourceType type in new[] { MediaSourceType.DVD, MediaSourceType.BD, MediaSourceType.AVCHD, MediaSourceType.VideoFile, MediaSourceType.Audio, MediaSourceType.Unsupported })
             {
                 FoundTypes[type] = 0;
             }
