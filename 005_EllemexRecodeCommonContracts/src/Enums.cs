@@ -162,7 +162,7 @@ namespace Ellemex.Recode.CommonContracts
         LimNo = 1,
         LimOK = 2,
         Disabled = LimNoHidden,
-        Denied = LimNo,
+        Denied = LimNoHidden,
         NotAllowedError = LimNo,
         Granted = LimOK,
         Allowed = LimOK,
