@@ -20,11 +20,13 @@ namespace SelleVan.Common
         AVCHDMM_WriteToMemoryStick = 3,
 
         AVCHDMM_WriteToSDCard = 4,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        HDD = 5,
-        HardDrive = 6,
-        Memory_Stick = 7,
-        SD_Card = 8,
+        // Names the medium caption uses for the modes above (the start page hands the core the
+        // numbers above): HDD is the disc, shown with the DVD text.
+        HDD = AVCHDMM_WriteToDisc,
+        HardDrive = AVCHDMM_WriteToFolder,
+        Memory_Stick = AVCHDMM_WriteToMemoryStick,
+        SD_Card = AVCHDMM_WriteToSDCard,
+        // A medium of its own.
         USB_Stick = 9,
     }
 

@@ -326,12 +326,13 @@ namespace SelleVan.Common
         /// custom
         /// </summary>
         CUSTOM,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        Custom = 5,
-        CustomFormat = 6,
+        // Names the settings use for the formats above.
+        Unknown = Unknow,
+        Custom = CUSTOM,
+        CustomFormat = CUSTOM,
+        // Formats of their own: a title neither PAL nor NTSC, and both.
         MPEG4 = 7,
         PAL_NTSC = 8,
-        Unknown = 9,
     }
     
     /// <summary>
@@ -491,15 +492,17 @@ namespace SelleVan.Common
         /// to detect whether there is space to stretch asset or not.
         /// </summary>
         UseGap,
-        // Members the callers use, added after the existing ones with values that do not collide.
+        // Names the picture-in-picture wizard uses for the placements above: in the gap,
+        // overwriting, or inserted with the rest shifted along.
+        InGap = UseGap,
+        UseGapMode = UseGap,
+        OverWrite = Overwrite,
+        OverwriteMode = Overwrite,
+        FillGap = Shift,
+        InsertNewMode = Shift,
+        // The duration dialog's stretches.
         Fill = 4,
-        FillGap = 5,
-        InGap = 6,
-        InsertNewMode = 7,
         MoveNeighboringItems = 8,
-        OverWrite = 9,
-        OverwriteMode = 10,
-        UseGapMode = 11,
     }
     /// <summary>
     /// The definition of type of title regarding title type dialog
@@ -693,7 +696,8 @@ namespace SelleVan.Common
         Standard,
         Shift,
         Overwrite = 3,
-        // Members the callers use, added after the existing ones with values that do not collide.
+        // Members the callers use: the other spellings of Overwrite and Shift are aliases, the rest
+        // are modes of their own.
         Add = 4,
         Allfollow = 5,
         Auto = 6,
@@ -712,17 +716,17 @@ namespace SelleVan.Common
         None = 19,
         Normal = 20,
         NormalDel = 21,
-        OVERWRITE = 22,
-        OverWrite = 23,
+        OVERWRITE = Overwrite,
+        OverWrite = Overwrite,
         Overlap = 24,
         OverrideAndEnableGap = 25,
-        OverwriteMode = 26,
+        OverwriteMode = Overwrite,
         REPLACE = 27,
         Replace = 28,
         ReplaceAt = 29,
         Ripple = 30,
         RippleAll = 31,
-        SHIFT = 32,
+        SHIFT = Shift,
         ShiftAndInsert = 33,
         ShiftAndReplace = 34,
         ShiftTrack = 35,
@@ -772,8 +776,9 @@ namespace SelleVan.Common
         /// Stretch by adding gap to fill in the space to make the remaining assets to adjust the start time to fill up the gap when decreasing the length of this clip.
         /// </summary>
         AutoFillGap,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        AutoFillTheGap = 3,
+        // Names the picture-in-picture settings use for the options above.
+        AutoFillTheGap = AutoFillGap,
+        // Options of their own.
         ClipOrPadTemplate = 4,
         FillMarkedRange = 5,
         TrimEnd = 6,
@@ -898,20 +903,21 @@ namespace SelleVan.Common
         /// Sort MyMusic asset by Genre.
         /// </summary>
         Genre,
-        // Members the callers use, added after the existing ones with values that do not collide.
+        // Names the library sorts use for the orders above.
+        SortByName = Name,
+        SortByDuration = Duration,
+        SortByAudioDuration = Duration,
+        SortByColorLabel = ColorLabel,
+        SortByAudioColorLabel = ColorLabel,
+        SortByAudioAlbum = Album,
+        SortByAudioArtist = Artist,
+        SortByAudioGenre = Genre,
+        // Orders of their own.
         Newest = 11,
         Oldest = 12,
         Shortest = 13,
-        SortByAudioAlbum = 14,
-        SortByAudioArtist = 15,
-        SortByAudioColorLabel = 16,
-        SortByAudioDuration = 17,
-        SortByAudioGenre = 18,
-        SortByColorLabel = 19,
         SortByCreateDate = 20,
-        SortByDuration = 21,
         SortByModifyDate = 22,
-        SortByName = 23,
         SortByRecordDate = 24,
     }
 
@@ -947,9 +953,9 @@ namespace SelleVan.Common
         /// advanced mode
         /// </summary>
         AdvancedMode,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        Advance = 3,
-        BasicMode = 4,
+        // Names the mode switch uses for the modes above.
+        BasicMode = ExpressMode,
+        Advance = AdvancedMode,
     }
     /// <summary>
     /// The definition of how to proccess the specified thread
@@ -1041,11 +1047,12 @@ namespace SelleVan.Common
         Ratio_16_9,
         Ratio_2_1,
         CustomDefined,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        Ratio_16x9 = 5,
-        VR_16_9 = 6,
-        VR_2_1 = 7,
-        VR_4_3 = 8,
+        // Names the timeline uses for the ratios above.
+        Ratio_16x9 = Ratio_16_9,
+        VR_16_9 = Ratio_16_9,
+        VR_2_1 = Ratio_2_1,
+        VR_4_3 = Ratio_4_3,
+        // A ratio of its own (portrait).
         VR_9_16 = 9,
      }
 

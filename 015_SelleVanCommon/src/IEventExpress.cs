@@ -130,12 +130,13 @@ namespace SelleVan.Common
         Commercial,
 
         Beat,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        CommericalDetect = 4,
+        // Names the detections use for the kinds above (the core reads the numbers above).
+        SceneDetect = Scene,
+        extdtSceneDetect = Scene,
+        ScSongDetect = Music,
+        CommericalDetect = Commercial,
+        // A detection of its own.
         ExtDetectionTypeAssetSpotter = 5,
-        ScSongDetect = 6,
-        SceneDetect = 7,
-        extdtSceneDetect = 8,
     };
 
     /// <summary>
