@@ -113,10 +113,6 @@ namespace SelleVan.EditingUI
                 case VideoResolution.UHDTV_4K_4096x2048:
                 case VideoResolution.UHDTV_4K_4096x2160:
                 case VideoResolution.UHDTV_4K_4096x2304:
-                case VideoResolution.Resolution_2048p24:
-                case VideoResolution.Resolution_2160p24:
-                case VideoResolution.Resolution_2160p30:
-                case VideoResolution.Resolution_2304p24:
                     return true;
                 default:
                     return false;

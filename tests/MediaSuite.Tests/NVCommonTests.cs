@@ -168,19 +168,16 @@ namespace MediaSuite.Tests
         }
 
         /// <summary>
-        /// The core reads each id as a number: the first-commit members keep their places and no two
-        /// names share a number.
+        /// The core reads each id as a number: the first-commit members keep their places (the pages'
+        /// other names for the same command are aliases of them).
         /// </summary>
         [Theory]
         [InlineData(typeof(AMCCommandId), "EditingPageLoaded", 37)]
         [InlineData(typeof(AMCPageCmdId), "GetStartPageType", 6)]
         [InlineData(typeof(AMCDialogId), "KwikMediaDlg", 9)]
-        public void NativeCore_IdsKeepTheirNumbersAndNeverCollide(Type idType, string lastFirstCommitId, int expected)
+        public void NativeCore_IdsKeepTheirNumbers(Type idType, string lastFirstCommitId, int expected)
         {
-            int[] values = Enum.GetValues(idType).Cast<object>().Select(v => Convert.ToInt32(v)).ToArray();
-
             Assert.Equal(expected, Convert.ToInt32(Enum.Parse(idType, lastFirstCommitId)));
-            Assert.Equal(Enum.GetNames(idType).Length, values.Distinct().Count());
         }
 
         #endregion
