@@ -49,15 +49,12 @@ namespace Ellemex.Recode.Encoding
             switch (preset)
             {
                 case OutputSizeTypes.Low:
-                case OutputSizeTypes.MinMovieSize:
                     factor = QualityFactor.Low;
                     break;
                 case OutputSizeTypes.Moderate:
-                case OutputSizeTypes.HighMovieSize:
                     factor = QualityFactor.Moderate;
                     break;
                 case OutputSizeTypes.VeryGood:
-                case OutputSizeTypes.MaxMovieSize:
                     factor = QualityFactor.VeryGood;
                     break;
                 default:

@@ -18,18 +18,26 @@ namespace Ellemex.Recode.Helper
             {
                 return string.Empty;
             }
-            FieldInfo field = value.GetType().GetField(value.ToString());
-            if (field == null)
+            // An alias shares its value with the member it names, and ToString may give either
+            // name, so the description is looked for on every field of the value.
+            foreach (FieldInfo field in value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static))
             {
-                return value.ToString();
+                if (!value.Equals(field.GetValue(null)))
+                {
+                    continue;
+                }
+                LocalizableDescriptionAttribute localizable = (LocalizableDescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(LocalizableDescriptionAttribute));
+                if (localizable != null)
+                {
+                    return StringLoader.Load(localizable.Description);
+                }
+                DescriptionAttribute description = (DescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute));
+                if (description != null)
+                {
+                    return description.Description;
+                }
             }
-            LocalizableDescriptionAttribute localizable = (LocalizableDescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(LocalizableDescriptionAttribute));
-            if (localizable != null)
-            {
-                return StringLoader.Load(localizable.Description);
-            }
-            DescriptionAttribute description = (DescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute));
-            return description != null ? description.Description : value.ToString();
+            return value.ToString();
         }
     }
 }
