@@ -2,8 +2,13 @@
 
 namespace SelleVan.Editing
 {
+    /// <summary>
+    /// An item in no group is None, the value an item starts with; the other names the editor gives
+    /// the picture-in-picture and theme groups are aliases.
+    /// </summary>
     public enum ItemGroupType
     {
+        None,
         Associated,
         BackgroundGroup,
         ChapterTitles,
@@ -14,15 +19,14 @@ namespace SelleVan.Editing
         Left,
         MovieDirector,
         MovieTheme,
-        None,
         PIG,
         PiP,
-        PictureInPicture,
-        Picture_in_Picture,
-        Pip,
         Soundtrack,
-        Theme,
         Transition,
         GT_VIDEO,
+        Pip = PiP,
+        PictureInPicture = PiP,
+        Picture_in_Picture = PiP,
+        Theme = MovieTheme,
     }
 }

@@ -2,22 +2,26 @@
 
 namespace SelleVan.Editing
 {
+    /// <summary>
+    /// Three shapes: standard (4:3), wide (16:9) and portrait; the other names the editor gives
+    /// them are aliases.
+    /// </summary>
     public enum ScreenViewType
     {
         Normal,
         Wide,
         Portrait,
-        Vertical,
-        STANDARD,
-        WIDE,
-        PORTARIT,
-        V4x3,
-        V16x9,
-        ModeDefaultScreen,
-        ModeWideScreen,
-        ModePortraitScreen,
-        astvStandard,
-        astvWide,
-        astvPortrait,
+        STANDARD = Normal,
+        V4x3 = Normal,
+        ModeDefaultScreen = Normal,
+        astvStandard = Normal,
+        WIDE = Wide,
+        V16x9 = Wide,
+        ModeWideScreen = Wide,
+        astvWide = Wide,
+        Vertical = Portrait,
+        PORTARIT = Portrait,
+        ModePortraitScreen = Portrait,
+        astvPortrait = Portrait,
     }
 }
