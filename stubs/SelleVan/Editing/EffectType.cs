@@ -2,32 +2,36 @@
 
 namespace SelleVan.Editing
 {
+    /// <summary>
+    /// The other names the editor gives the anchor point, position, rotation and scale effects are
+    /// aliases of them.
+    /// </summary>
     public enum EffectType
     {
         Anchor,
-        EFFECT_SCALE,
-        AnchorPoint,
-        AnchorPointEffect,
         Audio,
         Color_Adjustment,
-        EffectAnchorPoint,
         EffectCrop,
-        EffectPosition,
         EffectSerial,
         EffectType_Color,
         Other,
         Pan,
         PipEffect,
         Position,
-        PositionEffect,
-        Rotate,
         Rotation,
         Scale,
-        ScaleEffect,
         TYPE_WIRE_REMOVAL,
         Transform,
         Transform3D,
         Transparency,
         Volume,
+        AnchorPoint = Anchor,
+        AnchorPointEffect = Anchor,
+        EffectAnchorPoint = Anchor,
+        PositionEffect = Position,
+        EffectPosition = Position,
+        Rotate = Rotation,
+        ScaleEffect = Scale,
+        EFFECT_SCALE = Scale,
     }
 }

@@ -1,7 +1,10 @@
-// Stand-in for the editing engine's TransitionType: the kind of a transition between or at the ends of clips.
+// Stand-in for the editing engine's TransitionType: the kind of a transition.
 
 namespace SelleVan.Editing
 {
+    /// <summary>
+    /// The other names the editor gives a fade in, a fade out and a cross fade are aliases of them.
+    /// </summary>
     public enum TransitionType
     {
         Cut,
@@ -9,10 +12,7 @@ namespace SelleVan.Editing
         FadeIn,
         FadeOut,
         Cross,
-        CrossDissolve,
         CrossFade,
-        Crossfade,
-        FadeCross,
         ClosedCross,
         Overlap,
         Left,
@@ -23,8 +23,11 @@ namespace SelleVan.Editing
         DirectUsed,
         XSwitch,
         VTransitionTypeNoTransition,
-        VTransitionTypeIn,
-        VTransitionTypeOut,
-        VTransitionTypeCrossed,
+        CrossDissolve = CrossFade,
+        Crossfade = CrossFade,
+        FadeCross = CrossFade,
+        VTransitionTypeCrossed = CrossFade,
+        VTransitionTypeIn = FadeIn,
+        VTransitionTypeOut = FadeOut,
     }
 }
