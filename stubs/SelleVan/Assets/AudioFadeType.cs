@@ -4,16 +4,17 @@ namespace SelleVan.Assets.Interface
 {
     public enum AudioFadeType
     {
-        AudioFadeTypeNoFade,
-        CrossFade,
-        FadeIn,
-        FadeInOut,
         FadeNone,
+        FadeIn,
         FadeOut,
-        FadeOutAndFadeIn,
-        eDefault,
-        eFadeIn,
-        eFadeInAndOut,
-        eFadeOut,
+        FadeInOut,
+        CrossFade,
+        // The other names the easy mode's converters and transitions use for the fades above.
+        AudioFadeTypeNoFade = FadeNone,
+        eDefault = FadeNone,
+        eFadeIn = FadeIn,
+        eFadeOut = FadeOut,
+        eFadeInAndOut = FadeInOut,
+        FadeOutAndFadeIn = FadeInOut,
     }
 }

@@ -4,10 +4,11 @@ namespace SelleVan.Editing
 {
     public enum GuideLineType
     {
-        HORIZONTAL,
-        HorGuideLine,
         Horizontal,
-        VERTICAL,
         Vertical,
+        // The other names the preview uses for the two lines.
+        HORIZONTAL = Horizontal,
+        HorGuideLine = Horizontal,
+        VERTICAL = Vertical,
     }
 }

@@ -7,8 +7,9 @@ namespace SelleVan.Editing
         FillModeSolid,
         FillModeRadient,
         FillModeTexture,
-        Pure,
-        Gradient,
-        NoGradient,
+        // The other names the colour and shadow panels use for solid and gradient fills.
+        Pure = FillModeSolid,
+        NoGradient = FillModeSolid,
+        Gradient = FillModeRadient,
     }
 }
