@@ -20,8 +20,9 @@ namespace SelleVan.Editing
         Extended,
         Max,
         Custom,
-        User,
         Mixed,
         AudioWave,
+        // The height a resize sets, which the tracks test as UserDefined.
+        User = UserDefined,
     }
 }
