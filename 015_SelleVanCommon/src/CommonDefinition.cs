@@ -676,11 +676,11 @@ namespace SelleVan.Common
         /// Full HD frame size
         /// </summary>
         QualityVeryHigh = 4,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        Size100 = 5,
-        Size33 = 6,
-        Size50 = 7,
-        Size66 = 8,
+        // Names the preview's size converter uses for the four sizes above.
+        Size33 = QualityLow,
+        Size50 = QualityMedium,
+        Size66 = QualityHigh,
+        Size100 = QualityVeryHigh,
     }
 
     /// <summary>
