@@ -58,8 +58,8 @@ namespace SelleVan.EditingUI
         }
 
         /// <summary>
-        /// Returns the pixel aspect caption. The aspect ratio is read only for Video_1 and
-        /// Commercial_1; every other resolution ignores it.
+        /// Returns the pixel aspect caption. The aspect ratio is read only for Video_1 (the full
+        /// D1 size); every other resolution ignores it.
         /// </summary>
         public static string GetAspectName(OptionsResolution resolution, OptionsAspectRatio aspectRatio)
         {

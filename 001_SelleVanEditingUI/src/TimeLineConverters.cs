@@ -883,8 +883,8 @@ namespace SelleVan.EditingUI
                             break;
 
                         case OptionsResolution.ResolutionStandard:
-                        // Unknown OptionsResolution values share the SD rule with Standard and
-                        // Widescreen.
+                        // Unknown OptionsResolution values share the SD rule with Standard (720x576
+                        // at either aspect ratio).
                         default:
                             if (DoubleUtilities.AreClose(framerateHidden, 25.0d))
                             {
