@@ -39,12 +39,12 @@ namespace SelleVan.Common
         /// PPM format
         /// </summary>
         Ppm,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        BMP = 7,
-        GIF = 8,
-        JPG = 9,
-        PNG = 10,
-        TIF = 11,
+        // Names the snapshot writer uses for the formats above.
+        BMP = Bmp,
+        GIF = Gif,
+        JPG = Jpg,
+        PNG = Png,
+        TIF = Tif,
     }
 
     /// <summary>
@@ -120,44 +120,44 @@ namespace SelleVan.Common
         /// 4096 * 2304
         /// </summary>
         Res_4096_2304=16,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        Commercial_1 = 17,
-        Commercial_1_1 = 18,
-        Commercial_1_2 = 19,
-        Commercial_1_3 = 20,
+        // Names the settings use for the sizes above (the core hands in the numbers above): the
+        // D1 fractions (1/4 = 352x288, 1/2 = 352x576, 2/3 = 480x576) and the HD sizes as the
+        // format converter pairs them (1080p = 1440x1080, 1080i = 1920x1080).
+        Resolution_704_576 = Res_704_576,
+        Resolution_720_576 = Res_720_576,
+        Resolution_720x576 = Res_720_576,
+        ResolutionStandard = Res_720_576,
+        Video_1 = Res_720_576,
+        Resolution_1_4 = Res_352_288,
+        Commercial_1_1 = Res_352_288,
+        Resolution_1_2 = Res_352_576,
+        Commercial_1_2 = Res_352_576,
+        Resolution_2_3 = Res_480_576,
+        Commercial_1_3 = Res_480_576,
+        Resolution_1280x720 = Res_1280_720,
+        Resolution_BasicHD = Res_1280_720,
+        ResolutionHD720p = Res_1280_720,
+        Resolution_1440x1080 = Res_1440_1080,
+        Resolution_NormalHD = Res_1440_1080,
+        ResolutionHD1080p = Res_1440_1080,
+        Resolution_1920x1080 = Res_1920_1080,
+        Resolution_FullHD = Res_1920_1080,
+        ResolutionHD1080i = Res_1920_1080,
+        Resolution_3840x2160 = Res_3840_2160,
+        ResolutionUHD_4K = Res_3840_2160,
+        Resolution_4096x2048 = Res_4096_2048,
+        ResolutionCinemaHDui7 = Res_4096_2048,
+        Resolution_4096x2160 = Res_4096_2160,
+        ResolutionCinemaHDui8 = Res_4096_2160,
+        Resolution_4096x2304 = Res_4096_2304,
+        ResolutionCinemaHDui9 = Res_4096_2304,
+        // Sizes of their own: the square-pixel and DV presets, and a size no preset names.
         Commercial_1_4 = 21,
         DV25_1_4 = 22,
         DV50 = 23,
         DV50_1_4 = 24,
-        ResolutionCinemaHDui7 = 25,
-        ResolutionCinemaHDui8 = 26,
-        ResolutionCinemaHDui9 = 27,
-        ResolutionHD1080i = 28,
-        ResolutionHD1080p = 29,
-        ResolutionHD720p = 30,
-        ResolutionStandard = 31,
-        ResolutionUHD_4K = 32,
-        ResolutionWidescreen = 33,
-        Resolution_1280x720 = 34,
-        Resolution_1440x1080 = 35,
-        Resolution_1920x1080 = 36,
-        Resolution_1_2 = 37,
-        Resolution_1_4 = 38,
-        Resolution_2_3 = 39,
-        Resolution_3840x2160 = 40,
-        Resolution_4096x2048 = 41,
-        Resolution_4096x2160 = 42,
-        Resolution_4096x2304 = 43,
-        Resolution_704_576 = 44,
-        Resolution_720_576 = 45,
-        Resolution_720x576 = 46,
-        Resolution_BasicHD = 47,
-        Resolution_FullHD = 48,
         Resolution_NoneComputerAspectRatio = 49,
-        Resolution_NormalHD = 50,
-        Video_1 = 51,
         Video_1_4 = 52,
-
     }
     /// <summary>
     /// options sample rate
@@ -216,10 +216,11 @@ namespace SelleVan.Common
         /// SECAM
         /// </summary>
         VideoMode_SECAM= 6,
-        // Members the callers use, added after the existing ones with values that do not collide.
+        // Names the settings use for the modes above (the core hands in the numbers above).
+        PAL = VideoMode_PAL,
+        NTSC = VideoMode_NTSC,
+        // The mode of a title that is neither PAL nor NTSC.
         HDMI = 7,
-        NTSC = 8,
-        PAL = 9,
     }
     /// <summary>
     /// Supported project type
@@ -323,12 +324,13 @@ namespace SelleVan.Common
         /// custom
         /// </summary>
         CUSTOM,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        Custom = 5,
-        CustomFormat = 6,
+        // Names the settings use for the formats above.
+        Unknown = Unknow,
+        Custom = CUSTOM,
+        CustomFormat = CUSTOM,
+        // Formats of their own: a title neither PAL nor NTSC, and both.
         MPEG4 = 7,
         PAL_NTSC = 8,
-        Unknown = 9,
     }
     
     /// <summary>
@@ -450,26 +452,22 @@ namespace SelleVan.Common
         /// ctrl render background state has been changed.
         /// </summary>
         BGRenderingState,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        CurrentPositionUpdated = 13,
-        CurrentTimeChanged = 14,
-        EOS = 15,
-        EOS_JUMP = 16,
-        EndOfStream = 17,
-        GraphLoaded = 18,
-        Invalidated = 19,
-        MediaError = 20,
-        MediaOpend = 21,
-        PlaybackStateChanged = 22,
-        Position = 23,
-        Progress = 24,
-        StateChagned = 25,
-        StatsChanged = 26,
-        Stop = 27,
-        VideoFormatConfiged = 28,
-        Load = 29,
-        Play = 30,
-        Pause = 31,
+        // Names the listeners wait for, given to the events the players raise: the sample
+        // player's graph is loaded on MediaOpened and its video format set on VideoUpdated, the
+        // trim dialog rewinds on MediaEnded.
+        GraphLoaded = MediaOpened,
+        MediaOpend = MediaOpened,
+        VideoFormatConfiged = VideoUpdated,
+        Invalidated = VideoUpdated,
+        CurrentPositionUpdated = PositionChanged,
+        Position = PositionChanged,
+        Stop = MediaEnded,
+        EndOfStream = MediaEnded,
+        EOS_JUMP = MediaEnded,
+        // The frame previews' presenter events.
+        Load = 13,
+        Play = 14,
+        Pause = 15,
     }
     /// <summary>
     /// The definition of Stretch option
@@ -492,15 +490,17 @@ namespace SelleVan.Common
         /// to detect whether there is space to stretch asset or not.
         /// </summary>
         UseGap,
-        // Members the callers use, added after the existing ones with values that do not collide.
+        // Names the picture-in-picture wizard uses for the placements above: in the gap,
+        // overwriting, or inserted with the rest shifted along.
+        InGap = UseGap,
+        UseGapMode = UseGap,
+        OverWrite = Overwrite,
+        OverwriteMode = Overwrite,
+        FillGap = Shift,
+        InsertNewMode = Shift,
+        // The duration dialog's stretches.
         Fill = 4,
-        FillGap = 5,
-        InGap = 6,
-        InsertNewMode = 7,
         MoveNeighboringItems = 8,
-        OverWrite = 9,
-        OverwriteMode = 10,
-        UseGapMode = 11,
     }
     /// <summary>
     /// The definition of type of title regarding title type dialog
@@ -674,11 +674,11 @@ namespace SelleVan.Common
         /// Full HD frame size
         /// </summary>
         QualityVeryHigh = 4,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        Size100 = 5,
-        Size33 = 6,
-        Size50 = 7,
-        Size66 = 8,
+        // Names the preview's size converter uses for the four sizes above.
+        Size33 = QualityLow,
+        Size50 = QualityMedium,
+        Size66 = QualityHigh,
+        Size100 = QualityVeryHigh,
     }
 
     /// <summary>
@@ -694,7 +694,8 @@ namespace SelleVan.Common
         Standard,
         Shift,
         Overwrite = 3,
-        // Members the callers use, added after the existing ones with values that do not collide.
+        // Members the callers use: the other spellings of Overwrite and Shift are aliases, the rest
+        // are modes of their own.
         Add = 4,
         Allfollow = 5,
         Auto = 6,
@@ -713,17 +714,17 @@ namespace SelleVan.Common
         None = 19,
         Normal = 20,
         NormalDel = 21,
-        OVERWRITE = 22,
-        OverWrite = 23,
+        OVERWRITE = Overwrite,
+        OverWrite = Overwrite,
         Overlap = 24,
         OverrideAndEnableGap = 25,
-        OverwriteMode = 26,
+        OverwriteMode = Overwrite,
         REPLACE = 27,
         Replace = 28,
         ReplaceAt = 29,
         Ripple = 30,
         RippleAll = 31,
-        SHIFT = 32,
+        SHIFT = Shift,
         ShiftAndInsert = 33,
         ShiftAndReplace = 34,
         ShiftTrack = 35,
@@ -773,8 +774,9 @@ namespace SelleVan.Common
         /// Stretch by adding gap to fill in the space to make the remaining assets to adjust the start time to fill up the gap when decreasing the length of this clip.
         /// </summary>
         AutoFillGap,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        AutoFillTheGap = 3,
+        // Names the picture-in-picture settings use for the options above.
+        AutoFillTheGap = AutoFillGap,
+        // Options of their own.
         ClipOrPadTemplate = 4,
         FillMarkedRange = 5,
         TrimEnd = 6,
@@ -823,26 +825,32 @@ namespace SelleVan.Common
         /// Slip  is selected
         /// </summary>
         Slip = 0x80,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        AllTracks = 256,
-        Blade = 512,
-        Cutter = 1024,
-        Edit = 2048,
-        Extend = 4096,
-        None = 8192,
-        Pan = 16384,
-        Push = 32768,
-        RangeGapLeft = 65536,
-        RangeGapRight = 131072,
-        Reduce = 262144,
-        Select = 524288,
-        SelectRectangular = 1048576,
-        SelectTool = 2097152,
-        Split = 4194304,
-        Texture = 8388608,
-        ToolButtonValueCut = 16777216,
-        ToolButtonValueSelect = 33554432,
-        Tool_Edit = 67108864,
+        // Names the callers use for the tools above: the C key sets Cutter and the clips and
+        // transitions wait for Blade/ToolButtonValueCut, the H key sets SelectRectangular and the
+        // marquee waits for Select, the standard tool is set as Texture; the cursor converter
+        // gives Extend/Reduce/Push/Split the cursors of SelectLeft/SelectRight/SelectLR/Cut.
+        None = Unknown,
+        Texture = Standard,
+        SelectTool = Standard,
+        ToolButtonValueSelect = Standard,
+        Edit = Standard,
+        Tool_Edit = Standard,
+        Select = SelectRect,
+        SelectRectangular = SelectRect,
+        AllTracks = SelectLR,
+        Push = SelectLR,
+        RangeGapLeft = SelectLeft,
+        Extend = SelectLeft,
+        RangeGapRight = SelectRight,
+        Reduce = SelectRight,
+        Blade = Cut,
+        Cutter = Cut,
+        Split = Cut,
+        ToolButtonValueCut = Cut,
+        /// <summary>
+        /// Pan is selected
+        /// </summary>
+        Pan = 0x100,
     }
     /// <summary>
     /// Sort mode of the track sortable asset
@@ -893,20 +901,21 @@ namespace SelleVan.Common
         /// Sort MyMusic asset by Genre.
         /// </summary>
         Genre,
-        // Members the callers use, added after the existing ones with values that do not collide.
+        // Names the library sorts use for the orders above.
+        SortByName = Name,
+        SortByDuration = Duration,
+        SortByAudioDuration = Duration,
+        SortByColorLabel = ColorLabel,
+        SortByAudioColorLabel = ColorLabel,
+        SortByAudioAlbum = Album,
+        SortByAudioArtist = Artist,
+        SortByAudioGenre = Genre,
+        // Orders of their own.
         Newest = 11,
         Oldest = 12,
         Shortest = 13,
-        SortByAudioAlbum = 14,
-        SortByAudioArtist = 15,
-        SortByAudioColorLabel = 16,
-        SortByAudioDuration = 17,
-        SortByAudioGenre = 18,
-        SortByColorLabel = 19,
         SortByCreateDate = 20,
-        SortByDuration = 21,
         SortByModifyDate = 22,
-        SortByName = 23,
         SortByRecordDate = 24,
     }
 
@@ -942,9 +951,9 @@ namespace SelleVan.Common
         /// advanced mode
         /// </summary>
         AdvancedMode,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        Advance = 3,
-        BasicMode = 4,
+        // Names the mode switch uses for the modes above.
+        BasicMode = ExpressMode,
+        Advance = AdvancedMode,
     }
     /// <summary>
     /// The definition of how to proccess the specified thread
@@ -1036,11 +1045,12 @@ namespace SelleVan.Common
         Ratio_16_9,
         Ratio_2_1,
         CustomDefined,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        Ratio_16x9 = 5,
-        VR_16_9 = 6,
-        VR_2_1 = 7,
-        VR_4_3 = 8,
+        // Names the timeline uses for the ratios above.
+        Ratio_16x9 = Ratio_16_9,
+        VR_16_9 = Ratio_16_9,
+        VR_2_1 = Ratio_2_1,
+        VR_4_3 = Ratio_4_3,
+        // A ratio of its own (portrait).
         VR_9_16 = 9,
      }
 
@@ -1092,38 +1102,42 @@ namespace SelleVan.Common
         /// </summary>
         UHDTV_4K_4096x2304,
        CustomDefined,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        Custom = 11,
+        // Names the settings and converters use for the sizes above: 720p is the basic HD size,
+        // 1080p the normal one (1440x1080) and 1080i the full one, as the format converter pairs
+        // them; 480p and 576p are the standard and widescreen D1 sizes.
+        Unknown = UnKnown,
+        ResolutionUnknown = UnKnown,
+        Full_D1_4_3 = TV_Standard,
+        ResolutionStandard = TV_Standard,
+        Resolution_480p = TV_Standard,
+        Full_D1_16_9 = TV_Widescreen,
+        ResolutionWidescreen = TV_Widescreen,
+        Resolution_576p = TV_Widescreen,
+        HighDef_BD_Basic = HDTV_Basic,
+        ResolutionHD720p = HDTV_Basic,
+        Resolution_720p = HDTV_Basic,
+        HighDef_BD = HDTV_Normal,
+        ResolutionHD1080p = HDTV_Normal,
+        Resolution_1080p = HDTV_Normal,
+        HighDef_BD_Full = HDTV_FullHd,
+        ResolutionHD1080i = HDTV_FullHd,
+        Resolution_1080i = HDTV_FullHd,
+        ResolutionUHD_4K = UHDTV_4K_3840x2160,
+        Resolution_2160p30 = UHDTV_4K_3840x2160,
+        ResolutionCinemaHDui7 = UHDTV_4K_4096x2048,
+        Resolution_2048p24 = UHDTV_4K_4096x2048,
+        ResolutionCinemaHDui8 = UHDTV_4K_4096x2160,
+        Resolution_2160p24 = UHDTV_4K_4096x2160,
+        ResolutionCinemaHDui9 = UHDTV_4K_4096x2304,
+        Resolution_2304p24 = UHDTV_4K_4096x2304,
+        Custom = CustomDefined,
+        ResolutionCustom = CustomDefined,
+        // Sizes of their own: portrait HD, the universal format, no size, and the export
+        // profiles' sizes (the frame-rate table keys each one apart).
         FullHd_PortraitVideo = 12,
-        Full_D1_16_9 = 13,
-        Full_D1_4_3 = 14,
-        HighDef_BD = 15,
-        HighDef_BD_Basic = 16,
-        HighDef_BD_Full = 17,
-        Invalid = 18,
-        ResolutionCinemaHDui7 = 19,
-        ResolutionCinemaHDui8 = 20,
-        ResolutionCinemaHDui9 = 21,
-        ResolutionCustom = 22,
-        ResolutionHD1080i = 23,
-        ResolutionHD1080p = 24,
-        ResolutionHD720p = 25,
-        ResolutionStandard = 26,
-        ResolutionUHD_4K = 27,
-        ResolutionUniversalFormat = 28,
-        ResolutionUnknown = 29,
-        ResolutionWidescreen = 30,
-        Resolution_1080i = 31,
-        Resolution_1080p = 32,
         Resolution_1080p_9_16 = 33,
-        Resolution_2048p24 = 34,
-        Resolution_2160p24 = 35,
-        Resolution_2160p30 = 36,
-        Resolution_2304p24 = 37,
-        Resolution_480p = 38,
-        Resolution_576p = 39,
-        Resolution_720p = 40,
-        Unknown = 41,
+        ResolutionUniversalFormat = 28,
+        Invalid = 18,
         V_D1_1_2 = 42,
         V_D1_1_4 = 43,
         V_D1_1_8 = 44,

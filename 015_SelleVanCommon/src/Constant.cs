@@ -107,38 +107,39 @@ namespace SelleVan.Common
         /// Custom
         /// </summary>
         Custom = 0x04,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        AR_16X9 = 6,
+        // Members the callers use: the other spellings of 4:3, 16:9, 2.21:1, 2:1 and Custom are
+        // aliases, the rest are ratios of their own.
+        AR_16X9 = AR_16_9,
         AR_18X9 = 7,
-        AR_4X3 = 8,
+        AR_4X3 = AR_4_3,
         AR_Free = 9,
-        AspectRatio_16x9 = 10,
-        AspectRatio_221x100 = 11,
-        AspectRatio_2x1 = 12,
-        AspectRatio_4x3 = 13,
+        AspectRatio_16x9 = AR_16_9,
+        AspectRatio_221x100 = AR_221x100,
+        AspectRatio_2x1 = AR_2_1,
+        AspectRatio_4x3 = AR_4_3,
         AspectRatio_9x16 = 14,
         AspectRatio_Auto = 15,
-        AspectRatio_Custom = 16,
+        AspectRatio_Custom = Custom,
         AspectRatio_SourceRatio = 17,
-        Aspect_16x9 = 18,
-        Aspect_4x3 = 19,
+        Aspect_16x9 = AR_16_9,
+        Aspect_4x3 = AR_4_3,
         HD = 20,
         Horizontal = 21,
         ImaxDigial = 22,
-        Ratio16to9 = 23,
-        Ratio4to3 = 24,
+        Ratio16to9 = AR_16_9,
+        Ratio4to3 = AR_4_3,
         SD = 25,
-        Screen_16_9 = 26,
-        _16x9 = 27,
-        _4x3 = 28,
+        Screen_16_9 = AR_16_9,
+        _16x9 = AR_16_9,
+        _4x3 = AR_4_3,
         _Anamorphic = 29,
         _Original = 30,
         _Wide = 31,
-        aspect_16_9 = 32,
-        aspect_221_100 = 33,
-        aspect_2_1 = 34,
-        aspect_4_3 = 35,
-        aspect_9_16 = 36,
+        aspect_16_9 = AR_16_9,
+        aspect_221_100 = AR_221x100,
+        aspect_2_1 = AR_2_1,
+        aspect_4_3 = AR_4_3,
+        aspect_9_16 = AspectRatio_9x16,
         aspect_default = 37,
 
     }
@@ -182,17 +183,17 @@ namespace SelleVan.Common
         /// 5.1
         /// </summary>
         CH_5_1  = 0x06,
-        // Members the callers use, added after the existing ones with values that do not collide.
+        // Names the trim dialog and the settings use for the layouts above.
+        Channel_Normal = Mono,
+        Channel_Stereo = Stereo,
+        Channel_Three = CH_3,
+        Channel_Four = CH_4_0,
+        Channel_Five = CH_5_0,
+        Channel_Five_One = CH_5_1,
+        Surround = CH_5_1,
+        Surround51 = CH_5_1,
+        // No layout chosen (the settings' unchecked box).
         Auto = 7,
-        Channel_Five = 8,
-        Channel_Five_One = 9,
-        Channel_Four = 10,
-        Channel_Normal = 11,
-        Channel_Stereo = 12,
-        Channel_Three = 13,
-        Surround = 14,
-        Surround51 = 15,
-        
     }
 
     public enum DropZoneProjectType
@@ -269,9 +270,9 @@ namespace SelleVan.Common
         /// Interlaced
         /// </summary>
         Interlaced  = 0x02,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        FieldBased = 3,
-        Interlace = 4,
+        // Names the dialogs read for Interlaced.
+        FieldBased = Interlaced,
+        Interlace = Interlaced,
     }
 
     public enum FilterMode
@@ -315,20 +316,21 @@ namespace SelleVan.Common
         /// My Music
         /// </summary>
         MyMusic = 0x07,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        AddedWithinWeek = 8,
-        Favorite = 9,
-        FavoriteMedia = 10,
-        Favorites = 11,
-        FavoritesOnly = 12,
-        IsFavorite = 13,
-        LastImport = 14,
-        NameFilter = 15,
-        NoFilter = 16,
-        NotUsed = 17,
-        Sample = 18,
-        TypeFilter = 19,
-        WasUsed = 20,
+        // Names the library views use for the filters above.
+        NoFilter = All,
+        LastImport = LastImported,
+        AddedWithinWeek = LastImported,
+        WasUsed = Used,
+        NotUsed = Unused,
+        Favorite = MyFavorites,
+        FavoriteMedia = MyFavorites,
+        Favorites = MyFavorites,
+        FavoritesOnly = MyFavorites,
+        IsFavorite = MyFavorites,
+        Sample = SampleMusic,
+        // A name or type edit, which no filter shows by.
+        NameFilter = 8,
+        TypeFilter = 9,
     }
 
     /// <summary>
@@ -384,29 +386,30 @@ namespace SelleVan.Common
         /// The none
         /// </summary>
         None        = 0x0B,
-        // Members the callers use, added after the existing ones with values that do not collide.
+        // Members the callers use: the GroupBy names of the groupings above are aliases, the rest
+        // are groupings of their own.
         AITag = 12,
         AllLabel = 13,
-        ByDuration = 14,
+        ByDuration = Duration,
         ContentNameFromFileAnalysis = 15,
         Date = 16,
         Face = 17,
         Flat = 18,
         GroupByAITag = 19,
-        GroupByAlbum = 20,
-        GroupByAlphabet = 21,
-        GroupByArtist = 22,
+        GroupByAlbum = Album,
+        GroupByAlphabet = Name,
+        GroupByArtist = Artist,
         GroupByDate = 23,
-        GroupByDay = 24,
-        GroupByDuration = 25,
-        GroupByGenre = 26,
-        GroupByLabel = 27,
+        GroupByDay = Day,
+        GroupByDuration = Duration,
+        GroupByGenre = Genre,
+        GroupByLabel = ColorLabel,
         GroupByLocation = 28,
-        GroupByMonth = 29,
-        GroupByNone = 30,
+        GroupByMonth = Month,
+        GroupByNone = None,
         GroupByPerson = 31,
         GroupByType = 32,
-        GroupByYear = 33,
+        GroupByYear = Year,
         GroupOfFacesMode = 34,
         GroupOfLocationMode = 35,
         GroupOfPictureMode = 36,
@@ -529,11 +532,11 @@ namespace SelleVan.Common
         /// Automatic
         /// </summary>
         Aspect_Automatic = 0x04,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        AspectRatio_16x9 = 5,
-        Wide = 6,
-        _16_9 = 7,
-        _4_3 = 8,
+        // Names the settings use for the ratios above (the core hands in the numbers above).
+        _4_3 = Aspect_4_3,
+        _16_9 = Aspect_16_9,
+        AspectRatio_16x9 = Aspect_16_9,
+        Wide = Aspect_16_9,
     }
     /// <summary>
     /// Automatic (4) sits between AC-3 2.0 (3) and AC-3 5.1 (5), so the codec cannot be told from a
@@ -576,13 +579,11 @@ namespace SelleVan.Common
         /// AC-3 5.0
         /// </summary>
         Audio_AC3_5_0 = 0x06,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        Stereo = 7,
-        Surround = 8,
-        Surround5_1 = 9,
-        Unknown = 10,
-
-        
+        // Names the settings use for the formats above (the core hands in the numbers above).
+        Unknown = Audio_Unknown,
+        Stereo = Audio_AC3_2_0,
+        Surround = Audio_AC3_5_1,
+        Surround5_1 = Audio_AC3_5_1,
     }
     /// <summary>
     /// The same rates as FrameRate, shifted up by one because Automatic takes 2. FrameRate_29_97 is
@@ -634,11 +635,13 @@ namespace SelleVan.Common
         /// 59.940 fps
         /// </summary>
         FrameRate_59_94  = 0x08,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        AutoFrameRate = 9,
-        ForceFrameRate29_97 = 10,
+        // Names the settings use for the rates above (the core hands in the numbers above).
+        AutoFrameRate = FrameRate_Automatic,
+        ForceFrameRate29_97 = FrameRate_29_97,
+        ForceFrameRate59_94 = FrameRate_59_94,
+        // Rates and modes of their own: forced 30/60, the source's rate, and the DV modes whose
+        // interlaced and progressive kinds share a rate.
         ForceFrameRate30 = 11,
-        ForceFrameRate59_94 = 12,
         ForceFrameRate60 = 13,
         FrameRateSource = 14,
         NTSC = 15,
@@ -650,7 +653,6 @@ namespace SelleVan.Common
         PAL = 21,
         PAL_P24 = 22,
         PAL_P25 = 23,
-        
     }
     /// <summary>
     /// Values run 0x00 to 0x10 without gaps; a new type needs a value past 0x10 so existing ones
@@ -742,24 +744,24 @@ namespace SelleVan.Common
         /// DVD3X
         /// </summary>
         Type_DVD3X = 0x10,           
-        // Members the callers use, added after the existing ones with values that do not collide.
-        AVCHD = 17,
-        BDMovie = 18,
-        BluRay = 19,
+        // Names the settings use for the types above (the core hands in the numbers above).
+        VCD = Type_VCD,
+        SVCD = Type_SVCD,
+        DVD = Type_DVDVideo,
+        DVDVideo = Type_DVDVideo,
+        MiniDVD = Type_MiniDVD,
+        DVDVideoVRExp = Type_DVDMVRVideo,
+        TimelineMovie = Type_Movie,
+        NVPC_HDVideo = Type_Movie,
+        DVDVideoFRExp = Type_DVDVFRVideo,
+        BDMovie = Type_BDMV,
+        BluRay = Type_BDMV,
+        AVCHD = Type_AVCHD,
+        // The settings' disc kinds of their own.
         DESIGNEDBLURAY = 20,
-        DVD = 21,
-        DVDVideo = 22,
-        DVDVideoFRExp = 23,
-        DVDVideoVRExp = 24,
-        MiniDVD = 25,
-        NVPC_HDVideo = 26,
         Philips = 27,
         ProfessionalBluRayInterIlaced = 28,
         ProfessionalBluRayProgressive = 29,
-        SVCD = 30,
         TVStandard = 31,
-        TimelineMovie = 32,
-        VCD = 33,
-        
     };
 }

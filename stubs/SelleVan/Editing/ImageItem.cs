@@ -9,7 +9,7 @@ namespace SelleVan.Editing
     {
         public ImageItem()
         {
-            ItemType = SelleVan.Movie.Interface.ItemType.ImageItem;
+            ItemType = SelleVan.Movie.Interface.ItemType.Image;
         }
 
         /// <summary>

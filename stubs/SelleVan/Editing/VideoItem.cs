@@ -8,7 +8,7 @@ namespace SelleVan.Editing
     {
         public VideoItem()
         {
-            ItemType = SelleVan.Movie.Interface.ItemType.VideoItem;
+            ItemType = SelleVan.Movie.Interface.ItemType.Video;
         }
 
         /// <summary>
