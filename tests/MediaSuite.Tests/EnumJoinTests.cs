@@ -53,9 +53,10 @@ namespace MediaSuite.Tests
         }
 
         /// <summary>
-        /// Files added to the open movie: the library's asset of a picture makes a picture clip, of
-        /// an audio file an audio clip, of a video a video clip; a text file is no media and gives
-        /// no asset.
+        /// Files added to the open movie: the library's asset of a picture is of the kind that makes a
+        /// picture clip (making it reads the picture length from the configuration, a WPF type that
+        /// doesn't load here), of an audio file an audio clip, of a video a video clip; a text file is
+        /// no media and gives no asset.
         /// </summary>
         [Fact]
         public void AddMedia_PictureAudioAndVideoMakeTheirClips_TextFileIsRefused()
@@ -72,12 +73,11 @@ namespace MediaSuite.Tests
                 EditingSolution.Manager.CurrentTitleId = titleId;
                 EditingSolution.Manager.SetMovieSetting(new MovieSetting { FrameRate = VMDFrameRate.FromDouble(30) });
 
-                VisualItem picture = SelleVan.EditingUI.TimelineHelper.CreateVisualItemFromAssetID(LibraryHelper.GetMediaAssetSwiftly(Touch(folder, "beach.jpg")));
+                AssetId picture = LibraryHelper.GetMediaAssetSwiftly(Touch(folder, "beach.jpg"));
                 VisualItem song = SelleVan.EditingUI.TimelineHelper.CreateVisualItemFromAssetID(LibraryHelper.GetMediaAssetSwiftly(Touch(folder, "song.mp3")));
                 VisualItem video = SelleVan.EditingUI.TimelineHelper.CreateVisualItemFromAssetID(LibraryHelper.GetMediaAssetSwiftly(Touch(folder, "party.mp4")));
 
-                Assert.IsType<ImageItem>(picture);
-                Assert.Equal(ItemType.Image, picture.ItemType);
+                Assert.Equal(AssetType.Image, picture.Type);
                 Assert.IsType<AudioItem>(song);
                 Assert.IsType<VideoItem>(video);
                 Assert.Equal(ItemType.Video, video.ItemType);

@@ -22,7 +22,8 @@ namespace Ellemex.Recode.Helper
             {
                 return Locator.Options.AudioJobs;
             }
-            if ((mediaType & (MediaSourceType.DVD | MediaSourceType.BD | MediaSourceType.AVCHD)) != 0)
+            // The video list's Video takes in discs as well as files: its options are the video jobs'.
+            if ((mediaType & MediaSourceType.VideoFile) == 0 && (mediaType & (MediaSourceType.DVD | MediaSourceType.BD | MediaSourceType.AVCHD)) != 0)
             {
                 return Locator.Options.DiscJobs;
             }
