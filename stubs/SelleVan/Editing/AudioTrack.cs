@@ -9,6 +9,7 @@ namespace SelleVan.Editing
         public AudioTrack()
         {
             Type = TrackType.Audio;
+            SupportedItemAssetTypes = SelleVan.Assets.Interface.AssetType.Audio | SelleVan.Assets.Interface.AssetType.Narration;
             _audioLevel = new EffectItem();
             _audioLevel.Name = "AudioLevel";
             _audioLevel.EffectType = EffectType.Volume;

@@ -7,6 +7,7 @@ namespace SelleVan.Editing
         public EffectTrack()
         {
             Type = TrackType.Effect;
+            SupportedItemAssetTypes = SelleVan.Assets.Interface.AssetType.Filter | SelleVan.Assets.Interface.AssetType.FilterGroup;
         }
     }
 }

@@ -12,6 +12,7 @@ namespace SelleVan.Editing
         public SubtitleTrack()
         {
             Type = TrackType.Subtitle;
+            SupportedItemAssetTypes = SelleVan.Assets.Interface.AssetType.Subtitle;
         }
 
         /// <summary>

@@ -395,7 +395,7 @@ namespace SelleVan.Editing
         public bool IsInReplacing { get; set; }
 
         /// <summary>
-        /// The kinds of asset the track takes; Undefined for any.
+        /// The kinds of asset the track takes (bits the editor tests with &amp;): each kind of track sets its own.
         /// </summary>
         public SelleVan.Assets.Interface.AssetType SupportedItemAssetTypes { get; set; }
 

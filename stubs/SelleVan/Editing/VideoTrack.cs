@@ -7,6 +7,15 @@ namespace SelleVan.Editing
         private AudioTrack _audioTrack;
 
         /// <summary>
+        /// A video track takes the visual kinds: videos, pictures, slide shows and titles.
+        /// </summary>
+        public VideoTrack()
+        {
+            SupportedItemAssetTypes = SelleVan.Assets.Interface.AssetType.Video | SelleVan.Assets.Interface.AssetType.Image | SelleVan.Assets.Interface.AssetType.PVVideo
+                | SelleVan.Assets.Interface.AssetType.PVImageDir | SelleVan.Assets.Interface.AssetType.SlideShow | SelleVan.Assets.Interface.AssetType.Title;
+        }
+
+        /// <summary>
         /// How the track's clips are drawn (thumbnails, film strip, ...).
         /// </summary>
         public TrackVideoViewMode ViewMode { get; set; }
