@@ -319,6 +319,8 @@ namespace SelleVan.EditingUI
             }
             else if (e.Event == PlaybackEvent.MediaEnded)
             {
+                // The player lets go of its graph at the end: the next play loads the movie again.
+                _isPlayerLoaded = false;
                 Pause();
             }
             else if (e.Event == PlaybackEvent.MediaFailed || e.Event == PlaybackEvent.OutOfMemory)
