@@ -9,8 +9,9 @@ using Xunit;
 namespace MediaSuite.Tests
 {
     /// <summary>
-    /// The editor's media library (001, issue 6 area 2), in the part that loads without WPF: the order
-    /// of the ungrouped thumbnail view (the comparer MediaDataGroupSortHelper sets for GroupByNone).
+    /// The editor's media library (001), in the part that loads without WPF: the order of the
+    /// ungrouped thumbnail view (the comparer MediaDataGroupSortHelper sets for GroupByNone), and of
+    /// the audio tab when the filter bar's sort picks a column.
     /// The library view models and views are DependencyObjects and do not load here.
     /// </summary>
     public class EditorLibraryTests
@@ -64,6 +65,34 @@ namespace MediaSuite.Tests
             {
                 Directory.Delete(folder, true);
             }
+        }
+
+        private sealed class Song : IAudioGroupItems
+        {
+            public Song(string name, string artist)
+            {
+                GroupAudioName = name;
+                GroupAudioArtist = artist;
+            }
+
+            public string GroupAudioName { get; private set; }
+            public Type GroupAudioType { get { return typeof(Song); } }
+            public string GroupAudioAlbum { get { return null; } }
+            public string GroupAudioArtist { get; private set; }
+            public string GroupAudioGenre { get { return null; } }
+            public long GroupAudioDuration { get { return 0; } }
+            public LabelType GroupAudioColorLabel { get { return LabelType.Red; } }
+        }
+
+        [Theory]
+        [InlineData("z", "Abba", "a", "Queen", MediaSortDirection.Ascending, -1)]
+        [InlineData("z", "Abba", "a", "Queen", MediaSortDirection.Descending, 1)]
+        [InlineData("track10", "Abba", "track2", "Abba", MediaSortDirection.Ascending, 1)]
+        public void LibraryAudioTabSortedByTheArtistColumnOrdersByArtistThenByName(string xName, string xArtist, string yName, string yArtist, MediaSortDirection direction, int expected)
+        {
+            GroupAudioNoneCompare compare = new GroupAudioNoneCompare { SortbyMode = SortMode.SortByAudioArtist, SortbyDir = direction };
+
+            Assert.Equal(expected, Math.Sign(compare.Compare(new Song(xName, xArtist), new Song(yName, yArtist))));
         }
     }
 }
