@@ -1,4 +1,4 @@
-// Stand-in for the Ellemex framework's shadow window: a borderless window kept behind its owner at the owner's place and size.
+// Stand-in for the Ellemex framework's shadow window: a borderless window kept behind its owner at the owner's place and size, closed with its owner.
 using System;
 using System.Windows;
 
@@ -15,12 +15,13 @@ namespace Ellemex.Framework.Wpf.UI
             ShowActivated = false;
         }
 
-        /// <summary>Shows the window behind the owner and follows its place and size.</summary>
+        /// <summary>Shows the window behind the owner, follows its place and size and closes when it closes.</summary>
         public void Show(Window owner)
         {
             _owner = owner;
             _owner.LocationChanged += Owner_BoundsChanged;
             _owner.SizeChanged += Owner_BoundsChanged;
+            _owner.Closed += Owner_Closed;
             FollowOwner();
             Show();
             CorrectZOrder();
@@ -41,6 +42,7 @@ namespace Ellemex.Framework.Wpf.UI
             {
                 _owner.LocationChanged -= Owner_BoundsChanged;
                 _owner.SizeChanged -= Owner_BoundsChanged;
+                _owner.Closed -= Owner_Closed;
                 _owner = null;
             }
             base.OnClosed(e);
@@ -49,6 +51,11 @@ namespace Ellemex.Framework.Wpf.UI
         private void Owner_BoundsChanged(object sender, EventArgs e)
         {
             FollowOwner();
+        }
+
+        private void Owner_Closed(object sender, EventArgs e)
+        {
+            Close();
         }
 
         private void FollowOwner()
