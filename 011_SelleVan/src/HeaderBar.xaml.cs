@@ -202,8 +202,8 @@ namespace SelleVan
         }
 
         /// <summary>
-        /// Walks the visual tree from obj down and returns true when it finds a Button inside a
-        /// subtree the point hits. The hit test is done on the parent, not on the button itself, so
+        /// Walks the visual tree from obj down and returns true when it finds a Button or a MenuItem
+        /// (the header's menus) inside a subtree the point hits. The hit test is done on the parent, not on the button itself, so
         /// a miss beside a button can still count.
         /// </summary>
         public static bool IsMouseOverButtons(Point pt, object obj)
@@ -221,7 +221,7 @@ namespace SelleVan
             for (int i = 0; i < childrenCount; i++)
             {
                 DependencyObject child = VisualTreeHelper.GetChild(visual, i);
-                if (child is Button)
+                if (child is Button || child is MenuItem)
                 {
                     return true;
                 }
