@@ -58,6 +58,13 @@ namespace SelleVan.Common
         [DllImport("ExpressUI.dll")]
         public static extern bool CommandHandler(AMCCommandId cmd, IntPtr wParam, IntPtr lParam);
 
+        /// <summary>
+        /// The core's bridge table (std's IExpressInterface), which stays the core's; App hands it
+        /// to ExpressProxy as ExpressFunc.
+        /// </summary>
+        [DllImport("ExpressUI.dll")]
+        public static extern IntPtr GetExpressInterface();
+
         [DllImport("ExpressUI.dll")]
         public static extern void GetExportHWAOption();
 
