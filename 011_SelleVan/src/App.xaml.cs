@@ -133,8 +133,8 @@ namespace SelleVan
                 _startupPassed.Set();
                 return ;
             }
-            // The bridge the core hands in (010's ExpressProxy); with no native interface it answers nothing.
-            if (AMCMethods.ExpressFunc == null) unsafe { AMCMethods.ExpressFunc = new ExpressProxy(null); }
+            // The bridge over the core's table (010's ExpressProxy over its IExpressInterface).
+            if (AMCMethods.ExpressFunc == null) unsafe { AMCMethods.ExpressFunc = new ExpressProxy((IExpressInterface*)AMCMethods.GetExpressInterface()); }
 
             // Handlers are attached only without a debugger, so exceptions still break into an
             // attached debugger.

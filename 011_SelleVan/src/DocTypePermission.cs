@@ -3,8 +3,8 @@ using SelleVan.Common;
 namespace SelleVan
 {
     /// <summary>
-    /// Asks the core whether the licence lets the user create each kind of disc or movie project.
-    /// Over the bridge with no native interface (the stand-in core) nothing is permitted.
+    /// Asks the core whether a disc or movie project of each kind fulfils the requirements to be
+    /// made and exported (CheckDocTypePermission); the callers ask the licence separately.
     /// </summary>
     public static class DocTypePermission
     {

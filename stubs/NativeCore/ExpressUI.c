@@ -1,4 +1,4 @@
-/* Stand-in for the native core's ExpressUI.dll: keeps the main window, opens the pages the start page's and the header's commands name (WM_SWITCHPAGE to that window) and answers every query and other command with nothing. */
+/* Stand-in for the native core's ExpressUI.dll: keeps the main window, opens the pages the start page's and the header's commands name (WM_SWITCHPAGE to that window), hands the program the bridge table, in which it permits the movie project, and answers every other query and command with nothing. */
 #include <windows.h>
 
 /* MainWindow's message from the core: switch to the page in wParam. */
@@ -17,7 +17,47 @@
 #define CMD_EditingPageHome 42  /* the header's Home */
 #define UninitUI 80             /* and then whether its pages may close */
 
+/* ProjectType: the movie project, the one kind of project the core opens (on the editing page). */
+#define Type_Movie 9
+
 static HWND mainWindow;
+
+/* 010's IExpressInterface: the core's entry points for the bridge (ExpressProxy), in its order, NULL where the core offers none. */
+typedef struct
+{
+    void *OnMiniHubClose;
+    void *OnMiniHubFilesAdd;
+    void *DoMediaDetection;
+    void *CancelDetection;
+    void *ImportFromSources;
+    void *IsImportingPPT;
+    void *GetDeviceNameList;
+    void *OnMissingFile;
+    void *GetMediaInfo;
+    void *GetTitleInfo;
+    void *SetTitleInfo;
+    void *OnEditingUndoChanged;
+    void *SaveProject;
+    void *GetCaptureFiles;
+    void *GetContentPageFiles;
+    int (WINAPI *CheckDocTypePermission)(int docType, int global, int displayError, int importVideoToHD, int checkRecorder, int adverConsume);
+    void *UpdateExpressButtonStatus;
+    void *DoBeatDetection;
+} IExpressInterface;
+
+/* Whether a project of the kind can be made and exported: the movie project can; no disc kind can, as there is neither a recorder nor disc authoring here. The licence is not asked here. */
+static int WINAPI CheckDocTypePermission(int docType, int global, int displayError, int importVideoToHD, int checkRecorder, int adverConsume)
+{
+    return docType == Type_Movie;
+}
+
+static IExpressInterface expressInterface = { .CheckDocTypePermission = CheckDocTypePermission };
+
+/* The bridge table App.OnStartup hands to ExpressProxy; it stays the core's. */
+__declspec(dllexport) IExpressInterface *WINAPI GetExpressInterface(void)
+{
+    return &expressInterface;
+}
 
 /* MainWindow passes every message through here: the core keeps the window and handles none. */
 __declspec(dllexport) BOOL WINAPI MessageHandler(HWND hwnd, int msg, WPARAM wParam, LPARAM lParam)

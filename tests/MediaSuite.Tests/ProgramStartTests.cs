@@ -12,7 +12,7 @@ namespace MediaSuite.Tests
 {
     /// <summary>
     /// The SelleVan program's start (011): App.OnStartup hands in the bridge (010's ExpressProxy
-    /// over no native interface), MainWindow loads the recent projects, and a page-opening command
+    /// over the core's table, whose title entry is empty), MainWindow loads the recent projects, and a page-opening command
     /// brings the core's WM_SWITCHPAGE to PageEditing.OnSwitchPage. (App, MainWindow, the pages and
     /// PageStartViewModel are WPF types, and Configuration holds a Rect: none of them loads here.)
     /// </summary>
