@@ -5,24 +5,27 @@ namespace SelleVan.Editing
     public enum TrackHeight
     {
         Default,
-        HeightS,
-        HeightM,
-        HeightXL,
         HeightAuto,
         UserDefined,
         Hidden,
         Min,
-        Minimum,
-        Small,
-        Normal,
-        Medium,
-        Large,
-        Extended,
         Max,
-        Custom,
-        Mixed,
         AudioWave,
-        // The height a resize sets, which the tracks test as UserDefined.
+        // The other names of the three heights the height rule knows: the small ones are Min,
+        // the medium and mixed ones Default, the large ones Max.
+        HeightS = Min,
+        Minimum = Min,
+        Small = Min,
+        HeightM = Default,
+        Normal = Default,
+        Medium = Default,
+        Mixed = Default,
+        HeightXL = Max,
+        Large = Max,
+        Extended = Max,
+        // The height a resize sets, which the tracks test as UserDefined; Custom is the height
+        // handed in by the row (the user's own height) as well.
         User = UserDefined,
+        Custom = UserDefined,
     }
 }

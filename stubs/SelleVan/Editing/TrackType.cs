@@ -6,7 +6,6 @@ namespace SelleVan.Editing
     {
         Video,
         Audio,
-        Music,
         Subtitle,
         Title,
         Effect,
@@ -14,10 +13,12 @@ namespace SelleVan.Editing
         VideoOverlay,
         PiPTrack,
         Background,
-        Digital,
-        Visual,
-        // The editor names a video or audio track's kind both ways.
+        // The editor names a video or audio track's kind more than one way: the height change
+        // and the height status test video tracks as Visual and Digital, audio ones as Music.
         VideoTrack = Video,
+        Visual = Video,
+        Digital = Video,
         AudioTrack = Audio,
+        Music = Audio,
     }
 }
