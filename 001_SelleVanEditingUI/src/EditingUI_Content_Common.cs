@@ -954,7 +954,6 @@ namespace SelleVan.EditingUI
                         y = dtY.Year * 100 + dtY.Month;
                     } break;
                 case GroupMode.GroupByDate:
-                case GroupMode.GroupByDay:
                     {
                         x = dtX.Year * 10000 + dtX.Month * 100 + dtX.Day;
                         y = dtY.Year * 10000 + dtY.Month * 100 + dtY.Day;

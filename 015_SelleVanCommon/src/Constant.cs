@@ -107,8 +107,9 @@ namespace SelleVan.Common
         /// Custom
         /// </summary>
         Custom = 0x04,
-        // Members the callers use: the other spellings of 4:3, 16:9, 2.21:1, 2:1 and Custom are
-        // aliases, the rest are ratios of their own.
+        // Members the callers use: the other names of 4:3 (SD), 16:9 (HD), 2.21:1 (ImaxDigial,
+        // _Original), 2:1 (Horizontal, _Anamorphic), 9:16 (_Wide) and Custom are aliases, the rest
+        // are ratios of their own.
         AR_16X9 = AR_16_9,
         AR_18X9 = 7,
         AR_4X3 = AR_4_3,
@@ -123,18 +124,18 @@ namespace SelleVan.Common
         AspectRatio_SourceRatio = 17,
         Aspect_16x9 = AR_16_9,
         Aspect_4x3 = AR_4_3,
-        HD = 20,
-        Horizontal = 21,
-        ImaxDigial = 22,
+        HD = AR_16_9,
+        Horizontal = AR_2_1,
+        ImaxDigial = AR_221x100,
         Ratio16to9 = AR_16_9,
         Ratio4to3 = AR_4_3,
-        SD = 25,
+        SD = AR_4_3,
         Screen_16_9 = AR_16_9,
         _16x9 = AR_16_9,
         _4x3 = AR_4_3,
-        _Anamorphic = 29,
-        _Original = 30,
-        _Wide = 31,
+        _Anamorphic = AR_2_1,
+        _Original = AR_221x100,
+        _Wide = AspectRatio_9x16,
         aspect_16_9 = AR_16_9,
         aspect_221_100 = AR_221x100,
         aspect_2_1 = AR_2_1,
@@ -386,20 +387,21 @@ namespace SelleVan.Common
         /// The none
         /// </summary>
         None        = 0x0B,
-        // Members the callers use: the GroupBy names of the groupings above are aliases, the rest
-        // are groupings of their own.
-        AITag = 12,
-        AllLabel = 13,
+        // Members the callers use: the GroupBy names of the groupings above are aliases (by date is
+        // by day, by type the my-audio grouping), as are Date, Label and AllLabel, and AITag, Face and
+        // Place of the AI-tag, person and location groupings; the rest are groupings of their own.
+        AITag = GroupByAITag,
+        AllLabel = ColorLabel,
         ByDuration = Duration,
         ContentNameFromFileAnalysis = 15,
-        Date = 16,
-        Face = 17,
+        Date = Day,
+        Face = GroupByPerson,
         Flat = 18,
         GroupByAITag = 19,
         GroupByAlbum = Album,
         GroupByAlphabet = Name,
         GroupByArtist = Artist,
-        GroupByDate = 23,
+        GroupByDate = Day,
         GroupByDay = Day,
         GroupByDuration = Duration,
         GroupByGenre = Genre,
@@ -408,15 +410,15 @@ namespace SelleVan.Common
         GroupByMonth = Month,
         GroupByNone = None,
         GroupByPerson = 31,
-        GroupByType = 32,
+        GroupByType = MyAudio,
         GroupByYear = Year,
         GroupOfFacesMode = 34,
         GroupOfLocationMode = 35,
         GroupOfPictureMode = 36,
         GroupOfTagMode = 37,
-        Label = 38,
+        Label = ColorLabel,
         MassChange = 39,
-        Place = 40,
+        Place = GroupByLocation,
     }
 
     /// <summary>
