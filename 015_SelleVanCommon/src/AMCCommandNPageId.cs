@@ -267,7 +267,7 @@ namespace SelleVan.Common
         PreviousPage,          
 
         GetStartPageType,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        OnPageSwitch = 7,
+        // The page switch hands the core the current and the previous page.
+        OnPageSwitch = SetCurAndPrePage,
     }
 }

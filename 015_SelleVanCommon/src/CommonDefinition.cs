@@ -519,10 +519,11 @@ namespace SelleVan.Common
         /// Create a movie title
         /// </summary>
         Movie,
-        // Members the callers use, added after the existing ones with values that do not collide.
+        // Members the callers use: the core's movie and photo titles are the movie and slide show
+        // titles above; an audio title is a kind of its own.
         TITLE_TYPE_AUDIO = 3,
-        TITLE_TYPE_MOVIE = 4,
-        TITLE_TYPE_PHOTO = 5,
+        TITLE_TYPE_MOVIE = Movie,
+        TITLE_TYPE_PHOTO = SlideShow,
     }
 
     /// <summary>
@@ -694,44 +695,49 @@ namespace SelleVan.Common
         Standard,
         Shift,
         Overwrite = 3,
-        // Members the callers use: the other spellings of Overwrite and Shift are aliases, the rest
-        // are modes of their own.
+        // Members the callers use. The plain drop and removal that leaves the other items where
+        // they are (Default, InsertAt, Normal, None, NormalDel) is Standard; the modes that move the
+        // later items (the Shift-key drop ShiftAndInsert, Insert, InsertMode, MoveRight, Ripple and
+        // the delete-and-close-gap CloseGap, DeleteAndClosGap) are Shift; the Alt-key drop ReplaceAt
+        // and the other spellings of Overwrite are Overwrite. Replacing a clip (REPLACE, Replace,
+        // the Ctrl-key drop ShiftAndReplace), the magnet drop (Magnet, Magnetic) and filling gaps
+        // (UseGapsToFill, UsingGap) are one mode each; the rest are modes of their own.
         Add = 4,
         Allfollow = 5,
         Auto = 6,
         CanEnableGap = 7,
-        CloseGap = 8,
-        Default = 9,
-        DeleteAndClosGap = 10,
-        Insert = 11,
-        InsertAt = 12,
-        InsertMode = 13,
+        CloseGap = Shift,
+        Default = Standard,
+        DeleteAndClosGap = Shift,
+        Insert = Shift,
+        InsertAt = Standard,
+        InsertMode = Shift,
         Jump = 14,
         KeepGapWithDestroyStructure = 15,
         Magnet = 16,
-        Magnetic = 17,
-        MoveRight = 18,
-        None = 19,
-        Normal = 20,
-        NormalDel = 21,
+        Magnetic = Magnet,
+        MoveRight = Shift,
+        None = Standard,
+        Normal = Standard,
+        NormalDel = Standard,
         OVERWRITE = Overwrite,
         OverWrite = Overwrite,
         Overlap = 24,
         OverrideAndEnableGap = 25,
         OverwriteMode = Overwrite,
         REPLACE = 27,
-        Replace = 28,
-        ReplaceAt = 29,
-        Ripple = 30,
+        Replace = REPLACE,
+        ReplaceAt = Overwrite,
+        Ripple = Shift,
         RippleAll = 31,
         SHIFT = Shift,
-        ShiftAndInsert = 33,
-        ShiftAndReplace = 34,
+        ShiftAndInsert = Shift,
+        ShiftAndReplace = REPLACE,
         ShiftTrack = 35,
         Split = 36,
         TrackOperateMode_DeleteItemFromUI = 37,
         UseGapsToFill = 38,
-        UsingGap = 39,
+        UsingGap = UseGapsToFill,
     }
 
     /// <summary>
@@ -1132,10 +1138,11 @@ namespace SelleVan.Common
         Resolution_2304p24 = UHDTV_4K_4096x2304,
         Custom = CustomDefined,
         ResolutionCustom = CustomDefined,
-        // Sizes of their own: portrait HD, the universal format, no size, and the export
-        // profiles' sizes (the frame-rate table keys each one apart).
+        // Sizes of their own: portrait HD (which the format converter names 1080p 9:16), the
+        // universal format, no size, and the export profiles' sizes (the frame-rate table keys each
+        // one apart).
         FullHd_PortraitVideo = 12,
-        Resolution_1080p_9_16 = 33,
+        Resolution_1080p_9_16 = FullHd_PortraitVideo,
         ResolutionUniversalFormat = 28,
         Invalid = 18,
         V_D1_1_2 = 42,

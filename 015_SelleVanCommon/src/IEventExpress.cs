@@ -83,11 +83,13 @@ namespace SelleVan.Common
         /// Capture Device (including HDD)
         /// </summary>
         Capture = 2,
-        // Members the callers use, added after the existing ones with values that do not collide.
-        AmCmExEllemexDeviceCDR = 5,
-        PATH_Hardware_DVD = 6,
-        Reader = 4,
-        Recorder = 3,
+        // Members the callers use: the disc readers the AVCHD import lists (by either name, as the
+        // start page's disc id indexes the one list in the other) are import devices, the disc
+        // recorders for editable DVD (by either name) are VR devices.
+        AmCmExEllemexDeviceCDR = Import,
+        PATH_Hardware_DVD = VR,
+        Reader = Import,
+        Recorder = VR,
     }
 
     /// <summary>

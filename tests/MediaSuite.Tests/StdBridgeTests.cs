@@ -25,7 +25,7 @@ namespace MediaSuite.Tests
         [Theory]
         [InlineData(TitleType.TITLE_TYPE_MOVIE, EditingTitleType.EDITING_TITLE_TYPE_FREE_EDIT)]
         [InlineData(TitleType.TITLE_TYPE_PHOTO, EditingTitleType.EDITING_TITLE_TYPE_NORMAL)]
-        [InlineData(TitleType.SlideShow, EditingTitleType.EDITING_TITLE_TYPE_PURE_AUDIO)]
+        [InlineData(TitleType.SingleVideo, EditingTitleType.EDITING_TITLE_TYPE_PURE_AUDIO)]
         public unsafe void EditorTitleType_ToCore_MapsBack_OthersBecomePureAudio(TitleType type, EditingTitleType expected)
         {
             EditingTitleType* native = (EditingTitleType*)Marshal.AllocHGlobal(sizeof(EditingTitleType));
@@ -35,7 +35,7 @@ namespace MediaSuite.Tests
                 InteropHelper.TransTimelineTitleType(type, native);
                 Assert.Equal(expected, *native);
                 // Known kinds survive the trip back.
-                if (type != TitleType.SlideShow)
+                if (type != TitleType.SingleVideo)
                 {
                     Assert.Equal(type, InteropHelper.TransEditingTitleType(*native));
                 }
