@@ -405,6 +405,8 @@ namespace SelleVan.EditingUI
                     }
                     _model.Height = value;
                     this.OnPropertyChanged("Height");
+                    // The rows are bound to ActualHeight, which follows the height.
+                    this.OnPropertyChanged("ActualHeight");
                 }
             }
         }
@@ -420,6 +422,7 @@ namespace SelleVan.EditingUI
             {
                 _model.UserDefinedHeight = value;
                 this.OnPropertyChanged("UserDefinedHeight");
+                this.OnPropertyChanged("ActualHeight");
             }
         }
 
