@@ -1,6 +1,7 @@
 // Stand-in for the editing engine's title manager: keeps the open titles, the current one, the editing status, and the loader and saver.
 
 using System.Collections.Generic;
+using SelleVan.Common;
 using SelleVan.Editing.Interface;
 using SelleVan.Movie.Interface;
 using SelleVan.MovieOption.Interface;
@@ -163,7 +164,22 @@ namespace SelleVan.Editing
             movie.MovieMode = mode;
             AddEmptyTracks(movie, mode);
             IMovieSetting setting = title.ActiveMovie != null ? title.ActiveMovie.Setting : null;
-            return new EditItem(movie, setting, new SelleVan.AssetsManager.Library());
+            return new EditItem(movie, setting ?? DefaultSetting(), new SelleVan.AssetsManager.Library());
+        }
+
+        /// <summary>
+        /// The setting a timeline starts with when its title hands in none: the editor's timeline
+        /// defaults (TimelineSetion: frame rate, size, widescreen or 4:3).
+        /// </summary>
+        private static IMovieSetting DefaultSetting()
+        {
+            TimelineSetion defaults = new TimelineSetion();
+            return new MovieSetting
+            {
+                FrameRate = VMDFrameRate.FromDouble(defaults.FrameRate),
+                Resolution = VMDResolution.FromInt(defaults.CustomWidth, defaults.CustomHeight),
+                AspectRatio = defaults.VideoResolution == VideoResolution.TV_Widescreen ? VMDAspectRatio.From16x9() : VMDAspectRatio.From4x3()
+            };
         }
 
         /// <summary>
