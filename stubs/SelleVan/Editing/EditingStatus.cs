@@ -5,7 +5,7 @@ namespace SelleVan.Editing
     public enum EditingStatus
     {
         None,
-        Normal,
+        Normal = None,
         Loading,
         Ready,
         Importing,

@@ -1,5 +1,6 @@
-// Stand-in for the editing engine's movie loader: opens the title handed over by the program; the project stream itself is not parsed here (no engine), so the title opens with empty movies.
+// Stand-in for the editing engine's movie loader: opens the title handed over by the program; the project stream itself is not parsed here (no engine), so the title opens with empty movies; once the editor has handled the load the status is idle again.
 
+using System.Threading;
 using SelleVan.Common;
 using SelleVan.MovieOption.Interface;
 
@@ -53,6 +54,10 @@ namespace SelleVan.Editing
             settingLoaded = title.ProjectOption != null;
             _manager.SetEditingStatus(EditingStatus.Ready);
             EditingSolution.GetEvent<EditingLoadedEvent>().Publish(new EditingLoadedEventArgs(LoadError.NoError, null));
+            // The editor handles the load on its thread (the progress dialog's check, queued before
+            // this, shows no dialog at Ready); after that the engine is idle again.
+            SynchronizationContext context = SynchronizationContext.Current ?? new SynchronizationContext();
+            context.Post(delegate { _manager.SetEditingStatus(EditingStatus.None); }, null);
         }
     }
 }
