@@ -17,10 +17,33 @@ namespace SelleVan.EditingUI
 
         public event SelectToolChangedEventHandler SelectToolChanged;
 
+        /// <summary>
+        /// The plain tool buttons: each sets its tool as SelectedTool; the magnet toggles snapping
+        /// through the timeline's SelectMagnetCommand.
+        /// </summary>
+        public ToolGroupBox()
+        {
+            StackPanel buttons = new StackPanel { Orientation = Orientation.Horizontal, VerticalAlignment = VerticalAlignment.Top };
+            AddToolButton(buttons, "Standard", ToolButtonValue.Standard);
+            AddToolButton(buttons, "Cutter", ToolButtonValue.Cutter);
+            AddToolButton(buttons, "Slip", ToolButtonValue.Slip);
+            AddToolButton(buttons, "Roll", ToolButtonValue.Roll);
+            AddToolButton(buttons, "Marquee", ToolButtonValue.SelectRectangular);
+            buttons.Children.Add(new Button { Content = "Magnet", Command = TimelineCommands.SelectMagnetCommand });
+            Content = buttons;
+        }
+
         public ToolButtonValue SelectedTool
         {
             get { return (ToolButtonValue)GetValue(SelectedToolProperty); }
             set { SetValue(SelectedToolProperty, value); }
+        }
+
+        private void AddToolButton(Panel buttons, string name, ToolButtonValue tool)
+        {
+            Button button = new Button { Content = name };
+            button.Click += delegate { SelectedTool = tool; };
+            buttons.Children.Add(button);
         }
 
         private static void OnSelectedToolChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
