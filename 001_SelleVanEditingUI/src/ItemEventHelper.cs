@@ -277,9 +277,9 @@ namespace SelleVan.EditingUI
         }
 
         /// <summary>
-        /// The cutter tool splits the item where it is clicked. The select tool's press on the
-        /// tracks (TimelineEventHelper) has already selected what lies under the mouse; Shift
-        /// widens that to the span from the last clicked item, and the item becomes the last clicked.
+        /// The cutter tool splits the item where it is clicked. The standard tool selects it, as
+        /// the marquee's press on the tracks (TimelineEventHelper) does; Shift widens that to the
+        /// span from the last clicked item, and the item becomes the last clicked.
         /// </summary>
         private void View_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
@@ -295,7 +295,7 @@ namespace SelleVan.EditingUI
                 return;
             }
             TimelineEventHelper helper = _timeline.TimelineEventHelper;
-            if (_timeline.SelectedTool != ToolButtonValue.Select || helper == null)
+            if ((_timeline.SelectedTool != ToolButtonValue.Standard && _timeline.SelectedTool != ToolButtonValue.Select) || helper == null)
             {
                 return;
             }
