@@ -247,12 +247,14 @@ namespace SelleVan.EditingUI
             if (item != null && !_selectedItems.Contains(item))
             {
                 _selectedItems.Add(item);
+                OnSelectionChanged();
             }
         }
 
         public void RemoveSelector(EasyModeVisualItemViewModel item)
         {
             _selectedItems.Remove(item);
+            OnSelectionChanged();
         }
 
         public void ClearAllSelectors()
@@ -262,6 +264,7 @@ namespace SelleVan.EditingUI
                 item.IsSelected = false;
             }
             _selectedItems.Clear();
+            OnSelectionChanged();
         }
 
         /// <summary>
@@ -274,6 +277,18 @@ namespace SelleVan.EditingUI
                 item.IsSelected = false;
                 _selectedItems.Remove(item);
             }
+            OnSelectionChanged();
+        }
+
+        /// <summary>
+        /// The detect menu's items ask again whether they can act on the selected items.
+        /// </summary>
+        private void OnSelectionChanged()
+        {
+            GeneralCommands.OpenMusicDetectionCommand.RaiseCanExecuteChanged();
+            GeneralCommands.OpenCommercialDetectionCommand.RaiseCanExecuteChanged();
+            GeneralCommands.OpenSceneDetectionCommand.RaiseCanExecuteChanged();
+            GeneralCommands.OpenBeatDetectionCommand.RaiseCanExecuteChanged();
         }
 
         /// <summary>

@@ -315,6 +315,9 @@ namespace SelleVan.EditingUI
                 }
                 _mediaDataViewModel = new MediaDataViewModel(this, true);
                 OnPropertyChanged("MediaDataViewModel");
+                // The import menu's items ask CanImport again, which reads this panel.
+                AssetCommands.ImportCommand.RaiseCanExecuteChanged();
+                AssetCommands.ImportAVCHDCommand.RaiseCanExecuteChanged();
             }
         }
     }

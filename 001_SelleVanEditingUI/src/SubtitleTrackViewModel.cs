@@ -29,6 +29,16 @@ namespace SelleVan.EditingUI
             GeneralCommands.ImportSubtitleFileCommand.RegisterOnlyCommand(GetHashCode(), IImportSubtitleFileCommand);
             GeneralCommands.SpeechRecognitionCommand.RegisterOnlyCommand(GetHashCode(), ISpeechRecognitionCommand);
             GeneralCommands.ExportSubtitleFileCommand.RegisterOnlyCommand(GetHashCode(), IExportSubtitleFileCommand);
+            track.ReadOnlyItems.CollectionChanged += Subtitles_CollectionChanged;
+        }
+
+        /// <summary>
+        /// Export is offered while the track holds subtitles: its menu item asks again on every
+        /// change of the track's items.
+        /// </summary>
+        private void Subtitles_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+            _exportSubtitleFileCommand.RaiseCanExecuteChanged();
         }
 
         protected override void Dispose(bool disposing)
@@ -38,6 +48,7 @@ namespace SelleVan.EditingUI
                 GeneralCommands.ImportSubtitleFileCommand.UnregisterCommand(GetHashCode());
                 GeneralCommands.SpeechRecognitionCommand.UnregisterCommand(GetHashCode());
                 GeneralCommands.ExportSubtitleFileCommand.UnregisterCommand(GetHashCode());
+                _model.ReadOnlyItems.CollectionChanged -= Subtitles_CollectionChanged;
             }
             base.Dispose(disposing);
         }
