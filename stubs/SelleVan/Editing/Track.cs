@@ -24,7 +24,20 @@ namespace SelleVan.Editing
 
         public TrackType Type { get; set; }
 
-        public string Name { get; set; }
+        private string _name;
+
+        /// <summary>
+        /// The track header shows the name: a rename tells of the change.
+        /// </summary>
+        public string Name
+        {
+            get { return _name; }
+            set
+            {
+                _name = value;
+                NotifyPropertyChanged("Name");
+            }
+        }
 
         public bool IsVisible { get; set; }
 
