@@ -61,5 +61,28 @@ namespace MediaSuite.Tests
                 Assert.Equal(10, seconds);
             });
         }
+
+        /// <summary>
+        /// A double-click on a library tile opens the pre-trim (FileAssetViewModel.PreTrim →
+        /// PreTrimHelper.ShowPreTrimDlg) with the asset's marks: a video file spans its length, and
+        /// marks set in the dialog give the trimmed length.
+        /// </summary>
+        [Fact]
+        public void LibraryPreTrimOpensOverTheWholeVideoAndSetsItsMarks()
+        {
+            WithLoadedMovie(title =>
+            {
+                AssetId video = AssetId.FromFile(Path.Combine(Path.GetTempPath(), "pretrim.mp4"));
+                IMediaAsset asset = video.MediaAsset;
+                double frameRate = EditingViewSolution.Current.Setting.FrameRate.DoubleValue;
+                PreTrimViewModel trim = new PreTrimViewModel(video, SelleVan.EditingUI.PreTrimType.Video, PreTrimPlace.AssetManager, false,
+                    RefTime.DurationToFrameCount(asset.MarkIn, frameRate), RefTime.DurationToFrameCount(asset.MarkOut, frameRate));
+
+                Assert.Equal(new long[] { 0, 250, 250 }, new[] { trim.MarkIn, trim.MarkOut, trim.TotalFrameCount });
+                trim.MarkIn = 50;
+                trim.MarkOut = 200;
+                Assert.Equal(150, trim.Length);
+            });
+        }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the asset library's media asset of a file: keeps the file name and what the user sets; the media format is not read here (no media-info engine), so it stays unknown (zero).
+// Stand-in for the asset library's media asset of a file: keeps the file name and what the user sets; the media format is not read here (no media-info engine), so a video or audio file takes the clips' default length and a picture's stays unknown (zero).
 
 using System.Collections.Generic;
 using SelleVan.Common;
@@ -16,6 +16,15 @@ namespace SelleVan.Assets.Interface
         {
             ID = id;
             _fullName = fullName;
+            // The length is not read (no media-info engine): a video or audio file is taken to be
+            // as long as its clips are made (AVFileItem's default), marked whole.
+            if (Type == AssetType.Video || Type == AssetType.Audio)
+            {
+                MediaDuration = SelleVan.Editing.AVFileItem.DefaultSourceSeconds * 10000000L;
+                VideoStreamDuration = Type == AssetType.Video ? MediaDuration : 0;
+                AudioStreamDuration = Type == AssetType.Audio ? MediaDuration : 0;
+                MarkOut = MediaDuration;
+            }
         }
 
         public AssetId ID { get; private set; }
