@@ -119,7 +119,8 @@ namespace SelleVan.Editing
         }
 
         /// <summary>
-        /// Sets the current movie's setting and returns the setting it had.
+        /// Sets the current movie's setting and returns the setting it had; a setting that replaces
+        /// another is published (MovieOptionChangedEvent), so the timeline rescales its clips.
         /// </summary>
         public IMovieSetting SetMovieSetting(IMovieSetting setting)
         {
@@ -130,6 +131,10 @@ namespace SelleVan.Editing
             }
             IMovieSetting previous = item.Setting;
             item.Setting = setting;
+            if (previous != null && setting != null)
+            {
+                EditingSolution.GetEvent<MovieOptionChangedEvent>().Publish(new MovieOptionChangedEventArgs(previous, setting));
+            }
             return previous;
         }
 
