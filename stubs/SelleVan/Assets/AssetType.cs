@@ -49,7 +49,7 @@ namespace SelleVan.Assets.Interface
 
         // Effects and titles.
         Title = 1L << 18,
-        Text = 1L << 19,
+        Text = Title,
         Transition = 1L << 20,
         AudioTransition = 1L << 21,
         Filter = 1L << 22,

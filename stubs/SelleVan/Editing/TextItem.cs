@@ -21,6 +21,7 @@ namespace SelleVan.Editing
             : this()
         {
             AssetID = assetId;
+            AssetType = assetId != null ? assetId.Type : AssetType.None;
             EffectGuid = effectGuid;
             StartTime = startTime;
             Duration = duration;
