@@ -57,7 +57,7 @@ namespace SelleVan.AssetsManager
         /// </summary>
         public string SubGroupName { get; private set; }
 
-        public FrameSource ThumbnailSource { get; private set; }
+        public FrameSource ThumbnailSource { get; protected set; }
 
         /// <summary>
         /// How many timeline items use the asset.

@@ -1,4 +1,4 @@
-// Stand-in for the asset manager's CategoryManager: the effect, title, transition and template categories, one per kind; the video and audio effects, titles and transitions hold a few plain effects (no renderer), the other kinds are empty without the content packages.
+// Stand-in for the asset manager's CategoryManager: the effect, title, transition and template categories, one per kind; the video and audio effects, titles and transitions hold a few plain effects (no renderer), the picture-in-picture templates a few plain layouts, the other kinds are empty without the content packages.
 
 using System;
 using System.Collections.Generic;
@@ -83,7 +83,23 @@ namespace SelleVan.AssetsManager
                         ((EffectAsset)fades.ReadOnlyAssets[i]).AudioFadeType = fadeTypes[i];
                     }
                     break;
+                case CategoryType.PIPTemplate:
+                    // The wizard shows the Portrait group to portrait projects only, the others to the rest.
+                    AddPipGroup(category, "Basic", new PictureInPictureAsset("Picture in picture", new Guid("8a3f2c61-5b0e-4d7a-9c14-2e6b7f0d1a01"), 2),
+                        new PictureInPictureAsset("Three windows", new Guid("8a3f2c61-5b0e-4d7a-9c14-2e6b7f0d1a02"), 3));
+                    AddPipGroup(category, "Portrait", new PictureInPictureAsset("Stacked", new Guid("8a3f2c61-5b0e-4d7a-9c14-2e6b7f0d1a03"), 2));
+                    break;
             }
+        }
+
+        private static void AddPipGroup(Category category, string groupName, params PictureInPictureAsset[] templates)
+        {
+            StaticGroup group = new StaticGroup(groupName, MediaTypes.CompositeItem);
+            foreach (PictureInPictureAsset template in templates)
+            {
+                group.AddAsset(template);
+            }
+            category.AddGroup(group);
         }
 
         /// <summary>

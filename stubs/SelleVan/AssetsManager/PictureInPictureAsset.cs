@@ -1,13 +1,38 @@
-// Stand-in for the asset manager's PictureInPictureAsset: a picture-in-picture template with its durations, aspect ratio, preview (no backgrounds here).
+// Stand-in for the asset manager's PictureInPictureAsset: a picture-in-picture template with its layers, durations, aspect ratio, preview (no backgrounds here).
 
 using System;
 using System.Collections.Generic;
+using SelleVan.Assets.Interface;
 using SelleVan.Common;
 
 namespace SelleVan.AssetsManager
 {
     public class PictureInPictureAsset : GraphicsAsset
     {
+        /// <summary>
+        /// A template of layerCount layers (one clip each), five seconds long; its file, thumbnail
+        /// and preview are named after its id under the effects folder (no content pack: none is
+        /// there, the thumbnail shows blank and the preview does not open).
+        /// </summary>
+        public PictureInPictureAsset(string name, Guid guid, int layerCount)
+        {
+            AssetID = new AssetId(guid, AssetType.Template, null);
+            Name = name;
+            MediaType = MediaTypes.CompositeItem;
+            Guid = guid;
+            LayerCount = layerCount;
+            DefaultDurationInSecond = 5;
+            MinDurationInSecond = 1;
+            TemplateUri = new Uri(System.IO.Path.Combine(AppData.EffectsConfigFolder, "PiP", guid + ".pip"));
+            ThumbnailSource = new FrameSource(new Uri(System.IO.Path.ChangeExtension(TemplateUri.LocalPath, ".png")));
+            PreviewVideoFile = new Uri(System.IO.Path.ChangeExtension(TemplateUri.LocalPath, ".mp4"));
+        }
+
+        /// <summary>
+        /// How many clips the template shows at once, each on a layer of its own.
+        /// </summary>
+        public int LayerCount { get; private set; }
+
         public Guid Guid { get; private set; }
 
         public AspectRatio AspectRatio { get; set; }

@@ -1,5 +1,5 @@
 // Stand-in for the editing engine's PiPHelper: picture-in-picture and black-bar helpers over the timeline.
-// The PiP template engine and the effect library are not installed: templates give no items and the effect assets are plain
+// The PiP template engine and the effect library are not installed: a template gives an empty slot a layer and the effect assets are plain
 // assets named by their EffectGuids; placing items, scale-and-fit values and the title that goes with a clip are done here.
 
 using System;
@@ -44,11 +44,30 @@ namespace SelleVan.Editing
         }
 
         /// <summary>
-        /// The items of a PiP template by layer. No template engine is installed: none.
+        /// The items of a PiP template by layer: an empty slot on each of the template's layers for
+        /// a clip to be dropped into, of the template's length at the movie's frame rate, from 0
+        /// (ApplyPiPToTimeline moves them to their start). A template the PiP category does not hold
+        /// gives none.
         /// </summary>
         public static IDictionary<int, IList<VisualItem>> ParsePIPWizard(string templatePath, string backgroundPath, long gapDuration, long startTime, Timeline timeline)
         {
-            return new Dictionary<int, IList<VisualItem>>();
+            Dictionary<int, IList<VisualItem>> layers = new Dictionary<int, IList<VisualItem>>();
+            SelleVan.Editing.Interface.IEditItem movie = EditingSolution.Manager.CurrentItem;
+            PictureInPictureAsset template = CategoryManager.Instance.GetCategory(CategoryType.PIPTemplate).ReadOnlyGroups
+                .SelectMany(group => group.ReadOnlyAssets).OfType<PictureInPictureAsset>()
+                .FirstOrDefault(asset => asset.TemplateUri.LocalPath == templatePath);
+            if (template == null || movie == null || movie.Setting == null)
+            {
+                return layers;
+            }
+            double frameRate = movie.Setting.FrameRate.DoubleValue;
+            for (int layer = 0; layer < template.LayerCount; layer++)
+            {
+                PlaceholderItem slot = new PlaceholderItem { AssetType = AssetType.Video, FrameRate = frameRate };
+                slot.Duration = (long)Math.Round(template.DefaultDurationInSecond * frameRate);
+                layers[layer] = new List<VisualItem> { slot };
+            }
+            return layers;
         }
 
         /// <summary>
