@@ -4,6 +4,11 @@ namespace SelleVan.Editing
 {
     public class PlaceholderItem : SourceItem
     {
+        public PlaceholderItem()
+        {
+            ItemType = SelleVan.Movie.Interface.ItemType.PlaceholderItem;
+        }
+
         /// <summary>
         /// Width to height of the slot as the template designed it (0: any).
         /// </summary>
