@@ -14,13 +14,22 @@ namespace Ellemex.Recode.JobManager
             State = RecodeJobState.New;
             Copies = 1;
             ItemSelection = new Dictionary<string, bool>();
+            TargetPath = string.Empty;
         }
 
         /// <summary>Which items of the media source are chosen, by unique id.</summary>
         public Dictionary<string, bool> ItemSelection { get; private set; }
 
         public string GUID { get; set; }
-        public string Title { get; set; }
+        private string _title;
+
+        /// <summary>The job's title: the one set, else the name of its source without extension.</summary>
+        public string Title
+        {
+            get { return string.IsNullOrEmpty(_title) && !string.IsNullOrEmpty(MediaSourcePath) ? System.IO.Path.GetFileNameWithoutExtension(MediaSourcePath.TrimEnd('\\', '/')) : _title; }
+            set { _title = value; }
+        }
+
         public RecodeJobType JobType { get; set; }
         public MediaSourceType MediaType { get; set; }
         public string MediaSourcePath { get; set; }
