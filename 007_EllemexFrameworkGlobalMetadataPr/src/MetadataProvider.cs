@@ -618,13 +618,13 @@ namespace Ellemex.Framework.GlobalMetadataProvider
                         }
                         finally
                         {
-                            Marshal.ReleaseComObject(objectMetadata);
+                            ReleaseIfComObject(objectMetadata);
                         }
                     }
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(dataServices);
+                    ReleaseIfComObject(dataServices);
                 }
             }
             catch (Exception e)
@@ -909,7 +909,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
             {
                 // The source container is released here, so the caller must not use it after this
                 // call.
-                Marshal.ReleaseComObject(source);
+                ReleaseIfComObject(source);
             }
         }
 
@@ -942,8 +942,20 @@ namespace Ellemex.Framework.GlobalMetadataProvider
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(source);
+                    ReleaseIfComObject(source);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Releases a data services object; one the data services handed out as a managed object
+        /// (not through COM) has nothing to release.
+        /// </summary>
+        private static void ReleaseIfComObject(object dataServicesObject)
+        {
+            if (Marshal.IsComObject(dataServicesObject))
+            {
+                Marshal.ReleaseComObject(dataServicesObject);
             }
         }
 

@@ -1,14 +1,15 @@
 using System;
 using System.Diagnostics;
 using System.Globalization;
+using System.IO;
 
 namespace Ellemex.Framework.SmmBasics
 {
     /// <summary>
     /// Opens a media URI through the data services (NMDataServices) as the COM interface the
-    /// caller asks for. The data services are not installed with this build, so every open
-    /// reports them absent and returns null, which callers treat as "no data services for this
-    /// URI".
+    /// caller asks for. A local file is opened by the data services' file access, which reads its
+    /// metadata; any other URI, or an interface the file access doesn't offer, gives null, which
+    /// callers treat as "no data services for this URI".
     /// </summary>
     public static class UriAccessFactory
     {
@@ -17,6 +18,15 @@ namespace Ellemex.Framework.SmmBasics
             if (uri == null)
             {
                 throw new ArgumentNullException("uri");
+            }
+
+            if (uri.IsFile && File.Exists(uri.LocalPath))
+            {
+                T access = new NMDataServicesLib.NMDSMediaFileClass(uri.LocalPath) as T;
+                if (access != null)
+                {
+                    return access;
+                }
             }
 
             Trace.TraceWarning(string.Format(CultureInfo.InvariantCulture,

@@ -63,7 +63,14 @@ namespace Ellemex.Recode.Helper
                 return null;
             }
             MediaPath mediaPath = new MediaPath(path, false);
-            return provider.GetMetadata(mediaPath, new List<IPropertyKey>(), File.GetLastWriteTimeUtc(path), GmdsUpdate.Immediate);
+            // The general properties the sources read (the streams come with every extraction).
+            var keys = new List<IPropertyKey>
+            {
+                PropertyKeyFactory.Create(PredefinedPropertyKey.DurationExact),
+                PropertyKeyFactory.Create(PredefinedPropertyKey.Resolution),
+                PropertyKeyFactory.Create(PredefinedPropertyKey.AspectRatio),
+            };
+            return provider.GetMetadata(mediaPath, keys, File.GetLastWriteTimeUtc(path), GmdsUpdate.Immediate);
         }
 
         /// <summary>
