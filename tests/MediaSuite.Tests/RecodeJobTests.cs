@@ -49,24 +49,6 @@ namespace MediaSuite.Tests
     }
 
     /// <summary>
-    /// Job 4 (convert video files): a job's output encoder is made from its profile by the
-    /// transcoder; without the transcoder no encoder is made, and the job keeps none.
-    /// </summary>
-    public class RecodeConvertVideoJobTests
-    {
-        [Fact]
-        public void ConvertVideo_WithoutTheTranscoder_NoEncoderIsBuiltForTheProfile()
-        {
-            var profile = new RecodeBaseProfile { ProfileName = "MP4" };
-            profile.VideoFormatID.ID = VideoEncoding.H_264;
-            profile.ContainerID.ID = ContainerFormats.Mp4;
-
-            Assert.Null(EncoderFactory.CreateEncoder(profile));
-            Assert.Null(EncoderContainer.CreateEncoderContainer(profile, null));
-        }
-    }
-
-    /// <summary>
     /// Job 7 (queue and run jobs): when the transcoder reports a failed run, the job's error text
     /// comes from the error code of the run's first item (else of the run).
     /// </summary>

@@ -10,6 +10,9 @@ namespace Ellemex.Recode.Encoding
         public PttDvdItem(INMTranscoderItemConfigurator configurator, PttItem parent, PttItem previous)
             : base(configurator, parent, previous)
         {
+            // The name and id the DVD reader gives the item (empty when it gives none).
+            Name = Helper.MetadataHelper.GetMetaInfoStringValue(configurator, "DvdItem.MetaData.Name");
+            UniqueId = Helper.MetadataHelper.GetMetaInfoStringValue(configurator, "DvdItem.MetaData.Id");
         }
 
         public double Quality { get; set; }

@@ -22,6 +22,19 @@ namespace Ellemex.Recode.Encoding
             SourcePath = sourcePath;
             Name = System.IO.Path.GetFileName(sourcePath.TrimEnd('\\', '/'));
             UniqueId = sourcePath;
+            AddTitles();
+        }
+
+        /// <summary>
+        /// One title for each item the DVD reader gives below the disc.
+        /// </summary>
+        private void AddTitles()
+        {
+            PttItem previous = null;
+            for (int index = 0; PttConfigurator != null && index < PttConfigurator.GetChildItemCount(); index++)
+            {
+                previous = new PttDvdTitle(PttConfigurator.GetChildItemConfigurator(PttConfigurator.GetChildItemId(index)), this, previous);
+            }
         }
 
         public NMTVideoDvd VideoDvd { get; private set; }

@@ -9,6 +9,7 @@ namespace Ellemex.Recode.Encoding
     public static class TranscodeHelper
     {
         public const string TargetFolderOption = "NMT.Option.TargetFolder";
+        public const string SourceOption = "NMT.Option.Source";
 
         /// <summary>
         /// Whether interlaced output may use AMD hardware encoding; the hardware encoders are not
@@ -49,11 +50,25 @@ namespace Ellemex.Recode.Encoding
         /// </summary>
         public static void SetTargetFolder(INMTranscoder transcoder, string folder)
         {
+            SetOption(transcoder, TargetFolderOption, folder);
+        }
+
+        /// <summary>
+        /// Opens the media file or disc folder in the transcoder; its items are then below the
+        /// root item configurator.
+        /// </summary>
+        public static void SetSource(INMTranscoder transcoder, string path)
+        {
+            SetOption(transcoder, SourceOption, path);
+        }
+
+        private static void SetOption(INMTranscoder transcoder, string optionId, string value)
+        {
             INMTranscoderOptions options = transcoder.GetTranscoderOptions();
-            INMProfilePropertyContainer container = Helper.OptionsHelper.GetSafeOption<INMProfilePropertyContainer>(options, TargetFolderOption);
+            INMProfilePropertyContainer container = Helper.OptionsHelper.GetSafeOption<INMProfilePropertyContainer>(options, optionId);
             if (container != null)
             {
-                container.set_PropertyValue(TargetFolderOption, folder);
+                container.set_PropertyValue(optionId, value);
             }
         }
     }

@@ -1,19 +1,28 @@
-// Stand-in for the NMTTranscoder generic profile COM class: the transcoder engine is not installed, so creating it fails as an unregistered COM class does.
-using System.Runtime.InteropServices;
-
+// Stand-in for the NMTTranscoder generic profile COM class: a profile whose general, video and audio containers keep the settings written to them.
 namespace NMTTranscoderLib
 {
+    using System.Collections.Generic;
+
     public class NMTranscoderProfileGenericClass : INMTranscoderProfileGeneric
     {
-        private const int REGDB_E_CLASSNOTREG = unchecked((int)0x80040154);
+        private readonly NMTProfilePropertyContainerClass _general = new NMTProfilePropertyContainerClass();
+        private readonly NMTProfilePropertyContainerClass _video = new NMTProfilePropertyContainerClass();
+        private readonly List<NMTProfilePropertyContainerClass> _audio = new List<NMTProfilePropertyContainerClass>();
 
-        public NMTranscoderProfileGenericClass()
+        public INMProfilePropertyContainer GetGeneralPropertyContainer() { return _general; }
+
+        public INMProfilePropertyContainer GetVideoPropertyContainer() { return _video; }
+
+        /// <summary>
+        /// The settings of the audio stream at the index (made when first asked for).
+        /// </summary>
+        public INMProfilePropertyContainer GetAudioPropertyContainer(int index)
         {
-            throw new COMException("The transcoder engine (NMTTranscoder) is not installed.", REGDB_E_CLASSNOTREG);
+            while (_audio.Count <= index)
+            {
+                _audio.Add(new NMTProfilePropertyContainerClass());
+            }
+            return _audio[index];
         }
-
-        public INMProfilePropertyContainer GetGeneralPropertyContainer() { return null; }
-        public INMProfilePropertyContainer GetVideoPropertyContainer() { return null; }
-        public INMProfilePropertyContainer GetAudioPropertyContainer(int index) { return null; }
     }
 }

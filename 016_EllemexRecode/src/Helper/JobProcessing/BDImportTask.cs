@@ -3,6 +3,7 @@ using System.Threading;
 using Ellemex.Recode.Encoding.PTT.MediaSource;
 using Ellemex.Recode.Resources;
 using Ellemex.Recode.ViewModels;
+using Ellemex.Recode.Encoding;
 using NMTTranscoderLib;
 using NMTTranscoderLib.CoClasses;
 
@@ -35,6 +36,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
             {
                 string path = JobViewModel.Job.MediaSourcePath;
                 INMTranscoder transcoder = new NMTranscoderClass();
+                TranscodeHelper.SetSource(transcoder, path);
                 INMTVideoBD videoBD = new NMTVideoBDClass();
                 PttBdMediaSource source = new PttBdMediaSource(transcoder, videoBD, path);
                 JobViewModel.Job.UniqueMediaID = path;

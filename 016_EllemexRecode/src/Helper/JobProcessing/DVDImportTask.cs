@@ -5,6 +5,7 @@ using Ellemex.Recode.Encoding.PTT.MediaSource;
 using Ellemex.Recode.Resources;
 using Ellemex.Recode.JobManager;
 using Ellemex.Recode.ViewModels;
+using Ellemex.Recode.Encoding;
 using NMTTranscoderLib;
 using NMTTranscoderLib.CoClasses;
 
@@ -53,6 +54,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
             {
                 string path = JobViewModel.Job.MediaSourcePath;
                 INMTranscoder transcoder = new NMTranscoderClass();
+                TranscodeHelper.SetSource(transcoder, path);
                 NMTVideoDvd videoDvd = new NMTVideoDvdClass();
                 PttDvdShrinkingMediaSource source = new PttDvdShrinkingMediaSource(videoDvd, transcoder, path);
                 JobViewModel.Job.UniqueMediaID = path;

@@ -44,6 +44,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
             try
             {
                 INMTranscoder transcoder = new NMTranscoderClass();
+                TranscodeHelper.SetSource(transcoder, path);
                 PttFileMediaSource source = PttFileMediaSource.Create(transcoder, path);
                 if (source == null)
                 {
