@@ -26,7 +26,7 @@ namespace MediaSuite.Tests
     /// they take them. The metadata container is process-wide, so these tests share the
     /// collection of the framework's factory tests.
     /// </summary>
-    [Collection("Test collection for MediaSuite.Tests.FrameworkFactoryTests")]
+    [Collection("MetadataContainer")]
     public class RecodeImportRunTests : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "RecodeImportRunTests_" + Guid.NewGuid().ToString("N"));
