@@ -128,7 +128,9 @@ namespace MediaSuite.Tests
                 pictures.Insert(new List<VisualItem> { before, first, second }, -1, TrackOperateMode.Normal);
 
                 SelleVan.Utilities.UndoRedo.History history = EditingViewSolution.Current.History;
-                AudioBeatRuleHelper.BeatDetectionReadjust(music);
+                // The step is made and committed first; then its view refresh
+                // (EditingViewSolution.OnTimelineChanged) needs WPF, which does not load here.
+                Assert.Throws<TypeLoadException>(() => AudioBeatRuleHelper.BeatDetectionReadjust(music));
 
                 Assert.Equal(new long[] { 0, 100, 100, 140, 60 }, new[] { before.StartTime, before.Duration, first.StartTime, second.StartTime, second.Duration });
                 Assert.Equal(40, first.Duration);

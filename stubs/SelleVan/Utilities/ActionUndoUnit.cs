@@ -1,4 +1,4 @@
-// Stand-in for the editor's ActionUndoUnit: runs a refresh action whenever its step is undone or redone.
+// Stand-in for the editor's ActionUndoUnit: runs a refresh action whenever its step is committed, undone or redone.
 
 using System;
 

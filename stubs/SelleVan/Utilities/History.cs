@@ -76,8 +76,8 @@ namespace SelleVan.Utilities.UndoRedo
         }
 
         /// <summary>
-        /// Opens a step; a Start inside an open step joins it. The unit runs after the step is undone
-        /// or redone; with runBefore it also runs before.
+        /// Opens a step; a Start inside an open step joins it. The unit runs after the step is
+        /// committed, undone or redone; with runBefore it also runs before an undo or redo.
         /// </summary>
         public void Start(string name, UndoUnit onChanged, bool runBefore)
         {
@@ -104,7 +104,8 @@ namespace SelleVan.Utilities.UndoRedo
 
         /// <summary>
         /// Closes the step opened by the matching Start; the outermost Commit makes it undoable and
-        /// clears what could be redone. A step that recorded nothing is dropped.
+        /// clears what could be redone (a step that recorded nothing is dropped), then runs the
+        /// step's after-units, the callers' refresh of the change (e.g. a regroup after a relabel).
         /// </summary>
         public void Commit()
         {
@@ -128,6 +129,10 @@ namespace SelleVan.Utilities.UndoRedo
                 _undoSteps.Push(step);
                 _redoSteps.Clear();
                 PublishChanged();
+            }
+            foreach (UndoUnit unit in step.After)
+            {
+                unit.Redo();
             }
         }
 
