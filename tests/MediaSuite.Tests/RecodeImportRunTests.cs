@@ -6,11 +6,13 @@ using Ellemex.Framework.SmmAppConfig;
 using Ellemex.Framework.SmmBasics;
 using Ellemex.Framework.SmmContracts;
 using Ellemex.Recode.CommonContracts;
+using Ellemex.Recode.CommonContracts.Encoding;
 using Ellemex.Recode.Encoding;
 using Ellemex.Recode.Encoding.PTT.MediaSource;
 using Ellemex.Recode.Helper;
 using Ellemex.Recode.Helper.JobProcessing;
 using Ellemex.Recode.JobManager;
+using Ellemex.Recode.ViewModels;
 using NMTTranscoderLib;
 using NMTTranscoderLib.CoClasses;
 using Xunit;
@@ -158,6 +160,29 @@ namespace MediaSuite.Tests
 
             Assert.True(qualitySet);
             Assert.Equal(0.5, container.Default.Video.Quality.Value);
+        }
+
+        /// <summary>
+        /// Output settings: the video list's profile, as the job list takes it from its device,
+        /// has a master profile whose quality, fit-to-target size and split size attributes hold
+        /// the values those lists show (ViewFactory.EncoderIndependantView's source), on a fresh
+        /// install and after the profiles are saved and read again.
+        /// </summary>
+        [Fact]
+        public void OutputSettings_VideoProfile_MasterProfileListsQualitiesAndSizes()
+        {
+            string file = Path.Combine(_folder, "RecodeProfiles.xml");
+            new RecodeJobManager(file).SaveProfiles();
+
+            foreach (RecodeJobManager manager in new[] { new RecodeJobManager(null), new RecodeJobManager(file) })
+            {
+                RecodeDevice device = RecodeDeviceSelector.GetDefaultDevice(manager, MediaSourceType.Video);
+                RecodeBaseProfile master = RecodeJobManager.GetMasterProfile(new DevicePresenter(device, MediaSourceType.Video).Profiles[0].ProfileInfo);
+
+                Assert.Equal(new[] { OutputSizeTypes.FitToTargetSize, OutputSizeTypes.VeryGood, OutputSizeTypes.Good, OutputSizeTypes.Moderate, OutputSizeTypes.Low, OutputSizeTypes.Quality }, master.OutputSizeTypeID.SupportedItems.Select(i => i.ID));
+                Assert.Equal(9, master.OutputFitToTargetSizeID.SupportedItems.Count);
+                Assert.Equal(new[] { 8089, 4403, 4092, 2048, 1024, 700 }, master.OutputSplitSizeID.SupportedItems.Select(i => i.NumValue));
+            }
         }
 
         /// <summary>

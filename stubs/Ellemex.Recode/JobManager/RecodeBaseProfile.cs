@@ -84,7 +84,7 @@ namespace Ellemex.Recode.JobManager
                         throw new FormatException("Unknown profile setting " + name);
                     }
                     object target = property.GetValue(property.DeclaringType == typeof(ProfileAudioAttributes) ? (object)Audio : this, null);
-                    SetAttribute(target, (string)attribute.Attribute("ID"), (int?)attribute.Attribute("NumValue") ?? 0);
+                    SetAttribute(target, (string)attribute.Attribute("ID"), (int?)attribute.Attribute("NumValue") ?? 0, (string)attribute.Attribute("Supported"));
                 }
             }
             catch (Exception ex)
@@ -239,10 +239,12 @@ namespace Ellemex.Recode.JobManager
             {
                 object attribute = property.GetValue(property.DeclaringType == typeof(ProfileAudioAttributes) ? (object)Audio : this, null);
                 object id = attribute.GetType().GetProperty("ID").GetValue(attribute, null);
+                IEnumerable<object> supported = ((System.Collections.IEnumerable)attribute.GetType().GetProperty("SupportedIDs").GetValue(attribute, null)).Cast<object>();
                 node.Add(new XElement("Attribute",
                     new XAttribute("Name", property.Name),
                     new XAttribute("ID", id == null ? string.Empty : Convert.ToString(id, CultureInfo.InvariantCulture)),
-                    new XAttribute("NumValue", attribute.GetType().GetProperty("NumValue").GetValue(attribute, null))));
+                    new XAttribute("NumValue", attribute.GetType().GetProperty("NumValue").GetValue(attribute, null)),
+                    supported.Any() ? new XAttribute("Supported", string.Join(" ", supported.Select(s => Convert.ToString(s, CultureInfo.InvariantCulture)))) : null));
             }
             return node;
         }
@@ -283,7 +285,11 @@ namespace Ellemex.Recode.JobManager
             return AttributeProperties(typeof(RecodeBaseProfile)).Concat(AttributeProperties(typeof(ProfileAudioAttributes))).FirstOrDefault(p => p.Name == name);
         }
 
-        private static void SetAttribute(object attribute, string id, int numValue)
+        /// <summary>
+        /// Sets the attribute's value and number, and the values the profile allows (their IDs
+        /// apart by spaces), each an item whose licence state the licence gives.
+        /// </summary>
+        private static void SetAttribute(object attribute, string id, int numValue, string supported)
         {
             Type attributeType = attribute.GetType();
             while (attributeType.GetGenericTypeDefinition() != typeof(ProfileAttribute<>))
@@ -291,14 +297,24 @@ namespace Ellemex.Recode.JobManager
                 attributeType = attributeType.BaseType;
             }
             Type valueType = attributeType.GetGenericArguments()[0];
-            Type plainType = Nullable.GetUnderlyingType(valueType) ?? valueType;
-            object value = null;
-            if (!string.IsNullOrEmpty(id))
-            {
-                value = plainType.IsEnum ? Enum.Parse(plainType, id) : Convert.ChangeType(id, plainType, CultureInfo.InvariantCulture);
-            }
-            attribute.GetType().GetProperty("ID").SetValue(attribute, value, null);
+            attribute.GetType().GetProperty("ID").SetValue(attribute, ParseValue(valueType, id), null);
             attribute.GetType().GetProperty("NumValue").SetValue(attribute, numValue, null);
+            System.Collections.IList items = (System.Collections.IList)attribute.GetType().GetProperty("SupportedItems").GetValue(attribute, null);
+            MethodInfo create = typeof(ProfileAttributeItem<>).MakeGenericType(valueType).GetMethod("Create");
+            foreach (string item in (supported ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                items.Add(create.Invoke(null, new[] { ParseValue(valueType, item) }));
+            }
+        }
+
+        private static object ParseValue(Type valueType, string id)
+        {
+            Type plainType = Nullable.GetUnderlyingType(valueType) ?? valueType;
+            if (string.IsNullOrEmpty(id))
+            {
+                return null;
+            }
+            return plainType.IsEnum ? Enum.Parse(plainType, id) : Convert.ChangeType(id, plainType, CultureInfo.InvariantCulture);
         }
     }
 }
