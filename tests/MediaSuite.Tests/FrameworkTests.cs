@@ -39,7 +39,7 @@ namespace MediaSuite.Tests
     /// SmmAppConfigFactory (006) builds the container with the real store (012), provider (007)
     /// and path mapper; a program calls Init and GetMetadataProvider and stores and reads metadata.
     /// </summary>
-    [Collection("MetadataContainer")]
+    [Collection("SharedProgramState")]
     public class FrameworkFactoryTests : IDisposable
     {
         private readonly string directory;

@@ -16,6 +16,7 @@ namespace MediaSuite.Tests
     /// Recode's profiles, job stack, hand-over and licence as the program runs them over the
     /// engine stand-in and the profiles it ships.
     /// </summary>
+    [Collection("SharedProgramState")]
     public class RecodeFlowTests : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "RecodeFlowTests_" + Guid.NewGuid().ToString("N"));

@@ -25,10 +25,10 @@ namespace MediaSuite.Tests
     /// transcoder into the job's media source; a DVD folder opens with its titles; the shipped
     /// profile gets its encoder; a run ends failed with its reason. The job lists and job view
     /// models derive from WPF types and don't load here, so the import tasks' steps are taken as
-    /// they take them. The metadata container is process-wide, so these tests share the
-    /// collection of the framework's factory tests.
+    /// they take them. The metadata container and the program's options (Locator.Options) are
+    /// process-wide, so these tests share a collection with the other tests that use them.
     /// </summary>
-    [Collection("MetadataContainer")]
+    [Collection("SharedProgramState")]
     public class RecodeImportRunTests : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "RecodeImportRunTests_" + Guid.NewGuid().ToString("N"));
@@ -160,6 +160,27 @@ namespace MediaSuite.Tests
 
             Assert.True(qualitySet);
             Assert.Equal(0.5, container.Default.Video.Quality.Value);
+        }
+
+        /// <summary>
+        /// Output settings: the quality slider's standard value (0.5 of 0 to 1) gives a bit rate
+        /// between the low and the very good presets' (bits per pixel and frame).
+        /// </summary>
+        [Fact]
+        public void OutputSettings_StandardQuality_GivesABitrateWithinThePresets()
+        {
+            RecodeBaseProfile profile = new RecodeJobManager(Path.Combine(_folder, "RecodeProfiles.xml")).AllDevices[0].BaseProfiles[0];
+            profile.OutputSizeTypeID.ID = OutputSizeTypes.Quality;
+            profile.VideoQuality = 0.5;
+            IEncoder encoder = EncoderContainer.CreateEncoderContainer(profile, null).Default;
+            encoder.Video.Width.SetValueIfSupported(640);
+            encoder.Video.Height.SetValueIfSupported(480);
+            encoder.Video.Framerate.SetValueIfSupported(25.0);
+
+            encoder.SetVideoBitrate(profile);
+
+            double bitsPerPixel = encoder.Video.Bitrate.Value / (640.0 * 480 * 25);
+            Assert.InRange(bitsPerPixel, EncoderQuality.BitsPerPixelMap[EncoderQuality.QualityFactor.Low], EncoderQuality.BitsPerPixelMap[EncoderQuality.QualityFactor.VeryGood]);
         }
 
         /// <summary>

@@ -13,6 +13,7 @@ namespace MediaSuite.Tests
     /// the job list's Initialize does. The job list and job view models derive from WPF types
     /// and don't load here, so the devices come from the job manager through the selector.
     /// </summary>
+    [Collection("SharedProgramState")]
     public class RecodeConvertFilesDeviceTests
     {
         private static RecodeDevice AddDevice(RecodeJobManager manager, string name, MediaSourceType mediaType)

@@ -18,14 +18,14 @@ namespace Ellemex.Recode.Encoding
         }
 
         /// <summary>
-        /// VBR quality (0 to 100) of each quality factor.
+        /// VBR quality (0 to 1, as the jobs' qualities: 0.5 is standard) of each quality factor.
         /// </summary>
         public static readonly Dictionary<QualityFactor, double> EncodingVBRQualityMap = new Dictionary<QualityFactor, double>
         {
-            { QualityFactor.Low, 40.0 },
-            { QualityFactor.Moderate, 60.0 },
-            { QualityFactor.Good, 75.0 },
-            { QualityFactor.VeryGood, 90.0 },
+            { QualityFactor.Low, 0.40 },
+            { QualityFactor.Moderate, 0.60 },
+            { QualityFactor.Good, 0.75 },
+            { QualityFactor.VeryGood, 0.90 },
         };
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace Ellemex.Recode.Encoding
         }
 
         /// <summary>
-        /// The bit rate of a quality value (0 to 100) within the encoder's bit rate range; without
+        /// The bit rate of a quality value (0 to 1) within the encoder's bit rate range; without
         /// a range, the quality preset's factor scaled by the value.
         /// </summary>
         public static int QualityValueToBitrate(this IEncoder encoder, double quality, OutputSizeTypes preset)
@@ -84,7 +84,7 @@ namespace Ellemex.Recode.Encoding
             SupportedValueRange<int> range = encoder.Video.Bitrate.Restriction == PropertyRestriction.Range ? encoder.Video.Bitrate.SupportedRange : null;
             if (range != null && range.Max > range.Min)
             {
-                return range.Min + (int)((range.Max - range.Min) * quality / 100.0);
+                return range.Min + (int)((range.Max - range.Min) * quality);
             }
             double factor = GetQualityFactorForQualityPreset(VideoEncoding.H_264, preset) * quality / EncodingVBRQualityMap[QualityFactor.Good];
             return QualityFactorToBitrate(encoder, factor);
