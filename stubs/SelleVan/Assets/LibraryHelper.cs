@@ -47,14 +47,14 @@ namespace SelleVan.Assets.Interface
 
         /// <summary>
         /// The asset of the effect with the engine id (the same one each time); the subtitle effect's
-        /// is of the kind the subtitle track takes.
+        /// is a text asset (the subtitle trim takes text assets).
         /// </summary>
         public static AssetId GetEffectAssetId(Guid effectGuid, int index)
         {
             AssetId assetId;
             if (!_effectAssets.TryGetValue(effectGuid, out assetId))
             {
-                assetId = new AssetId(effectGuid, effectGuid == SelleVan.AssetsManager.EffectGuids.Subtitle ? AssetType.Subtitle : AssetType.VideoEffect, null);
+                assetId = new AssetId(effectGuid, effectGuid == SelleVan.AssetsManager.EffectGuids.Subtitle ? AssetType.Text : AssetType.VideoEffect, null);
                 _effectAssets.Add(effectGuid, assetId);
             }
             return assetId;

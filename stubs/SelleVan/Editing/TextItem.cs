@@ -21,7 +21,8 @@ namespace SelleVan.Editing
             : this()
         {
             AssetID = assetId;
-            AssetType = assetId != null ? assetId.Type : AssetType.None;
+            // A subtitle is an item of the kind the subtitle track takes; a title is of its asset's kind.
+            AssetType = effectGuid == SelleVan.AssetsManager.EffectGuids.Subtitle ? AssetType.Subtitle : assetId != null ? assetId.Type : AssetType.None;
             EffectGuid = effectGuid;
             StartTime = startTime;
             Duration = duration;
