@@ -184,6 +184,23 @@ namespace MediaSuite.Tests
         }
 
         /// <summary>
+        /// Output settings: a fit-to-target size picked from the list (ViewFactory.SetAttributeItem
+        /// sets the attribute's ID) reaches the encoder's target size.
+        /// </summary>
+        [Fact]
+        public void OutputSettings_FitToTargetSizePicked_BecomesTheEncodersTargetSize()
+        {
+            RecodeBaseProfile profile = new RecodeJobManager(Path.Combine(_folder, "RecodeProfiles.xml")).AllDevices[0].BaseProfiles[0];
+            profile.OutputSizeTypeID.ID = OutputSizeTypes.FitToCdSize;
+            profile.OutputFitToTargetSizeID.ID = OutputFitToTargetSize.FAT32;
+            IEncoder encoder = EncoderContainer.CreateEncoderContainer(profile, null).Default;
+
+            encoder.SetEncoderProperties(profile, null);
+
+            Assert.Equal(4092L * 1024 * 1024, encoder.TargetSize.Value);
+        }
+
+        /// <summary>
         /// Output settings: the video list's profile, as the job list takes it from its device,
         /// has a master profile whose quality, fit-to-target size and split size attributes hold
         /// the values those lists show (ViewFactory.EncoderIndependantView's source), on a fresh

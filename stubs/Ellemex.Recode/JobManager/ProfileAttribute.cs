@@ -8,6 +8,7 @@ namespace Ellemex.Recode.JobManager
     public class ProfileAttribute<T>
     {
         private List<ProfileAttributeItem<T>> _supportedItems = new List<ProfileAttributeItem<T>>();
+        private T _id;
 
         public ProfileAttribute()
         {
@@ -18,7 +19,23 @@ namespace Ellemex.Recode.JobManager
             ID = id;
         }
 
-        public T ID { get; set; }
+        /// <summary>
+        /// The value; one the profile lists brings its size or number along into NumValue (a
+        /// custom value keeps the NumValue set with it).
+        /// </summary>
+        public T ID
+        {
+            get { return _id; }
+            set
+            {
+                _id = value;
+                ProfileAttributeItem<T> item = _supportedItems.FirstOrDefault(i => Equals(i.ID, value));
+                if (item != null)
+                {
+                    NumValue = item.NumValue;
+                }
+            }
+        }
 
         public int NumValue { get; set; }
 
