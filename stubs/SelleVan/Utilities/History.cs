@@ -1,4 +1,4 @@
-// Stand-in for the editor's undo history: the editing code starts and commits named steps; the model records its changes into the open step; Undo and Redo replay them; each change of what can be undone or redone publishes UndoRedoChangedEvent.
+// Stand-in for the editor's undo history: the editing code starts and commits named steps; the model records its changes into the open step; Undo and Redo replay them (the editing status UndoRedoing meanwhile); each change of what can be undone or redone publishes UndoRedoChangedEvent.
 
 using System;
 using System.Collections.Generic;
@@ -165,15 +165,7 @@ namespace SelleVan.Utilities.UndoRedo
                 return;
             }
             Step step = _undoSteps.Pop();
-            IsInUndoRedo = true;
-            try
-            {
-                Replay(step, true);
-            }
-            finally
-            {
-                IsInUndoRedo = false;
-            }
+            ReplayUndoRedo(step, true);
             _redoSteps.Push(step);
             PublishChanged();
         }
@@ -185,15 +177,7 @@ namespace SelleVan.Utilities.UndoRedo
                 return;
             }
             Step step = _redoSteps.Pop();
-            IsInUndoRedo = true;
-            try
-            {
-                Replay(step, false);
-            }
-            finally
-            {
-                IsInUndoRedo = false;
-            }
+            ReplayUndoRedo(step, false);
             _undoSteps.Push(step);
             PublishChanged();
         }
@@ -219,6 +203,26 @@ namespace SelleVan.Utilities.UndoRedo
         private static void PublishChanged()
         {
             SelleVan.Editing.EditingSolution.GetEvent<SelleVan.Editing.UndoRedoChangedEvent>().Publish(EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Replays the step with the editing status at UndoRedoing, and back to the status before
+        /// after it (the timeline refreshes its selection commands on UndoRedoing to Normal).
+        /// </summary>
+        private void ReplayUndoRedo(Step step, bool undo)
+        {
+            SelleVan.Editing.EditingStatus status = SelleVan.Editing.EditingSolution.CurrentStatus;
+            IsInUndoRedo = true;
+            SelleVan.Editing.EditingSolution.Manager.SetEditingStatus(SelleVan.Editing.EditingStatus.UndoRedoing);
+            try
+            {
+                Replay(step, undo);
+            }
+            finally
+            {
+                IsInUndoRedo = false;
+                SelleVan.Editing.EditingSolution.Manager.SetEditingStatus(status);
+            }
         }
 
         private static void Replay(Step step, bool undo)
