@@ -245,6 +245,20 @@ namespace MediaSuite.Tests
         }
 
         [Fact]
+        public void ImportMedia_DroppedDiscFolders_AreTakenAsTheirDiscs()
+        {
+            Touch("dvd", "VIDEO_TS", "VIDEO_TS.IFO");
+            Touch("bd", "BDMV", "index.bdmv");
+            Touch("bd", "BDMV", "STREAM", "00001.m2ts");
+
+            var scanner = new ImportPathScanner(MediaSourceType.Any, new[] { Path.Combine(_folder, "dvd", "VIDEO_TS"), Path.Combine(_folder, "bd", "BDMV") });
+            scanner.StartScan();
+
+            Assert.Equal(Path.Combine(_folder, "dvd"), scanner.PathsOf(MediaSourceType.DVD).Single());
+            Assert.Equal(Path.Combine(_folder, "bd"), scanner.PathsOf(MediaSourceType.BD).Single());
+        }
+
+        [Fact]
         public void ImportMedia_ChosenDisc_KeepsOnlyThatDisc()
         {
             Touch("one", "VIDEO_TS", "VIDEO_TS.IFO");

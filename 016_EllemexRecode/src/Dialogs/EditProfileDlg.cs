@@ -18,7 +18,9 @@ namespace Ellemex.Recode.Dialogs
         private readonly RecodeDevice _device;
         private readonly MediaSourceType _mediaType;
 
-        public EditProfileDlg(RecodeBaseProfile profile, RecodeDevice device, IEncoder encoder, MediaSourceType mediaType, Window owner, bool allowSaveAs)
+        /// <param name="isJobProfile">True for a job list's profile (Edit profile), false for a new
+        /// custom profile from Options; either is saved as a custom profile with Save as.</param>
+        public EditProfileDlg(RecodeBaseProfile profile, RecodeDevice device, IEncoder encoder, MediaSourceType mediaType, Window owner, bool isJobProfile)
         {
             _profile = profile;
             _device = device;
@@ -37,12 +39,9 @@ namespace Ellemex.Recode.Dialogs
                 panel.Children.Add(new TextBlock { Text = encoder.DumpSettings(false) });
             }
             StackPanel buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
-            if (allowSaveAs)
-            {
-                Button saveAs = new Button { Content = StringLoader.Load("idsSaveAsProfile") };
-                saveAs.Click += (s, e) => SaveAsProfile();
-                buttons.Children.Add(saveAs);
-            }
+            Button saveAs = new Button { Content = StringLoader.Load("idsSaveAsProfile") };
+            saveAs.Click += (s, e) => SaveAsProfile();
+            buttons.Children.Add(saveAs);
             Button close = new Button { Content = StringLoader.Load("idsClose"), IsCancel = true };
             close.Click += (s, e) => Close();
             buttons.Children.Add(close);

@@ -132,6 +132,11 @@ namespace Ellemex.Recode.Helper
                 _items.Add(new KeyValuePair<MediaSourceType, string>(MediaSourceType.DVD, info.Parent.FullName));
                 return;
             }
+            if (string.Equals(info.Name, "BDMV", StringComparison.OrdinalIgnoreCase) && info.Parent != null && File.Exists(Path.Combine(folder, "index.bdmv")))
+            {
+                _items.Add(new KeyValuePair<MediaSourceType, string>(MediaSourceTypeHelper.CheckIsAVCHDOrBD(info.Parent.FullName), info.Parent.FullName));
+                return;
+            }
             if (Directory.Exists(Path.Combine(folder, "VIDEO_TS")))
             {
                 _items.Add(new KeyValuePair<MediaSourceType, string>(MediaSourceType.DVD, info.FullName));

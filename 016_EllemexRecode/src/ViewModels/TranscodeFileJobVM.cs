@@ -16,6 +16,15 @@ namespace Ellemex.Recode.ViewModels
         {
             JobType = jobType;
             job.JobType = jobType;
+            // Once the job list has applied a new device, profile or output setting to the job,
+            // its encoder follows the profile.
+            ProfileResetComplete += delegate
+            {
+                if (MediaSource != null)
+                {
+                    UpdateEncoder(CurrentBaseProfileInfo);
+                }
+            };
         }
 
         /// <summary>

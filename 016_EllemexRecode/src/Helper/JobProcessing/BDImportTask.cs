@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Ellemex.Recode.Encoding.PTT.MediaSource;
@@ -44,8 +45,10 @@ namespace Ellemex.Recode.Helper.JobProcessing
                 TaskProgress = 100;
                 TaskState = TaskState.Done;
             }
-            catch (COMException ex)
+            catch (Exception ex)
             {
+                // The engine's errors, and a disc or file it can't open (the sources throw then),
+                // fail the import, which the job list reports.
                 ErrorMessage = ex.Message;
                 TaskState = TaskState.Failed;
             }

@@ -54,11 +54,15 @@ namespace Ellemex.Recode.Helper.JobProcessing
                 }
                 JobViewModel.Job.UniqueMediaID = path;
                 JobViewModel.MediaSource = source;
+                // The job's encoder for its profile and this source, which Start needs.
+                JobViewModel.Dispatcher.Invoke(new Action(() => JobViewModel.UpdateEncoder(JobViewModel.CurrentBaseProfileInfo)));
                 TaskProgress = 100;
                 TaskState = TaskState.Done;
             }
-            catch (COMException ex)
+            catch (Exception ex)
             {
+                // The engine's errors, and a disc or file it can't open (the sources throw then),
+                // fail the import, which the job list reports.
                 ErrorMessage = ex.Message;
                 TaskState = TaskState.Failed;
             }

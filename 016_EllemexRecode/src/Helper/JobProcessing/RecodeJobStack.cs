@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using Ellemex.Recode.CommonContracts;
 using Ellemex.Recode.JobManager;
+using Ellemex.Recode.Resources;
 using Ellemex.Recode.ViewModels;
 
 namespace Ellemex.Recode.Helper.JobProcessing
@@ -253,6 +254,11 @@ namespace Ellemex.Recode.Helper.JobProcessing
                 : RecodeJobState.Failed;
             if (System.Windows.Application.Current != null)
             {
+                // A failed run's reason is shown, as a failed import's is; then the next job runs.
+                if (job.State == RecodeJobState.Failed && !string.IsNullOrEmpty(task.ErrorMessage))
+                {
+                    System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => RecodeMessageBox.Show(task.ErrorMessage, StringLoader.Load("idsDlgCaptionError"), null)));
+                }
                 System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(RunNext));
             }
             else
