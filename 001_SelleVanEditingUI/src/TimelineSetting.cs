@@ -254,10 +254,31 @@ namespace SelleVan.EditingUI
 
         /// <summary>
         /// Shows the timeline settings dialog for the current setting. With OK (or Advanced) the
-        /// chosen setting is written to setting and true is returned; with Cancel false.
+        /// chosen setting is written to setting and true is returned; with Cancel false. The first
+        /// clips' setting (FirstTimelineSetting) is taken without the dialog: the current one with
+        /// the frame rate, size and aspect ratio the clips give.
         /// </summary>
         public static bool SetTimeline(IMovieSetting current, bool isNew, TitleOptions defaultSetting, TitleOptions projectSetting, ref MovieSetting setting)
         {
+            DropZoneTimelineSetting first = FirstTimelineSetting;
+            if (first != null)
+            {
+                setting = new MovieSetting(current);
+                if (first.FrameRate.DoubleValue > 0)
+                {
+                    setting.FrameRate = first.FrameRate;
+                }
+                if (first.Resolution.Width > 0 && first.Resolution.Height > 0)
+                {
+                    setting.Resolution = first.Resolution;
+                }
+                if (first.AspectRatio.Width > 0 && first.AspectRatio.Height > 0)
+                {
+                    setting.AspectRatio = first.AspectRatio;
+                }
+                return true;
+            }
+
             TimelineSetting viewModel = GetTimelineSetting(current) ?? new TimelineSetting();
             MovieSetting named = current as MovieSetting;
             viewModel.Name = named != null && named.MovieName != null
