@@ -23,7 +23,7 @@ namespace SelleVan.EditingUI
         /// </summary>
         public ToolGroupBox()
         {
-            StackPanel buttons = new StackPanel { Orientation = Orientation.Horizontal, VerticalAlignment = VerticalAlignment.Top };
+            WrapPanel buttons = new WrapPanel();
             AddToolButton(buttons, "Standard", ToolButtonValue.Standard);
             AddToolButton(buttons, "Cutter", ToolButtonValue.Cutter);
             AddToolButton(buttons, "Slip", ToolButtonValue.Slip);
