@@ -15,7 +15,18 @@ namespace SelleVan.AssetsManager
 
         public bool IsMyEffectGroup { get; private set; }
 
-        public History UndoHistory { get; private set; }
+        /// <summary>
+        /// The library's changes (rename, label, removal) are steps of the open edit item's history,
+        /// the one the editor's Undo and Redo act on.
+        /// </summary>
+        public History UndoHistory
+        {
+            get
+            {
+                SelleVan.Editing.Interface.IEditItem item = SelleVan.Editing.EditingSolution.Manager.CurrentItem;
+                return item != null ? item.History : null;
+            }
+        }
 
         /// <summary>
         /// Takes the asset out of the group; with withHistory the removal is recorded in the open

@@ -21,7 +21,18 @@ namespace SelleVan.AssetsManager
             AddGroup(new EditableGroup("Audio", MediaTypes.Audio));
         }
 
-        public History UndoHistory { get; private set; }
+        /// <summary>
+        /// The library's changes (rename, label, removal) are steps of the open edit item's history,
+        /// the one the editor's Undo and Redo act on.
+        /// </summary>
+        public History UndoHistory
+        {
+            get
+            {
+                SelleVan.Editing.Interface.IEditItem item = SelleVan.Editing.EditingSolution.Manager.CurrentItem;
+                return item != null ? item.History : null;
+            }
+        }
 
         /// <summary>
         /// Adds the existing files to the library; progress is told after each file (percentage,
