@@ -312,8 +312,9 @@ namespace SelleVan.Editing
         }
 
         /// <summary>
-        /// After the movie's frame rate changed, each item keeps its times: its frames are scaled by
-        /// the ratio of the new rate to the old.
+        /// After the movie's frame rate changed, each item keeps its times: its place, length and
+        /// trimmed-off parts, and those of the transitions on its ends, are scaled by the ratio of
+        /// the new rate to the old, and it counts at the new rate.
         /// </summary>
         public void UpdateItemsFrameRate(double oldRate, double newRate)
         {
@@ -321,14 +322,33 @@ namespace SelleVan.Editing
             {
                 return;
             }
+            HashSet<VisualItem> scaled = new HashSet<VisualItem>();
             foreach (Track track in _tracks)
             {
                 foreach (VisualItem item in track.Items)
                 {
-                    item.StartTime = (long)Math.Round(item.StartTime * newRate / oldRate);
-                    item.Duration = (long)Math.Round(item.Duration * newRate / oldRate);
+                    ScaleFrames(item, oldRate, newRate, scaled);
+                    SourceItem source = item as SourceItem;
+                    if (source != null)
+                    {
+                        ScaleFrames(source.FadeInTransition, oldRate, newRate, scaled);
+                        ScaleFrames(source.FadeOutTransition, oldRate, newRate, scaled);
+                    }
                 }
             }
+        }
+
+        private static void ScaleFrames(VisualItem item, double oldRate, double newRate, HashSet<VisualItem> scaled)
+        {
+            if (item == null || !scaled.Add(item))
+            {
+                return;
+            }
+            item.StartTime = (long)Math.Round(item.StartTime * newRate / oldRate);
+            item.Duration = (long)Math.Round(item.Duration * newRate / oldRate);
+            item.LeftOffset = (long)Math.Round(item.LeftOffset * newRate / oldRate);
+            item.RightOffset = (long)Math.Round(item.RightOffset * newRate / oldRate);
+            item.FrameRate = newRate;
         }
 
         /// <summary>
