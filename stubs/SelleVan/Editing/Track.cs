@@ -27,15 +27,21 @@ namespace SelleVan.Editing
         private string _name;
 
         /// <summary>
-        /// The track header shows the name: a rename tells of the change.
+        /// The track header shows the name: a rename tells of the change, and is recorded in the
+        /// open undo step.
         /// </summary>
         public string Name
         {
             get { return _name; }
             set
             {
-                _name = value;
-                NotifyPropertyChanged("Name");
+                if (_name != value)
+                {
+                    string old = _name;
+                    _name = value;
+                    History.Record(new DelegateUndoUnit(() => Name = old, () => Name = value));
+                    NotifyPropertyChanged("Name");
+                }
             }
         }
 
