@@ -1,4 +1,4 @@
-// Stand-in for the Ellemex framework's shadow window: a borderless window kept behind its owner at the owner's place and size, closed with its owner.
+// Stand-in for the Ellemex framework's shadow window: a borderless window kept behind its owner at the owner's place and size, hidden while it is minimised, closed with its owner.
 using System;
 using System.Windows;
 
@@ -15,12 +15,13 @@ namespace Ellemex.Framework.Wpf.UI
             ShowActivated = false;
         }
 
-        /// <summary>Shows the window behind the owner, follows its place and size and closes when it closes.</summary>
+        /// <summary>Shows the window behind the owner, follows its place, size and minimising and closes when it closes.</summary>
         public void Show(Window owner)
         {
             _owner = owner;
             _owner.LocationChanged += Owner_BoundsChanged;
             _owner.SizeChanged += Owner_BoundsChanged;
+            _owner.StateChanged += Owner_StateChanged;
             _owner.Closed += Owner_Closed;
             FollowOwner();
             Show();
@@ -42,6 +43,7 @@ namespace Ellemex.Framework.Wpf.UI
             {
                 _owner.LocationChanged -= Owner_BoundsChanged;
                 _owner.SizeChanged -= Owner_BoundsChanged;
+                _owner.StateChanged -= Owner_StateChanged;
                 _owner.Closed -= Owner_Closed;
                 _owner = null;
             }
@@ -51,6 +53,12 @@ namespace Ellemex.Framework.Wpf.UI
         private void Owner_BoundsChanged(object sender, EventArgs e)
         {
             FollowOwner();
+        }
+
+        private void Owner_StateChanged(object sender, EventArgs e)
+        {
+            Visibility = _owner.WindowState == WindowState.Minimized ? Visibility.Hidden : Visibility.Visible;
+            CorrectZOrder();
         }
 
         private void Owner_Closed(object sender, EventArgs e)
