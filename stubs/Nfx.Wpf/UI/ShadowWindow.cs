@@ -57,8 +57,15 @@ namespace Ellemex.Framework.Wpf.UI
 
         private void Owner_StateChanged(object sender, EventArgs e)
         {
-            Visibility = _owner.WindowState == WindowState.Minimized ? Visibility.Hidden : Visibility.Visible;
-            CorrectZOrder();
+            if (_owner.WindowState == WindowState.Minimized)
+            {
+                Hide();
+            }
+            else
+            {
+                Show();
+                CorrectZOrder();
+            }
         }
 
         private void Owner_Closed(object sender, EventArgs e)
