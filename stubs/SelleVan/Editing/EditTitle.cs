@@ -1,4 +1,4 @@
-// Stand-in for the editing engine's EditTitle: one title of the project with its easy, expert and template movies.
+// Stand-in for the editing engine's EditTitle: one title of the project with its easy, expert and template movies, opened in the mode recorded last.
 
 using SelleVan.Common;
 using SelleVan.Editing.Interface;
@@ -10,7 +10,9 @@ namespace SelleVan.Editing
     {
         public EditTitle(int titleId)
         {
-            ActiveMode = MovieMode.Easy;
+            // The mode recorded last: by the start page's Make advanced movie (AdvancedMode) or Make
+            // express movie, or by the editor's mode switch (Advance, the same mode).
+            ActiveMode = EditingSolution.Configuration.Timeline.LastProjectMode == ProjectMode.AdvancedMode ? MovieMode.Expert : MovieMode.Easy;
         }
 
         public MovieMode ActiveMode { get; set; }
