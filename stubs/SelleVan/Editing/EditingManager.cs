@@ -119,8 +119,10 @@ namespace SelleVan.Editing
         }
 
         /// <summary>
-        /// Sets the current movie's setting and returns the setting it had; a setting that replaces
-        /// another is published (MovieOptionChangedEvent), so the timeline rescales its clips.
+        /// Sets the setting of the current title (both its movies) and returns the one the current
+        /// movie had; a setting that replaces another is published (MovieOptionChangedEvent), on
+        /// which the expert timeline rescales its movie's clips. The easy movie (the storyboard)
+        /// has no such listener: its clips are rescaled here, so they keep their length in seconds.
         /// </summary>
         public IMovieSetting SetMovieSetting(IMovieSetting setting)
         {
@@ -130,9 +132,14 @@ namespace SelleVan.Editing
                 return null;
             }
             IMovieSetting previous = item.Setting;
-            item.Setting = setting;
+            SetEditItemSetting(CurrentTitle.EasyMovie, setting);
+            SetEditItemSetting(CurrentTitle.AdvMovie, setting);
             if (previous != null && setting != null)
             {
+                if (CurrentTitle.EasyMovie != null)
+                {
+                    CurrentTitle.EasyMovie.Movie.UpdateItemsFrameRate(previous.FrameRate.DoubleValue, setting.FrameRate.DoubleValue);
+                }
                 EditingSolution.GetEvent<MovieOptionChangedEvent>().Publish(new MovieOptionChangedEventArgs(previous, setting));
             }
             return previous;

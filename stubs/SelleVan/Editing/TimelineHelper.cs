@@ -78,13 +78,32 @@ namespace SelleVan.Editing
                 sourceTracks.Add(easyAudioTracks[i]);
                 targetTracks.Add(advancedAudioTracks[i - 1]);
             }
+            // A copied clip gets copies of its transitions (one copy of a transition two clips share),
+            // so the movies share none and a frame-rate change rescales each transition once.
+            Dictionary<TransitionItem, TransitionItem> transitions = new Dictionary<TransitionItem, TransitionItem>();
             for (int i = 0; i < sourceTracks.Count; i++)
             {
                 foreach (VisualItem item in sourceTracks[i].Items.ToList())
                 {
-                    targetTracks[i].Insert(item.Clone(), TrackOperateMode.Overwrite);
+                    VisualItem copy = item.Clone();
+                    SourceItem clip = copy as SourceItem;
+                    if (clip != null)
+                    {
+                        clip.FadeInTransition = CopyTransition(clip.FadeInTransition, transitions);
+                        clip.FadeOutTransition = CopyTransition(clip.FadeOutTransition, transitions);
+                    }
+                    targetTracks[i].Insert(copy, TrackOperateMode.Overwrite);
                 }
             }
+        }
+
+        private static TransitionItem CopyTransition(TransitionItem transition, Dictionary<TransitionItem, TransitionItem> copies)
+        {
+            if (transition != null && !copies.ContainsKey(transition))
+            {
+                copies.Add(transition, (TransitionItem)transition.Clone());
+            }
+            return transition == null ? null : copies[transition];
         }
 
         /// <summary>
