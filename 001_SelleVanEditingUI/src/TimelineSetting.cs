@@ -255,12 +255,13 @@ namespace SelleVan.EditingUI
         /// <summary>
         /// Shows the timeline settings dialog for the current setting. With OK (or Advanced) the
         /// chosen setting is written to setting and true is returned; with Cancel false. The first
-        /// clips' setting (FirstTimelineSetting) is taken without the dialog: the current one with
-        /// the frame rate, size and aspect ratio the clips give.
+        /// clips' setting pending (FirstTimelineSetting, else LimitedTLSetting.FirstLimitedTLSetting)
+        /// is taken without the dialog: the current one with the frame rate, size and aspect ratio
+        /// the clips give.
         /// </summary>
         public static bool SetTimeline(IMovieSetting current, bool isNew, TitleOptions defaultSetting, TitleOptions projectSetting, ref MovieSetting setting)
         {
-            DropZoneTimelineSetting first = FirstTimelineSetting;
+            DropZoneTimelineSetting first = FirstTimelineSetting ?? LimitedTLSetting.FirstLimitedTLSetting;
             if (first != null)
             {
                 setting = new MovieSetting(current);
