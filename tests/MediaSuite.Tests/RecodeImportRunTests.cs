@@ -184,14 +184,15 @@ namespace MediaSuite.Tests
         }
 
         /// <summary>
-        /// Output settings: a fit-to-target size picked from the list (ViewFactory.SetAttributeItem
-        /// sets the attribute's ID) reaches the encoder's target size.
+        /// Output settings: with Fit ticked (JobListVMBase.IsFitToTarget sets FitToTargetSize), a
+        /// fit-to-target size picked from the list (ViewFactory.SetAttributeItem sets the
+        /// attribute's ID) reaches the encoder's target size.
         /// </summary>
         [Fact]
         public void OutputSettings_FitToTargetSizePicked_BecomesTheEncodersTargetSize()
         {
             RecodeBaseProfile profile = new RecodeJobManager(Path.Combine(_folder, "RecodeProfiles.xml")).AllDevices[0].BaseProfiles[0];
-            profile.OutputSizeTypeID.ID = OutputSizeTypes.FitToCdSize;
+            profile.OutputSizeTypeID.ID = OutputSizeTypes.FitToTargetSize;
             profile.OutputFitToTargetSizeID.ID = OutputFitToTargetSize.FAT32;
             IEncoder encoder = EncoderContainer.CreateEncoderContainer(profile, null).Default;
 

@@ -369,8 +369,8 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         Low = 5,
         [LocalizableDescription("idsSetQuality")]
         SetQuality = 6,
-        FitToMaxSize = 7,
-        FitToCdSize = 8,
+        FitToMaxSize = FitToTarget,
+        FitToCdSize = FitToTarget,
         CustomDisc = 9,
         UserDefined = 10,
         MinMovieSize = Low,
