@@ -147,6 +147,33 @@ namespace MediaSuite.Tests
         }
 
         /// <summary>
+        /// Import (convert files): FileImportTask hands the file to the transcoder and to
+        /// PttFileMediaSource.Create, whose source takes its length from its first title (and the
+        /// file's length for an audio title without one), the title AddFirstChild makes of the
+        /// transcoder's first item and the file's first stream. The title is made so here (Create
+        /// itself names the streams with the WPF string resources, which don't load here): it has
+        /// the file's length in milliseconds and its stream's kind, which the job list sums into
+        /// its total length.
+        /// </summary>
+        [Fact]
+        public void ImportMedia_VideoAndAudioFiles_TitleHasTheFilesLengthAndStreamKind()
+        {
+            foreach (var file in new[] { Tuple.Create(MakeAvi(), "VIDEO"), Tuple.Create(MakeWav(), "AUDIO") })
+            {
+                System.Drawing.Bitmap thumbnail;
+                IObjectMetadata metadata = MetadataHelper.GetFileMetaDataAndThumbnail(file.Item1, MetadataHelper.PropertySets.All, out thumbnail);
+                INMTranscoderItemConfigurator root = OpenInTranscoder(file.Item1).GetRootItemConfigurator();
+                long length = (long)metadata.GeneralMetadata.GetDoubleValue(PredefinedPropertyKey.DurationExact);
+
+                var title = new PttFileStreamContainer(metadata.GetStreamMetadata(0), root.GetChildItemConfigurator(root.GetChildItemId(0)), null, null, PttFileMediaSource.RootTitleName + 0);
+
+                Assert.True(length > 0);
+                Assert.Equal(length, title.Duration);
+                Assert.Equal(file.Item2, title.StreamType);
+            }
+        }
+
+        /// <summary>
         /// Output settings: the shipped video profile gets an encoder from the transcoder, which
         /// keeps the settings written to it.
         /// </summary>

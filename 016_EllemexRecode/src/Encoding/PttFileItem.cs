@@ -6,7 +6,8 @@ namespace Ellemex.Recode.Encoding
 {
     /// <summary>
     /// An item of a media file the transcoder reads: the stream metadata of the file's metadata
-    /// provider together with the transcoder's item.
+    /// provider together with the transcoder's item, whose duration (ms) and stream type
+    /// ("VIDEO", "AUDIO", ...) it gives.
     /// </summary>
     public abstract class PttFileItem : PttItem
     {
@@ -15,6 +16,8 @@ namespace Ellemex.Recode.Encoding
         {
             StreamMetaData = streamMetaData;
             UniqueId = uniqueId;
+            Duration = GetDuration(streamMetaData);
+            StreamType = streamMetaData == null ? null : streamMetaData.GetStringValue(PredefinedPropertyKey.StreamType);
         }
 
         /// <summary>
