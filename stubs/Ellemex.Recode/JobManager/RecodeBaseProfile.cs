@@ -20,6 +20,9 @@ namespace Ellemex.Recode.JobManager
             GUID = Guid.NewGuid().ToString();
             ProfileName = string.Empty;
             IsAvailable = true;
+            // The standard quality (0.5 of the jobs' 0-to-1 scale), which a new job's profile
+            // gives its job list's overall quality.
+            VideoQuality = 0.5;
             SupportedMediaTypes = new List<MediaSourceType>();
             Audio = new ProfileAudioAttributes();
             OutputSizeTypeID = new ProfileAttribute<OutputSizeTypes>(OutputSizeTypes.Quality);
