@@ -39,6 +39,18 @@ namespace SelleVan.EditingUI
                 return;
             }
             _added.Clear();
+            // The first clips set the timeline before any item is made at the current setting.
+            List<AssetId> assets = new List<AssetId>();
+            foreach (string fileName in fileNames)
+            {
+                AssetId assetId = LibraryHelper.GetMediaAssetSwiftly(fileName);
+                if (assetId != null)
+                {
+                    assets.Add(assetId);
+                }
+            }
+            TimelineSettingHelper.CheckTimelineSettingFirstTime(assets, false, false, false, false);
+            TimelineSettingHelper.CheckLimitedTLSettingFirstTime(assets);
             _easyMode.UndoHistory.Start("Drop files from explorer to storyboard", EditingViewSolution.OnTimelineChanged);
             AddDroppedFiles(fileNames);
             _easyMode.UndoHistory.Commit();

@@ -255,13 +255,19 @@ namespace SelleVan.EditingUI
         /// <summary>
         /// Shows the timeline settings dialog for the current setting. With OK (or Advanced) the
         /// chosen setting is written to setting and true is returned; with Cancel false. The first
-        /// clips' setting pending (FirstTimelineSetting, else LimitedTLSetting.FirstLimitedTLSetting)
-        /// is taken without the dialog: the current one with the frame rate, size and aspect ratio
-        /// the clips give.
+        /// clips' setting pending (FirstTimelineSetting, or LimitedTLSetting.FirstLimitedTLSetting
+        /// for a limited project) is taken without the dialog: the current one with the frame rate,
+        /// size and aspect ratio the clips give. A timeline movie keeps its setting when only the
+        /// limited one is pending.
         /// </summary>
         public static bool SetTimeline(IMovieSetting current, bool isNew, TitleOptions defaultSetting, TitleOptions projectSetting, ref MovieSetting setting)
         {
-            DropZoneTimelineSetting first = FirstTimelineSetting ?? LimitedTLSetting.FirstLimitedTLSetting;
+            bool limited = projectSetting != null && projectSetting.MovieType != OptionsMovieType.TimelineMovie;
+            DropZoneTimelineSetting first = limited ? LimitedTLSetting.FirstLimitedTLSetting : FirstTimelineSetting;
+            if (first == null && LimitedTLSetting.FirstLimitedTLSetting != null)
+            {
+                return false;
+            }
             if (first != null)
             {
                 setting = new MovieSetting(current);

@@ -81,6 +81,7 @@ namespace SelleVan.Editing
             // A copied clip gets copies of its transitions (one copy of a transition two clips share),
             // so the movies share none and a frame-rate change rescales each transition once.
             Dictionary<TransitionItem, TransitionItem> transitions = new Dictionary<TransitionItem, TransitionItem>();
+            Dictionary<SourceItem, SourceItem> clips = new Dictionary<SourceItem, SourceItem>();
             for (int i = 0; i < sourceTracks.Count; i++)
             {
                 foreach (VisualItem item in sourceTracks[i].Items.ToList())
@@ -89,10 +90,19 @@ namespace SelleVan.Editing
                     SourceItem clip = copy as SourceItem;
                     if (clip != null)
                     {
+                        clips[(SourceItem)item] = clip;
                         clip.FadeInTransition = CopyTransition(clip.FadeInTransition, transitions);
                         clip.FadeOutTransition = CopyTransition(clip.FadeOutTransition, transitions);
                     }
                     targetTracks[i].Insert(copy, TrackOperateMode.Overwrite);
+                }
+            }
+            // A copied cross transition joins the copies of the clips it joined.
+            foreach (KeyValuePair<TransitionItem, TransitionItem> pair in transitions)
+            {
+                if (pair.Key.CrossItem != null && clips.ContainsKey(pair.Key.CrossItem))
+                {
+                    pair.Value.CrossItem = clips[pair.Key.CrossItem];
                 }
             }
         }
