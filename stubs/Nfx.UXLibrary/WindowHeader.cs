@@ -43,6 +43,8 @@ namespace Ellemex.Framework.UXLibrary.Controls
             FrameworkElementFactory buttons = new FrameworkElementFactory(typeof(StackPanel));
             buttons.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
             buttons.SetValue(FrameworkElement.HorizontalAlignmentProperty, HorizontalAlignment.Right);
+            // Clear of the window's resize edge at its right.
+            buttons.SetValue(FrameworkElement.MarginProperty, new Thickness(0, 0, 10, 0));
             buttons.AppendChild(CreateButton("MinimizeButton", SystemCommands.MinimizeWindowCommand, "0"));
             buttons.AppendChild(CreateButton("MaximizeButton", SystemCommands.MaximizeWindowCommand, "1"));
             buttons.AppendChild(CreateButton("CloseButton", SystemCommands.CloseWindowCommand, "r"));
@@ -72,6 +74,7 @@ namespace Ellemex.Framework.UXLibrary.Controls
             button.SetValue(ContentControl.ContentProperty, glyph);
             button.SetValue(Control.FontFamilyProperty, new FontFamily("Marlett"));
             button.SetValue(FrameworkElement.WidthProperty, 30.0);
+            button.SetValue(FrameworkElement.HeightProperty, 28.0);
             button.SetValue(UIElement.FocusableProperty, false);
             return button;
         }

@@ -40,6 +40,11 @@ namespace SelleVan.Editing
             TitleLoadInfo info = _pending;
             int titleId = info == null ? 0 : info.TitleId;
             _manager.SetEditingStatus(EditingStatus.Loading);
+            if (info == null)
+            {
+                // The core handed over no title: every start-page project begins a new, empty one.
+                _manager.RemoveEditTitle(titleId);
+            }
             EditTitle title = _manager.AddEditTitle(titleId);
             title.ProjectOption = info == null ? null : info.Options;
             if (title.EasyMovie == null)
