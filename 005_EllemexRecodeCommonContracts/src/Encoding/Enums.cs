@@ -372,7 +372,7 @@ namespace Ellemex.Recode.CommonContracts.Encoding
         FitToMaxSize = FitToTarget,
         FitToCdSize = FitToTarget,
         CustomDisc = 9,
-        UserDefined = 10,
+        UserDefined = SetQuality,
         MinMovieSize = Low,
         HighMovieSize = Moderate,
         Film = Good,
