@@ -255,13 +255,13 @@ namespace SelleVan.EditingUI {
 		}
 
 		/// <summary>
-		/// Closes the player on the first call only. Later calls do nothing.
+		/// Closes the player on the first call only, when disposing. Later calls do nothing.
 		/// </summary>
 		protected override void Dispose(bool disposing) {
 			if (this._disposed) {
 				return;
 			}
-			if (this.fileAssetPreview != null) {
+			if (disposing && this.fileAssetPreview != null) {
 				this.fileAssetPreview.Close();
 			}
 			this._disposed = true;
