@@ -70,9 +70,13 @@ namespace SelleVan.EditingUI
       {
         get 
         {
-          // Reads the inner clip directly, unlike the other overrides that fall back to the base
+          // Reads the inner clip directly, and falls back to the base like the other overrides
           // when it is null.
-          return ((SubClip) _innerClipVM.Model).Duration;
+          if (_innerClipVM != null)
+          {
+            return ((SubClip) _innerClipVM.Model).Duration;
+          }
+          return base.LongDuration;
         }
       }
 
