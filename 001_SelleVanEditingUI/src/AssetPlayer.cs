@@ -148,7 +148,7 @@ namespace SelleVan.EditingUI
                     _source.Handle,
                     0 /*crKey*/,
                     (byte)(255.0 * value),
-                    3 /*LWA_COLORKEY | LWA_ALPHA*/
+                    2 /*LWA_ALPHA*/
                     );
         }
 
