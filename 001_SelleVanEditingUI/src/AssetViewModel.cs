@@ -142,7 +142,7 @@ namespace SelleVan.EditingUI {
 		}
 		internal UIElement MultiDragAdornerElement {
 			get {
-				if (this._multiDragAdornerElement == null) {
+				if (this._multiDragAdornerElement == null && this.View != null) {
 					var content = new ContentControl() {
 						Content = this
 					};
