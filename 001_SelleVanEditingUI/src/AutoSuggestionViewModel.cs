@@ -111,11 +111,11 @@ namespace SelleVan.EditingUI
         private void InitializeTagList()
         {
             IList<string> tags = TagManager.GetTagsForFile(_targetFilePath);
-            // With no tags returned, the remove command is not registered either, and Dispose
-            // later unregisters a key that was never registered.
+            // With no tags returned, the list starts empty and the remove command is still
+            // registered.
             if (tags == null)
             {
-                return;
+                tags = new List<string>();
             }
 
             foreach (string tag in tags)
