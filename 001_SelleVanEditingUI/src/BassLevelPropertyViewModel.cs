@@ -124,6 +124,8 @@ namespace SelleVan.EditingUI
 
 		protected override void OnDataTypeUILoaded(object sender)
 		{
+			((FXPropertyDouble)effectItem.EffectProperty.Properties[1]).PropertyChanged -= AmplificationProperty_PropertyChanged;
+			((FXPropertyDouble)effectItem.EffectProperty.Properties[1]).PropertyChanged += AmplificationProperty_PropertyChanged;
 			var valueSlider = ((FrameworkElement)sender).FindName("ValueEditor") as ValueEditor;
 			if (valueSlider != null)
 			{
