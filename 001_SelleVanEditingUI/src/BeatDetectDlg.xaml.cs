@@ -241,6 +241,8 @@ namespace SelleVan.EditingUI
         double percent = 0;
         bool finished = false;
         ExpressFunc.DoBeatDetection(ExMediaDetectionOperation.Do_Cancel, _fileName, _streamIndex, _clipInfo, 0, ref percent, ref finished);
+        _fileName = Strings.EditingUIBeatDetectTitle;
+        _clipInfo = new ClipInfo() { StartTime = 0, Duration = 0 };
       }
     }
     #endregion
