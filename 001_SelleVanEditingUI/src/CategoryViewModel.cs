@@ -191,9 +191,9 @@ namespace SelleVan.EditingUI
         {
             if (disposing)
             {
-                // Assumes InitCategory ran with a non-null category; _model is dereferenced
-                // without a check.
-                _model.ReadOnlyGroups.CollectionChanged -= new NotifyCollectionChangedEventHandler(CategoryViewModel_CollectionChanged);
+                // _model stays null when the view model was built without a category.
+                if (_model != null)
+                    _model.ReadOnlyGroups.CollectionChanged -= new NotifyCollectionChangedEventHandler(CategoryViewModel_CollectionChanged);
                 if (this.Children != null)
                 {
                     foreach (StaticGroupViewModel sgvm in this.Children)
