@@ -191,10 +191,9 @@ namespace SelleVan.EditingUI
 			Thumb redtumb = null;
 			if (valueRedSlider != null)
 			{
-				// The thumb is searched from the whole panel, not from valueRedSlider, so all
-				// three lookups can return the same first "sliderThumb" and hook it up to more
-				// than one colour's handlers.
-				redtumb = ui.FindChildByName("sliderThumb") as Thumb;
+				// The thumb is searched inside its own slider, so each colour hooks up only
+				// its own "sliderThumb".
+				redtumb = valueRedSlider.FindChildByName("sliderThumb") as Thumb;
 			}
 			if (redtumb != null)
 			{
@@ -206,7 +205,7 @@ namespace SelleVan.EditingUI
 			Thumb greentumb = null;
 			if (valueGreenSlider != null)
 			{
-				greentumb = ui.FindChildByName("sliderThumb") as Thumb;
+				greentumb = valueGreenSlider.FindChildByName("sliderThumb") as Thumb;
 			}
 			if (greentumb != null)
 			{
@@ -218,13 +217,22 @@ namespace SelleVan.EditingUI
 			Thumb bluetumb = null;
 			if (valueBlueSlider != null)
 			{
-				bluetumb = ui.FindChildByName("sliderThumb") as Thumb;
+				bluetumb = valueBlueSlider.FindChildByName("sliderThumb") as Thumb;
 			}
 			if (bluetumb != null)
 			{
 				bluetumb.DragStarted += this.blueSliderThumb_DragStarted;
 				bluetumb.DragCompleted += this.blueSliderThumb_DragCompleted;
 			}
+
+			((FXPropertyBool)effectItem.EffectProperty.Properties[0]).PropertyChanged -= PropertyAutoBalance_PropertyChanged;
+			((FXPropertyLong)effectItem.EffectProperty.Properties[1]).PropertyChanged -= PropertyRed_PropertyChanged;
+			((FXPropertyLong)effectItem.EffectProperty.Properties[2]).PropertyChanged -= PropertyGreen_PropertyChanged;
+			((FXPropertyLong)effectItem.EffectProperty.Properties[3]).PropertyChanged -= PropertyBlue_PropertyChanged;
+			((FXPropertyBool)effectItem.EffectProperty.Properties[0]).PropertyChanged += PropertyAutoBalance_PropertyChanged;
+			((FXPropertyLong)effectItem.EffectProperty.Properties[1]).PropertyChanged += PropertyRed_PropertyChanged;
+			((FXPropertyLong)effectItem.EffectProperty.Properties[2]).PropertyChanged += PropertyGreen_PropertyChanged;
+			((FXPropertyLong)effectItem.EffectProperty.Properties[3]).PropertyChanged += PropertyBlue_PropertyChanged;
 		}
 
 		protected override void OnDataTypeUIUnLoaded(object sender)
@@ -239,7 +247,7 @@ namespace SelleVan.EditingUI
 			Thumb redtumb = null;
 			if (valueRedSlider != null)
 			{
-				redtumb = ui.FindChildByName("sliderThumb") as Thumb;
+				redtumb = valueRedSlider.FindChildByName("sliderThumb") as Thumb;
 			}
 			if (redtumb != null)
 			{
@@ -251,7 +259,7 @@ namespace SelleVan.EditingUI
 			Thumb greentumb = null;
 			if (valueGreenSlider != null)
 			{
-				greentumb = ui.FindChildByName("sliderThumb") as Thumb;
+				greentumb = valueGreenSlider.FindChildByName("sliderThumb") as Thumb;
 			}
 			if (greentumb != null)
 			{
@@ -263,7 +271,7 @@ namespace SelleVan.EditingUI
 			Thumb bluetumb = null;
 			if (valueBlueSlider != null)
 			{
-				bluetumb = ui.FindChildByName("sliderThumb") as Thumb;
+				bluetumb = valueBlueSlider.FindChildByName("sliderThumb") as Thumb;
 			}
 			if (bluetumb != null)
 			{
