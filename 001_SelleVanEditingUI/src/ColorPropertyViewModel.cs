@@ -199,6 +199,9 @@ namespace SelleVan.EditingUI
 		internal void RememberOriginalColors()
 		{
 			_originalSelectedColor = ColorTranslator.TranslateWin32ColorToMediaColor((int)((FXPropertyColor)model).Value);
+			isPickingColorSettingStart = false;
+			isPickedColorSettingStart = false;
+			isAdjustingColorSettingStart = false;
 		}
 
 		internal void ResetColor()
@@ -291,10 +294,10 @@ namespace SelleVan.EditingUI
 			public override void Execute(object parameter)
 			{
 				var cpw = new ColorPickerWindow();
-				cpw.DataContext = viewModel;
-				// Must run before ShowDialog, because the dialog's bindings may write colours as
-				// soon as it opens.
+				// Must run before the dialog gets its data context, because the dialog's bindings
+				// may write colours as soon as they attach.
 				viewModel.RememberOriginalColors();
+				cpw.DataContext = viewModel;
 				cpw.ShowDialog();
 			}
 		}
