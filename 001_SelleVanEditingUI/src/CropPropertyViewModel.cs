@@ -230,6 +230,15 @@ namespace SelleVan.EditingUI
 				cropBottomEditor.ValueDragStarted += new RoutedEventHandler(this.OnCropBottomEditorValueDragStarted);
 				cropBottomEditor.ValueDragCompleted += new RoutedEventHandler(this.OnCropBottomEditorValueDragCompleted);
 			}
+
+			(effectItem.EffectProperty.Properties[0] as FXPropertyDouble).PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(this.PropertyCropLeft_PropertyChanged);
+			(effectItem.EffectProperty.Properties[1] as FXPropertyDouble).PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(this.PropertyCropRight_PropertyChanged);
+			(effectItem.EffectProperty.Properties[2] as FXPropertyDouble).PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(this.PropertyCropTop_PropertyChanged);
+			(effectItem.EffectProperty.Properties[3] as FXPropertyDouble).PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(this.PropertyCropBottom_PropertyChanged);
+			(effectItem.EffectProperty.Properties[0] as FXPropertyDouble).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.PropertyCropLeft_PropertyChanged);
+			(effectItem.EffectProperty.Properties[1] as FXPropertyDouble).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.PropertyCropRight_PropertyChanged);
+			(effectItem.EffectProperty.Properties[2] as FXPropertyDouble).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.PropertyCropTop_PropertyChanged);
+			(effectItem.EffectProperty.Properties[3] as FXPropertyDouble).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.PropertyCropBottom_PropertyChanged);
 		}
 
 		/// <summary>
