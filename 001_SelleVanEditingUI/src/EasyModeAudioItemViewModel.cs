@@ -423,6 +423,7 @@ namespace SelleVan.EditingUI
 			}
 
 			_isValidDropObjects = true;
+			_isAllowDrop = false;
 
 			if (e.Data.GetDataPresent(typeof(DragAssets)))
 			{
@@ -902,6 +903,17 @@ namespace SelleVan.EditingUI
 			{
 				(_model as SourceItem).ReadOnlyCustomEffects.CollectionChanged -= EasyModeItemViewModel_CollectionChanged;
 				((DataModel)_model).PropertyChanged -= Model_PropertyChanged;
+				AudioItem oldAudio = _model as AudioItem;
+				if (oldAudio != null)
+				{
+					oldAudio.BeatMarkerManager.ReadOnlyMarkers.CollectionChanged -= BeatMarker_CollectionChanged;
+				}
+			}
+
+			for (int i = BeatMarkers.Count - 1; i >= 0; i--)
+			{
+				BeatMarkers[i].Dispose();
+				BeatMarkers.RemoveAt(i);
 			}
 
 			_model = audio;
@@ -910,6 +922,15 @@ namespace SelleVan.EditingUI
 			{
 				(_model as SourceItem).ReadOnlyCustomEffects.CollectionChanged += EasyModeItemViewModel_CollectionChanged;
 				((DataModel)_model).PropertyChanged += Model_PropertyChanged;
+				AudioItem newAudio = _model as AudioItem;
+				if (newAudio != null)
+				{
+					foreach (Marker marker in newAudio.BeatMarkerManager.ReadOnlyMarkers)
+					{
+						BeatMarkers.Add(new EasyModeBeatMarkerViewModel(this, marker));
+					}
+					newAudio.BeatMarkerManager.ReadOnlyMarkers.CollectionChanged += BeatMarker_CollectionChanged;
+				}
 			}
 
 			IsValid = true;
