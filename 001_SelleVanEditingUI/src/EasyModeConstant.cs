@@ -365,7 +365,7 @@ namespace SelleVan.EditingUI
                 }
                 else
                 {
-                    pianoDiff = (long)(dis * videoZoom / videoDur);
+                    pianoDiff = (long)(dis * videoDur / videoZoom);
                 }
                 time = track.Duration + pianoDiff;
             }
