@@ -571,6 +571,12 @@ namespace SelleVan.EditingUI
             }
 
             UpdateAllowDropStatus(e);
+            if (_dragStatus != DragStatus.None && _allowDrop && _contentTrack != null && _contentTrack.IsAlive)
+            {
+                _insertPoint = e.GetPosition(_contentTrack.Target as FrameworkElement);
+                var isKeyPress = ((e.KeyStates & DragDropKeyStates.ShiftKey) != 0) || ((e.KeyStates & DragDropKeyStates.AltKey) != 0);
+                _allowDrop = QueryCanInsert(isKeyPress);
+            }
             if (_allowDrop)
             {
                 var items = TimelineHelper.GetVisualItemFromDataObject(e.Data);
@@ -664,6 +670,16 @@ namespace SelleVan.EditingUI
             if (addItems.Count > 0)
             {
                 var info = addItems[0] as AudioItem;
+                if (info == null && addItems[0] is VideoItem && addItems[0].AssetID.MediaAsset.HasAudioStream)
+                {
+                    var source = addItems[0];
+                    info = new AudioItem(
+                        source.AssetID,
+                        source.StartTime,
+                        EditingViewSolution.Current.Setting.FrameRate.DoubleValue,
+                        source.LeftOffset,
+                        source.RightOffset) { IsSelected = true };
+                }
                 AudioItem toReplace = null;
                 foreach (EasyModeMusicItemViewModel item in this.Children)
                 {
