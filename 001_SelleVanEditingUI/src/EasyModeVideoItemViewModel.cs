@@ -2199,8 +2199,9 @@ namespace SelleVan.EditingUI
                                 {
                                     if (EasyModeVideoItemViewModel.ShowUnlinkAndDeleteWarningDlg() != System.Windows.MessageBoxResult.OK)
                                     {
-                                        // Returning here leaves the undo unit started above
-                                        // uncommitted.
+                                        // The undo unit started above is committed before
+                                        // returning.
+                                        History.Commit();
                                         return;
                                     }
                                 }
