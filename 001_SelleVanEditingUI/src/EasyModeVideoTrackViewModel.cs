@@ -291,9 +291,8 @@ namespace SelleVan.EditingUI
                 max = Math.Max(eTime, max);
             }
 
-            // The index is not adjusted after Remove, so if removing an item shifts the list, the
-            // next element is skipped.
-            for (int i = 0; i < _textTrack.ReadOnlyItems.Count; i++)
+            // Walks from the end so that removing an item does not shift the ones still to check.
+            for (int i = _textTrack.ReadOnlyItems.Count - 1; i >= 0; i--)
             {
                 VisualItem item = _textTrack.ReadOnlyItems[i];
                 if (item.StartTime + item.Duration > min && item.StartTime < max)
