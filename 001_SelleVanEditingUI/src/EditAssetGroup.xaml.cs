@@ -157,7 +157,7 @@ namespace SelleVan.EditingUI
                 }
 
                 var cv = (ListCollectionView)CollectionViewSource.GetDefaultView(dataGrid.ItemsSource);
-                var customSort = MediaDataGroupSortHelper.GetListColumnSortDescription(dataGrid.CurrentColumn.Header as string, dataGrid.CurrentColumn.SortDirection);
+                var customSort = dataGrid.CurrentColumn == null ? null : MediaDataGroupSortHelper.GetListColumnSortDescription(dataGrid.CurrentColumn.Header as string, dataGrid.CurrentColumn.SortDirection);
                 if (cv != null && customSort != null)
                 {
                     cv.CustomSort = customSort;
