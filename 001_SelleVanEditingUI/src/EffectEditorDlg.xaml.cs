@@ -77,7 +77,8 @@ namespace SelleVan.EditingUI
             {
                 // Precondition: items must be non-empty; the title comes from the last item, so
                 // two clips named "A" and "B" give the title "B".
-                Title = items[items.Count - 1].Name;
+                VisualItem lastItem = items[items.Count - 1];
+                Title = lastItem == null ? string.Empty : lastItem.Name;
                 _viewModel.ResetEffectItem(items);
             }
         }
