@@ -37,6 +37,17 @@ namespace SelleVan.EditingUI
 
         #region Public Properties
 
+        // Per-item view models built for a multiple selection. They are released on the next reset
+        // and on dispose.
+        private readonly List<EffectEditorViewModel> _tempViewModels = new List<EffectEditorViewModel>();
+
+        private void DisposeTempViewModels()
+        {
+            foreach (EffectEditorViewModel vm in _tempViewModels)
+                vm.Dispose();
+            _tempViewModels.Clear();
+        }
+
         private VisualItem _hostModel;
         public VisualItem HostModel
         {
@@ -243,6 +254,7 @@ namespace SelleVan.EditingUI
                 vm.Dispose();
 
             EffectItems.Clear();
+            DisposeTempViewModels();
 
             if (_hostModel != null)
             {
@@ -611,6 +623,7 @@ namespace SelleVan.EditingUI
 
                 EffectItems.Clear();
             }
+            DisposeTempViewModels();
 
             // Handlers on the old host's anchor point and position are removed before HostModel
             // changes. Otherwise they would keep updating this panel after the host changes and
@@ -720,6 +733,7 @@ namespace SelleVan.EditingUI
 
                 EffectItems.Clear();
             }
+            DisposeTempViewModels();
 
             if (_hostModel != null)
             {
@@ -750,12 +764,14 @@ namespace SelleVan.EditingUI
                 EffectEditorViewModel vmTemp = new EffectEditorViewModel();
                 vmTemp.EffectItems = new ObservableCollection<EffectEditorItemViewModel>();
                 vmTemp.ResetEffectItem(item);
-                // This indexing assumes the single-item reset put the scale entry at index 0 and
-                // the rotation entry at index 1. That holds only when the item is a SourceItem on
-                // a track and its base effects list Scale before Rotation. Otherwise EffectItems
-                // has fewer entries and the index throws, or the "as" cast adds null to the list.
-                scaleEffects.Add(vmTemp.EffectItems[0] as ScaleBasicEffectEditorItemViewModel);
-                rotationEffects.Add(vmTemp.EffectItems[1] as RotationBasicEffectEditorItemViewModel);
+                _tempViewModels.Add(vmTemp);
+                // Items whose single-item reset produced no scale or rotation entry are skipped.
+                ScaleBasicEffectEditorItemViewModel scaleVM = vmTemp.GetBaseEffectEditorItemViewModel(EffectType.Scale) as ScaleBasicEffectEditorItemViewModel;
+                RotationBasicEffectEditorItemViewModel rotationVM = vmTemp.GetBaseEffectEditorItemViewModel(EffectType.Rotation) as RotationBasicEffectEditorItemViewModel;
+                if (scaleVM != null)
+                    scaleEffects.Add(scaleVM);
+                if (rotationVM != null)
+                    rotationEffects.Add(rotationVM);
             }
 
             // The composite rows drive the scale and rotation of all the selected items together.
