@@ -188,6 +188,7 @@ namespace SelleVan.EditingUI
             }
 
             // Detached in Dispose, not in OnUnLoaded.
+            CategoryManager.Instance.PropertyChanged -= CategoryManagerInstance_PropertyChanged;
             CategoryManager.Instance.PropertyChanged += CategoryManagerInstance_PropertyChanged;
         }
 
