@@ -209,7 +209,7 @@ namespace SelleVan.EditingUI
 
                     SourceItem si = item.DataModel as SourceItem;
 
-                    VideoTrack parentTrack = si.FindParent<Track>() as VideoTrack;
+                    VideoTrack parentTrack = _videoTrack;
 
                     // Linked audio is carried along only when it lies on this video track's own
                     // audio track. Linked audio on any other track stays where it is.
@@ -426,7 +426,7 @@ namespace SelleVan.EditingUI
                     // Soundtrack and chapter-title groups go as a whole. Each timeline item with
                     // the same group id and type that is not already in the delete list is removed
                     // from its own track.
-                    if (si.GroupType == ItemGroupType.Soundtrack || si.GroupType == ItemGroupType.ChapterTitles)
+                    if (si != null && (si.GroupType == ItemGroupType.Soundtrack || si.GroupType == ItemGroupType.ChapterTitles))
                     {
                         foreach (var gItem in EditingViewSolution.EditViewModel.CurrentTimeline.GetAllItems())
                         {
