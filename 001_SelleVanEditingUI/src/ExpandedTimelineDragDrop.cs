@@ -66,6 +66,7 @@ namespace SelleVan.EditingUI
         bool _isAllowed = true;
         public void OnDragEnter(object sender, DragEventArgs e)
         {
+            _isAllowed = true;
             if (!DragDropHelper.IsFromWindowsExplorer(e))
             {
                 return;
