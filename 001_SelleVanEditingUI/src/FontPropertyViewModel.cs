@@ -475,10 +475,9 @@ namespace SelleVan.EditingUI
                     _textGradientColor.Dispose();
                 }
 
-                // The top colour is read from _textColor, so the TextColor getter has to have run
-                // at least once before this; _textColor is still null until then.
+                // The top colour is read from the stored _textColorValue.
                 _textGradientColor = new GradientColorViewModel(
-                    new ColorValueViewModel(_textColor._color, null, null, false, false),
+                    new ColorValueViewModel(_textColorValue, null, null, false, false),
                     new ColorValueViewModel((uint)ColorTranslator.TranslateMediaColorToWin32Color(mTextGradientColor), null, null, false, false),
                     mTextGradientAngle,
                     this.FillMode == TextFillMode.FillModeRadient,   //update gradient type radio button
@@ -1798,7 +1797,7 @@ namespace SelleVan.EditingUI
                 dlg.DataContext = editColorViewModel;
                 // Tag holds a separate copy of the current gradient that is not wired to change
                 // events, so the dialog can go back to it.
-                dlg.Tag = new GradientColorViewModel(new ColorValueViewModel(viewModel._textColor._color, null, null, false, false),
+                dlg.Tag = new GradientColorViewModel(new ColorValueViewModel(viewModel._textColorValue, null, null, false, false),
                                 new ColorValueViewModel((uint)ColorTranslator.TranslateMediaColorToWin32Color(viewModel.mTextGradientColor), null, null, false, false),
                                 viewModel.mTextGradientAngle,
                                 viewModel.FillMode == TextFillMode.FillModeRadient,
