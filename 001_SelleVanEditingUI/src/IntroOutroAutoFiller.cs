@@ -88,6 +88,8 @@ namespace SelleVan.EditingUI
 						});
 					}));
 
+					try
+					{
 					// i == 0 fills the intro from the first item; i == 1 fills the outro from the
 					// last item.
 					for (int i = 0; i < 2; i++)
@@ -143,10 +145,14 @@ namespace SelleVan.EditingUI
 				}
 					}
 
+					}
+					finally
+					{
 					Application.Current.Dispatcher.Invoke(new Action(() =>
 				{
 						EditingViewSolution.Current.History.Commit();
 					}));
+					}
 				}
 			}
 			catch(ArgumentNullException)
