@@ -639,9 +639,9 @@ namespace SelleVan.EditingUI
                     return;
             }
 
-            // Unlike the resize and move handlers, this commits only when a property actually
-            // changed during the rotation.
-            if (_viewModel.IsPropertyChanged && _viewModel.History != null)
+            // Like the resize and move handlers, this commits the unit opened at drag start even
+            // when the rotation did not change any property.
+            if (_viewModel.History != null)
             {
                 _viewModel.History.Commit();
             }
