@@ -1301,8 +1301,8 @@ namespace SelleVan.EditingUI
         public void SetScaleX(double xScale)
         {
             // Clamps to the model's limits before the percent conversion in the setter. The limits
-            // are therefore compared against the factor value.
-            double scaleX = Math.Min(Math.Max(ModelScale.MinHorizontal, xScale), ModelScale.MaxHorizontal);
+            // are therefore converted from percent to factors before the comparison.
+            double scaleX = Math.Min(Math.Max(ModelScale.MinHorizontal / 100.0, xScale), ModelScale.MaxHorizontal / 100.0);
             if (ScaleHorizontal != scaleX)
             {
                 ScaleHorizontal = scaleX;
@@ -1312,7 +1312,7 @@ namespace SelleVan.EditingUI
 
         public void SetScaleY(double yScale)
         {
-            double scaleY = Math.Min(Math.Max(ModelScale.MinVertical, yScale), ModelScale.MaxVertical);
+            double scaleY = Math.Min(Math.Max(ModelScale.MinVertical / 100.0, yScale), ModelScale.MaxVertical / 100.0);
             if (ScaleVertical != scaleY)
             {
                 ScaleVertical = scaleY;
