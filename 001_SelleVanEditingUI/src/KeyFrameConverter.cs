@@ -83,8 +83,8 @@ namespace SelleVan.EditingUI
             double slopeRange = TimeLineConstant.AudioLevelToDouble(parentValue, keyFrameHeight) - TimeLineConstant.AudioLevelToDouble(keyFrameValue, keyFrameHeight);
 
             // A zero vertical difference gives an infinite ratio. Atan then returns ±π/2, which
-            // maps to 0 or -360. Two key frames at the same spot give NaN.
-            return Math.Atan(rakeRange / slopeRange) / Math.PI * 360 - 180;
+            // maps to 0 or -180. Two key frames at the same spot give NaN.
+            return Math.Atan(rakeRange / slopeRange) / Math.PI * 180 - 90;
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
