@@ -189,6 +189,10 @@ namespace SelleVan.EditingUI
                 thumb.DragStarted += sliderThumb_DragStarted;
                 thumb.DragCompleted += sliderThumb_DragCompleted;
             }
+
+            // Restores the cutoff subscription after an unload; removing first keeps a single handler.
+            effectItem.EffectProperty.Properties[0].PropertyChanged -= CutoffFrequency_PropertyChanged;
+            effectItem.EffectProperty.Properties[0].PropertyChanged += CutoffFrequency_PropertyChanged;
         }
 
         protected override void OnDataTypeUIUnLoaded(object sender)
@@ -210,7 +214,7 @@ namespace SelleVan.EditingUI
                 thumb.DragCompleted -= sliderThumb_DragCompleted;
             }
 
-            // Cutoff subscription from the constructor ends here, so a view model whose template
+            // Cutoff subscription from the constructor or the last load ends here, so a view model whose template
             // never loads keeps its handler.
             effectItem.EffectProperty.Properties[0].PropertyChanged -= CutoffFrequency_PropertyChanged;
         }
