@@ -311,6 +311,11 @@ namespace SelleVan.EditingUI
                 }
             }
 
+            magnetFromList.Sort(delegate(MagneticFromItem<long> i1, MagneticFromItem<long> i2)
+            {
+                return (i1.Position).CompareTo(i2.Position);
+            });
+
             //最优吸附位置
             long magnetOutput = long.MaxValue;
             int indexsorted = 0;
