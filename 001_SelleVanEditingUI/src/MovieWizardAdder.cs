@@ -150,6 +150,10 @@ namespace SelleVan.EditingUI
             if (_isSceneDetectionStarted && !_isSceneDetectionCompleted)
             {
                 _sceneOperation.CancelAsync();
+                if (Timeline.UndoHistory != null && useHistory)
+                {
+                    Timeline.UndoHistory.Commit();
+                }
                 FinishApplyMovieWizard();
             }
             else
