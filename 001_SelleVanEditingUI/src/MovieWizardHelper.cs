@@ -51,7 +51,7 @@ namespace SelleVan.EditingUI
 
             Timeline timeline = EditingViewSolution.Current.Movie as Timeline;
 
-            int layerIndex = timeline.GetFirstNonEmptyVideoTrackIndex();
+            int layerIndex = timeline == null ? (int)ThemeLayerType.NoScene : timeline.GetFirstNonEmptyVideoTrackIndex();
 
             if (timeline == null || timeline.Duration <= 0 || layerIndex == (int)ThemeLayerType.NoScene)
             {
@@ -252,7 +252,7 @@ namespace SelleVan.EditingUI
 
             Timeline timeline = EditingViewSolution.Current.Movie as Timeline;
 
-            int layerIndex = timeline.GetFirstNonEmptyVideoTrackIndex();
+            int layerIndex = timeline == null ? (int)ThemeLayerType.NoScene : timeline.GetFirstNonEmptyVideoTrackIndex();
 
             if (timeline == null || timeline.Duration <= 0 || layerIndex == (int)ThemeLayerType.NoScene)
             {
