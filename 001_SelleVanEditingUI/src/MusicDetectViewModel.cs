@@ -180,8 +180,8 @@ namespace SelleVan.EditingUI
                     double ratio = 0;
                     bool isCompleted = false;
                     // The running, exporting and can-detect flags are set before the start call,
-                    // so detection stays disabled for the whole export. The timer tick or
-                    // AbortExporting resets them.
+                    // so detection stays disabled for the whole export. The timer tick,
+                    // AbortExporting or a failed start call resets them.
                     IsRunning = true;
                     IsExporting = true;
                     CanDetect = false;
@@ -195,6 +195,12 @@ namespace SelleVan.EditingUI
                     if (exportSuccess)
                     {
                         SetupTimer();
+                    }
+                    else
+                    {
+                        IsRunning = false;
+                        IsExporting = false;
+                        CanDetect = true;
                     }
                 }
             }
@@ -217,6 +223,10 @@ namespace SelleVan.EditingUI
 
         private void StopTimer()
         {
+            if (_timer == null)
+            {
+                return;
+            }
             _timer.Stop();
             _timer.Tick -= new EventHandler(_timer_Tick);
         }
