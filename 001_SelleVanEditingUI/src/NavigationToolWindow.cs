@@ -118,12 +118,14 @@ namespace SelleVan.EditingUI
                     (w as NavigationToolWindow).RestoreData();
                 }
                 // close all navigation child windows.
-                for (int i = DlgList.Count - 1; i >= 0; i--)
+                Window[] dlgs = DlgList.ToArray();
+                DlgList.Clear();
+                for (int i = dlgs.Length - 1; i >= 0; i--)
                 {
                     // This window is skipped because it is already closing.
-                    if (DlgList[i] != this)
+                    if (dlgs[i] != this)
                     {
-                        DlgList[i].Close();
+                        dlgs[i].Close();
                     }
                 }
                 // clear all windows in the navigation window list
@@ -176,7 +178,8 @@ namespace SelleVan.EditingUI
 
             // IsMouseOver is read-only and has no overridable callback, so a value-changed handler
             // on the descriptor is used to detect it.
-            dpd.AddValueChanged(this, new EventHandler(OnIsMouseOverChanged));
+            this.Loaded += (s, e) => { dpd.RemoveValueChanged(this, new EventHandler(OnIsMouseOverChanged)); dpd.AddValueChanged(this, new EventHandler(OnIsMouseOverChanged)); };
+            this.Unloaded += (s, e) => dpd.RemoveValueChanged(this, new EventHandler(OnIsMouseOverChanged));
         }
 
         void OnIsMouseOverChanged(object sender, EventArgs args)
