@@ -339,10 +339,17 @@ namespace SelleVan.EditingUI
         #endregion
 
         /// <summary>
-        /// The model PropertyChanged handlers attached in the constructor are not detached here.
+        /// The model PropertyChanged handlers attached in the constructor are detached here.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                (this.effectItem.EffectProperty.Properties[0] as DataModel).PropertyChanged -= PropertyModeViewModel_PropertyChanged;
+                (this.effectItem.EffectProperty.Properties[1] as DataModel).PropertyChanged -= PropertyColorViewModel_PropertyChanged;
+                (this.effectItem.EffectProperty.Properties[4] as DataModel).PropertyChanged -= PropertyOpticalViewModel_PropertyChanged;
+                (this.effectItem.EffectProperty.Properties[5] as DataModel).PropertyChanged -= PropertyStrengthViewModel_PropertyChanged;
+            }
             base.Dispose(disposing);
         }
     }
