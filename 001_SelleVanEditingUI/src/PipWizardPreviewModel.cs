@@ -462,11 +462,11 @@ namespace SelleVan.EditingUI
                     view.Filter = null;
                     view.Filter = IsItemVisible;
                 }
-            }
 
-            // Runs even when the category is missing. InitializeCategory then reads the children
-            // of a null TemplateViewModel.
-            InitializeCategory();
+                // Runs only when the category exists, since InitializeCategory reads the children
+                // of TemplateViewModel.
+                InitializeCategory();
+            }
         }
 
         private bool IsItemVisible(Object obj)
@@ -571,13 +571,9 @@ namespace SelleVan.EditingUI
                     CurrentPIPViewModel.IsCurrentTemplate = true;
                     
                     this.FillBkImgList();
-                    // Chooses the first background only when none has been chosen. A background
-                    // chosen for the previous template is kept as the current one, even though the
-                    // list was refilled.
-                    if (CurrentBkImgViewModel == null && BkImgCollection.Count > 0)
-                    {
-                        CurrentBkImgViewModel = BkImgCollection[0];
-                    }
+                    // The list was refilled for the new template, so the first background of the
+                    // new list becomes the current one, or none if the list is empty.
+                    CurrentBkImgViewModel = BkImgCollection.Count > 0 ? BkImgCollection[0] : null;
 
                     this.OnPropertyChanged("CurrentBackgroundThumbnail");
 
