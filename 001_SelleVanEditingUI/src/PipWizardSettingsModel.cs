@@ -39,9 +39,8 @@ namespace SelleVan.EditingUI
 			// is over an item, and otherwise the number of frames to the next item.
 			GapDuration = GetGapDuration();
 			MaxGapDuration = RefTime.DurationToFrameCount(MAXGAPDURATION * 10000000L, FrameRate);
-			// PreviewModel is used here without a null check, even though the line above allows it
-			// to be null.
-			if (PreviewModel.CurrentPipVM != null)
+			// PreviewModel may be null, as the line above allows.
+			if (PreviewModel != null && PreviewModel.CurrentPipVM != null)
 			{
 				MinGapDuration = RefTime.DurationToFrameCount((long)(PreviewModel.CurrentPipVM.MinimalDuration * 10000000L), FrameRate);
 				TemplateDuration = RefTime.DurationToFrameCount((long)(PreviewModel.CurrentPipVM.DefaultDuration * 10000000L), FrameRate);
@@ -114,13 +113,12 @@ namespace SelleVan.EditingUI
 				}
 				else if (IsOverWriteEnabled)
 				{
-					// The backing field is written directly, so no StretchType change notification
-					// is raised here.
-					_stretchType = StretchType.OverWrite;
+					// The property is set so that a StretchType change notification is raised.
+					StretchType = StretchType.OverWrite;
 				}
 				else
 				{
-					_stretchType = StretchType.FillGap;
+					StretchType = StretchType.FillGap;
 				}
 			}
 
