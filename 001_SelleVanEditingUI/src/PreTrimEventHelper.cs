@@ -1127,9 +1127,8 @@ namespace SelleVan.EditingUI
                 }
                 else
                 {
-                    // This compares the remaining viewport against the container's own width, not
-                    // the content extent.
-                    return timebarContainer.ViewportWidth - timebarContainer.HorizontalOffset >= timebarContainer.ActualWidth;
+                    // This compares the right edge of the viewport against the content extent.
+                    return timebarContainer.HorizontalOffset + timebarContainer.ViewportWidth < timebarContainer.ExtentWidth;
                 }
             }
             return false;
