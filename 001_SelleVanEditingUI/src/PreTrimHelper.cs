@@ -212,6 +212,8 @@ namespace SelleVan.EditingUI
                 }
                 catch (ArgumentOutOfRangeException)
                 {
+                    vt.EndUpdate();
+                    EditingViewSolution.Current.History.Commit();
                     return false;
                 }
 
@@ -379,6 +381,10 @@ namespace SelleVan.EditingUI
             else if (type == AssetType.Picture || type == AssetType.StoryboardPicture)
             {
                 tt = PreTrimType.Picture;
+            }
+            else if (type == AssetType.Text)
+            {
+                tt = PreTrimType.Subtitle;
             }
             return tt;
         }
