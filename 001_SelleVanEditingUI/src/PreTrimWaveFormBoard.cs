@@ -164,11 +164,15 @@ namespace SelleVan.EditingUI
         }
         var subBoard = (SubWaveFormBoard)subBoardContainer.Children[startIndex];
 
-        // Only the sub-board holding the in point gets a start offset; the others keep what they
-        // have.
+        // Only the sub-board holding the in point gets a start offset; the others are reset to
+        // zero.
         if (startIndex == startClip)
         {
           subBoard.PreTrimStart = PreTrimStart % SUBBOARDWIDTH;
+        }
+        else
+        {
+          subBoard.PreTrimStart = 0;
         }
 
         subBoard.PreTrimEnd = GetPreTrimEndPos(startIndex);
