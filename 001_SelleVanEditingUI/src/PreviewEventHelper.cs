@@ -1420,10 +1420,12 @@ namespace SelleVan.EditingUI
                                 // offsets make its full span shorter than Duration and the item
                                 // falls between the two. The negative delta shortens it. Example:
                                 // checking 300, span 250, item 280 trims by -20.
+                                long holderTrim = 0;
                                 if (_highlightPlaceholder.Model is PlaceholderItem && _highlightPlaceholder.Model.GroupType == ItemGroupType.None && checkingDuration > compositiveChecking && 
                                     item.Duration > compositiveChecking && item.Duration < checkingDuration)
                                 {
-                                    _highlightPlaceholder.Model.Trim(false, item.Duration - checkingDuration, false);
+                                    holderTrim = item.Duration - checkingDuration;
+                                    checkingDuration = item.Duration;
                                 }
 
                                 // An image shorter than the placeholder is refused with a warning
@@ -1444,6 +1446,10 @@ namespace SelleVan.EditingUI
                                     // including any linked audio, into one undo step.
                                     EditingViewSolution.Current.History.Start("Replace Placeholder",
                                                 new Action(EditingViewSolution.OnTimelineChanged));
+                                    if (holderTrim != 0)
+                                    {
+                                        _highlightPlaceholder.Model.Trim(false, holderTrim, false);
+                                    }
 
                                     if (composite != null)
                                     {
@@ -1479,7 +1485,7 @@ namespace SelleVan.EditingUI
                                         if (isCheckPass)
                                         {
                                             var holderItem = _highlightPlaceholder.Model as PlaceholderItem;
-                                            double oriAr = holderItem.OriginalAR;
+                                            double oriAr = holderItem != null ? holderItem.OriginalAR : 0;
                                             bool bIgnorLinkedAudio = false;
                                             if (holderItem != null && oriAr > 0)
                                             {
@@ -1502,6 +1508,13 @@ namespace SelleVan.EditingUI
                                                         }
                                                         else
                                                         {
+                                                            EditingViewSolution.Current.History.Commit();
+                                                            // The placeholder's trim is taken back with the cancelled drop.
+                                                            if (holderTrim != 0 && !EditingViewSolution.Current.History.IsStarted)
+                                                            {
+                                                                EditingViewSolution.Current.History.UndoWithoutRedo();
+                                                            }
+                                                            UpdateHighlightPlaceholder(null);
                                                             if (dragSource != null)
                                                             {
                                                                 dragSource.IsDragAdornerEnable = oriDragAdornerEnabled;
@@ -1601,6 +1614,7 @@ namespace SelleVan.EditingUI
                     VisualItemViewModel item = GetValidHolderReplaceItem(moveItemData);
                     if (item != null)
                     {
+                        long holderTrim = 0;
                         if (_highlightPlaceholder.Model is PlaceholderItem && _highlightPlaceholder.Model.GroupType == ItemGroupType.None)
                         {
                             long compositiveChecking = _highlightPlaceholder.Model.Duration + _highlightPlaceholder.Model.LeftOffset + _highlightPlaceholder.Model.RightOffset;
@@ -1613,7 +1627,8 @@ namespace SelleVan.EditingUI
 
                             if (checkingDuration > compositiveChecking && item.Duration > compositiveChecking && item.Duration < checkingDuration)
                             {
-                                _highlightPlaceholder.Model.Trim(false, item.Duration - checkingDuration, false);
+                                holderTrim = item.Duration - checkingDuration;
+                                checkingDuration = item.Duration;
                             }
                         }
 
@@ -1634,6 +1649,10 @@ namespace SelleVan.EditingUI
                             {
                                 EditingViewSolution.Current.History.Start("Replace Placeholder",
                                             new Action(EditingViewSolution.OnTimelineChanged));
+                                if (holderTrim != 0)
+                                {
+                                    _highlightPlaceholder.Model.Trim(false, holderTrim, false);
+                                }
 
                                 VisualItem droppedItem = null;
                                 bool srcItemDuplicated = false;
@@ -1650,7 +1669,7 @@ namespace SelleVan.EditingUI
                                 }
 
                                 var holderItem = _highlightPlaceholder.Model as PlaceholderItem;
-                                double oriAr = holderItem.OriginalAR;
+                                double oriAr = holderItem != null ? holderItem.OriginalAR : 0;
                                 bool bIgnorLinkedAudio = false;
                                 bool isReplaced = false;
                                 if (holderItem != null && oriAr > 0)
@@ -1673,6 +1692,13 @@ namespace SelleVan.EditingUI
                                                 }
                                                 else
                                                 {
+                                                    EditingViewSolution.Current.History.Commit();
+                                                    // The placeholder's trim is taken back with the cancelled drop.
+                                                    if (holderTrim != 0 && !EditingViewSolution.Current.History.IsStarted)
+                                                    {
+                                                        EditingViewSolution.Current.History.UndoWithoutRedo();
+                                                    }
+                                                    UpdateHighlightPlaceholder(null);
                                                     if (dragSource != null)
                                                     {
                                                         dragSource.IsDragAdornerEnable = oriDragAdornerEnabled;
@@ -1922,11 +1948,11 @@ namespace SelleVan.EditingUI
                 if (item.IsPlaceholder && position >= item.StartTime && position < item.EndTime && item.Editable)
                 {
                     bool isHitTest = false;
-                    if (titleItem == null)//don't editable when Title mode playing
+                    if (titleItem == null && item.EventHelper != null)//don't editable when Title mode playing
                     {
                         isHitTest = item.EventHelper.HitTest(mousePos);
                     }
-                    else if (titleItem != null && titleItem.EventHelper != null)
+                    else if (titleItem != null && titleItem.EventHelper != null && item.EventHelper != null)
                     {
                         isHitTest = item.EventHelper.NestPipHitTest(mousePos, titleItem.EventHelper._innerView);
                     }
