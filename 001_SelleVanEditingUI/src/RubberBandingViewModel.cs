@@ -362,9 +362,8 @@ namespace SelleVan.EditingUI
             if (listKeyFrame.Count - 1 != _keyframelines.Count)
             {
                 // Positive delta trims surplus lines from the end; negative adds new ones. If no
-                // keyframe is enabled the target is -1 lines, so delta is Count + 1 and would
-                // remove one line more than the collection holds.
-                int delta = _keyframelines.Count - (listKeyFrame.Count - 1);
+                // keyframe is enabled the target is zero lines, so every line is removed.
+                int delta = _keyframelines.Count - Math.Max(listKeyFrame.Count - 1, 0);
                 if (delta > 0)
                 {
                     
