@@ -263,6 +263,9 @@ namespace SelleVan.EditingUI
         protected virtual void FreeResources()
         {
             StopInternal();
+            _neeVideoPin = null;
+            _neeAudioPin = null;
+            _grabberPin = null;
             if (null != _graph)
             {
                 Marshal.ReleaseComObject(_graph);
@@ -734,8 +737,16 @@ namespace SelleVan.EditingUI
 
                 NotifyMediaUpdated();
             }
-            catch (Exception)
+            catch (OutOfMemoryException oex)
             {
+                NVTrace.ExceptionOutput(oex);
+                NotifyOutOfMemory(true);
+            }
+            catch (Exception e)
+            {
+                NVTrace.ExceptionOutput(e);
+                if (!(e is COMException && ((COMException)e).ErrorCode == NERR_MISSING_TRACK_OR_SOURCE))
+                    NotifyMediaFailed(e);
                 return;
             }
         }
@@ -776,6 +787,8 @@ namespace SelleVan.EditingUI
         {
             // _graphId goes out as the notification lParam, so messages still queued from a graph
             // that has since been replaced or rebuilt are ignored.
+            lock (this)
+            {
             if (msg == WM_GRAPH_NOTIFY && (lParam == (IntPtr)this._graphId) && this._graph != null)
             {
                 IntPtr p1, p2;
@@ -797,6 +810,7 @@ namespace SelleVan.EditingUI
 
                     (this._graph as IMediaEventEx).FreeEventParams(code, p1, p2);
                 }
+            }
             }
 
             return IntPtr.Zero;
