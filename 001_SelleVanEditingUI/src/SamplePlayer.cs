@@ -179,10 +179,15 @@ namespace SelleVan.EditingUI
                             // With INVALID_HANDLE_VALUE the mapping is backed by the paging file
                             // rather than a disk file. The engine writes into the mapped view, and
                             // the bitmap reads from the same section.
+                            IntPtr oldMapping = _mapHandle;
+                            IntPtr oldView = _mapView;
                             IntPtr ptr = CreateFileMapping((IntPtr)INVALID_HANDLE_VALUE, IntPtr.Zero, (uint)PAGE_READWRITE,
                                                                                                0, size, null);
-                            _playback.BufferHanle = MapViewOfFile(ptr, (uint)FILE_MAP_ALL_ACCESS,
+                            IntPtr view = MapViewOfFile(ptr, (uint)FILE_MAP_ALL_ACCESS,
                                                                                             0, 0, size);
+                            _playback.BufferHanle = view;
+                            _mapHandle = ptr;
+                            _mapView = view;
 
                             // The stride is width * 4 bytes, with no row padding, to match the
                             // size computed above.
@@ -191,6 +196,7 @@ namespace SelleVan.EditingUI
                                     PixelFormats.Bgr32,
                                     _playback.Width * PixelFormats.Bgr32.BitsPerPixel / 8, 0) as InteropBitmap;
                             this.Source = _bitmapSouce;
+                            ReleaseSection(oldView, oldMapping);
                         }
 
                     }));
@@ -384,6 +390,22 @@ namespace SelleVan.EditingUI
                 _playback.Dispose();
                 _playback = null;
             }
+            ReleaseSection(_mapView, _mapHandle);
+            _mapView = IntPtr.Zero;
+            _mapHandle = IntPtr.Zero;
+            _bitmapSouce = null;
+        }
+
+        private static void ReleaseSection(IntPtr view, IntPtr mapping)
+        {
+            if (view != IntPtr.Zero)
+            {
+                UnmapViewOfFile(view);
+            }
+            if (mapping != IntPtr.Zero)
+            {
+                CloseHandle(mapping);
+            }
         }
 
         public double SpeedRatio
@@ -427,8 +449,16 @@ namespace SelleVan.EditingUI
         static extern IntPtr MapViewOfFile(IntPtr hFileMappingObject, uint dwDesiredAccess, uint dwFileOffsetHigh,
                                                                                       uint dwFileOffsetLow, uint dwNumberOfBytesToMap);
 
+        [DllImportAttribute("kernel32.dll", SetLastError = true)]
+        static extern bool UnmapViewOfFile(IntPtr lpBaseAddress);
+
+        [DllImportAttribute("kernel32.dll", SetLastError = true)]
+        static extern bool CloseHandle(IntPtr hObject);
+
         private SamplePlayback _playback = null;
         InteropBitmap _bitmapSouce = null;
+        private IntPtr _mapHandle = IntPtr.Zero;
+        private IntPtr _mapView = IntPtr.Zero;
 
         private bool _isGraphLoaded = false;
         private double _frameRate;
