@@ -240,8 +240,8 @@ namespace SelleVan.EditingUI
             {
                 double ratio = 0;
                 bool isCompleted = false;
-                ExpressFunc.DoBeatDetection(ExMediaDetectionOperation.EXTR_AbortChanel, _fileName, _streamIndex,
-                            _clipInfo, 0, ref ratio, ref isCompleted);
+                ExpressFunc.DoDetection(ExtDetectionType.extdtSceneDetect, ExMediaDetectionOperation.EXTR_AbortChanel, _fileName, _streamIndex,
+                            _clipInfo, MinSceneLength, Sensitivity, ref ratio, ref isCompleted);
             }
 
         }
