@@ -124,11 +124,11 @@ namespace SelleVan.EditingUI
                     //selector and selected item are in different parents
                     return;
                 }
-                // Removing a related item drops the selected item that lists it, but the state is
-                // cleared on the selector passed in.
+                // Removing a related item drops the selected item that lists it, and the state is
+                // cleared on that selected item.
                 if ((item == selector) || (item.SelectableRelateds != null && item.SelectableRelateds.Contains(selector)))
                 {
-                    UnSetToParent(selector, selector.SelectableParent);
+                    UnSetToParent(item, item.SelectableParent);
                     SelectedItems.Remove(item);
                 
                 }
