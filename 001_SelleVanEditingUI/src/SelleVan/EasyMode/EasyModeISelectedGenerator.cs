@@ -40,9 +40,8 @@ namespace SelleVan.EasyMode
                 foreach (EasyModeVisualItemViewModel item in easyMode.SelectedItems)
                 {
                     // An item counts as under the playhead when CurrentTime lies between StartTime
-                    // and Duration inclusive; Duration is compared directly, not StartTime +
-                    // Duration.
-                    if (item.StartTime <= easyMode.CurrentTime && item.Duration >= easyMode.CurrentTime)
+                    // and StartTime + Duration inclusive.
+                    if (item.StartTime <= easyMode.CurrentTime && item.StartTime + item.Duration >= easyMode.CurrentTime)
                     {
                         results.Add(item.DataModel);
                     }
