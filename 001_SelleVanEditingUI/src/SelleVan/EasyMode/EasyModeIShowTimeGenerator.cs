@@ -30,9 +30,8 @@ namespace SelleVan.EasyMode
 
                 foreach (EasyModeVisualItemViewModel item in easyMode.GetAllItems())
                 {
-                    // Inclusive on both ends, and Duration is used as the end bound, matching the
-                    // selection check.
-                    if (CurrentTime >= item.StartTime && CurrentTime <= item.Duration)
+                    // Inclusive on both ends; the end bound is StartTime plus Duration.
+                    if (CurrentTime >= item.StartTime && CurrentTime <= item.StartTime + item.Duration)
                     {
                         results.Add(item.DataModel);
                     }
