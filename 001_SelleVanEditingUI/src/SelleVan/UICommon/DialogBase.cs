@@ -67,6 +67,7 @@ namespace SelleVan.UICommon
                 WindowInteropHelper helper = new WindowInteropHelper(this); 
                 helper.Owner = _ownerWindow;
             }
+            this.SourceInitialized += DialogBase_SourceInitialized;
 
             this.WindowStartupLocation = startLocation;
         }
