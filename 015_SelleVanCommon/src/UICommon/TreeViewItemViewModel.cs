@@ -139,7 +139,7 @@ namespace SelleVan.Common
                 array = new T[1];
 
             if (parent == null)
-                return null;
+                return array[0];
 
             if(parent is T)
             {
