@@ -157,6 +157,15 @@ namespace SelleVan.EditingUI
         {
             FrameworkElement fe = (FrameworkElement)sender;
 
+            // Unload detaches the value-change handlers, so attach them again on every load;
+            // removing first keeps the first load from subscribing twice.
+            effectItem.EffectProperty.Properties[0].PropertyChanged -= Compensation_PropertyChanged;
+            effectItem.EffectProperty.Properties[0].PropertyChanged += Compensation_PropertyChanged;
+            effectItem.EffectProperty.Properties[1].PropertyChanged -= Zoom_PropertyChanged;
+            effectItem.EffectProperty.Properties[1].PropertyChanged += Zoom_PropertyChanged;
+            effectItem.EffectProperty.Properties[2].PropertyChanged -= AutoZoom_PropertyChanged;
+            effectItem.EffectProperty.Properties[2].PropertyChanged += AutoZoom_PropertyChanged;
+
             ValueEditor compensationValueEditor = fe.FindName("CompensationValueEditor") as ValueEditor;
             if (compensationValueEditor != null)
             {
@@ -262,8 +271,8 @@ namespace SelleVan.EditingUI
                 autoZoomValueCheckBox.PreviewMouseLeftButtonDown -= toggleButton_PreviewMouseLeftButtonDown;
             }
 
-            // Detached here because the constructor attaches them once; if the same view model's
-            // UI is loaded again after this, the values are no longer forwarded.
+            // Detached here; if the same view model's UI is loaded again after this,
+            // OnDataTypeUILoaded attaches them again.
             effectItem.EffectProperty.Properties[0].PropertyChanged -= Compensation_PropertyChanged;
             effectItem.EffectProperty.Properties[1].PropertyChanged -= Zoom_PropertyChanged;
             effectItem.EffectProperty.Properties[2].PropertyChanged -= AutoZoom_PropertyChanged;
