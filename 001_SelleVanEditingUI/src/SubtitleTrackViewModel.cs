@@ -830,7 +830,7 @@ namespace SelleVan.EditingUI
                 return;
 
             History.Start(Strings.EditingSubtitle, EditingViewSolution.OnTimelineChanged);
-            track.Insert(subItem, TrackOperateMode.Ripple);
+            track.Insert(subItem, TrackOperateMode.Normal);
             History.Commit();
         }
 
