@@ -466,9 +466,8 @@ namespace SelleVan.EditingUI
             ValueEditor bodyOpacityValueEditor = element.FindName("BodyOpacityValueEditor") as ValueEditor;
 
             TextBox multiLineTestBox = element.FindName("MultiLineTextBox") as TextBox;
-            // Both the logical focus and keyboard focus events are hooked to the same handlers, so
-            // Start can run more than once for one edit session, while only one Commit follows
-            // because _isEditing is cleared.
+            // Both the logical focus and keyboard focus events are hooked to the same handlers;
+            // _isEditing lets Start run once per edit session, matched by one Commit.
             if (textTextBox != null)
             {
                 textTextBox.GotFocus += new RoutedEventHandler(textTextBox_GotFocus);
@@ -638,6 +637,8 @@ namespace SelleVan.EditingUI
         /// </summary>
         private void textTextBox_GotFocus(object sender, RoutedEventArgs e)
         {
+            if (_isEditing) return;
+
             //Start a new atomic undo action, then start recording the 
             //property change
             this.History.Start("Value", this.GetEffectPropertiesChangedAction(), true);
