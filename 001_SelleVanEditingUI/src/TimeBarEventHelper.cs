@@ -341,8 +341,11 @@ namespace SelleVan.EditingUI
                 }
             }
 
-            // Closes the undo step opened on button-down.
-            timelineVM.UndoHistory.Commit();
+            // Closes the undo step opened on button-down, unless the tick closed it when capture was lost.
+            if (timelineVM.UndoHistory.IsStarted)
+            {
+                timelineVM.UndoHistory.Commit();
+            }
 
             e.Handled = true;
         }
@@ -370,6 +373,11 @@ namespace SelleVan.EditingUI
                 {
                     markInMoveTimer.Stop();
                 }
+                // Closes the undo step opened on button-down, unless button-up closed it.
+                if (timelineVM.UndoHistory.IsStarted)
+                {
+                    timelineVM.UndoHistory.Commit();
+                }
                 return;
             }
 
@@ -386,6 +394,11 @@ namespace SelleVan.EditingUI
                 if (markInMoveTimer != null)
                 {
                     markInMoveTimer.Stop();
+                }
+                // Closes the undo step opened on button-down, since button-up may not arrive.
+                if (timelineVM.UndoHistory.IsStarted)
+                {
+                    timelineVM.UndoHistory.Commit();
                 }
                 return;
             }
@@ -515,8 +528,11 @@ namespace SelleVan.EditingUI
                 }
             }
 
-            // Closes the undo step opened on button-down.
-            timelineVM.UndoHistory.Commit();
+            // Closes the undo step opened on button-down, unless the tick closed it when capture was lost.
+            if (timelineVM.UndoHistory.IsStarted)
+            {
+                timelineVM.UndoHistory.Commit();
+            }
 
             e.Handled = true;
         }
@@ -544,6 +560,11 @@ namespace SelleVan.EditingUI
                 {
                     markOutMoveTimer.Stop();
                 }
+                // Closes the undo step opened on button-down, unless button-up closed it.
+                if (timelineVM.UndoHistory.IsStarted)
+                {
+                    timelineVM.UndoHistory.Commit();
+                }
                 return;
             }
 
@@ -560,6 +581,11 @@ namespace SelleVan.EditingUI
                 if (markOutMoveTimer != null)
                 {
                     markOutMoveTimer.Stop();
+                }
+                // Closes the undo step opened on button-down, since button-up may not arrive.
+                if (timelineVM.UndoHistory.IsStarted)
+                {
+                    timelineVM.UndoHistory.Commit();
                 }
                 return;
             }
@@ -675,7 +701,7 @@ namespace SelleVan.EditingUI
             else if (timelineVM.MarkIn > (contentWidthTime - MIN_MARKIN_MARKOUT_INTERVAL))
             {
                 timelineVM.MarkIn = 0;
-                timelineVM.MarkOut = contentWidthTime;
+                timelineVM.MarkOut = Math.Max(contentWidthTime, MIN_MARKIN_MARKOUT_INTERVAL);
             }
             else if (timelineVM.MarkOut > contentWidthTime)
             {
