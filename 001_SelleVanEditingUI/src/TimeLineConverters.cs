@@ -747,12 +747,11 @@ namespace SelleVan.EditingUI
                         case VideoResolution.ResolutionHD1080p:
                         case VideoResolution.ResolutionHD1080i:
                         case VideoResolution.ResolutionUniversalFormat:
-                            if (DoubleUtilities.AreClose(Math.Round(framerateHidden, 2), 23.97))
+                            if (DoubleUtilities.AreClose(Math.Round(framerateHidden, 2), 23.97) || DoubleUtilities.AreClose(Math.Round(framerateHidden, 2), 23.98))
                             {
                                 // This truncates, it does not round, to two decimals, so 23.976
-                                // becomes 23.97 for display. The check above compares the rounded
-                                // value (23.98 for 23.976) with 23.97, so whether it matches
-                                // depends on the tolerance of DoubleUtilities.AreClose.
+                                // becomes 23.97 for display. The check above accepts a rounded
+                                // value of 23.97 or 23.98, so 23.976 matches.
                                 framerateHidden = ((int)(framerateHidden * 100) * 1.0) / 100;
                                 captionText = String.Format("24p ({0}fps)", framerateHidden);
                             }
@@ -825,7 +824,7 @@ namespace SelleVan.EditingUI
                         case OptionsResolution.ResolutionHD720p:
                         case OptionsResolution.ResolutionHD1080p:
                         case OptionsResolution.ResolutionHD1080i:
-                            if (DoubleUtilities.AreClose(Math.Round(framerateHidden, 2), 23.97))
+                            if (DoubleUtilities.AreClose(Math.Round(framerateHidden, 2), 23.97) || DoubleUtilities.AreClose(Math.Round(framerateHidden, 2), 23.98))
                             {
                                 framerateHidden = ((int)(framerateHidden * 100) * 1.0) / 100;
                                 captionText = String.Format("24p ({0}fps)", framerateHidden);
