@@ -102,9 +102,9 @@ namespace SelleVan.EditingUI
 							 (_targetTrack.Type == TrackType.Video && (_targetTrack as VideoTrackViewModel).AudioTrack.IsVisible)))
 						{
 							isSupported = true;
-							// On a hidden video track the item goes to its linked audio track
+							// On a video track the item goes to its linked audio track
 							// instead.
-							if (_targetTrack.Type == TrackType.Video && !_targetTrack.IsVisible)
+							if (_targetTrack.Type == TrackType.Video)
 							{
 								targetTrack = (_targetTrack as VideoTrackViewModel).AudioTrack;
 							}
