@@ -119,14 +119,13 @@ namespace SelleVan.EditingUI
             {
                 MovieSetting setting = new MovieSetting();
 
-                // Both branches read projectSetting.MovieName, so a null projectSetting reaches
-                // the catch and the method returns false.
+                // A null projectSetting takes the timeline branch with no movie name.
                 if (projectSetting == null || projectSetting.MovieType == OptionsMovieType.TimelineMovie)
                 {
                     TimelineSetting.IsProject = false;
                     loop = TimelineSetting.SetTimeline(new MovieSetting
                     {
-                        MovieName = projectSetting.MovieName
+                        MovieName = projectSetting != null ? projectSetting.MovieName : null
                     }, true, defaultSetting, projectSetting, ref setting);
                 }
                 else
