@@ -676,9 +676,22 @@ namespace SelleVan.EditingUI
                         }
                     }
                     CopyForCrossTransition(SelectItems, SelectItems[index], item);
-                    // Unlike CopyItems, the transitions are not shifted here. Only the item's
-                    // StartTime moves by the offset.
+                    // As in CopyItems, the transitions are shifted by the same offset as the
+                    // item's StartTime.
                     item.StartTime -= _leftCopyTime;
+                    SourceItem sItem = item as SourceItem;
+                    if (sItem != null)
+                    {
+                        if (sItem.FadeInTransition != null)
+                        {
+                            sItem.FadeInTransition.StartTime -= _leftCopyTime;
+                        }
+
+                        if (sItem.FadeOutTransition != null)
+                        {
+                            sItem.FadeOutTransition.StartTime -= _leftCopyTime;
+                        }
+                    }
                     TrackViewModel trackItem = SelectItems[index].ParentTrack;
                     if (_copyItems.ContainsKey(trackItem))
                     {
