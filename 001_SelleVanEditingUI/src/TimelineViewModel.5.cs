@@ -946,8 +946,11 @@ namespace SelleVan.EditingUI
                     else 
                     {
                         // An item without selected content is cast to SourceItemViewModel. If that
-                        // item is not a source item, this cast throws.
-                        foreach (var efx in (item as SourceItemViewModel).ReadOnlyAggregateEffects)
+                        // item is not a source item, it is skipped.
+                        var sourceItem = item as SourceItemViewModel;
+                        if (sourceItem == null)
+                            continue;
+                        foreach (var efx in sourceItem.ReadOnlyAggregateEffects)
                         {
                             if (efx.IsSelectedContent)
                             {
