@@ -95,6 +95,8 @@ namespace SelleVan.EditingUI
                 valueEditor.ValueDragStarted += new RoutedEventHandler(OnValueEditorDragStarted);
                 valueEditor.ValueDragCompleted += new RoutedEventHandler(OnValueEditorDragCompleted);
             }
+            effectItem.EffectProperty.Properties[1].PropertyChanged -= new PropertyChangedEventHandler(AmplificationProperty_PropertyChanged);
+            effectItem.EffectProperty.Properties[1].PropertyChanged += new PropertyChangedEventHandler(AmplificationProperty_PropertyChanged);
         }
 
         protected override void OnDataTypeUIUnLoaded(object sender)
