@@ -216,8 +216,8 @@ namespace SelleVan.EditingUI.UICommon
                 FrameworkElement clippingElement = this.hostingControl.ClippingElement;
                 if (clippingElement != null)
                 {
-                    Point point3 = clippingElement.PointToScreen(new Point(0.0, 0.0));
-                    Point point4 = clippingElement.PointToScreen(new Point(clippingElement.ActualWidth, clippingElement.ActualHeight));
+                    Point point3 = NativeMethods.ConvertPixelToDIU(clippingElement.PointToScreen(new Point(0.0, 0.0)));
+                    Point point4 = NativeMethods.ConvertPixelToDIU(clippingElement.PointToScreen(new Point(clippingElement.ActualWidth, clippingElement.ActualHeight)));
                     // Clamps into the clipping element's bounds. Max is applied last, so a window
                     // wider than the element aligns with its left edge.
                     left = Math.Max(point3.X, Math.Min(left, point4.X - base.ActualWidth));
