@@ -109,12 +109,16 @@ namespace SelleVan.EditingUI.UICommon
         {
             // Truncates to an integer, so for example 0.013 becomes 0.
             int sliderValue = (int)(((double)e.NewValue - MinValue) * MaxValueOnSlider / (MaxValue - MinValue));
+            mDisableSliderBarEvent = true;
+            mDisableTextBoxEvent = true;
             sliderbar.Value = sliderValue;
             if (mTxtValue != null)
             {
                 mTxtValue.Text = "" + sliderValue;
                 mTbShowValue.Text = "" + sliderValue;
             }
+            mDisableTextBoxEvent = false;
+            mDisableSliderBarEvent = false;
         }
 
         /// <summary>
