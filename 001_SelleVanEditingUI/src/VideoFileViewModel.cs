@@ -184,8 +184,16 @@ namespace SelleVan.EditingUI
 
         public long GroupDuration
         {
-            // This throws when there is no inner clip view model.
-            get { return ((SubClip)_innerClipVM.Model).Duration; }
+            // Without an inner clip view model, the whole video stream duration is used.
+            get
+            {
+                if (_innerClipVM == null)
+                {
+                    VideoFile videoFile = _model as VideoFile;
+                    return videoFile != null ? videoFile.VideoStreamDuration : 0L;
+                }
+                return ((SubClip)_innerClipVM.Model).Duration;
+            }
         }
 
         public LabelType GroupColorLabel
