@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using SelleVan.Common;
 
 namespace SelleVan.EditingUI
@@ -24,6 +25,15 @@ namespace SelleVan.EditingUI
             // Routes through the typed overload, so a non-VideoResolutionFormat argument compares
             // as not equal.
             return Equals(obj as VideoResolutionFormat);
+        }
+
+        public override int GetHashCode()
+        {
+            unchecked
+            {
+                return (EqualityComparer<VideoResolution>.Default.GetHashCode(Resolution) * 397)
+                    ^ EqualityComparer<SampleFormat>.Default.GetHashCode(Format);
+            }
         }
 
         public bool Equals(VideoResolutionFormat other)
