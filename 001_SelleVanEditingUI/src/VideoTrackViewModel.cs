@@ -47,9 +47,9 @@ namespace SelleVan.EditingUI
         /// </summary>
         public override bool IsResizeThumbVisible
         {
-            // Uses AudioTrack without a null check, so this assumes the track has an audio track.
+            // Without an audio track only this track's visibility counts.
             get
-            { return this.IsVisible && this.AudioTrack.IsVisible; }
+            { return this.IsVisible && (this.AudioTrack == null || this.AudioTrack.IsVisible); }
         }
 
         public override TrackHeight Height
