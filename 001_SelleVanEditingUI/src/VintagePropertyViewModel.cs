@@ -356,6 +356,16 @@ namespace SelleVan.EditingUI
 
         {
 
+            // Restore the value subscriptions dropped on unload; removing first keeps the
+            // constructor's subscriptions from being doubled on the first load.
+            effectItem.EffectProperty.Properties[0].PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(SampleRateProperty_PropertyChanged);
+
+            effectItem.EffectProperty.Properties[0].PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(SampleRateProperty_PropertyChanged);
+
+            effectItem.EffectProperty.Properties[1].PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(BitDepthProperty_PropertyChanged);
+
+            effectItem.EffectProperty.Properties[1].PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(BitDepthProperty_PropertyChanged);
+
             System.Windows.FrameworkElement element = (System.Windows.FrameworkElement)sender;
 
 
@@ -464,8 +474,8 @@ namespace SelleVan.EditingUI
 
 
 
-            // The subscriptions made in the constructor are dropped on unload, so after an unload
-            // the view no longer follows changes made elsewhere.
+            // The subscriptions made in the constructor are dropped on unload and restored when
+            // the view is loaded again.
             effectItem.EffectProperty.Properties[0].PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(SampleRateProperty_PropertyChanged);
 
             effectItem.EffectProperty.Properties[1].PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(BitDepthProperty_PropertyChanged);
