@@ -185,8 +185,8 @@ namespace SelleVan.EditingUI
 			else
 				Trace.TraceWarning( "null ItemContainerGenerator when unloading VirtualizingListBoxPanel" );
 
-			// Int32.MaxValue as the count clears all internal children whatever their number.
-			this.RemoveInternalChildRange( 0, Int32.MaxValue );
+			// The current child count as the count clears all internal children whatever their number.
+			this.RemoveInternalChildRange( 0, this.InternalChildren.Count );
 		}
 
 		private void BringIndexToTopView( int index )
