@@ -318,6 +318,7 @@ namespace SelleVan.EditingUI
 					// Removed, replaced or moved containers are dropped from the children so they
 					// stay in line with the generator.
 					this.RemoveInternalChildRange( args.Position.Index, args.ItemUICount );
+					this.lastMeasureConstraints = new MeasureConstraints();
 					break;
 			}
 		}
