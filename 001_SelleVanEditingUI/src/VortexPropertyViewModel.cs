@@ -723,10 +723,23 @@ namespace SelleVan.EditingUI
         }
 
         /// <summary>
-        /// Only forwards to the base class; event unhooking happens when the view unloads.
+        /// Removes the change subscriptions made in the constructor, then forwards to the base
+        /// class; view event unhooking happens when the view unloads.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            // The change subscriptions made in the constructor are removed here, so the effect
+            // properties stop holding a reference to this view model through their events.
+            effectItem.EffectProperty.Properties[2].PropertyChanged -= new PropertyChangedEventHandler(PropertyStrength1_PropertyChanged);
+            effectItem.EffectProperty.Properties[3].PropertyChanged -= new PropertyChangedEventHandler(PropertyPosition1_PropertyChanged);
+            effectItem.EffectProperty.Properties[0].PropertyChanged -= new PropertyChangedEventHandler(PropertyVortex2nd_PropertyChanged);
+            effectItem.EffectProperty.Properties[4].PropertyChanged -= new PropertyChangedEventHandler(PropertyStrength2_PropertyChanged);
+            effectItem.EffectProperty.Properties[5].PropertyChanged -= new PropertyChangedEventHandler(PropertyPosition2_PropertyChanged);
+            effectItem.EffectProperty.Properties[1].PropertyChanged -= new PropertyChangedEventHandler(PropertyVortex3rd_PropertyChanged);
+            effectItem.EffectProperty.Properties[6].PropertyChanged -= new PropertyChangedEventHandler(PropertyStrength3_PropertyChanged);
+            effectItem.EffectProperty.Properties[7].PropertyChanged -= new PropertyChangedEventHandler(PropertyPosition3_PropertyChanged);
+            effectItem.EffectProperty.Properties[8].PropertyChanged -= new PropertyChangedEventHandler(PropertyHorizontalSpeed_PropertyChanged);
+            effectItem.EffectProperty.Properties[9].PropertyChanged -= new PropertyChangedEventHandler(PropertyVerticalSpeed_PropertyChanged);
             base.Dispose(disposing);
         }
 
@@ -946,19 +959,6 @@ namespace SelleVan.EditingUI
             {
                 toggleButton1.PreviewMouseLeftButtonDown -= new MouseButtonEventHandler(toggleButton_PreviewMouseLeftButtonDown);
             }
-            // The change subscriptions made in the constructor are removed here, when the view
-            // unloads, so the effect properties stop holding a reference to this view model
-            // through their events.
-            effectItem.EffectProperty.Properties[2].PropertyChanged -= new PropertyChangedEventHandler(PropertyStrength1_PropertyChanged);
-            effectItem.EffectProperty.Properties[3].PropertyChanged -= new PropertyChangedEventHandler(PropertyPosition1_PropertyChanged);
-            effectItem.EffectProperty.Properties[0].PropertyChanged -= new PropertyChangedEventHandler(PropertyVortex2nd_PropertyChanged);
-            effectItem.EffectProperty.Properties[4].PropertyChanged -= new PropertyChangedEventHandler(PropertyStrength2_PropertyChanged);
-            effectItem.EffectProperty.Properties[5].PropertyChanged -= new PropertyChangedEventHandler(PropertyPosition2_PropertyChanged);
-            effectItem.EffectProperty.Properties[1].PropertyChanged -= new PropertyChangedEventHandler(PropertyVortex3rd_PropertyChanged);
-            effectItem.EffectProperty.Properties[6].PropertyChanged -= new PropertyChangedEventHandler(PropertyStrength3_PropertyChanged);
-            effectItem.EffectProperty.Properties[7].PropertyChanged -= new PropertyChangedEventHandler(PropertyPosition3_PropertyChanged);
-            effectItem.EffectProperty.Properties[8].PropertyChanged -= new PropertyChangedEventHandler(PropertyHorizontalSpeed_PropertyChanged);
-            effectItem.EffectProperty.Properties[9].PropertyChanged -= new PropertyChangedEventHandler(PropertyVerticalSpeed_PropertyChanged);
         }
 
         /// <summary>
@@ -1145,15 +1145,16 @@ namespace SelleVan.EditingUI
         }
 
         /// <summary>
-        /// The underlying position property reports one "Value" change for both coordinates, so a
-        /// single notification covers X and Y.
+        /// The underlying position property reports one "Value" change for both coordinates, so it
+        /// is raised as a change of both X and Y.
         /// </summary>
         private void PropertyPosition1_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             switch (e.PropertyName)
             {
                 case "Value":
-                    OnPropertyChanged("Position1Value");
+                    OnPropertyChanged("Position1ValueX");
+                    OnPropertyChanged("Position1ValueY");
                     break;
             }
         }
@@ -1187,7 +1188,8 @@ namespace SelleVan.EditingUI
             switch (e.PropertyName)
             {
                 case "Value":
-                    OnPropertyChanged("Position2Value");
+                    OnPropertyChanged("Position2ValueX");
+                    OnPropertyChanged("Position2ValueY");
                     break;
             }
         }
@@ -1217,7 +1219,8 @@ namespace SelleVan.EditingUI
             switch (e.PropertyName)
             {
                 case "Value":
-                    OnPropertyChanged("Position3Value");
+                    OnPropertyChanged("Position3ValueX");
+                    OnPropertyChanged("Position3ValueY");
                     break;
             }
         }
