@@ -516,11 +516,8 @@ namespace SelleVan.EditingUI
             if (!Verify())
                 return;
 
-            // When every tile is complete, the earlier startTime, duration and drawStart values
-            // are left unchanged.
-            if (DetectWholeBoardDrawFinished())
-                return;
-
+            // The startTime, duration and drawStart values are recomputed whenever the control is
+            // visible, even when every tile is complete, since the tiles may be rebuilt right after.
             if (ScrollContainer == null)
             {
                 // With no scroll viewer the whole width is drawn, covering the full
@@ -655,7 +652,10 @@ namespace SelleVan.EditingUI
         void scrollContainerScrollChanged(object sender, ScrollChangedEventArgs e)
         {
             if (this.IsLoaded)
+            {
+                this.UpdateInfo();
                 this.StartDrawInternal();
+            }
         }
 
         #endregion
