@@ -63,6 +63,7 @@ namespace SelleVan.EditingUI
                     // The control's window handle and device context are passed so the preview
                     // draws into this control's surface.
                     this.Preview.RepaintVideo(this.Handle, pe.Graphics.GetHdc());
+                    pe.Graphics.ReleaseHdc();
                 }
                 else
                 {
