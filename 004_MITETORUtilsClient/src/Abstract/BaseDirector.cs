@@ -68,9 +68,9 @@ namespace MITETOR.Utils.Client.Abstract
         public virtual void CloseView()
         {
             if (null == View) return;
-            if (!View.IsOpen) return;
-
-            View.Close();
+            // A view the user already closed is not closed again, but is still cleared below.
+            if (View.IsOpen)
+                View.Close();
             // View is cleared before PerformCleanup and ViewDidClose, so a later ComposeView can
             // build a fresh view.
             View = default(TView);
