@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Threading;
 using MITETOR.Utils.Client.NotificationCenter.Interfaces;
 using System.Threading;
+using System.Reflection;
 
 namespace MITETOR.Utils.Client.NotificationCenter
 {
@@ -156,7 +157,9 @@ namespace MITETOR.Utils.Client.NotificationCenter
                 // The notifier may have been collected between Post and dispatch. In that case
                 // nothing is delivered.
                 if (null == Notifier) return;
-                _observation.Callback(Name, Notifier, Data);
+                NotificationCallback callback = _observation.Callback;
+                if (null == callback) return;
+                callback(Name, Notifier, Data);
             }
         }
 
@@ -169,6 +172,9 @@ namespace MITETOR.Utils.Client.NotificationCenter
             /// </summary>
             private WeakReference _weakObserver = new WeakReference(null); // weak reference to observer
             private NotificationCallback _callback;
+            // A callback bound to the observer itself is held weakly through its method and target.
+            private MethodInfo _callbackMethod;
+            private WeakReference _weakCallbackTarget;
 
             public IObserver Observer
             {
@@ -185,11 +191,27 @@ namespace MITETOR.Utils.Client.NotificationCenter
             {
                 get
                 {
+                    if (null != _weakCallbackTarget)
+                    {
+                        object target = _weakCallbackTarget.Target;
+                        return null == target ? null : (NotificationCallback)Delegate.CreateDelegate(typeof(NotificationCallback), target, _callbackMethod);
+                    }
                     return _callback;
                 }
                 set
                 {
-                    _callback = value;
+                    if (null != value && null != value.Target && ReferenceEquals(value.Target, Observer) && 1 == value.GetInvocationList().Length)
+                    {
+                        _callback = null;
+                        _callbackMethod = value.Method;
+                        _weakCallbackTarget = new WeakReference(value.Target);
+                    }
+                    else
+                    {
+                        _callback = value;
+                        _callbackMethod = null;
+                        _weakCallbackTarget = null;
+                    }
                 }
             }
 
