@@ -59,15 +59,16 @@ namespace MITETOR.Utils.Client.Tools
 
                 // GetResponse throws WebException for timeouts, network failures and error status
                 // codes, so those all end in the catch below.
-                WebResponse webResponse = webRequest.GetResponse();
-
-                if (webResponse != null)
+                using (WebResponse webResponse = webRequest.GetResponse())
                 {
-                    HttpWebResponse response = webResponse as HttpWebResponse;
-                    return response.StatusCode == HttpStatusCode.OK;
-                }
+                    if (webResponse != null)
+                    {
+                        HttpWebResponse response = webResponse as HttpWebResponse;
+                        return response.StatusCode == HttpStatusCode.OK;
+                    }
 
-                return false;
+                    return false;
+                }
             }
             catch (WebException)
             {
