@@ -179,14 +179,17 @@ namespace MITETOR.WebCommunity.Export.ViewModel
                                                  catch (ApplicationException)
                                                  {
                                                      // ApplicationException is the expected failure
-                                                     // signal. Any other exception is reported and
-                                                     // rethrown on the worker thread.
+                                                     // signal. Any other exception is reported on the
+                                                     // UI thread.
                                                      AuthenticationFailed();
                                                  }
                                                  catch (Exception exp)
                                                  {
-                                                     HandleError(Strings.IDS_ERROR, exp, false);
-                                                     throw;
+                                                     MainThread.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
+                                                         {
+                                                             Cursor = Cursors.Arrow;
+                                                             HandleError(Strings.IDS_ERROR, exp, false);
+                                                         }));
                                                  }
                                              }
                 );
