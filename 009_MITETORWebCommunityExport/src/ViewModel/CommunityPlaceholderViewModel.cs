@@ -220,7 +220,7 @@ namespace MITETOR.WebCommunity.Export.ViewModel
         /// <summary>
         /// obj must be an ICommand. It is executed with the community id after sign-out succeeds.
         /// ApplicationException shows the sign-out failure message. Any other exception is reported
-        /// and rethrown on the worker thread.
+        /// on the main thread.
         /// </summary>
         private void DoLogout(object obj)
         {
@@ -247,8 +247,11 @@ namespace MITETOR.WebCommunity.Export.ViewModel
                 }
                 catch (Exception exp)
                 {
-                    HandleError(Strings.IDS_ERROR, exp, false);
-                    throw;
+                    MainThread.BeginInvoke(DispatcherPriority.Normal, new Action(()=>
+                    {
+                        Cursor = Cursors.Arrow;
+                        HandleError(Strings.IDS_ERROR, exp, false);
+                    }));
                 }
             });
         }
