@@ -215,9 +215,9 @@ namespace MITETOR.WebCommunity.Export.ViewModel
             var properties = PropertiesDictionary;
             if (!properties.ContainsKey(property)) return false;
             if (string.IsNullOrEmpty(properties[property])) return false;
-            // A value must be at least two characters. The privacy value "1" therefore never
-            // counts as set.
-            return properties[property].Length > 1;
+            // A value must be at least two characters. The privacy value "1" is the exception
+            // and counts as set.
+            return property == UploadProperty.Privacy || properties[property].Length > 1;
         }
     }
 }
