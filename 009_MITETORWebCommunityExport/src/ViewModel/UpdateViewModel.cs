@@ -71,7 +71,14 @@ namespace MITETOR.WebCommunity.Export.ViewModel
 
             ThreadPool.QueueUserWorkItem(x =>
             {
-                WebUpdateManager.Update();
+                try
+                {
+                    WebUpdateManager.Update();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
                 // DidUpdate is set only after Update returns. If Update throws, the window stays
                 // open and DidUpdate stays false.
                 DidUpdate = true;
