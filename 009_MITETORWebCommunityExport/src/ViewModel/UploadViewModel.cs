@@ -341,13 +341,24 @@ namespace MITETOR.WebCommunity.Export.ViewModel
             ThreadPool.QueueUserWorkItem(x =>
             {
                 NotificationCenter.Post(this, Model.Notifications.UploadWillStart, null, true);
-                UploadUsingStream();
+                try
+                {
+                    UploadUsingStream();
+                }
+                catch (System.Exception)
+                {
+                    // Ends the upload without ending the process. Errors of the upload call itself
+                    // were already reported through HandleError in the loop.
+                }
 
-                // Finishing is marshalled to the UI thread because it replaces the view. This runs
-                // after a cancel as well, so the results command may run twice.
+                // Finishing is marshalled to the UI thread because it replaces the view. After a
+                // cancel it is skipped, since the cancel has already finished the upload.
                 base.MainThread.BeginInvoke(DispatcherPriority.Normal,
                     new Action(() =>
                     {
+                        if (UploadCanceled)
+                            return;
+
                         PostUploadFinishedNotification();
                         ShowUploadResults();
                     })
