@@ -174,7 +174,6 @@ namespace SelleVan
             {
                 e.Handled = true;
             }
-            e.Handled = false;
         }
 
         [HandleProcessCorruptedStateExceptions, SecurityCritical]
