@@ -131,6 +131,11 @@ namespace SelleVan
 
         public void OpenMediaFilesExternally(string mediafiles)
         {
+            if (_droppedFiles != null && _droppedFiles.Count() != 0)
+            {
+                return;
+            }
+
             Reset();
 
             // Paths arrive as one '|'-separated string; an empty string yields one empty path,
@@ -237,7 +242,7 @@ namespace SelleVan
                         DropZoneTimelineSetting dropzoneTimeSetting = new DropZoneTimelineSetting();
                         // _maxResolution is never null here: OnDropped sets it to -1 x -1 before
                         // the loop, and AviVideo can only be set by a recognised file.
-                        if ((_targetType & AssetType.AviVideo) != 0 && _maxResolution.Width <= 1920)  // HD AVI
+                        if ((_targetType & AssetType.AviVideo) != 0 && _maxResolution.Width >= 1920)  // HD AVI
                         {
                             dropzoneTimeSetting.Resolution = VMDResolution.FromInt(1920, 1080);
                             dropzoneTimeSetting.AspectRatio = VMDAspectRatio.From16x9();
