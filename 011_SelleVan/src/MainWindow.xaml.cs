@@ -391,10 +391,9 @@ namespace SelleVan
 				NativeMethods.DeleteObject( hRgnLT2RB );
 
 				// The window takes ownership of the region once SetWindowRgn succeeds. The
-				// DeleteObject that follows relies on that call having taken it, so keep the two
-				// in this order.
-				NativeMethods.SetWindowRgn( hwnd, hRgnDest, 1 );
-				NativeMethods.DeleteObject( hRgnDest );
+				// region is deleted here only when that call did not take it.
+				if ( Convert.ToInt32( NativeMethods.SetWindowRgn( hwnd, hRgnDest, 1 ) ) == 0 )
+					NativeMethods.DeleteObject( hRgnDest );
 			}
 			else
 			{
@@ -530,16 +529,21 @@ namespace SelleVan
                 case WM_HIDE_IN_TRAY:
                     {
                         this.ShowWindow(SW_HIDE);
-                        // shadowWindow is null on systems without DWM composition. These tray
-                        // messages use it without checking.
-                        shadowWindow.ShowWindow(SW_HIDE);
+                        // shadowWindow is null on systems without DWM composition.
+                        if (shadowWindow != null)
+                        {
+                            shadowWindow.ShowWindow(SW_HIDE);
+                        }
                     }
                     break;
 
                 case WM_RESTORE_FROM_TRAY:
                     {
                         this.ShowWindow(SW_SHOW);
-                        shadowWindow.ShowWindow(SW_SHOW);
+                        if (shadowWindow != null)
+                        {
+                            shadowWindow.ShowWindow(SW_SHOW);
+                        }
                     }
                     break;
 
@@ -649,7 +653,7 @@ namespace SelleVan
 		private int OnNcHitTest( IntPtr windowHandle, IntPtr lParam )
 		{
 			// Extract the mouse location.
-			NativeMethods.NativePoint cursorPoint = new NativeMethods.NativePoint { X = (short)( (int)lParam ), Y = (short)( (int)lParam >> 16 ) };
+			NativeMethods.NativePoint cursorPoint = new NativeMethods.NativePoint { X = (short)( lParam.ToInt64() ), Y = (short)( lParam.ToInt64() >> 16 ) };
 
 			NativeMethods.RECT rc;
 			NativeMethods.GetWindowRect( windowHandle, out rc );
