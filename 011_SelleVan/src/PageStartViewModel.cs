@@ -727,7 +727,7 @@ namespace SelleVan
           _recordDirectlyToDiscCommand = new CompositeCommand();
           _recordDirectlyToDiscCommand.RegisterCommand( GetHashCode( ), new DelegateCommand<object>(
                 param => RecordDirectlyToDisc( Convert.ToChar( param ) ),
-                param => true ) );
+                param => CanRecordDirectlyToDisc( ) ) );
         }
 
         return _recordDirectlyToDiscCommand;
