@@ -223,6 +223,12 @@ namespace Ellemex.Framework.Picker.DataModel
 
                                         cache.Add(data);
                                     }
+
+                                    // A child folder keeps the combined ID list; otherwise it is freed here.
+                                    if (!(data is FileSystemFolderData))
+                                    {
+                                        pidlComb.Free();
+                                    }
                                 }
                             }
                             finally
