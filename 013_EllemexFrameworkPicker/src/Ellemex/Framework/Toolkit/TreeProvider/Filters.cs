@@ -77,7 +77,7 @@ namespace Ellemex.Framework.Toolkit.TreeProvider
     /// </summary>
     public class CompositeAttributeFilter : INodeFilter
     {
-        private List<INodeFilter> _filters;
+        private List<INodeFilter> _filters = new List<INodeFilter>();
 
         public CompositeAttributeFilter(params INodeFilter[] filters)
         {
