@@ -237,7 +237,7 @@ namespace Ellemex.Framework.Picker.ViewModels
 			if (NativeMethods.SHGetSpecialFolderLocation(IntPtr.Zero, csidl, out ptr) != 0)
 			{
 				// The drive may be temporarily unavailable.
-				if (NativeMethods.SHGetSpecialFolderLocation(IntPtr.Zero, NativeMethods.CSIDL.ADMINTOOLS, out ptr) != 0)
+				if (NativeMethods.SHGetSpecialFolderLocation(IntPtr.Zero, csidl, out ptr) != 0)
 				{
 					// The drive may be temporarily unavailable.
 					return null;
