@@ -34,8 +34,8 @@ namespace Ellemex.Framework.Picker.ViewModels
         }
 
         /// <summary>
-        /// Wrapped subfolders in data-model order; their indexes match the folders tree content
-        /// shifted by one while expanded, because content slot 0 holds this item.
+        /// Wrapped subfolders in data-model order; while expanded, the folders tree content holds
+        /// this item in slot 0 and then their branches, sorted.
         /// </summary>
         ObservableCollection<FolderItemViewModel> _subfolders = new ObservableCollection<FolderItemViewModel>();
         ObservableCollection<FileItemViewModel> _files = new ObservableCollection<FileItemViewModel>();
@@ -286,8 +286,8 @@ namespace Ellemex.Framework.Picker.ViewModels
                             if (childModel.IsFolder)
                             {
                                 FolderItemViewModel newFolderItem = new FolderItemViewModel(childModel, this);
-                                // Subfolders keep data-model order so later removals can map their
-                                // index into the tree content.
+                                // Subfolders keep data-model order; a removal finds the branch in the
+                                // tree content by reference.
                                 _subfolders.Add(newFolderItem);
                                 if (this.IsExpanded)
                                 {
@@ -348,6 +348,10 @@ namespace Ellemex.Framework.Picker.ViewModels
                                     }
                                 }
                             }
+                            else
+                            {
+                                _files.Add(new FileItemViewModel(childModel, this));
+                            }
                         }
                     }
                 }
@@ -357,21 +361,22 @@ namespace Ellemex.Framework.Picker.ViewModels
                     {
                         if (childModel.IsFolder)
                         {
-                            int index = _subfolders.IndexOf(childModel);
+                            int index = _subfolders.IndexOf(_subfolders.FirstOrDefault(item => item.DataModel == childModel));
                             if (index != -1)
                             {
+                                var removedFolder = _subfolders[index];
                                 _subfolders.RemoveAt(index);
                                 if (this.IsExpanded)
                                 {
-                                    // Plus one skips content slot 0, which holds this item; this
-                                    // relies on subfolder order matching content order.
-                                    _foldersTree.Content.RemoveAt(index + 1);
+                                    // The removed folder's branch is located by reference, since
+                                    // content may be sorted differently from subfolder order.
+                                    _foldersTree.Content.Remove(removedFolder._foldersTree);
                                 }
                             }
                         }
                         else
                         {
-                            int index = _files.IndexOf(childModel);
+                            int index = _files.IndexOf(_files.FirstOrDefault(item => item.DataModel == childModel));
                             if (index != -1)
                             {
                                 _files.RemoveAt(index);
