@@ -45,10 +45,10 @@ namespace Ellemex.Framework.SmmBasics.Helper
 			this.shallIgnoreAbandonedMutexException = shallIgnoreAbandonedMutexException;
 
 			// Both suffixes are at most 26 characters, so len is 27 and names longer than 233
-			// characters are cut, dropping their first 233 characters.
+			// characters are cut, keeping their last 233 characters.
 			var len = Math.Max(readersKey.Length, writersKey.Length) + 1;
 			if (this.name.Length > 260 - len)
-				this.name = this.name.Substring(260 - len);
+				this.name = this.name.Substring(this.name.Length - (260 - len));
 			// A backslash in a kernel object name is read as a namespace separator, so path
 			// separators must not reach it.
 			this.name = this.name.Replace('\\', '-');
