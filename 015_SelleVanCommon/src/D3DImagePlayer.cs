@@ -137,11 +137,19 @@ namespace SelleVan.Common
                 try
                 {
                     _d3dImage.Lock();
-                    _d3dImage.SetBackBuffer(D3DResourceType.IDirect3DSurface9, backBuffer);
-                    _d3dImage.Unlock();
+                    try
+                    {
+                        _d3dImage.SetBackBuffer(D3DResourceType.IDirect3DSurface9, backBuffer);
+                    }
+                    finally
+                    {
+                        _d3dImage.Unlock();
+                    }
                 }
-                catch (Exception)
-                { }
+                catch (Exception ex)
+                {
+                    NVTrace.ExceptionOutput(ex);
+                }
             }));
         }
         /// <summary>
@@ -161,10 +169,11 @@ namespace SelleVan.Common
                     return;
                 if (!_d3dImage.IsFrontBufferAvailable)
                     return;
-                if (_presentHelper == null)
+                var presentHelper = _presentHelper;
+                if (presentHelper == null)
                     return;
 
-                var surfaceInfo = _presentHelper.LockRender();
+                var surfaceInfo = presentHelper.LockRender();
                 if (surfaceInfo == null)
                     return;
                 // Frames already marked as presented are skipped, so repeated ImageUpdated events
@@ -176,11 +185,17 @@ namespace SelleVan.Common
                         try
                         {
                             _d3dImage.Lock();
-                            _d3dImage.SetBackBuffer(D3DResourceType.IDirect3DSurface9, surfaceInfo.Surface);
-                            // The whole image is marked dirty, e.g. a 1920x1080 surface yields
-                            // Int32Rect(0, 0, 1920, 1080).
-                            _d3dImage.AddDirtyRect(new Int32Rect(0, 0, _d3dImage.PixelWidth, _d3dImage.PixelHeight));
-                            _d3dImage.Unlock();
+                            try
+                            {
+                                _d3dImage.SetBackBuffer(D3DResourceType.IDirect3DSurface9, surfaceInfo.Surface);
+                                // The whole image is marked dirty, e.g. a 1920x1080 surface yields
+                                // Int32Rect(0, 0, 1920, 1080).
+                                _d3dImage.AddDirtyRect(new Int32Rect(0, 0, _d3dImage.PixelWidth, _d3dImage.PixelHeight));
+                            }
+                            finally
+                            {
+                                _d3dImage.Unlock();
+                            }
                         }
                         catch (Exception ex)
                         {
@@ -192,7 +207,7 @@ namespace SelleVan.Common
                 // UnLockRender is reached on every path after a non-null LockRender, including
                 // when the surface was already presented or the update threw, so the helper is
                 // always released.
-                _presentHelper.UnLockRender(surfaceInfo);
+                presentHelper.UnLockRender(surfaceInfo);
             }), DispatcherPriority.Render);
         }
 
