@@ -921,12 +921,18 @@ namespace SelleVan.Common
                     // release filters afterwards. Any COM failure ends the wait silently.
                     if (state != FilterState.Stopped)
                     {
-                        (_graph as IMediaControl).Stop();
+                        if ((_graph as IMediaControl).Stop() < 0)
+                        {
+                            return;
+                        }
                     }
 
                     while (state != FilterState.Stopped)
                     {
-                        (_graph as IMediaControl).GetState(2, out state);
+                        if ((_graph as IMediaControl).GetState(2, out state) < 0)
+                        {
+                            break;
+                        }
                     }
                 }
             }
