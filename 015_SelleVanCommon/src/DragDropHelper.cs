@@ -272,7 +272,7 @@ namespace SelleVan.Common
                     HitTestResult result = VisualTreeHelper.HitTest(_target, pt);
                     // Only a hit on the target itself cancels. A hit on a child counts as a real
                     // leave.
-                    if (result.VisualHit == _target)
+                    if (result != null && result.VisualHit == _target)
                     {
                         // The drag state is left unchanged, so no leave is reported.
                         handler.OnCancelDragLeave(e);
