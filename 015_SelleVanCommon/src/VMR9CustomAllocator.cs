@@ -296,7 +296,7 @@ namespace SelleVan.Common
 
         ~VMR9CustomAllocator()
         {
-            Dispose();
+            Dispose(false);
         }
 
         private static bool IsVistaOrBetter
