@@ -2,6 +2,7 @@ using Ellemex.Recode.Controlling;
 using Ellemex.Recode.Helper;
 using Ellemex.Recode.MediaInfo;
 using Ellemex.Recode.ViewModels;
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -45,7 +46,7 @@ namespace Ellemex.Recode.Controls
                 if (ccol[0].ActualWidth <= ccol[0].MinWidth)
                 {
                     //the right width must be changed also, to keep the splitter position
-                    ccol[2].Width = new GridLength(e.NewSize.Width - ccol[1].ActualWidth - ccol[0].ActualWidth);
+                    ccol[2].Width = new GridLength(Math.Max(0, e.NewSize.Width - ccol[1].ActualWidth - ccol[0].ActualWidth));
                 }
             }
         }
