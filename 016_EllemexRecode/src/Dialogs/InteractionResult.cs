@@ -8,6 +8,5 @@ namespace Ellemex.Recode.Dialogs
         Cancel,
         OK,
         Browse,
-        cancel = Cancel,
     }
 }

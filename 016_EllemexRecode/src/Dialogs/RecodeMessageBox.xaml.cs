@@ -40,7 +40,7 @@ namespace Ellemex.Recode.Dialogs
             this.Title = string.Format(StringLoader.Load("idsDiscNotEmptyDlgTitle"), job.Title);
 
             AddTaskLocalized("idsDiscNotEmptyOkBtn", "idsDiscNotEmptyOkBtnBtnMsg", InteractionResult.OK, "/RecodeCore;component/Resources/Icons/icon_command_link_32.png", -1);
-            AddTaskLocalized("idsDiscNotEmptyCancelBtn", "idsDiscNotEmptyCancelBtnMsg", InteractionResult.cancel, "/RecodeCore;component/Resources/Icons/icon_command_link_32.png", -1);
+            AddTaskLocalized("idsDiscNotEmptyCancelBtn", "idsDiscNotEmptyCancelBtnMsg", InteractionResult.Cancel, "/RecodeCore;component/Resources/Icons/icon_command_link_32.png", -1);
         }
     }
 }
