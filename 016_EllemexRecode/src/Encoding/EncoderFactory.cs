@@ -449,9 +449,11 @@ namespace Ellemex.Recode.Encoding
       var step = bitrateProperty.SupportedRange.Step;
       // Linear interpolation of the target size between the sizes measured at the range ends.
       // Example: sizes 100 MB at min and 900 MB at max, target 300 MB, range 500..8500 gives ratio
-      // 0.25 and bitrate 2500. If both measured sizes are equal, the denominator is zero and the
-      // double result is NaN or infinity.
-      var ratio = (double)(targetSize - encodedSizeAtMinBitrate) / (encodedSizeAtMaxBitrate - encodedSizeAtMinBitrate);
+      // 0.25 and bitrate 2500. If both measured sizes are equal, every bitrate gives that size,
+      // so the ratio is 1 and the maximum bitrate is used.
+      var ratio = (encodedSizeAtMaxBitrate == encodedSizeAtMinBitrate)
+                    ? 1.0
+                    : (double)(targetSize - encodedSizeAtMinBitrate) / (encodedSizeAtMaxBitrate - encodedSizeAtMinBitrate);
       var bitrate = (int)(ratio * (maxBitrate - minBitrate)) + minBitrate;
       // Rounds to the nearest multiple of step with integer division, e.g. step 100 turns 2549
       // into 2500 and 2550 into 2600. A step of zero throws DivideByZeroException.
