@@ -376,9 +376,9 @@ namespace Ellemex.Recode.Encoding
             switch (format)
             {
                 case CommonContracts.Encoding.AudioEncoding.MP3:
-                    return Ellemex.Recode.Resources.StringLoader.Load("idsAC3");
+                    return format.GetLocalizedDescription();
                 case CommonContracts.Encoding.AudioEncoding.AAC:
-                    return Ellemex.Recode.Resources.StringLoader.Load("idsHDAudio");
+                    return format.GetLocalizedDescription();
                 default:
                     return format.GetLocalizedDescription();
             }
