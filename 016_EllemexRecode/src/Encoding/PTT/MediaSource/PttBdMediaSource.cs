@@ -27,6 +27,7 @@ namespace Ellemex.Recode.Encoding.PTT.MediaSource
         {
             this.VideoBD = videoBD;
             this.Transcoder = transcoder;
+            this.SourcePath = sourcePath;
 
             // Any call to UpdateEstimatedSize while the child tree is being built returns at once,
             // so no totals are computed over a half-built tree; the flag is cleared only after
