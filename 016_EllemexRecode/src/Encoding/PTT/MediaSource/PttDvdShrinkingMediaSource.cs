@@ -48,6 +48,7 @@ namespace Ellemex.Recode.Encoding.PTT.MediaSource
             // The flag must be set before the thread starts, or the loop would exit at once.
             _runUpdateItemThread = true;
             _updateItemThread = new Thread(UpdateItemThread);
+            _updateItemThread.IsBackground = true;
             _updateItemThread.Start();
 
             EnableSendChangeEvents = true;
