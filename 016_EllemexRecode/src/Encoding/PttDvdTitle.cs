@@ -47,9 +47,15 @@ namespace Ellemex.Recode.Encoding
                 }
             }
             catch { }
-            // Fallback when no video stream is found or reading failed; this is a virtual call, so
-            // for a PttDvdTitle it dispatches back into GetVideoAutoDetectedCrop.
-            return title.GetAutoDetectedCrop();
+            // Fallback when no video stream is found or reading failed; for a PttDvdTitle the
+            // container's own crop is used directly so the call does not dispatch back here.
+            var dvdTitle = title as PttDvdTitle;
+            return dvdTitle != null ? dvdTitle.GetContainerAutoDetectedCrop() : title.GetAutoDetectedCrop();
+        }
+
+        private CropRect GetContainerAutoDetectedCrop()
+        {
+            return base.GetAutoDetectedCrop();
         }
     }
 
