@@ -372,8 +372,9 @@ namespace Ellemex.Recode.Encoding
         }
 
         /// <summary>
-        /// Setting true also marks every configurator's options as audio-only, ignoring per-item
-        /// failures. Either value then sets Enabled on every item other than audio and subtitle
+        /// Setting true also marks every configurator's options as audio-only, and setting false
+        /// afterwards clears that mark, ignoring per-item failures. Either value then sets Enabled
+        /// on every item other than audio and subtitle
         /// streams, so false re-enables them.
         /// </summary>
         public bool IsAudioOnly
@@ -385,14 +386,15 @@ namespace Ellemex.Recode.Encoding
 
             set
             {
+                bool wasAudioOnly = this._isAudioOnly;
                 this._isAudioOnly = value;
-                if (this._isAudioOnly)
+                if (this._isAudioOnly || wasAudioOnly)
                 {
                     foreach (INMTranscoderItemConfigurator configurator in TranscodeHelper.Descendants(base.PttConfigurator))
                     {
                         try
                         {
-                            OptionsHelper.SetAudioOnly(configurator.GetItemOptions(), true);
+                            OptionsHelper.SetAudioOnly(configurator.GetItemOptions(), this._isAudioOnly);
                         }
                         catch (System.Exception)
                         {
