@@ -58,20 +58,20 @@ namespace Ellemex.Recode.Helper.DragDrop
         private static void VisualizerChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
             ItemsControl source = obj as ItemsControl;
-            // A null NewValue fails the type test, so the else branch below is never reached and
-            // the old handler stays attached and in the dictionary.
-            if (source != null && e.NewValue is IDragDropHandler)
+            // The old handler is detached and removed before a new one, if any, is attached.
+            if (source != null)
             {
                 IDragDropHandler handler = e.NewValue as IDragDropHandler;
-                if (e.NewValue != null)
+                IDragDropHandler oldHandler = e.OldValue as IDragDropHandler;
+                if (oldHandler != null)
+                {
+                    oldHandler.Detach();
+                    _handlers.Remove(source);
+                }
+                if (handler != null)
                 {
                     handler.Attach(source);
                     _handlers[source] = handler;
-                }
-                else
-                {
-                    handler.Detach();
-                    _handlers.Remove(source);
                 }
             }
         }
