@@ -167,6 +167,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 				INMTranscoderItemConfigurator pttRootConfigurator;
 				IEnumerable<IPttConfigurableItem> items = GetItemsForTranscoding(out pttRootConfigurator);
 				PrepareItemsForTranscoding(items, path);
+				_isStopped = false;
 
 				// Start() blocks until this flag is set, so it is raised only after the items have
 				// been fetched and their output names chosen. The caller can then rely on the
@@ -180,7 +181,6 @@ namespace Ellemex.Recode.Helper.JobProcessing
 				string destination = System.IO.Path.GetDirectoryName(path);
 				TranscodeHelper.SetTargetFolder(_transcoder, destination);
 				System.IO.Directory.CreateDirectory(destination);
-				_isStopped = false;
 
 				// This check comes after SetTargetFolder and CreateDirectory, so both run even
 				// when the job then fails here.
@@ -488,6 +488,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
 			try
 			{
 				_transcoder.StartTranscoder();
+				if (_isStopped)
+					_transcoder.CancelTranscoder();
 			}
 			catch (Exception)
 			{
