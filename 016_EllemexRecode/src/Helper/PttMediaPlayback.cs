@@ -22,7 +22,7 @@ namespace Ellemex.Recode.Helper
     {
         private static readonly NMPCMediaTargetFactory mediaTargetFactory = new NMPCMediaTargetFactoryClass();
         private static readonly NMPCMediaSourceFactory mediaSourceFactory = new NMPCMediaSourceFactoryClass();
-        private static bool _alreadyReleasing = false;
+        private bool _alreadyReleasing = false;
         private static readonly IEnumerable<double> predefinedSpeeds = new double[] { -60, -18, -3, -2, 1, 2, 3, 18, 60 };
         private PlaybackError _playbackError;
         private double _speed;
@@ -864,18 +864,23 @@ namespace Ellemex.Recode.Helper
 
         internal void ReleaseAllPlaybackResources()
         {
-            // The flag is static, so it is shared by every instance. While one instance is
-            // releasing, a call from any other instance returns without releasing anything, and
-            // the released event is not raised for it.
+            // The flag belongs to this instance. While it is releasing, a nested call returns
+            // without releasing anything, and the released event is not raised for it.
             if (_alreadyReleasing)
             {
                 return;
             }
 
             _alreadyReleasing = true;
-            ReleaseMediaPlayback();
-            ReleaseSource();
-            _alreadyReleasing = false;
+            try
+            {
+                ReleaseMediaPlayback();
+                ReleaseSource();
+            }
+            finally
+            {
+                _alreadyReleasing = false;
+            }
             // Raised only after the engine is shut down and the source is released, so handlers
             // can count on both being gone.
             OnPlaybackResourcesReleased();
