@@ -699,7 +699,7 @@ namespace Ellemex.Recode.ViewModels
 			// Once the user accepts the auto-correction for one title, later titles in the same
 			// check are corrected without asking again.
 			bool autoCorrectSurpressed = false;
-			if (!OutputIsDVD)
+			if (!OutputIsDVD && Encoder != null)
 			{
 				foreach (var title in MediaSource.MediaTitles(true))
 				{
