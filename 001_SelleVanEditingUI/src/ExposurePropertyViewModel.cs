@@ -137,11 +137,16 @@ namespace SelleVan.EditingUI
 				gammaValueEditor.ValueDragStarted += new RoutedEventHandler(this.OnGammaValueEditorValueDragStarted);
 				gammaValueEditor.ValueDragCompleted += new RoutedEventHandler(this.OnGammaValueEditorValueDragCompleted);
 			}
+
+			(this.effectItem.EffectProperty.Properties[0] as FXPropertyBool).PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(this.PropertyAutoExposure_PropertyChanged);
+			(this.effectItem.EffectProperty.Properties[1] as FXPropertyLong).PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(this.PropertyGamma_PropertyChanged);
+			(this.effectItem.EffectProperty.Properties[0] as FXPropertyBool).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.PropertyAutoExposure_PropertyChanged);
+			(this.effectItem.EffectProperty.Properties[1] as FXPropertyLong).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.PropertyGamma_PropertyChanged);
 		}
 
 		/// <summary>
-		/// Besides the UI handlers, this also drops the model listeners from the constructor, so
-		/// the panel stops refreshing once unloaded.
+		/// Besides the UI handlers, this also drops the model listeners, so the panel stops
+		/// refreshing until it is loaded again.
 		/// </summary>
 		protected override void OnDataTypeUIUnLoaded(object sender)
 		{
