@@ -657,12 +657,39 @@ namespace SelleVan.EditingUI
                 FrameJitterValueEditor_ValueEditor.ValueDragStarted += OnValueEditorValueDragStarted;
                 FrameJitterValueEditor_ValueEditor.ValueDragCompleted += OnValueEditorValueDragCompleted;
             }
+
+            (effectItem.EffectProperty.Properties[2] as DataModel).PropertyChanged -= PropertyGrain_PropertyChanged;
+            (effectItem.EffectProperty.Properties[0] as DataModel).PropertyChanged -= PropertyScheme_PropertyChanged;
+            (effectItem.EffectProperty.Properties[3] as DataModel).PropertyChanged -= PropertySchemeIntensity_PropertyChanged;
+            (effectItem.EffectProperty.Properties[4] as DataModel).PropertyChanged -= PropertyDust_PropertyChanged;
+            (effectItem.EffectProperty.Properties[5] as DataModel).PropertyChanged -= PropertyHair_PropertyChanged;
+            (effectItem.EffectProperty.Properties[6] as DataModel).PropertyChanged -= PropertyStain_PropertyChanged;
+            (effectItem.EffectProperty.Properties[7] as DataModel).PropertyChanged -= PropertyDirtIntensity_PropertyChanged;
+            (effectItem.EffectProperty.Properties[8] as DataModel).PropertyChanged -= PropertyAmount_PropertyChanged;
+            (effectItem.EffectProperty.Properties[9] as DataModel).PropertyChanged -= PropertyThickness_PropertyChanged;
+            (effectItem.EffectProperty.Properties[10] as DataModel).PropertyChanged -= PropertyScratchesIntensity_PropertyChanged;
+            (effectItem.EffectProperty.Properties[11] as DataModel).PropertyChanged -= PropertyFlicker_PropertyChanged;
+            (effectItem.EffectProperty.Properties[12] as DataModel).PropertyChanged -= PropertyFrameJitter_PropertyChanged;
+            (effectItem.EffectProperty.Properties[1] as DataModel).PropertyChanged -= PropertyVignette_PropertyChanged;
+            (effectItem.EffectProperty.Properties[2] as DataModel).PropertyChanged += PropertyGrain_PropertyChanged;
+            (effectItem.EffectProperty.Properties[0] as DataModel).PropertyChanged += PropertyScheme_PropertyChanged;
+            (effectItem.EffectProperty.Properties[3] as DataModel).PropertyChanged += PropertySchemeIntensity_PropertyChanged;
+            (effectItem.EffectProperty.Properties[4] as DataModel).PropertyChanged += PropertyDust_PropertyChanged;
+            (effectItem.EffectProperty.Properties[5] as DataModel).PropertyChanged += PropertyHair_PropertyChanged;
+            (effectItem.EffectProperty.Properties[6] as DataModel).PropertyChanged += PropertyStain_PropertyChanged;
+            (effectItem.EffectProperty.Properties[7] as DataModel).PropertyChanged += PropertyDirtIntensity_PropertyChanged;
+            (effectItem.EffectProperty.Properties[8] as DataModel).PropertyChanged += PropertyAmount_PropertyChanged;
+            (effectItem.EffectProperty.Properties[9] as DataModel).PropertyChanged += PropertyThickness_PropertyChanged;
+            (effectItem.EffectProperty.Properties[10] as DataModel).PropertyChanged += PropertyScratchesIntensity_PropertyChanged;
+            (effectItem.EffectProperty.Properties[11] as DataModel).PropertyChanged += PropertyFlicker_PropertyChanged;
+            (effectItem.EffectProperty.Properties[12] as DataModel).PropertyChanged += PropertyFrameJitter_PropertyChanged;
+            (effectItem.EffectProperty.Properties[1] as DataModel).PropertyChanged += PropertyVignette_PropertyChanged;
         }
 
         /// <summary>
         /// Detaches exactly the handlers attached in OnDataTypeUILoaded, looking up the same names,
-        /// and then removes the PropertyChanged subscriptions made in the constructor. After this
-        /// runs, changes to the effect properties no longer update this view model.
+        /// and then removes the PropertyChanged subscriptions. Until the view loads again, changes
+        /// to the effect properties no longer update this view model.
         /// </summary>
         protected override void OnDataTypeUIUnLoaded(object sender)
         {
