@@ -618,6 +618,13 @@ namespace SelleVan.EditingUI
                 speedValueSliderThumb.DragStarted += speedValueSliderThumb_DragStarted;
                 speedValueSliderThumb.DragCompleted += speedValueSliderThumb_DragCompleted;
             }
+
+            ContainerItem.PropertyChanged -= containerItem_PropertyChanged;
+            effectItem.EffectProperty.Properties[0].PropertyChanged -= PropertySpeedViewModel_PropertyChanged;
+            effectItem.EffectProperty.Properties[1].PropertyChanged -= PropertyModeViewModel_PropertyChanged;
+            ContainerItem.PropertyChanged += containerItem_PropertyChanged;
+            effectItem.EffectProperty.Properties[0].PropertyChanged += PropertySpeedViewModel_PropertyChanged;
+            effectItem.EffectProperty.Properties[1].PropertyChanged += PropertyModeViewModel_PropertyChanged;
         }
 
         protected override void OnDataTypeUIUnLoaded(object sender)
@@ -648,8 +655,8 @@ namespace SelleVan.EditingUI
                 speedValueSliderThumb.DragCompleted -= speedValueSliderThumb_DragCompleted;
             }
 
-            // These handlers were added in the constructor and are removed here, when the panel's
-            // UI unloads.
+            // These handlers were added in the constructor and on load, and are removed here, when
+            // the panel's UI unloads.
             ContainerItem.PropertyChanged -= containerItem_PropertyChanged;
             effectItem.EffectProperty.Properties[0].PropertyChanged -= PropertySpeedViewModel_PropertyChanged;
             effectItem.EffectProperty.Properties[1].PropertyChanged -= PropertyModeViewModel_PropertyChanged;
