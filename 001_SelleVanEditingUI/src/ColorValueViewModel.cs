@@ -530,6 +530,11 @@ namespace SelleVan.EditingUI
                 {
                     viewModel.IsOnlyShowPureColor = true;
                 }
+                // Each new window's bindings push their first colours again, so those are
+                // skipped again.
+                viewModel.isPickingColorSettingStart = false;
+                viewModel.isPickedColorSettingStart = false;
+                viewModel.isAdjustingColorSettingStart = false;
                 colorPickerWindow.DataContext = viewModel;
 
                 //store origion color to ColorValueViewModel
