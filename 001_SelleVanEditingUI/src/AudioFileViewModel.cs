@@ -146,8 +146,8 @@ namespace SelleVan.EditingUI {
 		}
 		public long GroupAudioDuration {
 			get {
-				// Duration is read from the inner sub-clip model.
-				return ((SubClip)base._innerClipVM.Model).Duration;
+				// Duration is read from the inner sub-clip model, or from the file when there is none.
+				return base._innerClipVM != null ? ((SubClip)base._innerClipVM.Model).Duration : base.LongDuration;
 			}
 		}
 		public LabelType GroupAudioColorLabel {
