@@ -217,6 +217,10 @@ namespace MITETOR.WebCommunity.Export.Model
             this.TellViewToPerformFunction<object>(_viewFactory.UpdateView, closeView, null);
             this.TellViewToPerformFunction<object>(_viewFactory.MainExportView, closeView, null);
             this.TellViewToPerformFunction<object>(_viewFactory.UploadWindowView, closeView, null);
+
+            // Cleared even when the user already closed the windows, so a later ComposeView can
+            // build a fresh view.
+            View = null;
         }
 
         public override void HideView()
