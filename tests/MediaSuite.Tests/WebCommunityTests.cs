@@ -581,6 +581,20 @@ namespace MediaSuite.Tests
             Assert.Equal(Int32.MaxValue, calculator.TimeLeft);
         }
 
+        [Fact]
+        public void TransferCalculator_ASecondTransferStartsFromNoBytes()
+        {
+            var calculator = new TransferCalculator();
+            calculator.Start(1000);
+            calculator.ReportTransferedBytes(1000);
+
+            calculator.Start(1000);
+            calculator.ReportTransferedBytes(500);
+
+            Assert.Equal(500, calculator.TransferedBytes);
+            Assert.Equal(50, calculator.PercentageTransfered);
+        }
+
         #endregion
 
         #region Job 6 and 4: what the host is told through CommunityExportCommunicator
