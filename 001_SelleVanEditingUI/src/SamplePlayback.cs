@@ -595,19 +595,25 @@ namespace SelleVan.EditingUI
         }
 
         /// <summary>
-        /// Returns only after the graph reports Stopped, polling with a 2 ms timeout. Callers can
-        /// then disconnect pins or release the graph.
+        /// Returns only after the graph reports Stopped, polling with a 2 ms timeout, or when Stop
+        /// or GetState fails. Callers can then disconnect pins or release the graph.
         /// </summary>
         protected virtual void StopInternal()
         {
             if (null != _graph)
             {
                 FilterState state;
-                (_graph as IMediaControl).Stop();
+                if ((_graph as IMediaControl).Stop() < 0)
+                {
+                    return;
+                }
                 (_graph as IMediaControl).GetState(2, out state);
                 while (state != FilterState.Stopped)
                 {
-                    (_graph as IMediaControl).GetState(2, out state);
+                    if ((_graph as IMediaControl).GetState(2, out state) < 0)
+                    {
+                        break;
+                    }
                 }
             }
         }
