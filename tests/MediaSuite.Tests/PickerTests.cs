@@ -107,6 +107,15 @@ namespace MediaSuite.Tests
         }
 
         [Fact]
+        public void FolderTreeFilter_EmptyCompositeAllowsEveryNodeAndClones()
+        {
+            var composite = new CompositeAttributeFilter();
+
+            Assert.True(composite.Allow(WithAttrib(NodeAttributes.Hidden)));
+            Assert.True(composite.Clone().Allow(At(SpecialPlace.NetHood)));
+        }
+
+        [Fact]
         public void FolderTreeFilter_CompositeRejectsANullMember()
         {
             var composite = new CompositeAttributeFilter(new AttribFilter(NodeAttributes.Hidden));
