@@ -493,6 +493,15 @@ namespace MediaSuite.Tests
             vm.RangeDuration = TimeSpan.FromSeconds(-1);
             Assert.Equal(TimeSpan.Zero, vm.RangeDuration);
         }
+
+        [Fact]
+        public void Trim_NoMediaItem_GivesTheWholeDuration()
+        {
+            var vm = new VideoTrimVM(null, TimeSpan.FromSeconds(60));
+
+            Assert.Equal(TimeSpan.Zero, vm.RangeStart);
+            Assert.Equal(TimeSpan.FromSeconds(60), vm.RangeDuration);
+        }
     }
 
     /// <summary>
