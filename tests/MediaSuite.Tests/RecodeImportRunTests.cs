@@ -271,6 +271,24 @@ namespace MediaSuite.Tests
         }
 
         /// <summary>
+        /// Rip discs: a title of a DVD folder whose title sets hold no video stream gives an empty
+        /// auto-detected crop.
+        /// </summary>
+        [Fact]
+        public void RipDiscs_DvdTitleWithoutVideo_AutoDetectedCropIsEmpty()
+        {
+            string dvd = Path.Combine(_folder, "DVD");
+            Directory.CreateDirectory(Path.Combine(dvd, "VIDEO_TS"));
+            File.WriteAllBytes(Path.Combine(dvd, "VIDEO_TS", "VTS_01_1.VOB"), new byte[1]);
+
+            var source = new PttDvdMediaSource(new NMTVideoDvdClass(), OpenInTranscoder(dvd), dvd);
+            IStreamContainer title = source.MediaTitles(false).First();
+
+            CropRect crop = title.GetAutoDetectedCrop();
+            Assert.Equal(new[] { 0, 0, 0, 0 }, new[] { crop.Left, crop.Top, crop.Right, crop.Bottom });
+        }
+
+        /// <summary>
         /// Queue and run jobs: the transcoder holds no codecs, so the run of an imported file ends
         /// failed with the engine's reason (no encoder could be loaded), and no file is written.
         /// </summary>
