@@ -123,8 +123,8 @@ namespace Ellemex.Framework.SmmBasics
 		public int ZeroBased
 		{
 			// The offset is fixed, so both views always describe the same stored index.
-			get { return atom - 49152; }
-			private set { atom = value + 49152; }
+			get { return atom - Atoms.FirstAtom; }
+			private set { atom = value + Atoms.FirstAtom; }
 		}
 
 		#endregion
