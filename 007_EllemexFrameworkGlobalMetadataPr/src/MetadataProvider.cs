@@ -1534,7 +1534,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
         private long StoreMetadata(IMediaPath mediaPath, MediaObjectId mediaObjectId, IPropertyContainer propertiesToStore, DateTime lastChangeTime, GmdpStoreOptions flags)
         {
-            long result = -1;
+            long result = InvalidChangeSet;
             {
                 if (mediaObjectId == null && mediaPath == null)
                 {
@@ -1720,7 +1720,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
             // An empty key list changes nothing and returns -1.
             if (!propertiesToDelete.Any())
             {
-                return -1;
+                return InvalidChangeSet;
             }
 
             if (propertiesToDelete.Intersect(PropertyKeyFactory.WritableProperties).Any()
@@ -1984,7 +1984,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
 
         public long Rename(IMediaPath oldPath, IMediaPath newPath)
         {
-            long result = -1;
+            long result = InvalidChangeSet;
 
             if (oldPath == null) throw new ArgumentNullException("oldPath");
             if (newPath == null) throw new ArgumentNullException("newPath");
@@ -2019,7 +2019,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
 
         public long Move(IMediaPath oldPath, IMediaPath newPath)
         {
-            long result = -1;
+            long result = InvalidChangeSet;
             if (oldPath == null) throw new ArgumentNullException("oldPath");
             if (newPath == null) throw new ArgumentNullException("newPath");
 
@@ -2052,7 +2052,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
 
         public long Delete(IMediaPath mediaPath)
         {
-            long result = -1;
+            long result = InvalidChangeSet;
             if (mediaPath == null) throw new ArgumentNullException("mediaPath");
 
             // Deleting a folder touches only the path mapper and returns -1.
