@@ -269,7 +269,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
                 queryList.Add(query);
             }
 
-            IEnumerable<IObjectMetadata> resultList = new List<IObjectMetadata>();
+            List<IObjectMetadata> resultList = new List<IObjectMetadata>();
             
             IDictionary<MediaObjectId, IObjectMetadata> resultDict = this.globalMetadataStore.GetMetadataForRange(queryList, keySet);
 
@@ -279,7 +279,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
             {
                 IObjectMetadata metadata = null;
                 resultDict.TryGetValue(objId, out metadata);
-                ((List<IObjectMetadata>)resultList).Add(metadata);
+                resultList.Add(metadata);
             }
 
             return resultList;
