@@ -1141,7 +1141,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
                     return info;
                 }
 
-                var info2 = new List<PropertyAssignmentInfo>();
+                var assignmentInfos = new List<PropertyAssignmentInfo>();
                 foreach (PropertyInfo propInfo in type.GetProperties(propertyBindingFlags))
                 {
                     var att = propInfo.GetCustomAttributes(typeof(BasicMetadataIdentifierAttribute), false)
@@ -1149,11 +1149,11 @@ namespace Ellemex.Framework.GlobalMetadataProvider
 
                     if (att != null)
                     {
-                        info2.Add(new PropertyAssignmentInfo(propInfo, att));
+                        assignmentInfos.Add(new PropertyAssignmentInfo(propInfo, att));
                     }
                 }
-                this.propertyInformationCache.Add(type, info2);
-                return info2;
+                this.propertyInformationCache.Add(type, assignmentInfos);
+                return assignmentInfos;
             }
         }
 
@@ -1167,7 +1167,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
                     return info;
                 }
 
-                var info2 = new List<MethodInvocationInfo>();
+                var invocationInfos = new List<MethodInvocationInfo>();
                 // Only public methods are scanned, unlike properties, which also include
                 // non-public ones.
                 foreach (MethodInfo methodInfo in type.GetMethods())
@@ -1177,12 +1177,12 @@ namespace Ellemex.Framework.GlobalMetadataProvider
 
                     if (att != null)
                     {
-                        info2.Add(new MethodInvocationInfo(methodInfo, att));
+                        invocationInfos.Add(new MethodInvocationInfo(methodInfo, att));
                     }
                 }
 
-                this.methodInformationCache.Add(type, info2);
-                return info2;
+                this.methodInformationCache.Add(type, invocationInfos);
+                return invocationInfos;
             }
         }
 
