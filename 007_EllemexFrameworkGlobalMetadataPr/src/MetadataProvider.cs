@@ -2106,7 +2106,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
             // mediaPaths is enumerated twice, so a lazy sequence is evaluated twice. Object ids
             // are requested for folders as well, and folder entries are then removed from the path
             // mapper afterwards.
-            IEnumerable<long> tmp = globalMetadataStore.DeleteRange(pathMapper.GetObjectIds(mediaPaths));
+            IEnumerable<long> changeIndexes = globalMetadataStore.DeleteRange(pathMapper.GetObjectIds(mediaPaths));
 
             // Folders are handled separately
             foreach (var mediaPath in mediaPaths)
@@ -2116,7 +2116,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
                     pathMapper.DeleteFolder(mediaPath);
                 }
             }
-            return tmp;
+            return changeIndexes;
         }
 
         long ComGlobalMetadataProvider.LastChangeMetadataIndex
@@ -2142,9 +2142,9 @@ namespace Ellemex.Framework.GlobalMetadataProvider
 
         IDictionary ComGlobalMetadataProvider.GetChangedMetadata(long start, long end, IEnumerable keySet, IEnumerable parameters)
         {
-            IEnumerable<KeyValuePair<object, IObjectMetadata>> tmp = this.GetChangedMetadata(start, end, keySet.Cast<IPropertyKey>(), parameters.Cast<IMetadataParameter>());
+            IEnumerable<KeyValuePair<object, IObjectMetadata>> changedMetadata = this.GetChangedMetadata(start, end, keySet.Cast<IPropertyKey>(), parameters.Cast<IMetadataParameter>());
             var result = new Dictionary<object, IObjectMetadata>();
-            foreach (KeyValuePair<object, IObjectMetadata> kvp in tmp)
+            foreach (KeyValuePair<object, IObjectMetadata> kvp in changedMetadata)
             {
                 // Dictionary.Add throws ArgumentException if two parameters share an OwnerId.
                 result.Add(kvp.Key, kvp.Value);
