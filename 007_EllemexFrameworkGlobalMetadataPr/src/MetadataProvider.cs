@@ -1249,14 +1249,14 @@ namespace Ellemex.Framework.GlobalMetadataProvider
 
                 // Keys are deduplicated, and the cached set is shared by all callers for this
                 // type.
-                keySet = new HashSet<IPropertyKey>(this.GetRequiredPropertyKeys2(type).Distinct());
+                keySet = new HashSet<IPropertyKey>(this.EnumerateRequiredPropertyKeys(type).Distinct());
 
                 this.requiredKeysCache.Add(type, keySet);
                 return keySet;
             }
         }
 
-        private IEnumerable<IPropertyKey> GetRequiredPropertyKeys2(Type typeOfDataReceiver)
+        private IEnumerable<IPropertyKey> EnumerateRequiredPropertyKeys(Type typeOfDataReceiver)
         {
             foreach (PropertyAssignmentInfo assignmentInfo in this.GetPropertyInformation(typeOfDataReceiver))
             {
