@@ -16,15 +16,15 @@ namespace std
     unsafe struct exception_ptr
     {
         [SpecialName]
-        public static void Copy(exception_ptr* A_0, exception_ptr* A_1)
+        public static void Copy(exception_ptr* destination, exception_ptr* source)
         {
-            Module1.__ExceptionPtrCopy((void*)A_0, (void*)A_1);
+            Module1.__ExceptionPtrCopy((void*)destination, (void*)source);
         }
 
         [SpecialName]
-        public static void Destroy(exception_ptr* A_0)
+        public static void Destroy(exception_ptr* exceptionPtr)
         {
-            Module1.__ExceptionPtrDestroy((void*)A_0);
+            Module1.__ExceptionPtrDestroy((void*)exceptionPtr);
         }
     }
 }
