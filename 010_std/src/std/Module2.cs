@@ -18,13 +18,13 @@ namespace std
         [SpecialName]
         public static void Copy(exception_ptr* destination, exception_ptr* source)
         {
-            Module1.__ExceptionPtrCopy((void*)destination, (void*)source);
+            Module1.__ExceptionPtrCopy(destination, source);
         }
 
         [SpecialName]
         public static void Destroy(exception_ptr* exceptionPtr)
         {
-            Module1.__ExceptionPtrDestroy((void*)exceptionPtr);
+            Module1.__ExceptionPtrDestroy(exceptionPtr);
         }
     }
 }
