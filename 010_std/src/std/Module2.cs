@@ -65,24 +65,24 @@ namespace b {
         [SecurityCritical]
         private void SingletonDomainUnload(object source, EventArgs arguments)
         {
-            bool flag = false;
+            bool lockTaken = false;
             RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
                 RuntimeHelpers.PrepareConstrainedRegions();
                 // The flag is set only once the lock is actually taken. This lets the finally
                 // block release it only when it is held, even if an exception occurs during entry.
-                Monitor.Enter(lock_, ref flag);
+                Monitor.Enter(lock_, ref lockTaken);
                 // Stack enumeration yields the newest item first, so handlers run in reverse order
                 // of registration.
-                foreach (object obj in this)
+                foreach (object handler in this)
                 {
-                    ((EventHandler)obj)(source, arguments);
+                    ((EventHandler)handler)(source, arguments);
                 }
             }
             finally
             {
-                if (flag)
+                if (lockTaken)
                 {
                     Monitor.Exit(lock_);
                 }
@@ -92,12 +92,12 @@ namespace b {
         [SecuritySafeCritical]
         internal void AddHandler(EventHandler handler)
         {
-            bool flag = false;
+            bool lockTaken = false;
             RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
                 RuntimeHelpers.PrepareConstrainedRegions();
-                Monitor.Enter(lock_, ref flag);
+                Monitor.Enter(lock_, ref lockTaken);
                 // Preparing the delegate ahead of time means the handler need not be compiled
                 // later, while the domain is unloading.
                 RuntimeHelpers.PrepareDelegate(handler);
@@ -105,7 +105,7 @@ namespace b {
             }
             finally
             {
-                if (flag)
+                if (lockTaken)
                 {
                     Monitor.Exit(lock_);
                 }
