@@ -30,7 +30,7 @@ namespace std
 }
 
 
-namespace b {
+namespace CrtImplementationDetails {
     [Serializable]
     internal class OpenMPWithMultipleAppdomainsException : Exception
     {
