@@ -73,7 +73,7 @@ namespace Ellemex.Framework.SmmContracts
         /// Builds ids for special object kinds, where the enum value of the type is stored as the
         /// folder id.
         /// </summary>
-        internal MediaObjectId(MediaObjectIdType t, string baseName)
+        internal MediaObjectId(MediaObjectIdType idType, string baseName)
         {
             if (baseName == null)
             {
@@ -85,7 +85,7 @@ namespace Ellemex.Framework.SmmContracts
                 throw new ArgumentException("Base name contains a colon", "baseName");
             }
 
-            FolderId = (int)t;
+            FolderId = (int)idType;
             BaseName = baseName;
         }
 
