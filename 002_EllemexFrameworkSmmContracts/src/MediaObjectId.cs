@@ -105,16 +105,16 @@ namespace Ellemex.Framework.SmmContracts
             {
                 throw new ArgumentNullException("serializedId");
             }
-            string[] s = serializedId.Split(SeparatorCharAsArray);
-            if (s.Length != 2)
+            string[] parts = serializedId.Split(SeparatorCharAsArray);
+            if (parts.Length != 2)
             {
                 throw new ArgumentException("Separator not found", "serializedId");
             }
 
             // long.Parse throws FormatException or OverflowException when the folder part is not a
             // valid 64-bit integer.
-            FolderId = long.Parse(s[0], System.Globalization.CultureInfo.InvariantCulture);
-            BaseName = s[1];
+            FolderId = long.Parse(parts[0], System.Globalization.CultureInfo.InvariantCulture);
+            BaseName = parts[1];
         }
 
         public override string ToString()
