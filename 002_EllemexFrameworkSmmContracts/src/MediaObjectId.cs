@@ -19,7 +19,7 @@ namespace Ellemex.Framework.SmmContracts
         private static readonly char[] SeparatorCharAsArray = new[] { ':' };
         public static readonly string SeparatorCharAsString = new string(SeparatorCharAsArray);
 
-        private string mystring;
+        private string cachedString;
         public const char SeparatorChar = ':';
         /// <summary>
         /// A cached value of 0 means "not computed yet", so the hash getters never store 0 as a
@@ -122,7 +122,7 @@ namespace Ellemex.Framework.SmmContracts
             // Locks so that concurrent callers build the cached string only once.
             lock (this)
             {
-                if (mystring == null)
+                if (cachedString == null)
                 {
                     StringBuilder ret = new StringBuilder(10 + BaseName.Length);
                     if (IsNewWifiDevice)
@@ -135,11 +135,11 @@ namespace Ellemex.Framework.SmmContracts
                     ret.Append(FolderId);
                     ret.Append(SeparatorChar);
                     ret.Append(BaseName);
-                    mystring = ret.ToString();
+                    cachedString = ret.ToString();
                 }
             }
 
-            return mystring;
+            return cachedString;
         }
 
         public string BaseName { get; protected set; }
