@@ -18,9 +18,9 @@ namespace Ellemex.Recode.CommonContracts
                     yield return childItem;
                     // Recursion nests one iterator per tree level, so very deep trees cost stack
                     // and allocations.
-                    foreach (IItem p in Descendants(childItem))
+                    foreach (IItem descendant in Descendants(childItem))
                     {
-                        yield return p;
+                        yield return descendant;
                     }
                     childItem = childItem.Next;
                 }
