@@ -308,8 +308,7 @@ namespace SelleVan.EditingUI {
 		}
 
 		protected virtual List<MenuItemSource> ConstructMenu() { 
-			var menuItems = new List<MenuItemSource>();
-			return menuItems;
+			return new List<MenuItemSource>();
 		}
 
         #region Updaters

@@ -695,8 +695,7 @@ namespace SelleVan.EditingUI
                     end.Y = (1 + tan) * 0.5;
                 }
 
-                var lgBrush = new System.Windows.Media.LinearGradientBrush(startColor, endColor, start, end);
-                return lgBrush;
+                return new System.Windows.Media.LinearGradientBrush(startColor, endColor, start, end);
             }
             catch
             { }

@@ -911,8 +911,7 @@ namespace SelleVan.EditingUI
 
         private bool IsModelSupportUndoRidBlackEdge(VisualItem model)
         {
-            bool flag = (model is VideoItem || model is ImageItem) && (model as SourceItem).IsExistPillarBoxEffect;
-            return flag;
+            return (model is VideoItem || model is ImageItem) && (model as SourceItem).IsExistPillarBoxEffect;
         }
 
         private bool IsModelSupportRidBlackEdge(VisualItem model)

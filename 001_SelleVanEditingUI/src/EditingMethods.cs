@@ -31,8 +31,7 @@ namespace SelleVan.EditingUI
             get
             {
                 Timeline timeline = EditingViewSolution.Current.Movie as Timeline;
-                bool isEmpty = timeline == null || timeline.Duration <= 0;
-                return isEmpty;
+                return timeline == null || timeline.Duration <= 0;
             }
         }
 
