@@ -160,7 +160,6 @@ namespace SelleVan.EditingUI {
 				break;
 			case PlaybackEvent.MediaEnded:
 				this.IsPlaying = false;
-				// [TFS 256796]
 				if (this.fileAssetPreview != null) {
 					// Closing at media end releases the source. The next play reopens it through
 					// TryPlay.

@@ -25,7 +25,6 @@ namespace SelleVan.EditingUI {
 		protected static readonly string SingleAdornerTemplateKey = "SingleAssetDragAdornerTemplate";
 		protected static readonly string MultiAdornerTemplateKey = "MultiAssetsDragAdornerTemplate";
 
-		// [TFS 102131]
 		static double DefaultThumbnailWidth = 80;
 		static double DefaultThumbnailHeight = 60;
 		static double MaxThumbnailWidth = 256;
@@ -53,7 +52,6 @@ namespace SelleVan.EditingUI {
 			: base(parent) {
 			this._model = asset;
 
-			// [TFS 102131]
 			this.UpdateImageSize();
 			this._model.PropertyChanged += this.Model_PropertyChanged;
 		}
@@ -171,7 +169,6 @@ namespace SelleVan.EditingUI {
 		/// </summary>
 		public virtual double ImageWidth {
 			get {
-				// [TFS 102131]
 				if (this._model.ThumbnailSource == null) {
 					return DefaultThumbnailWidth;
 				}
@@ -187,7 +184,6 @@ namespace SelleVan.EditingUI {
 
         public virtual double ImageHeight {
 			get {
-				// [TFS 102131]
 				if (this._model.ThumbnailSource == null) {
 					return DefaultThumbnailHeight;
 				}
@@ -202,9 +198,6 @@ namespace SelleVan.EditingUI {
 
 		public Stretch ImageStretch {
 			get {
-				// [TFS 80268]
-				// [TFS 100425]
-				// [TFS 102131]
 				if ((this.ImageHeight <= 5.0) ||
 					(this.ImageWidth <= 5.0)) {
 					return Stretch.None;
@@ -241,7 +234,6 @@ namespace SelleVan.EditingUI {
 				return this._isDragAdornerEnable;
 			}
 			set {
-				// [TFS#255756]
 				if (value && EditingSolution.Configuration.Preview.RenderMode == PreviewRenderMode.Adv) {
 					return;
 				}
@@ -328,7 +320,6 @@ namespace SelleVan.EditingUI {
 		}
 		protected virtual void OnIsFavoriteChanged() { }
 		protected virtual void OnThumbnailChanged() {
-			// [TFS 102131]
 			this.UpdateImageSize();
 		}
 
@@ -338,14 +329,12 @@ namespace SelleVan.EditingUI {
 		/// image gives 80x60. Sizes stay unchanged when FrameOnLocal is null.
 		/// </summary>
 		void UpdateImageSize() {
-			// [TFS 102131]
 			var thumbnailSource = this._model.ThumbnailSource;
 			if (thumbnailSource != null) {
 				if (thumbnailSource.FrameOnLocal != null) {
 					var image = thumbnailSource.FrameImage;
 					if (image != null) {
-						var aspect = (image.Width / image.Height);// [TFS 102131]
-																  // [TFS 113752]
+						var aspect = (image.Width / image.Height);
 						var defaultAspect = (DefaultThumbnailWidth / DefaultThumbnailHeight);
 						if (aspect > defaultAspect) {
 							this.ImageWidth = Math.Min(MaxThumbnailWidth, image.Width);

@@ -262,7 +262,7 @@ namespace SelleVan.EditingUI
                         //  -----2 if the current object is MovieTheme
                         || this.IsMovieTheme
                         //  -----3 if the current object is the empty tile and there is an item after it
-                        || ((this is EasyModeEmptyVideoItemViewModel) && (this.NextItem != null))) //add for hide empty tile bug of Bug #358997 [VSG:494]Editing: Empty medialess tile is displayed after the movie theme.
+                        || ((this is EasyModeEmptyVideoItemViewModel) && (this.NextItem != null)))
                     {
                         return false;
                     }
@@ -1397,7 +1397,6 @@ namespace SelleVan.EditingUI
             
         }
 
-        //[VSG:1133] Message box content should be adjusted:
         internal static MessageBoxResult ShowUnlinkAndDeleteWarningDlg()
         {
             // A true stored value means the user chose never to show this warning, so OK is
@@ -1515,7 +1514,6 @@ namespace SelleVan.EditingUI
             }
         }
 
-        //VSG2_Bug 361675:Editing: The Clip's Duration will change to 0.5s when you click the Timeline
         //Select a clip in EasyMode,always selects the clip and the sub-object of this clip.
         //After mouse's down, but do not mouse up, because drag clip, not select the sub-object.
         //After mouse's up, select the sub-object.
@@ -2066,7 +2064,6 @@ namespace SelleVan.EditingUI
             // its own index.
             int index = Index;
 
-            //VSG_Bug 385530: Mixed audio beeps once added in editing window 
             //drop item's index position: behind or ahead of this item
             if (_videoBorder != null && !(this is EasyModeEmptyVideoItemViewModel))
                 if (e.GetPosition(_videoBorder).X >= _videoBorder.ActualWidth / 2)
