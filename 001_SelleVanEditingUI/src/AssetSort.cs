@@ -170,8 +170,8 @@ namespace SelleVan.EditingUI
 
                 // The same grouping as the name comparer is used, but duration decides the order
                 // and names or checksums only break ties.
-                long long1 = -1;
-                long long2 = -1;
+                long duration1 = -1;
+                long duration2 = -1;
 
                 if(sub1 == null && sub2 == null)
                 {
@@ -180,15 +180,15 @@ namespace SelleVan.EditingUI
                     // Two non-file assets fall through to the final -1.
                     if(file1!=null && file2!=null)
                     {
-                        long1 = file1.LongDuration;
-                        long2 = file2.LongDuration;
-                        if (long1 == long2)
+                        duration1 = file1.LongDuration;
+                        duration2 = file2.LongDuration;
+                        if (duration1 == duration2)
                         {
                             return TerminalCompare.Compare(asset1, asset2, this.Direction);
                         }
                         else
                         {
-                            return LongCompare.Compare(long1, long2, this.Direction);
+                            return LongCompare.Compare(duration1, duration2, this.Direction);
                         }
                     }
                     
@@ -207,15 +207,15 @@ namespace SelleVan.EditingUI
                         FileAssetViewModel apiFile2 = asset2 as FileAssetViewModel;
                         if(apiFile1!=null && apiFile2!=null)
                         {
-                            long1 = apiFile1.LongDuration;
-                            long2 = apiFile2.LongDuration;
-                            if (long1 == long2)
+                            duration1 = apiFile1.LongDuration;
+                            duration2 = apiFile2.LongDuration;
+                            if (duration1 == duration2)
                             {
                                 return TerminalCompare.Compare(asset1.Parent as AVFileViewModel, asset2, this.Direction);
                             }
                             else
                             {
-                                return LongCompare.Compare(long1, long2, this.Direction);
+                                return LongCompare.Compare(duration1, duration2, this.Direction);
                             }
                         }
                         else 
@@ -235,15 +235,15 @@ namespace SelleVan.EditingUI
                         FileAssetViewModel apiFile2 = asset2.Parent as FileAssetViewModel;
                         if (apiFile1 != null && apiFile2 != null)
                         {
-                            long1 = apiFile1.LongDuration;
-                            long2 = apiFile2.LongDuration;
-                            if (long1 == long2)
+                            duration1 = apiFile1.LongDuration;
+                            duration2 = apiFile2.LongDuration;
+                            if (duration1 == duration2)
                             {
                                 return TerminalCompare.Compare(asset1, asset2.Parent as AVFileViewModel, this.Direction);
                             }
                             else
                             {
-                                return LongCompare.Compare(long1, long2, this.Direction);
+                                return LongCompare.Compare(duration1, duration2, this.Direction);
                             }
                         }
                         else 
@@ -261,15 +261,15 @@ namespace SelleVan.EditingUI
 
                         if(apiSub1!=null && apiSub2!=null)
                         {
-                            long1 = apiSub1.LongDuration;
-                            long2 = apiSub2.LongDuration;
-                            if (long1 == long2)
+                            duration1 = apiSub1.LongDuration;
+                            duration2 = apiSub2.LongDuration;
+                            if (duration1 == duration2)
                             {
                                 return NumericStringCompare.Compare(asset1.Name, asset2.Name, this.Direction);
                             }
                             else
                             {
-                                return LongCompare.Compare(long1, long2, this.Direction);
+                                return LongCompare.Compare(duration1, duration2, this.Direction);
                             }
                         }
                         else 
@@ -281,15 +281,15 @@ namespace SelleVan.EditingUI
                         FileAssetViewModel apiFile2 = asset2.Parent as FileAssetViewModel;
                         if(apiFile1!=null && apiFile2!=null)
                         {
-                            long1 = apiFile1.LongDuration;
-                            long2 = apiFile2.LongDuration;
-                            if (long1 == long2)
+                            duration1 = apiFile1.LongDuration;
+                            duration2 = apiFile2.LongDuration;
+                            if (duration1 == duration2)
                             {
                                 return TerminalCompare.Compare(asset1.Parent as AVFileViewModel, asset2.Parent as AVFileViewModel, this.Direction);
                             }
                             else
                             {
-                                return LongCompare.Compare(long1, long2, this.Direction);
+                                return LongCompare.Compare(duration1, duration2, this.Direction);
                             }
                         }
                         else 
