@@ -179,32 +179,32 @@ namespace SelleVan.EditingUI
             LinkedList<AdDetectionInfo> resultVideoClipList = new LinkedList<AdDetectionInfo>();
             if (bCombine == true)
             {
-                LinkedListNode<AdDetectionInfo> dda = newVideoClipList.First;
-                while (dda != null)
+                LinkedListNode<AdDetectionInfo> clipNode = newVideoClipList.First;
+                while (clipNode != null)
                 {
                     // The last node has no neighbour and is kept as it is.
-                    if (dda.Next == null)
+                    if (clipNode.Next == null)
                     {
-                        resultVideoClipList.AddLast(dda.Value);
+                        resultVideoClipList.AddLast(clipNode.Value);
                         break;
                     }
-                    LinkedListNode<AdDetectionInfo> value2 = dda.Next;
+                    LinkedListNode<AdDetectionInfo> nextNode = clipNode.Next;
                     // Joins only when the next clip starts at or before this one's end and has the
                     // same IsAd; a gap of any length keeps them apart.
-                    if ((dda.Value.StartTime + dda.Value.Duration) < value2.Value.StartTime ||
-                        dda.Value.IsAd != value2.Value.IsAd)// different properties
+                    if ((clipNode.Value.StartTime + clipNode.Value.Duration) < nextNode.Value.StartTime ||
+                        clipNode.Value.IsAd != nextNode.Value.IsAd)// different properties
                     {
-                        resultVideoClipList.AddLast(dda.Value);
-                        dda = dda.Next;
+                        resultVideoClipList.AddLast(clipNode.Value);
+                        clipNode = clipNode.Next;
                         continue;
                     }// different properties
 
                     // The merged clip keeps its start and adds the next clip's duration; e.g.
                     // 0+100 and 100+50 become 0+150. Any overlap is counted twice.
-                    dda.Value.Duration += value2.Value.Duration;
-                    // dda is not moved, so the grown clip is compared again with the new next node
+                    clipNode.Value.Duration += nextNode.Value.Duration;
+                    // clipNode is not moved, so the grown clip is compared again with the new next node
                     // and a run of three or more collapses into one.
-                    newVideoClipList.Remove(value2);
+                    newVideoClipList.Remove(nextNode);
                 }
             }
             else
