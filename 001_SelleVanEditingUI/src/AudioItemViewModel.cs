@@ -312,7 +312,7 @@ namespace SelleVan.EditingUI
             // The clip must be longer than the configured audio transition duration once converted
             // to frames. The seconds value is multiplied by 10,000,000 to give 100 ns ticks first;
             // for example, 1 s gives 10,000,000 ticks, which is 30 frames at 30 fps.
-            return Duration > RefTime.DurationToFrameCount(AssetConfiguration.AudioTransitionDuration * 10000000L, FrameRate);
+            return Duration > RefTime.DurationToFrameCount(AssetConfiguration.AudioTransitionDuration * RefTime.UNIT_PER_SECOND, FrameRate);
         }
 
         internal void DoFadeIn()
@@ -348,7 +348,7 @@ namespace SelleVan.EditingUI
 
         internal bool IsCanDoFadeOut()
         {
-            return Duration > RefTime.DurationToFrameCount(AssetConfiguration.AudioTransitionDuration * 10000000L, FrameRate);
+            return Duration > RefTime.DurationToFrameCount(AssetConfiguration.AudioTransitionDuration * RefTime.UNIT_PER_SECOND, FrameRate);
         }
 
         private double FrameRate

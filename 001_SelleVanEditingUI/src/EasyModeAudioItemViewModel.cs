@@ -1119,7 +1119,7 @@ namespace SelleVan.EditingUI
 			// The cap is AudioTransitionDuration seconds turned into 100-ns ticks (10,000,000 per
 			// second) and then into frames at the project rate, so every transition length below
 			// is in frames. For example, 2 seconds at 30 fps gives 60 frames.
-			long maxDuration = RefTime.DurationToFrameCount(AssetConfiguration.AudioTransitionDuration * 10000000L, EditingViewSolution.Current.Setting.FrameRate.DoubleValue);
+			long maxDuration = RefTime.DurationToFrameCount(AssetConfiguration.AudioTransitionDuration * RefTime.UNIT_PER_SECOND, EditingViewSolution.Current.Setting.FrameRate.DoubleValue);
 			long leftTimeLimit = 0;
 			long rightTimeLimit = 0;
 			SourceItem sourceItemPre = PreviousItem != null ? PreviousItem.DataModel as SourceItem : null;

@@ -1484,7 +1484,7 @@ namespace SelleVan.EditingUI
                 {
                     // AudioTransitionDuration is in seconds. Multiplying by 10,000,000 gives
                     // 100-ns ticks, which are then converted to frames at the project rate.
-                    long duration = RefTime.DurationToFrameCount(AssetConfiguration.AudioTransitionDuration * 10000000L, EditingViewSolution.Current.Setting.FrameRate.DoubleValue);
+                    long duration = RefTime.DurationToFrameCount(AssetConfiguration.AudioTransitionDuration * RefTime.UNIT_PER_SECOND, EditingViewSolution.Current.Setting.FrameRate.DoubleValue);
                     long min = 0, max = 0;
 
                     var tranItem = TimelineHelper.CreateFadeInTransition(EditingViewSolution.Current.Setting.FrameRate.DoubleValue);

@@ -123,18 +123,18 @@ namespace SelleVan.EditingUI
                                 // The configured length is multiplied by 10,000,000 to turn
                                 // seconds into 100 ns ticks before it becomes a frame count; for
                                 // example, 5 s gives 50,000,000 ticks.
-                                duration = RefTime.DurationToFrameCount(AssetConfiguration.TextDuration * 10000000L, FrameRate);
+                                duration = RefTime.DurationToFrameCount(AssetConfiguration.TextDuration * RefTime.UNIT_PER_SECOND, FrameRate);
                                 break;
                             case AssetType.Transition:
-                                duration = RefTime.DurationToFrameCount(AssetConfiguration.VideoTransitionDuration * 10000000L, FrameRate);
+                                duration = RefTime.DurationToFrameCount(AssetConfiguration.VideoTransitionDuration * RefTime.UNIT_PER_SECOND, FrameRate);
                                 break;
                             case AssetType.AudioTransition:
-                                duration = RefTime.DurationToFrameCount(AssetConfiguration.AudioTransitionDuration * 10000000L, FrameRate);
+                                duration = RefTime.DurationToFrameCount(AssetConfiguration.AudioTransitionDuration * RefTime.UNIT_PER_SECOND, FrameRate);
                                 fadetype = id.EffectAsset.AudioFadeType;
                                 break;
                             case AssetType.Filter:
                             case AssetType.FilterGroup:
-                                duration = RefTime.DurationToFrameCount(AssetConfiguration.EffectDuration * 10000000L, FrameRate);
+                                duration = RefTime.DurationToFrameCount(AssetConfiguration.EffectDuration * RefTime.UNIT_PER_SECOND, FrameRate);
                                 effectGuid = ef.NeeGuid;
                                 break;
                             case AssetType.Video:
@@ -248,29 +248,29 @@ namespace SelleVan.EditingUI
                 case AssetType.Title:
                     {
                         ef = assetID.EffectAsset;
-                        item = new TextItem(assetID, ef.NeeGuid, 0, RefTime.DurationToFrameCount(AssetConfiguration.TextDuration * 10000000L, FrameRate), FrameRate);
+                        item = new TextItem(assetID, ef.NeeGuid, 0, RefTime.DurationToFrameCount(AssetConfiguration.TextDuration * RefTime.UNIT_PER_SECOND, FrameRate), FrameRate);
                         break;
                     }
                 case AssetType.Transition:
                     {
-                        item = new TransitionItem(assetID, 0, RefTime.DurationToFrameCount(AssetConfiguration.VideoTransitionDuration * 10000000L, FrameRate), FrameRate);
+                        item = new TransitionItem(assetID, 0, RefTime.DurationToFrameCount(AssetConfiguration.VideoTransitionDuration * RefTime.UNIT_PER_SECOND, FrameRate), FrameRate);
                         break;
                     }
                 case AssetType.AudioTransition:
                     {
-                        item = new TransitionItem(assetID, 0, RefTime.DurationToFrameCount(AssetConfiguration.AudioTransitionDuration * 10000000L, FrameRate), FrameRate);
+                        item = new TransitionItem(assetID, 0, RefTime.DurationToFrameCount(AssetConfiguration.AudioTransitionDuration * RefTime.UNIT_PER_SECOND, FrameRate), FrameRate);
                         break;
                     }
                 case AssetType.Filter:
                     {
                         ef = assetID.EffectAsset;
-                        item = new EffectItem(assetID, ef.NeeGuid, 0, RefTime.DurationToFrameCount(AssetConfiguration.EffectDuration * 10000000L, FrameRate), FrameRate);
+                        item = new EffectItem(assetID, ef.NeeGuid, 0, RefTime.DurationToFrameCount(AssetConfiguration.EffectDuration * RefTime.UNIT_PER_SECOND, FrameRate), FrameRate);
                         break;
                     }
                 case AssetType.FilterGroup:
                     {
                         ef = assetID.EffectAsset;
-                        item = new EffectItem(assetID, ef.NeeGuid, 0, RefTime.DurationToFrameCount(AssetConfiguration.EffectDuration * 10000000L, FrameRate), FrameRate);
+                        item = new EffectItem(assetID, ef.NeeGuid, 0, RefTime.DurationToFrameCount(AssetConfiguration.EffectDuration * RefTime.UNIT_PER_SECOND, FrameRate), FrameRate);
                         break;
                     }
                 case AssetType.Video:
