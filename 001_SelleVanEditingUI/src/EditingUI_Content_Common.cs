@@ -20,19 +20,19 @@ namespace SelleVan.EditingUI
             // Each range includes its lower bound and excludes its upper bound. For example,
             // exactly 3,000,000,000 ticks falls in the 5 to 30 minute bucket. Negative values land
             // in the first bucket.
-            if (duration < 30 * 10000000L)
+            if (duration < 30 * RefTime.UNIT_PER_SECOND)
             {
                 return Strings.AssetsManagerDurationGroupLess30Seconds;
             }
-            else if (duration >= 30 * 10000000L && duration < 60 * 10000000L * 5)
+            else if (duration >= 30 * RefTime.UNIT_PER_SECOND && duration < 60 * RefTime.UNIT_PER_SECOND * 5)
             {
                 return Strings.AssetsManagerDurationGroup30SecondsTo5Miniutes;
             }
-            else if (duration >= 60 * 10000000L * 5 && duration < 60 * 10000000L * 30)
+            else if (duration >= 60 * RefTime.UNIT_PER_SECOND * 5 && duration < 60 * RefTime.UNIT_PER_SECOND * 30)
             {
                 return Strings.AssetsManagerDurationGroup5MinutesTo30Miniutes;
             }
-            else if (duration >= 60 * 10000000L * 30 && duration < 60 * 10000000L * 60)
+            else if (duration >= 60 * RefTime.UNIT_PER_SECOND * 30 && duration < 60 * RefTime.UNIT_PER_SECOND * 60)
             {
                 return Strings.AssetsManagerDurationGroup30MinutesTo60Miniutes;
             }
@@ -222,19 +222,19 @@ namespace SelleVan.EditingUI
         /// </summary>
         public static string GetGroupDescription(long duration)
         {
-            if (duration < 30 * 10000000L)
+            if (duration < 30 * RefTime.UNIT_PER_SECOND)
             {
                 return Strings.AssetsManagerDurationGroupLess30Seconds;
             }
-            else if (duration >= 30 * 10000000L && duration < 60 * 10000000L * 5)
+            else if (duration >= 30 * RefTime.UNIT_PER_SECOND && duration < 60 * RefTime.UNIT_PER_SECOND * 5)
             {
                 return Strings.AssetsManagerDurationGroup30SecondsTo5Miniutes;
             }
-            else if (duration >= 60 * 10000000L * 5 && duration < 60 * 10000000L * 30)
+            else if (duration >= 60 * RefTime.UNIT_PER_SECOND * 5 && duration < 60 * RefTime.UNIT_PER_SECOND * 30)
             {
                 return Strings.AssetsManagerDurationGroup5MinutesTo30Miniutes;
             }
-            else if (duration >= 60 * 10000000L * 30 && duration < 60 * 10000000L * 60)
+            else if (duration >= 60 * RefTime.UNIT_PER_SECOND * 30 && duration < 60 * RefTime.UNIT_PER_SECOND * 60)
             {
                 return Strings.AssetsManagerDurationGroup30MinutesTo60Miniutes;
             }
