@@ -356,7 +356,7 @@ namespace SelleVan.EditingUI
             {
                 double dis = offset - totalOffset;
                 double itemOff = GetMarginFromTime(easyMode.Duration, easyModeUIHeight);
-                long pianoDiff = (long)0;
+                long pianoDiff = 0;
                 if(!DoubleUtilities.AreClose(itemOff - totalOffset, 0))
                 {
                     // Interpolates linearly between the end of the video track and the project

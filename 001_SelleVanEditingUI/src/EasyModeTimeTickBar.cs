@@ -26,7 +26,7 @@ namespace SelleVan.EditingUI
                DependencyProperty.Register("FrameRate",
                                            typeof(double),
                                            typeof(EasyModeTimeTickBar),
-                                           new FrameworkPropertyMetadata((double)29.97,
+                                           new FrameworkPropertyMetadata(29.97,
                                                                          FrameworkPropertyMetadataOptions.AffectsRender));
 
         public static readonly DependencyProperty ZoomProperty =
@@ -235,7 +235,7 @@ namespace SelleVan.EditingUI
 
             if (EasyModeHeight <= 0) { return; }
 
-            long totalVideoFrame = (long)0;
+            long totalVideoFrame = 0;
             double margin = 0.0d;
             double lastMargin = 0.0d;
             // Snapping guidelines are offset by half the pen width so the 1px line lands on a

@@ -623,7 +623,7 @@ namespace SelleVan.EditingUI
             {
                 if (e.PropertyName == "IsSelected")
                 {
-                    EditingViewSolution.EditViewModel.CurrentEasyModel.UpdateLinkSelectors((EasyModeVideoItemViewModel)this);
+                    EditingViewSolution.EditViewModel.CurrentEasyModel.UpdateLinkSelectors(this);
 
                     //Dot Refresh SmartDoc 
                     if (AssetType == AssetType.VideoAsset || AssetType == AssetType.Clip || AssetType == AssetType.ImageAsset)
