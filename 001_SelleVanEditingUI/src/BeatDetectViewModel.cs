@@ -259,12 +259,12 @@ namespace SelleVan.EditingUI
         {
           sens = 0.5;
         }
-        double a = 0;
-        bool b = false;
+        double percent = 0;
+        bool finished = false;
         ClipInfo clip = new ClipInfo();
         clip.StartTime = _startTime;
         // The query uses an empty file name and passes the stored start time in the clip info.
-        _clips = ExpressFunc.DoBeatDetection(ExMediaDetectionOperation.Get_Progress, string.Empty, 0, clip, sens, ref a, ref b);
+        _clips = ExpressFunc.DoBeatDetection(ExMediaDetectionOperation.Get_Progress, string.Empty, 0, clip, sens, ref percent, ref finished);
         if (_clips != null)
         {
           // On a null result the previous count text is left in place, but all markers are still
