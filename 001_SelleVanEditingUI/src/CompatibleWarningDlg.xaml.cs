@@ -34,7 +34,7 @@ namespace SelleVan.EditingUI
         "WarningMessage",
         typeof(string),
         typeof(CompatibleWarningDlg),
-        new UIPropertyMetadata((string)default(string)));
+        new UIPropertyMetadata(default(string)));
 
     #endregion
 

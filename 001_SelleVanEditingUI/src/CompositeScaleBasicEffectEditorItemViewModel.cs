@@ -26,9 +26,9 @@ namespace SelleVan.EditingUI
         /// </summary>
         private ObservableCollection<string> _presetItemHeaders = new ObservableCollection<string>
         {
-            (string)Strings.PropertyPaletteFitToScreenItemHeader,
-            (string)Strings.PropertyPaletteScaleAndFitItemHeader,
-            (string)Strings.PropertyPaletteOriginalSizeItemHeader,            
+            Strings.PropertyPaletteFitToScreenItemHeader,
+            Strings.PropertyPaletteScaleAndFitItemHeader,
+            Strings.PropertyPaletteOriginalSizeItemHeader,            
         };
         #endregion
 
@@ -178,7 +178,7 @@ namespace SelleVan.EditingUI
 
             // When all children are custom, a blank entry is appended once and selected so the
             // list shows no named preset.
-            if (currentHeader == (string)Strings.PropertyPaletteCustomItemHeader)
+            if (currentHeader == Strings.PropertyPaletteCustomItemHeader)
             {
                 // Compared with presetValues.Count so the blank entry is added at most once.
                 if (_presetItemHeaders.Count == scaleEffects[0].presetValues.Count)

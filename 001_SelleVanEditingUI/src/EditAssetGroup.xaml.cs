@@ -77,7 +77,7 @@ namespace SelleVan.EditingUI
                 return;
             }
 
-            DataGridColumn column = e.Column as DataGridColumn;
+            DataGridColumn column = e.Column;
             // A column with no direction or a descending one becomes Ascending. An ascending
             // column becomes Descending.
             var newDir = (column.SortDirection == ListSortDirection.Ascending) ? ListSortDirection.Descending : ListSortDirection.Ascending;

@@ -203,7 +203,7 @@ namespace SelleVan.EditingUI
                         SpecialCharacter sc = new SpecialCharacter();
                         string str = ((char)i).ToString();
                         sc.DisplayName = str;
-                        sc.Code = (int)i;
+                        sc.Code = i;
                         listSpecialCharacter.Add(sc);
                     }
                     // Characters of the 0x80 to 0x9F range, given by their Unicode values; Code
@@ -228,7 +228,7 @@ namespace SelleVan.EditingUI
                             str = "-";
                         }
                         sc.DisplayName = str;
-                        sc.Code = (int)i;
+                        sc.Code = i;
                         listSpecialCharacter.Add(sc);
                     }
 
