@@ -103,8 +103,8 @@ namespace SelleVan.EditingUI
           {
             // Under a minute, the format string is cut from "{1" onward so only the seconds part
             // is shown.
-            string temp = Strings.EditingUIBeatDetectTimeRemain.Substring(Strings.EditingUIBeatDetectTimeRemain.IndexOf("{1"));
-            viewModel.BeatDetectTimeRemain = string.Format(temp, timeA.Minutes, timeA.Seconds);
+            string secondsFormat = Strings.EditingUIBeatDetectTimeRemain.Substring(Strings.EditingUIBeatDetectTimeRemain.IndexOf("{1"));
+            viewModel.BeatDetectTimeRemain = string.Format(secondsFormat, timeA.Minutes, timeA.Seconds);
           }
           else
           {
