@@ -80,7 +80,7 @@ namespace SelleVan.EditingUI
         public ICommand UnLoadedCommand => new DelegateCommand<object>(new Action<object>(this.OnTimelineUnLoaded));
 
         public TimelineViewModel(Timeline timeline)
-          : base((TreeViewItemViewModel) null)
+          : base(null)
         {
             this._model = timeline;
             this.chapterManager = this._model.ChapterManager;
@@ -88,33 +88,33 @@ namespace SelleVan.EditingUI
             this._linkedItems = new List<SourceItemViewModel>();
             this._selectItems = new ObservableCollection<VisualItemViewModel>();
             this._copyItems = new Dictionary<TrackViewModel, List<VisualItem>>();
-            this._copyKeyframes = (IDictionary<EffectItem, IList<KeyFrame>>) new Dictionary<EffectItem, IList<KeyFrame>>();
+            this._copyKeyframes = new Dictionary<EffectItem, IList<KeyFrame>>();
             this._addTrackActions = new List<MenuItemSource>();
             this._addTrackActions.Add(new MenuItemSource(false)
             {
                 Header = Strings.EditingUIAddTrackMenuAV,
-                Command = (ICommand) TimelineCommands.AddTrackCommand,
-                CommandParameter = (object) AddTrackType.VideoAudio
+                Command = TimelineCommands.AddTrackCommand,
+                CommandParameter = AddTrackType.VideoAudio
             });
             this._addTrackActions.Add(new MenuItemSource(false)
             {
                 Header = Strings.EditingUIAddTrackMenuVideo,
-                Command = (ICommand) TimelineCommands.AddTrackCommand,
-                CommandParameter = (object) AddTrackType.Video
+                Command = TimelineCommands.AddTrackCommand,
+                CommandParameter = AddTrackType.Video
             });
             this._addTrackActions.Add(new MenuItemSource(false)
             {
                 Header = Strings.EditingUIAddTrackMenuAudio,
-                Command = (ICommand) TimelineCommands.AddTrackCommand,
-                CommandParameter = (object) AddTrackType.Audio
+                Command = TimelineCommands.AddTrackCommand,
+                CommandParameter = AddTrackType.Audio
             });
             this.chapterManager.ChapterRangeChanged += new ChapterRangeChangeHandler(this.ChapterManager_ChapterRangeChanged);
             // Views are built for the tracks and chapters that already exist before the change
             // handlers are attached, so later index-based inserts and removes line up with them.
-            foreach (Track readOnlyTrack in (IEnumerable<Track>) timeline.ReadOnlyTracks)
-                this.Children.Add((TreeViewItemViewModel) ViewModelCreater.CreateTrackViewModel(readOnlyTrack, this));
+            foreach (Track readOnlyTrack in timeline.ReadOnlyTracks)
+                this.Children.Add(ViewModelCreater.CreateTrackViewModel(readOnlyTrack, this));
             ((INotifyCollectionChanged) timeline.ReadOnlyTracks).CollectionChanged += new NotifyCollectionChangedEventHandler(this.TimelineViewModel_CollectionChanged);
-            foreach (Chapter readOnlyItem in (IEnumerable<Chapter>) this.chapterManager.ReadOnlyItems)
+            foreach (Chapter readOnlyItem in this.chapterManager.ReadOnlyItems)
                 this._chapterMarkers.Add(new ChapterMarkerViewModel(readOnlyItem, this));
             ((INotifyCollectionChanged) this.chapterManager.ReadOnlyItems).CollectionChanged += new NotifyCollectionChangedEventHandler(this.TimelineViewModel_ChapterCollectionChanged);
             // TrackHeight is set before the height and before any new tracks are added, because
@@ -124,13 +124,13 @@ namespace SelleVan.EditingUI
             ((SelleVan.Common.DataModel) timeline).PropertyChanged += new PropertyChangedEventHandler(this.timeline_PropertyChanged);
             timeline.TimelineChanged += new TimelineChangedEventHandler(this.timeline_TimelineChanged);
             timeline.OutOfLimitationObjectsHandler += new EventHandler(TimelineViewModel.timeline_OutOfLimitationObjects);
-            ((CompositeWpfEvent<EditingStatusChangedEventArgs>) EditingSolution.GetEvent<EditingStatusChangedEvent>()).Subscribe(new Action<EditingStatusChangedEventArgs>(this.HistoryPropertyChanged));
-            ((CompositeWpfEvent<TimelineActionEventArgs>) EditingSolution.GetEvent<TimelineActionEvent>()).Subscribe(new Action<TimelineActionEventArgs>(this.HandleTimelineActionEvent), true);
-            ((CompositeWpfEvent<PlaybackTimeChangedEventArgs>) EditingSolution.GetEvent<PlaybackTimeChangedEvent>()).Subscribe(new Action<PlaybackTimeChangedEventArgs>(this.HandlePlaybackTimeChangedAction));
-            ((CompositeWpfEvent<MovieOptionChangedEventArgs>) EditingSolution.GetEvent<MovieOptionChangedEvent>()).Subscribe(new Action<MovieOptionChangedEventArgs>(this.HandleMovieOptionChangedEvent));
-            ((CompositeWpfEvent<AssetDeleteEventArgs>) EditingSolution.GetEvent<AssetDeleteEvent>()).Subscribe(new Action<AssetDeleteEventArgs>(this.HandleAssetDeleteEvent));
-            ((CompositeWpfEvent<AssetChangedEventArgs>) EditingSolution.GetEvent<AssetChangedEvent>()).Subscribe(new Action<AssetChangedEventArgs>(this.HandleAssetChangedEvent));
-            ((CompositeWpfEvent<PropertyValueChangeEventArgs>) EditingSolution.GetEvent<PropertyValueChangeEvent>()).Subscribe(new Action<PropertyValueChangeEventArgs>(this.HandlePropertyChangedEvent));
+            EditingSolution.GetEvent<EditingStatusChangedEvent>().Subscribe(new Action<EditingStatusChangedEventArgs>(this.HistoryPropertyChanged));
+            EditingSolution.GetEvent<TimelineActionEvent>().Subscribe(new Action<TimelineActionEventArgs>(this.HandleTimelineActionEvent), true);
+            EditingSolution.GetEvent<PlaybackTimeChangedEvent>().Subscribe(new Action<PlaybackTimeChangedEventArgs>(this.HandlePlaybackTimeChangedAction));
+            EditingSolution.GetEvent<MovieOptionChangedEvent>().Subscribe(new Action<MovieOptionChangedEventArgs>(this.HandleMovieOptionChangedEvent));
+            EditingSolution.GetEvent<AssetDeleteEvent>().Subscribe(new Action<AssetDeleteEventArgs>(this.HandleAssetDeleteEvent));
+            EditingSolution.GetEvent<AssetChangedEvent>().Subscribe(new Action<AssetChangedEventArgs>(this.HandleAssetChangedEvent));
+            EditingSolution.GetEvent<PropertyValueChangeEvent>().Subscribe(new Action<PropertyValueChangeEventArgs>(this.HandlePropertyChangedEvent));
             // Selection changes update the selection commands; this handler is removed again in
             // Dispose.
             if (this._selectItems != null)
@@ -146,7 +146,7 @@ namespace SelleVan.EditingUI
                 // subscriptions; going backwards keeps the loop index valid.
                 for (int index = this.Children.Count - 1; index >= 0; --index)
                 {
-                    ((ViewModeBase) this.Children[index]).Dispose();
+                    this.Children[index].Dispose();
                     this.Children.RemoveAt(index);
                 }
                 if (this._selectItems != null)
@@ -166,13 +166,13 @@ namespace SelleVan.EditingUI
                 }
                 if (this.chapterManager != null)
                     this.chapterManager.ChapterRangeChanged -= new ChapterRangeChangeHandler(this.ChapterManager_ChapterRangeChanged);
-                ((CompositeWpfEvent<EditingStatusChangedEventArgs>) EditingSolution.GetEvent<EditingStatusChangedEvent>()).Unsubscribe(new Action<EditingStatusChangedEventArgs>(this.HistoryPropertyChanged));
-                ((CompositeWpfEvent<TimelineActionEventArgs>) EditingSolution.GetEvent<TimelineActionEvent>()).Unsubscribe(new Action<TimelineActionEventArgs>(this.HandleTimelineActionEvent));
-                ((CompositeWpfEvent<PlaybackTimeChangedEventArgs>) EditingSolution.GetEvent<PlaybackTimeChangedEvent>()).Unsubscribe(new Action<PlaybackTimeChangedEventArgs>(this.HandlePlaybackTimeChangedAction));
-                ((CompositeWpfEvent<MovieOptionChangedEventArgs>) EditingSolution.GetEvent<MovieOptionChangedEvent>()).Unsubscribe(new Action<MovieOptionChangedEventArgs>(this.HandleMovieOptionChangedEvent));
-                ((CompositeWpfEvent<AssetDeleteEventArgs>) EditingSolution.GetEvent<AssetDeleteEvent>()).Unsubscribe(new Action<AssetDeleteEventArgs>(this.HandleAssetDeleteEvent));
-                ((CompositeWpfEvent<AssetChangedEventArgs>) EditingSolution.GetEvent<AssetChangedEvent>()).Unsubscribe(new Action<AssetChangedEventArgs>(this.HandleAssetChangedEvent));
-                ((CompositeWpfEvent<PropertyValueChangeEventArgs>) EditingSolution.GetEvent<PropertyValueChangeEvent>()).Unsubscribe(new Action<PropertyValueChangeEventArgs>(this.HandlePropertyChangedEvent));
+                EditingSolution.GetEvent<EditingStatusChangedEvent>().Unsubscribe(new Action<EditingStatusChangedEventArgs>(this.HistoryPropertyChanged));
+                EditingSolution.GetEvent<TimelineActionEvent>().Unsubscribe(new Action<TimelineActionEventArgs>(this.HandleTimelineActionEvent));
+                EditingSolution.GetEvent<PlaybackTimeChangedEvent>().Unsubscribe(new Action<PlaybackTimeChangedEventArgs>(this.HandlePlaybackTimeChangedAction));
+                EditingSolution.GetEvent<MovieOptionChangedEvent>().Unsubscribe(new Action<MovieOptionChangedEventArgs>(this.HandleMovieOptionChangedEvent));
+                EditingSolution.GetEvent<AssetDeleteEvent>().Unsubscribe(new Action<AssetDeleteEventArgs>(this.HandleAssetDeleteEvent));
+                EditingSolution.GetEvent<AssetChangedEvent>().Unsubscribe(new Action<AssetChangedEventArgs>(this.HandleAssetChangedEvent));
+                EditingSolution.GetEvent<PropertyValueChangeEvent>().Unsubscribe(new Action<PropertyValueChangeEventArgs>(this.HandlePropertyChangedEvent));
                 foreach (ViewModeBase chapterMarker in this._chapterMarkers)
                     chapterMarker.Dispose();
                 this._chapterMarkers.Clear();
@@ -206,27 +206,27 @@ namespace SelleVan.EditingUI
                     // The new track view model is inserted at the model's own index, so Children
                     // keeps the same order as ReadOnlyTracks. Only the first new item is handled,
                     // which assumes tracks are added one at a time.
-                    this.Children.Insert(e.NewStartingIndex, (TreeViewItemViewModel) trackViewModel1);
+                    this.Children.Insert(e.NewStartingIndex, trackViewModel1);
                     break;
                 case NotifyCollectionChangedAction.Remove:
                     // If the index is outside Children, the views are already out of step with the
                     // model, and the removal is skipped rather than throwing.
                     if (e.OldItems.Count <= 0 || e.OldStartingIndex >= this.Children.Count)
                         break;
-                    ((ViewModeBase) this.Children[e.OldStartingIndex]).Dispose();
+                    this.Children[e.OldStartingIndex].Dispose();
                     this.Children.RemoveAt(e.OldStartingIndex);
                     break;
                 case NotifyCollectionChangedAction.Replace:
                     if (e.OldItems.Count > 0 && e.OldStartingIndex < this.Children.Count)
                     {
-                        ((ViewModeBase) this.Children[e.OldStartingIndex]).Dispose();
+                        this.Children[e.OldStartingIndex].Dispose();
                         this.Children.RemoveAt(e.OldStartingIndex);
                     }
                     if (e.NewItems.Count <= 0)
                         break;
                     TrackViewModel trackViewModel2 = ViewModelCreater.CreateTrackViewModel(e.NewItems[0] as Track, this);
                     trackViewModel2.Height = this.TrackHeight;
-                    this.Children.Insert(e.NewStartingIndex, (TreeViewItemViewModel) trackViewModel2);
+                    this.Children.Insert(e.NewStartingIndex, trackViewModel2);
                     break;
                 // Moving tracks is not supported and is only logged, so a model move would leave
                 // Children in the old order.
@@ -238,7 +238,7 @@ namespace SelleVan.EditingUI
                     // the indices still to be visited unchanged.
                     for (int index = this.Children.Count - 1; index >= 0; --index)
                     {
-                        ((ViewModeBase) this.Children[index]).Dispose();
+                        this.Children[index].Dispose();
                         this.Children.RemoveAt(index);
                     }
                     break;
@@ -262,7 +262,7 @@ namespace SelleVan.EditingUI
                 case NotifyCollectionChangedAction.Remove:
                     if (e.OldItems.Count <= 0 || e.OldStartingIndex >= this._chapterMarkers.Count)
                         break;
-                    ((ViewModeBase) this._chapterMarkers[e.OldStartingIndex]).Dispose();
+                    this._chapterMarkers[e.OldStartingIndex].Dispose();
                     this._chapterMarkers.RemoveAt(e.OldStartingIndex);
                     break;
                 // Replacing or moving chapters is only logged; the marker list is not updated for
@@ -310,14 +310,14 @@ namespace SelleVan.EditingUI
             {
                 Orientation = System.Windows.Controls.Orientation.Vertical,
                 Children = {
-          (UIElement) new TextBlock()
+          new TextBlock()
           {
             Text = Strings.GetString("Vision.OutOfMemoryCaption"),
             FontSize = 14.0,
             FontWeight = FontWeights.Bold,
             TextWrapping = TextWrapping.Wrap
           },
-          (UIElement) new TextBlock()
+          new TextBlock()
           {
             Text = Strings.GetString("Vision.OutOfMemoryMessage"),
             Margin = new Thickness(0.0, 20.0, 0.0, 0.0),
@@ -388,7 +388,7 @@ namespace SelleVan.EditingUI
             double result;
             // Parsing uses the invariant culture so a value like "0.5" reads the same under any
             // system locale; anything that does not parse leaves the zoom unchanged.
-            if (!double.TryParse(value.ToString(), NumberStyles.Any, (IFormatProvider) CultureInfo.InvariantCulture, out result))
+            if (!double.TryParse(value.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out result))
                 return;
             double val1 = 0.0;
             double minZoom = this.MinZoom;
