@@ -366,8 +366,7 @@ namespace SelleVan.EditingUI
         {
             // One step out is -1 and never goes below MinZoom; with MinZoom -10, a value of -9.5
             // becomes -10.
-            double num = this.ZoomBarValue - 1.0 > this.MinZoom ? this.ZoomBarValue - 1.0 : this.MinZoom;
-            this.ZoomBarValue = num;
+            this.ZoomBarValue = this.ZoomBarValue - 1.0 > this.MinZoom ? this.ZoomBarValue - 1.0 : this.MinZoom;
         }
 
         private void UpdateToolGroupStatus(ToolButtonValue selectedValue)
@@ -379,8 +378,7 @@ namespace SelleVan.EditingUI
         {
             // Zoom values run from MinZoom up to 0, with 0 as the upper bound; one step in is +1
             // and is capped at 0, so -0.4 becomes 0 rather than 0.6.
-            double num = this.ZoomBarValue + 1.0 > 0.0 ? 0.0 : this.ZoomBarValue + 1.0;
-            this.ZoomBarValue = num;
+            this.ZoomBarValue = this.ZoomBarValue + 1.0 > 0.0 ? 0.0 : this.ZoomBarValue + 1.0;
         }
 
         private void SetZoom(object value)
@@ -396,8 +394,7 @@ namespace SelleVan.EditingUI
             // 0 gives MinZoom and 1 gives 0; with MinZoom -10, 0.5 gives -5. The clamp keeps
             // inputs outside 0..1 inside that range.
             double val = minZoom + (val1 - minZoom) * result;
-            double num = Math.Min(val1, Math.Max(minZoom, val));
-            this.ZoomBarValue = num;
+            this.ZoomBarValue = Math.Min(val1, Math.Max(minZoom, val));
         }
     }
 }
