@@ -383,18 +383,18 @@ namespace SelleVan.EditingUI
 
         private void SetZoom(object value)
         {
-            double result;
+            double fraction;
             // Parsing uses the invariant culture so a value like "0.5" reads the same under any
             // system locale; anything that does not parse leaves the zoom unchanged.
-            if (!double.TryParse(value.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out result))
+            if (!double.TryParse(value.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out fraction))
                 return;
-            double val1 = 0.0;
+            double maxZoom = 0.0;
             double minZoom = this.MinZoom;
             // The slider value is a fraction from 0 to 1 mapped linearly from MinZoom up to 0, so
             // 0 gives MinZoom and 1 gives 0; with MinZoom -10, 0.5 gives -5. The clamp keeps
             // inputs outside 0..1 inside that range.
-            double val = minZoom + (val1 - minZoom) * result;
-            this.ZoomBarValue = Math.Min(val1, Math.Max(minZoom, val));
+            double zoom = minZoom + (maxZoom - minZoom) * fraction;
+            this.ZoomBarValue = Math.Min(maxZoom, Math.Max(minZoom, zoom));
         }
     }
 }
