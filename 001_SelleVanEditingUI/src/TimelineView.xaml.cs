@@ -201,12 +201,12 @@ namespace SelleVan.EditingUI
                 case NotifyCollectionChangedAction.Add:
                     if (e.NewItems.Count <= 0)
                         break;
-                    TrackViewModel trackViewModel1 = ViewModelCreater.CreateTrackViewModel(e.NewItems[0] as Track, this);
-                    trackViewModel1.Height = this.TrackHeight;
+                    TrackViewModel addedTrack = ViewModelCreater.CreateTrackViewModel(e.NewItems[0] as Track, this);
+                    addedTrack.Height = this.TrackHeight;
                     // The new track view model is inserted at the model's own index, so Children
                     // keeps the same order as ReadOnlyTracks. Only the first new item is handled,
                     // which assumes tracks are added one at a time.
-                    this.Children.Insert(e.NewStartingIndex, trackViewModel1);
+                    this.Children.Insert(e.NewStartingIndex, addedTrack);
                     break;
                 case NotifyCollectionChangedAction.Remove:
                     // If the index is outside Children, the views are already out of step with the
@@ -224,9 +224,9 @@ namespace SelleVan.EditingUI
                     }
                     if (e.NewItems.Count <= 0)
                         break;
-                    TrackViewModel trackViewModel2 = ViewModelCreater.CreateTrackViewModel(e.NewItems[0] as Track, this);
-                    trackViewModel2.Height = this.TrackHeight;
-                    this.Children.Insert(e.NewStartingIndex, trackViewModel2);
+                    TrackViewModel replacingTrack = ViewModelCreater.CreateTrackViewModel(e.NewItems[0] as Track, this);
+                    replacingTrack.Height = this.TrackHeight;
+                    this.Children.Insert(e.NewStartingIndex, replacingTrack);
                     break;
                 // Moving tracks is not supported and is only logged, so a model move would leave
                 // Children in the old order.
