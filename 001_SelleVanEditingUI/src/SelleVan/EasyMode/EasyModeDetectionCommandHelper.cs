@@ -270,9 +270,9 @@ namespace SelleVan.EasyMode
                     noEasyItem.RemoveItSelf(TrackOperateMode.RippleAll);
                     audioItem.RemoveItSelf(TrackOperateMode.RippleAll);
 
-                    System.Collections.Generic.List<VisualItem> list1 = new System.Collections.Generic.List<VisualItem>();
-                    System.Collections.Generic.List<VisualItem> list2 = new System.Collections.Generic.List<VisualItem>(); // For audio track.
-                    System.Collections.Generic.List<VisualItem> list3 = new System.Collections.Generic.List<VisualItem>(); // For text track.
+                    System.Collections.Generic.List<VisualItem> videoItems = new System.Collections.Generic.List<VisualItem>();
+                    System.Collections.Generic.List<VisualItem> audioItems = new System.Collections.Generic.List<VisualItem>(); // For audio track.
+                    System.Collections.Generic.List<VisualItem> textItems = new System.Collections.Generic.List<VisualItem>(); // For text track.
 
                     long timeIndex = trimOffset;
                     if (anchorItemVideo != null || anchorItemAudio != null)
@@ -319,7 +319,7 @@ namespace SelleVan.EasyMode
                         }
                         else
                         {
-                            VisualItem lastItem = list1.LastOrDefault();
+                            VisualItem lastItem = videoItems.LastOrDefault();
                             if (lastItem != null)
                             {
                                 // Later gaps are measured from the previous segment's start and
@@ -363,8 +363,8 @@ namespace SelleVan.EasyMode
 
                         (insertedItemVideo as SourceItem).LinkedItem = insertedItemAudio as SourceItem;
                         (insertedItemAudio as SourceItem).LinkedItem = insertedItemVideo as SourceItem;
-                        list1.Add(insertedItemVideo);
-                        list2.Add(insertedItemAudio);
+                        videoItems.Add(insertedItemVideo);
+                        audioItems.Add(insertedItemAudio);
 
                         timeIndex = timeIndex + clipDuration;
                         // Add text item.
@@ -381,7 +381,7 @@ namespace SelleVan.EasyMode
                                 {
                                     insertedItemText.TrimEx(false, insertedItemVideo.Duration - insertedItemText.Duration, false);
                                 }
-                                list3.Add(insertedItemText);
+                                textItems.Add(insertedItemText);
                             }
                             else
                             {
@@ -406,26 +406,26 @@ namespace SelleVan.EasyMode
                                         insertedItemText.StartTime = insertedItemText.StartTime - totalDuration;
                                     }
 
-                                    list3.Add(insertedItemText);
+                                    textItems.Add(insertedItemText);
 
                                 }
                             }
                         }
                     }
 
-                    if (list1.Count > 0)
+                    if (videoItems.Count > 0)
                     {
                         // Items are inserted only after all of them are built;
                         // TrackOperateMode.None stops a second ripple over the room already made.
-                        viewModel.VideoTrack.InsertItems(list1, -1, TrackOperateMode.None);
+                        viewModel.VideoTrack.InsertItems(videoItems, -1, TrackOperateMode.None);
                     }
-                    if (list2.Count>0)
+                    if (audioItems.Count>0)
                     {
-                        viewModel.VideoTrack.InsertAudioItems(list2, -1, TrackOperateMode.None);
+                        viewModel.VideoTrack.InsertAudioItems(audioItems, -1, TrackOperateMode.None);
                     }
-                    if (list3.Count > 0)
+                    if (textItems.Count > 0)
                     {
-                        foreach (VisualItem item in list3)
+                        foreach (VisualItem item in textItems)
                         {
                             viewModel.VideoTrack.InsertTextItem(item);
                         }
