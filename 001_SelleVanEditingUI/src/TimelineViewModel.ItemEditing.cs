@@ -662,10 +662,10 @@ namespace SelleVan.EditingUI
                             bool bOK = false;
                             foreach (VisualItemViewModel item in SelectItems)
                             {
-                                SourceItemViewModel item1 = item as SourceItemViewModel;
-                                if (item1 != null)
+                                SourceItemViewModel sourceItem = item as SourceItemViewModel;
+                                if (sourceItem != null)
                                 {
-                                    bOK = item1.QuerySelectedEffectCanDelete();
+                                    bOK = sourceItem.QuerySelectedEffectCanDelete();
                                     if (bOK)
                                         break;
                                 }
@@ -679,8 +679,8 @@ namespace SelleVan.EditingUI
 
                                 foreach (VisualItemViewModel item in SelectItems)
                                 {
-                                    SourceItemViewModel item1 = item as SourceItemViewModel;
-                                    if (item1 != null && item1.IsSelectVisiablePillarBoxFillerEffect())
+                                    SourceItemViewModel sourceItem = item as SourceItemViewModel;
+                                    if (sourceItem != null && sourceItem.IsSelectVisiablePillarBoxFillerEffect())
                                     {
                                         isSetIndicatorDirty = true;
                                     }
@@ -692,10 +692,10 @@ namespace SelleVan.EditingUI
 
                                 foreach (VisualItemViewModel item in SelectItems)
                                 {
-                                    SourceItemViewModel item1 = item as SourceItemViewModel;
-                                    if (item1 != null)
+                                    SourceItemViewModel sourceItem = item as SourceItemViewModel;
+                                    if (sourceItem != null)
                                     {
-                                        item1.TryDeleteSelectedEffect();
+                                        sourceItem.TryDeleteSelectedEffect();
                                     }
                                 }
 
