@@ -244,10 +244,10 @@ namespace SelleVan.EditingUI
 
                 // A specific custom effect, identified by this fixed id, is stripped from the
                 // placeholder before it is handed to the dialog.
-                EffectItem item2 = (_placeholderItem as PlaceholderItem).GetCustomEffect(new Guid("4B7C951A-36D3-4e5f-83B8-0EC324AE75CC"));
-                if (item2 != null)
+                EffectItem customEffect = (_placeholderItem as PlaceholderItem).GetCustomEffect(new Guid("4B7C951A-36D3-4e5f-83B8-0EC324AE75CC"));
+                if (customEffect != null)
                 {
-                    (_placeholderItem as PlaceholderItem).RemoveCustomEffect(item2);
+                    (_placeholderItem as PlaceholderItem).RemoveCustomEffect(customEffect);
                 }
 
                 _templateDlg = new SaveTemplateDialog(EditingSolution.Manager.CurrentTitle.AdvMovie.Movie as Timeline,
