@@ -479,15 +479,15 @@ namespace SelleVan.EditingUI
         {
             bool canPaste = false;
 
-            foreach (var item2 in  SelectItems.ToList())
+            foreach (var selectedItem in  SelectItems.ToList())
             {
-                if (item2 is SourceItemViewModel)
+                if (selectedItem is SourceItemViewModel)
                 {
-                    canPaste = (item2 as SourceItemViewModel).CanPasteKeyFrames(_copyKeyframes);
+                    canPaste = (selectedItem as SourceItemViewModel).CanPasteKeyFrames(_copyKeyframes);
                 }
-                else if(item2 is EffectItemViewModel)
+                else if(selectedItem is EffectItemViewModel)
                 {
-                    canPaste = (item2 as EffectItemViewModel).CanPasteKeyFrames(_copyKeyframes);
+                    canPaste = (selectedItem as EffectItemViewModel).CanPasteKeyFrames(_copyKeyframes);
                 }
 
                 if (canPaste)
