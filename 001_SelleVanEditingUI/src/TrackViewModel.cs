@@ -1037,8 +1037,8 @@ namespace SelleVan.EditingUI
             {
                 // This is a direct cast, so every child must be a VisualItemViewModel or this
                 // throws.
-                VisualItemViewModel item2 = (VisualItemViewModel)item;
-                item2.IsLocked = IsLocked;
+                VisualItemViewModel visualItem = (VisualItemViewModel)item;
+                visualItem.IsLocked = IsLocked;
             }
         }
 
