@@ -1192,9 +1192,9 @@ namespace SelleVan.EditingUI
             // boundaries slightly. Example: 0 gives 27.5, which is sector 0 (top); 20 gives 47.5,
             // which is sector 1; 340 gives 367.5 % 360 = 7.5, which is sector 0.
             double tempAngle = (angle + 22.5 + 5) % 360;
-            int num = Convert.ToInt32(Math.Floor(tempAngle / 45));
+            int sector = Convert.ToInt32(Math.Floor(tempAngle / 45));
             Cursor resultCursor = Cursors.Arrow;
-            switch (num)
+            switch (sector)
             {
                 case 0:
                     resultCursor = CursorHelper.RotationTop;
@@ -1235,8 +1235,8 @@ namespace SelleVan.EditingUI
             // share one double-headed cursor. Arrow is returned only if the sector falls outside
             // 0..7.
             double tempAngle = (angle + 22.5 + 5) % 360;
-            int num = Convert.ToInt32(Math.Floor(tempAngle / 45));
-            switch (num)
+            int sector = Convert.ToInt32(Math.Floor(tempAngle / 45));
+            switch (sector)
             {
                 case 0:
                 case 4:
