@@ -281,7 +281,6 @@ namespace SelleVan.EditingUI
             // A clip whose default scale is already Fit is left alone here so that pillarbox
             // fillers still appear when clips are added to the storyboard or timeline.
             if (!EditingSolution.Configuration.Editing.IsAutoRemoveBlackBar
-                // fix bug#425177 (Pillarbox fillers don't appear when transfering media clips to the storyboard or to the timeline).
                 || srcItem.ResolveDefaultScale(EditingViewSolution.Current.Setting) == DefaultScaleType.Fit)
             {
                 return false;
