@@ -482,8 +482,8 @@ namespace SelleVan.EditingUI
             }
             else
             {
-                SeekItem item2 = new SeekItem(position, AMSeekingSeekingFlags.AbsolutePositioning, -1L, AMSeekingSeekingFlags.NoPositioning);
-                SetPosition(item2);
+                SeekItem item = new SeekItem(position, AMSeekingSeekingFlags.AbsolutePositioning, -1L, AMSeekingSeekingFlags.NoPositioning);
+                SetPosition(item);
             }
         }
 
