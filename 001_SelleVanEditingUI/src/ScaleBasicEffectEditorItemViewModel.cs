@@ -452,8 +452,7 @@ namespace SelleVan.EditingUI
             {
                 xPos = yPos = scaleValue;
             }
-            PresetValue value = new PresetValue() { ScaleHorizontal = xPos, ScaleVertical = yPos, Rotation = rotationEffectProperty.Value};
-            return value;
+            return new PresetValue() { ScaleHorizontal = xPos, ScaleVertical = yPos, Rotation = rotationEffectProperty.Value};
         }
 
         private bool CheckSetValueForOverScan()
@@ -575,8 +574,7 @@ namespace SelleVan.EditingUI
             }
 
             FXPropertyDouble rotationEffectProperty = _parent.GetBaseEffectItem(EffectType.Rotate).EffectProperty.Properties[0] as FXPropertyDouble;
-            PresetValue value = new PresetValue() { ScaleHorizontal = xPos, ScaleVertical = yPos, Rotation = rotationEffectProperty.Value};
-            return value;
+            return new PresetValue() { ScaleHorizontal = xPos, ScaleVertical = yPos, Rotation = rotationEffectProperty.Value};
         }
 
         /// <summary>

@@ -24,8 +24,7 @@ namespace SelleVan.EditingUI
                 VideoResolution resolution = (VideoResolution)value;
                 VideoResolution vre = (VideoResolution)parameter;
 
-                bool isActive = resolution == vre;
-                return isActive;
+                return resolution == vre;
             }
             catch
             {
