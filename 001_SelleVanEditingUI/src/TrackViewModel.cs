@@ -1287,22 +1287,22 @@ namespace SelleVan.EditingUI
             List<VisualItem> visualItems = null;
             List<VisualItem> audioItems = null;
             VideoTrackViewModel fromTrack = null;
-            AudioTrackViewModel fromTrack2 = null;
+            AudioTrackViewModel fromAudioTrack = null;
             // A video track moves its selected items together with the selected items of its audio
             // track. An audio track looks up its parent video track for the video side.
             if (this is VideoTrackViewModel)
             {
                 fromTrack = this as VideoTrackViewModel;
-                fromTrack2 = (this as VideoTrackViewModel).AudioTrack;
+                fromAudioTrack = (this as VideoTrackViewModel).AudioTrack;
                 visualItems = Children.Where(item => (item as VisualItemViewModel).IsSelected).Select(item => (item as VisualItemViewModel).DataModel).ToList();
                 if ((this as VideoTrackViewModel).AudioTrack != null)
                 {
-                    audioItems = fromTrack2.Children.Where(item => (item as VisualItemViewModel).IsSelected).Select(item => (item as VisualItemViewModel).DataModel).ToList();
+                    audioItems = fromAudioTrack.Children.Where(item => (item as VisualItemViewModel).IsSelected).Select(item => (item as VisualItemViewModel).DataModel).ToList();
                 }
             }
             else
             {
-                fromTrack2 = this as AudioTrackViewModel;
+                fromAudioTrack = this as AudioTrackViewModel;
                 fromTrack = (this as AudioTrackViewModel).FindParent<VideoTrackViewModel>();
                 if (fromTrack != null)
                 {
@@ -1335,7 +1335,7 @@ namespace SelleVan.EditingUI
                 foreach (var audioItem in audioItems)
                 {
                     audioItem.StartTime += offsetPoint;
-                    fromTrack2.RemoveVisualItem(audioItem, trackOperateMode);
+                    fromAudioTrack.RemoveVisualItem(audioItem, trackOperateMode);
                     newTrack.AudioTrack.Insert(audioItem, TrackOperateMode.Overlap);
                 }
             }
