@@ -364,10 +364,10 @@ namespace SelleVan.Editing
 			// Does nothing until UpdatePreviewWindow has created both side players.
 			if (SeparatePreview && (TrimType == PreTrimType2.Video || TrimType == PreTrimType2.All) && LeftTrimPlayer != null && RightTrimPlayer != null)
 			{
-				long lPosition = TimelineHelper.FrameCountToDuration(leftframe, ClipFramerate);
-				long lPosition2 = TimelineHelper.FrameCountToDuration(rightframe, ClipFramerate);
-				LeftTrimPlayer.SetCurrentPosition(lPosition);
-				RightTrimPlayer.SetCurrentPosition(lPosition2);
+				long leftPosition = TimelineHelper.FrameCountToDuration(leftframe, ClipFramerate);
+				long rightPosition = TimelineHelper.FrameCountToDuration(rightframe, ClipFramerate);
+				LeftTrimPlayer.SetCurrentPosition(leftPosition);
+				RightTrimPlayer.SetCurrentPosition(rightPosition);
 			}
 		}
 
