@@ -72,13 +72,13 @@ namespace SelleVan.EditingUI
             {
                 _graph = new FilterGraph() as IGraphBuilder;
                 IBaseFilter neeSourceFilter = new NeEditingEngineFilter() as IBaseFilter;
-                NeEditingEngineFilter neeSourceFilter1 = neeSourceFilter as NeEditingEngineFilter; 
+                NeEditingEngineFilter editingEngineFilter = neeSourceFilter as NeEditingEngineFilter; 
 
                 // The memory threshold is adjusted before the timeline is loaded into the source
                 // filter.
                 AdjustMemoryThresholdByTimeLine(timeline);
 
-                neeSourceFilter1.LoadTimeline(timeline);
+                editingEngineFilter.LoadTimeline(timeline);
 
                 hr = _graph.AddFilter(neeSourceFilter, NEESOURCEFILTERNAME);
                 DsError.ThrowExceptionForHR(hr);
