@@ -752,70 +752,70 @@ namespace SelleVan.EditingUI
             var ui = (FrameworkElement)sender;
             // Every control is looked up by name and may be absent from the loaded view; each one
             // missing simply gets no handlers, and no lookup here throws for a missing name.
-            var valueEditor0 = ui.FindName("Strength1ValueEditor") as ValueEditor;
-            if (valueEditor0 != null)
+            var strength1Editor = ui.FindName("Strength1ValueEditor") as ValueEditor;
+            if (strength1Editor != null)
             {
                 // All nine value editors share OnPreValueEdit and differ only in their drag
                 // handlers, which must match the property the editor is bound to.
-                valueEditor0.PreValueEdit += new RoutedEventHandler(OnPreValueEdit);
-                valueEditor0.ValueDragStarted += new RoutedEventHandler(OnStrength1ValueEditorValueDragStarted);
-                valueEditor0.ValueDragCompleted += new RoutedEventHandler(OnStrength1ValueEditorValueDragCompleted);
+                strength1Editor.PreValueEdit += new RoutedEventHandler(OnPreValueEdit);
+                strength1Editor.ValueDragStarted += new RoutedEventHandler(OnStrength1ValueEditorValueDragStarted);
+                strength1Editor.ValueDragCompleted += new RoutedEventHandler(OnStrength1ValueEditorValueDragCompleted);
             }
-            var valueEditor1 = ui.FindName("Position1ValueXEditor") as ValueEditor;
-            if (valueEditor1 != null)
+            var position1XEditor = ui.FindName("Position1ValueXEditor") as ValueEditor;
+            if (position1XEditor != null)
             {
-                valueEditor1.PreValueEdit += new RoutedEventHandler(OnPreValueEdit);
-                valueEditor1.ValueDragStarted += new RoutedEventHandler(OnPosition1ValueXEditorValueDragStarted);
-                valueEditor1.ValueDragCompleted += new RoutedEventHandler(OnPosition1ValueXEditorValueDragCompleted);
+                position1XEditor.PreValueEdit += new RoutedEventHandler(OnPreValueEdit);
+                position1XEditor.ValueDragStarted += new RoutedEventHandler(OnPosition1ValueXEditorValueDragStarted);
+                position1XEditor.ValueDragCompleted += new RoutedEventHandler(OnPosition1ValueXEditorValueDragCompleted);
             }
-            var valueEditor2 = ui.FindName("Position1ValueYEditor") as ValueEditor;
-            if (valueEditor2 != null)
+            var position1YEditor = ui.FindName("Position1ValueYEditor") as ValueEditor;
+            if (position1YEditor != null)
             {
-                valueEditor2.PreValueEdit += new RoutedEventHandler(OnPreValueEdit);
-                valueEditor2.ValueDragStarted += new RoutedEventHandler(OnPosition1ValueYEditorValueDragStarted);
-                valueEditor2.ValueDragCompleted += new RoutedEventHandler(OnPosition1ValueYEditorValueDragCompleted);
+                position1YEditor.PreValueEdit += new RoutedEventHandler(OnPreValueEdit);
+                position1YEditor.ValueDragStarted += new RoutedEventHandler(OnPosition1ValueYEditorValueDragStarted);
+                position1YEditor.ValueDragCompleted += new RoutedEventHandler(OnPosition1ValueYEditorValueDragCompleted);
             }
-            var valueEditor3 = ui.FindName("Strength2ValueEditor") as ValueEditor;
-            if (valueEditor3 != null)
+            var strength2Editor = ui.FindName("Strength2ValueEditor") as ValueEditor;
+            if (strength2Editor != null)
             {
-                valueEditor3.PreValueEdit += new RoutedEventHandler(OnPreValueEdit);
-                valueEditor3.ValueDragStarted += new RoutedEventHandler(OnStrength2ValueEditorValueDragStarted);
-                valueEditor3.ValueDragCompleted += new RoutedEventHandler(OnStrength2ValueEditorValueDragCompleted);
+                strength2Editor.PreValueEdit += new RoutedEventHandler(OnPreValueEdit);
+                strength2Editor.ValueDragStarted += new RoutedEventHandler(OnStrength2ValueEditorValueDragStarted);
+                strength2Editor.ValueDragCompleted += new RoutedEventHandler(OnStrength2ValueEditorValueDragCompleted);
             }
-            var valueEditor4 = ui.FindName("Position2ValueXEditor") as ValueEditor;
-            if (valueEditor4 != null)
+            var position2XEditor = ui.FindName("Position2ValueXEditor") as ValueEditor;
+            if (position2XEditor != null)
             {
-                valueEditor4.PreValueEdit += new RoutedEventHandler(OnPreValueEdit);
-                valueEditor4.ValueDragStarted += new RoutedEventHandler(OnPosition2ValueXEditorValueDragStarted);
-                valueEditor4.ValueDragCompleted += new RoutedEventHandler(OnPosition2ValueXEditorValueDragCompleted);
+                position2XEditor.PreValueEdit += new RoutedEventHandler(OnPreValueEdit);
+                position2XEditor.ValueDragStarted += new RoutedEventHandler(OnPosition2ValueXEditorValueDragStarted);
+                position2XEditor.ValueDragCompleted += new RoutedEventHandler(OnPosition2ValueXEditorValueDragCompleted);
             }
-            var valueEditor5 = ui.FindName("Position2ValueYEditor") as ValueEditor;
-            if (valueEditor5 != null)
+            var position2YEditor = ui.FindName("Position2ValueYEditor") as ValueEditor;
+            if (position2YEditor != null)
             {
-                valueEditor5.PreValueEdit += new RoutedEventHandler(OnPreValueEdit);
-                valueEditor5.ValueDragStarted += new RoutedEventHandler(OnPosition2ValueYEditorValueDragStarted);
-                valueEditor5.ValueDragCompleted += new RoutedEventHandler(OnPosition2ValueYEditorValueDragCompleted);
+                position2YEditor.PreValueEdit += new RoutedEventHandler(OnPreValueEdit);
+                position2YEditor.ValueDragStarted += new RoutedEventHandler(OnPosition2ValueYEditorValueDragStarted);
+                position2YEditor.ValueDragCompleted += new RoutedEventHandler(OnPosition2ValueYEditorValueDragCompleted);
             }
-            var valueEditor6 = ui.FindName("Strength3ValueEditor") as ValueEditor;
-            if (valueEditor6 != null)
+            var strength3Editor = ui.FindName("Strength3ValueEditor") as ValueEditor;
+            if (strength3Editor != null)
             {
-                valueEditor6.PreValueEdit += new RoutedEventHandler(OnPreValueEdit);
-                valueEditor6.ValueDragStarted += new RoutedEventHandler(OnStrength3ValueEditorValueDragStarted);
-                valueEditor6.ValueDragCompleted += new RoutedEventHandler(OnStrength3ValueEditorValueDragCompleted);
+                strength3Editor.PreValueEdit += new RoutedEventHandler(OnPreValueEdit);
+                strength3Editor.ValueDragStarted += new RoutedEventHandler(OnStrength3ValueEditorValueDragStarted);
+                strength3Editor.ValueDragCompleted += new RoutedEventHandler(OnStrength3ValueEditorValueDragCompleted);
             }
-            var valueEditor7 = ui.FindName("Position3ValueXEditor") as ValueEditor;
-            if (valueEditor7 != null)
+            var position3XEditor = ui.FindName("Position3ValueXEditor") as ValueEditor;
+            if (position3XEditor != null)
             {
-                valueEditor7.PreValueEdit += new RoutedEventHandler(OnPreValueEdit);
-                valueEditor7.ValueDragStarted += new RoutedEventHandler(OnPosition3ValueXEditorValueDragStarted);
-                valueEditor7.ValueDragCompleted += new RoutedEventHandler(OnPosition3ValueXEditorValueDragCompleted);
+                position3XEditor.PreValueEdit += new RoutedEventHandler(OnPreValueEdit);
+                position3XEditor.ValueDragStarted += new RoutedEventHandler(OnPosition3ValueXEditorValueDragStarted);
+                position3XEditor.ValueDragCompleted += new RoutedEventHandler(OnPosition3ValueXEditorValueDragCompleted);
             }
-            var valueEditor8 = ui.FindName("Position3ValueYEditor") as ValueEditor;
-            if (valueEditor8 != null)
+            var position3YEditor = ui.FindName("Position3ValueYEditor") as ValueEditor;
+            if (position3YEditor != null)
             {
-                valueEditor8.PreValueEdit += new RoutedEventHandler(OnPreValueEdit);
-                valueEditor8.ValueDragStarted += new RoutedEventHandler(OnPosition3ValueYEditorValueDragStarted);
-                valueEditor8.ValueDragCompleted += new RoutedEventHandler(OnPosition3ValueYEditorValueDragCompleted);
+                position3YEditor.PreValueEdit += new RoutedEventHandler(OnPreValueEdit);
+                position3YEditor.ValueDragStarted += new RoutedEventHandler(OnPosition3ValueYEditorValueDragStarted);
+                position3YEditor.ValueDragCompleted += new RoutedEventHandler(OnPosition3ValueYEditorValueDragCompleted);
             }
             // The thumb lives inside the slider's template, so it is looked up by name under the
             // slider rather than through FindName. If either the slider or the thumb is missing,
@@ -864,68 +864,68 @@ namespace SelleVan.EditingUI
         protected override void OnDataTypeUIUnLoaded(object sender)
         {
             var ui = (FrameworkElement)sender;
-            var valueEditor0 = ui.FindName("Strength1ValueEditor") as ValueEditor;
-            if (valueEditor0 != null)
+            var strength1Editor = ui.FindName("Strength1ValueEditor") as ValueEditor;
+            if (strength1Editor != null)
             {
-                valueEditor0.PreValueEdit -= new RoutedEventHandler(OnPreValueEdit);
-                valueEditor0.ValueDragStarted -= new RoutedEventHandler(OnStrength1ValueEditorValueDragStarted);
-                valueEditor0.ValueDragCompleted -= new RoutedEventHandler(OnStrength1ValueEditorValueDragCompleted);
+                strength1Editor.PreValueEdit -= new RoutedEventHandler(OnPreValueEdit);
+                strength1Editor.ValueDragStarted -= new RoutedEventHandler(OnStrength1ValueEditorValueDragStarted);
+                strength1Editor.ValueDragCompleted -= new RoutedEventHandler(OnStrength1ValueEditorValueDragCompleted);
             }
-            var valueEditor1 = ui.FindName("Position1ValueXEditor") as ValueEditor;
-            if (valueEditor1 != null)
+            var position1XEditor = ui.FindName("Position1ValueXEditor") as ValueEditor;
+            if (position1XEditor != null)
             {
-                valueEditor1.PreValueEdit -= new RoutedEventHandler(OnPreValueEdit);
-                valueEditor1.ValueDragStarted -= new RoutedEventHandler(OnPosition1ValueXEditorValueDragStarted);
-                valueEditor1.ValueDragCompleted -= new RoutedEventHandler(OnPosition1ValueXEditorValueDragCompleted);
+                position1XEditor.PreValueEdit -= new RoutedEventHandler(OnPreValueEdit);
+                position1XEditor.ValueDragStarted -= new RoutedEventHandler(OnPosition1ValueXEditorValueDragStarted);
+                position1XEditor.ValueDragCompleted -= new RoutedEventHandler(OnPosition1ValueXEditorValueDragCompleted);
             }
-            var valueEditor2 = ui.FindName("Position1ValueYEditor") as ValueEditor;
-            if (valueEditor2 != null)
+            var position1YEditor = ui.FindName("Position1ValueYEditor") as ValueEditor;
+            if (position1YEditor != null)
             {
-                valueEditor2.PreValueEdit -= new RoutedEventHandler(OnPreValueEdit);
-                valueEditor2.ValueDragStarted -= new RoutedEventHandler(OnPosition1ValueYEditorValueDragStarted);
-                valueEditor2.ValueDragCompleted -= new RoutedEventHandler(OnPosition1ValueYEditorValueDragCompleted);
+                position1YEditor.PreValueEdit -= new RoutedEventHandler(OnPreValueEdit);
+                position1YEditor.ValueDragStarted -= new RoutedEventHandler(OnPosition1ValueYEditorValueDragStarted);
+                position1YEditor.ValueDragCompleted -= new RoutedEventHandler(OnPosition1ValueYEditorValueDragCompleted);
             }
-            var valueEditor3 = ui.FindName("Strength2ValueEditor") as ValueEditor;
-            if (valueEditor3 != null)
+            var strength2Editor = ui.FindName("Strength2ValueEditor") as ValueEditor;
+            if (strength2Editor != null)
             {
-                valueEditor3.PreValueEdit -= new RoutedEventHandler(OnPreValueEdit);
-                valueEditor3.ValueDragStarted -= new RoutedEventHandler(OnStrength2ValueEditorValueDragStarted);
-                valueEditor3.ValueDragCompleted -= new RoutedEventHandler(OnStrength2ValueEditorValueDragCompleted);
+                strength2Editor.PreValueEdit -= new RoutedEventHandler(OnPreValueEdit);
+                strength2Editor.ValueDragStarted -= new RoutedEventHandler(OnStrength2ValueEditorValueDragStarted);
+                strength2Editor.ValueDragCompleted -= new RoutedEventHandler(OnStrength2ValueEditorValueDragCompleted);
             }
-            var valueEditor4 = ui.FindName("Position2ValueXEditor") as ValueEditor;
-            if (valueEditor4 != null)
+            var position2XEditor = ui.FindName("Position2ValueXEditor") as ValueEditor;
+            if (position2XEditor != null)
             {
-                valueEditor4.PreValueEdit -= new RoutedEventHandler(OnPreValueEdit);
-                valueEditor4.ValueDragStarted -= new RoutedEventHandler(OnPosition2ValueXEditorValueDragStarted);
-                valueEditor4.ValueDragCompleted -= new RoutedEventHandler(OnPosition2ValueXEditorValueDragCompleted);
+                position2XEditor.PreValueEdit -= new RoutedEventHandler(OnPreValueEdit);
+                position2XEditor.ValueDragStarted -= new RoutedEventHandler(OnPosition2ValueXEditorValueDragStarted);
+                position2XEditor.ValueDragCompleted -= new RoutedEventHandler(OnPosition2ValueXEditorValueDragCompleted);
             }
-            var valueEditor5 = ui.FindName("Position2ValueYEditor") as ValueEditor;
-            if (valueEditor5 != null)
+            var position2YEditor = ui.FindName("Position2ValueYEditor") as ValueEditor;
+            if (position2YEditor != null)
             {
-                valueEditor5.PreValueEdit -= new RoutedEventHandler(OnPreValueEdit);
-                valueEditor5.ValueDragStarted -= new RoutedEventHandler(OnPosition2ValueYEditorValueDragStarted);
-                valueEditor5.ValueDragCompleted -= new RoutedEventHandler(OnPosition2ValueYEditorValueDragCompleted);
+                position2YEditor.PreValueEdit -= new RoutedEventHandler(OnPreValueEdit);
+                position2YEditor.ValueDragStarted -= new RoutedEventHandler(OnPosition2ValueYEditorValueDragStarted);
+                position2YEditor.ValueDragCompleted -= new RoutedEventHandler(OnPosition2ValueYEditorValueDragCompleted);
             }
-            var valueEditor6 = ui.FindName("Strength3ValueEditor") as ValueEditor;
-            if (valueEditor6 != null)
+            var strength3Editor = ui.FindName("Strength3ValueEditor") as ValueEditor;
+            if (strength3Editor != null)
             {
-                valueEditor6.PreValueEdit -= new RoutedEventHandler(OnPreValueEdit);
-                valueEditor6.ValueDragStarted -= new RoutedEventHandler(OnStrength3ValueEditorValueDragStarted);
-                valueEditor6.ValueDragCompleted -= new RoutedEventHandler(OnStrength3ValueEditorValueDragCompleted);
+                strength3Editor.PreValueEdit -= new RoutedEventHandler(OnPreValueEdit);
+                strength3Editor.ValueDragStarted -= new RoutedEventHandler(OnStrength3ValueEditorValueDragStarted);
+                strength3Editor.ValueDragCompleted -= new RoutedEventHandler(OnStrength3ValueEditorValueDragCompleted);
             }
-            var valueEditor7 = ui.FindName("Position3ValueXEditor") as ValueEditor;
-            if (valueEditor7 != null)
+            var position3XEditor = ui.FindName("Position3ValueXEditor") as ValueEditor;
+            if (position3XEditor != null)
             {
-                valueEditor7.PreValueEdit -= new RoutedEventHandler(OnPreValueEdit);
-                valueEditor7.ValueDragStarted -= new RoutedEventHandler(OnPosition3ValueXEditorValueDragStarted);
-                valueEditor7.ValueDragCompleted -= new RoutedEventHandler(OnPosition3ValueXEditorValueDragCompleted);
+                position3XEditor.PreValueEdit -= new RoutedEventHandler(OnPreValueEdit);
+                position3XEditor.ValueDragStarted -= new RoutedEventHandler(OnPosition3ValueXEditorValueDragStarted);
+                position3XEditor.ValueDragCompleted -= new RoutedEventHandler(OnPosition3ValueXEditorValueDragCompleted);
             }
-            var valueEditor8 = ui.FindName("Position3ValueYEditor") as ValueEditor;
-            if (valueEditor8 != null)
+            var position3YEditor = ui.FindName("Position3ValueYEditor") as ValueEditor;
+            if (position3YEditor != null)
             {
-                valueEditor8.PreValueEdit -= new RoutedEventHandler(OnPreValueEdit);
-                valueEditor8.ValueDragStarted -= new RoutedEventHandler(OnPosition3ValueYEditorValueDragStarted);
-                valueEditor8.ValueDragCompleted -= new RoutedEventHandler(OnPosition3ValueYEditorValueDragCompleted);
+                position3YEditor.PreValueEdit -= new RoutedEventHandler(OnPreValueEdit);
+                position3YEditor.ValueDragStarted -= new RoutedEventHandler(OnPosition3ValueYEditorValueDragStarted);
+                position3YEditor.ValueDragCompleted -= new RoutedEventHandler(OnPosition3ValueYEditorValueDragCompleted);
             }
             var valueSlider = ui.FindName("HorizontalSpeedValueSlider") as FrameworkElement;
             Thumb t9 = null;
