@@ -820,39 +820,39 @@ namespace SelleVan.EditingUI
             // The thumb lives inside the slider's template, so it is looked up by name under the
             // slider rather than through FindName. If either the slider or the thumb is missing,
             // that speed slider gets no drag grouping and each change is recorded on its own.
-            var valueSlider = ui.FindName("HorizontalSpeedValueSlider") as FrameworkElement;
-            Thumb t9 = null;
-            if (valueSlider != null)
+            var horizontalSpeedSlider = ui.FindName("HorizontalSpeedValueSlider") as FrameworkElement;
+            Thumb horizontalSpeedThumb = null;
+            if (horizontalSpeedSlider != null)
             {
-                t9 = valueSlider.FindChildByName("sliderThumb") as Thumb;
+                horizontalSpeedThumb = horizontalSpeedSlider.FindChildByName("sliderThumb") as Thumb;
             }
-            if (t9 != null)
+            if (horizontalSpeedThumb != null)
             {
-                t9.DragStarted += new DragStartedEventHandler(horizontalSpeedSliderThumb_DragStarted);
-                t9.DragCompleted += new DragCompletedEventHandler(horizontalSpeedSliderThumb_DragCompleted);
+                horizontalSpeedThumb.DragStarted += new DragStartedEventHandler(horizontalSpeedSliderThumb_DragStarted);
+                horizontalSpeedThumb.DragCompleted += new DragCompletedEventHandler(horizontalSpeedSliderThumb_DragCompleted);
             }
-            var valueSlider1 = ui.FindName("VerticalSpeedValueSlider") as FrameworkElement;
-            Thumb t10 = null;
-            if (valueSlider1 != null)
+            var verticalSpeedSlider = ui.FindName("VerticalSpeedValueSlider") as FrameworkElement;
+            Thumb verticalSpeedThumb = null;
+            if (verticalSpeedSlider != null)
             {
-                t10 = valueSlider1.FindChildByName("sliderThumb") as Thumb;
+                verticalSpeedThumb = verticalSpeedSlider.FindChildByName("sliderThumb") as Thumb;
             }
-            if (t10 != null)
+            if (verticalSpeedThumb != null)
             {
-                t10.DragStarted += new DragStartedEventHandler(verticalSpeedValueSliderThumb_DragStarted);
-                t10.DragCompleted += new DragCompletedEventHandler(verticalSpeedValueSliderThumb_DragCompleted);
+                verticalSpeedThumb.DragStarted += new DragStartedEventHandler(verticalSpeedValueSliderThumb_DragStarted);
+                verticalSpeedThumb.DragCompleted += new DragCompletedEventHandler(verticalSpeedValueSliderThumb_DragCompleted);
             }
             // Both check boxes share one mouse-down handler, hooked in the preview phase so it
             // runs before the toggle itself changes the value.
-            var toggleButton0 = ui.FindName("Vortex2ndNameCheckBox") as ToggleButton;
-            if (toggleButton0 != null)
+            var vortex2ndCheckBox = ui.FindName("Vortex2ndNameCheckBox") as ToggleButton;
+            if (vortex2ndCheckBox != null)
             {
-                toggleButton0.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(toggleButton_PreviewMouseLeftButtonDown);
+                vortex2ndCheckBox.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(toggleButton_PreviewMouseLeftButtonDown);
             }
-            var toggleButton1 = ui.FindName("Vortex3rdNameCheckBox") as ToggleButton;
-            if (toggleButton1 != null)
+            var vortex3rdCheckBox = ui.FindName("Vortex3rdNameCheckBox") as ToggleButton;
+            if (vortex3rdCheckBox != null)
             {
-                toggleButton1.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(toggleButton_PreviewMouseLeftButtonDown);
+                vortex3rdCheckBox.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(toggleButton_PreviewMouseLeftButtonDown);
             }
         }
 
@@ -927,37 +927,37 @@ namespace SelleVan.EditingUI
                 position3YEditor.ValueDragStarted -= new RoutedEventHandler(OnPosition3ValueYEditorValueDragStarted);
                 position3YEditor.ValueDragCompleted -= new RoutedEventHandler(OnPosition3ValueYEditorValueDragCompleted);
             }
-            var valueSlider = ui.FindName("HorizontalSpeedValueSlider") as FrameworkElement;
-            Thumb t9 = null;
-            if (valueSlider != null)
+            var horizontalSpeedSlider = ui.FindName("HorizontalSpeedValueSlider") as FrameworkElement;
+            Thumb horizontalSpeedThumb = null;
+            if (horizontalSpeedSlider != null)
             {
-                t9 = valueSlider.FindChildByName("sliderThumb") as Thumb;
+                horizontalSpeedThumb = horizontalSpeedSlider.FindChildByName("sliderThumb") as Thumb;
             }
-            if (t9 != null)
+            if (horizontalSpeedThumb != null)
             {
-                t9.DragStarted -= new DragStartedEventHandler(horizontalSpeedSliderThumb_DragStarted);
-                t9.DragCompleted -= new DragCompletedEventHandler(horizontalSpeedSliderThumb_DragCompleted);
+                horizontalSpeedThumb.DragStarted -= new DragStartedEventHandler(horizontalSpeedSliderThumb_DragStarted);
+                horizontalSpeedThumb.DragCompleted -= new DragCompletedEventHandler(horizontalSpeedSliderThumb_DragCompleted);
             }
-            var valueSlider1 = ui.FindName("VerticalSpeedValueSlider") as FrameworkElement;
-            Thumb t10 = null;
-            if (valueSlider1 != null)
+            var verticalSpeedSlider = ui.FindName("VerticalSpeedValueSlider") as FrameworkElement;
+            Thumb verticalSpeedThumb = null;
+            if (verticalSpeedSlider != null)
             {
-                t10 = valueSlider1.FindChildByName("sliderThumb") as Thumb;
+                verticalSpeedThumb = verticalSpeedSlider.FindChildByName("sliderThumb") as Thumb;
             }
-            if (t10 != null)
+            if (verticalSpeedThumb != null)
             {
-                t10.DragStarted -= new DragStartedEventHandler(verticalSpeedValueSliderThumb_DragStarted);
-                t10.DragCompleted -= new DragCompletedEventHandler(verticalSpeedValueSliderThumb_DragCompleted);
+                verticalSpeedThumb.DragStarted -= new DragStartedEventHandler(verticalSpeedValueSliderThumb_DragStarted);
+                verticalSpeedThumb.DragCompleted -= new DragCompletedEventHandler(verticalSpeedValueSliderThumb_DragCompleted);
             }
-            var toggleButton0 = ui.FindName("Vortex2ndNameCheckBox") as ToggleButton;
-            if (toggleButton0 != null)
+            var vortex2ndCheckBox = ui.FindName("Vortex2ndNameCheckBox") as ToggleButton;
+            if (vortex2ndCheckBox != null)
             {
-                toggleButton0.PreviewMouseLeftButtonDown -= new MouseButtonEventHandler(toggleButton_PreviewMouseLeftButtonDown);
+                vortex2ndCheckBox.PreviewMouseLeftButtonDown -= new MouseButtonEventHandler(toggleButton_PreviewMouseLeftButtonDown);
             }
-            var toggleButton1 = ui.FindName("Vortex3rdNameCheckBox") as ToggleButton;
-            if (toggleButton1 != null)
+            var vortex3rdCheckBox = ui.FindName("Vortex3rdNameCheckBox") as ToggleButton;
+            if (vortex3rdCheckBox != null)
             {
-                toggleButton1.PreviewMouseLeftButtonDown -= new MouseButtonEventHandler(toggleButton_PreviewMouseLeftButtonDown);
+                vortex3rdCheckBox.PreviewMouseLeftButtonDown -= new MouseButtonEventHandler(toggleButton_PreviewMouseLeftButtonDown);
             }
         }
 
