@@ -909,9 +909,9 @@ namespace SelleVan.EditingUI
             double timeBarContentWidthPx = GetTimeBarContentWidth();
             // The range check repeats the clamp used while dragging. Playhead-driven calls outside
             // the range leave MarkIn unchanged and return false.
-            double posX2 = TimeLineConstant.ConvertTimeToUIWidth(timelineVM.Zoom, timelineVM.MarkOut - MIN_MARKIN_MARKOUT_INTERVAL);
+            double maxMarkInPosX = TimeLineConstant.ConvertTimeToUIWidth(timelineVM.Zoom, timelineVM.MarkOut - MIN_MARKIN_MARKOUT_INTERVAL);
 
-            if (posX >= 0 && posX <= posX2)
+            if (posX >= 0 && posX <= maxMarkInPosX)
             {
                 // The view scrolls to the frame-rounded position before MarkIn is set.
                 double barscrollXPos = TimeLineConstant.GetRoundUIWidthFromUIWidth(timelineVM.Zoom, posX);
@@ -934,9 +934,9 @@ namespace SelleVan.EditingUI
             double timeBarContentWidthPx = GetTimeBarContentWidth();
             // The same rule applies as for MarkIn. MarkOut must lie at least one interval past
             // MarkIn and within the content width, otherwise the call returns false.
-            double posX1 = TimeLineConstant.ConvertTimeToUIWidth(timelineVM.Zoom, timelineVM.MarkIn + MIN_MARKIN_MARKOUT_INTERVAL);
+            double minMarkOutPosX = TimeLineConstant.ConvertTimeToUIWidth(timelineVM.Zoom, timelineVM.MarkIn + MIN_MARKIN_MARKOUT_INTERVAL);
 
-            if (posX >= posX1 && posX <= timeBarContentWidthPx)
+            if (posX >= minMarkOutPosX && posX <= timeBarContentWidthPx)
             {
                 double barscrollXPos = TimeLineConstant.GetRoundUIWidthFromUIWidth(timelineVM.Zoom, posX);
                 timelineVM.TimelineEventHelper.ScrollTimelineHorizontal(barscrollXPos);
