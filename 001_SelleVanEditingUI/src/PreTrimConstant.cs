@@ -85,13 +85,13 @@ namespace SelleVan.EditingUI
             n2 = Math.Min(n1, n2);
             n1 = max;
 
-            int n3 = 0;
+            int remainder = 0;
             while (n2 != 0)
             {
                 n1 = n1 > n2 ? n1 : n2;
-                n3 = n1 % n2;
+                remainder = n1 % n2;
                 n1 = n2;
-                n2 = n3;
+                n2 = remainder;
             }
 
             return n1;
