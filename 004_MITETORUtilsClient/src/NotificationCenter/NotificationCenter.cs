@@ -37,7 +37,7 @@ namespace MITETOR.Utils.Client.NotificationCenter
                 // we are using double-checked lock pattern
                 if(null == _globalNotificationCenter)
                 {
-                    lock (staticObj)
+                    lock (globalCenterLock)
                     {
                         if(null == _globalNotificationCenter)
                         {
@@ -249,7 +249,7 @@ namespace MITETOR.Utils.Client.NotificationCenter
         /// <summary>
         /// Guards ObservedNotifications and PostingThread. NotificationQueue has its own lock.
         /// </summary>
-        private object obj = new object();
+        private object syncRoot = new object();
 
         public NotificationCenter()
         {
@@ -312,10 +312,10 @@ namespace MITETOR.Utils.Client.NotificationCenter
             ValidateObserver(observer);
             if (null == callback) throw new ArgumentNullException("callback", "A valid callback should be provided");
 
-            lock (obj)
+            lock (syncRoot)
             {
                 // FindObservations creates missing buckets and returns the live list. Callers
-                // therefore mutate it in place and must hold obj.
+                // therefore mutate it in place and must hold syncRoot.
                 List<Observation> observations = FindObservations(notificationName, notifierId);
 
                 Observation newObservation = new Observation(observer, callback);
@@ -332,7 +332,7 @@ namespace MITETOR.Utils.Client.NotificationCenter
         {
             ValidateObserver(observer);
 
-            lock (obj)
+            lock (syncRoot)
             {
                 List<Observation> observations = FindObservations(notificationName, notifierId);
                 // Removal compares observers by reference. Duplicate detection in Observe compares
@@ -348,7 +348,7 @@ namespace MITETOR.Utils.Client.NotificationCenter
         {
             ValidateObserver(observer);
 
-            lock (obj)
+            lock (syncRoot)
             {
                 foreach (string notificationName in ObservedNotifications.Keys)
                 {
@@ -373,7 +373,7 @@ namespace MITETOR.Utils.Client.NotificationCenter
         {
             ValidateNotifier(notifier);
 
-            lock (obj)
+            lock (syncRoot)
             {
                 List<Observation> observations = new List<Observation>();
 
@@ -415,7 +415,7 @@ namespace MITETOR.Utils.Client.NotificationCenter
             if (null != notification) MainThread.BeginInvoke(DispatcherPriority.Normal, new Action(notification.ExecuteCallback));
         }
         /// <summary>
-        /// Post calls this while holding obj, and StartPostingThread takes obj again. Monitor locks
+        /// Post calls this while holding syncRoot, and StartPostingThread takes syncRoot again. Monitor locks
         /// are reentrant, so the same thread does not block itself.
         /// </summary>
         private void PlaceNotificationInQueue(Notification notification)
@@ -428,7 +428,7 @@ namespace MITETOR.Utils.Client.NotificationCenter
         }
         private void StartPostingThread()
         {
-            lock (obj)
+            lock (syncRoot)
             {
                 // A posting thread that is waiting on the queue lock is not Running, so a second
                 // thread can start. All posting threads drain the queue under its lock, so
@@ -499,6 +499,6 @@ namespace MITETOR.Utils.Client.NotificationCenter
         private Dispatcher _mainThread;
 
         // static semaphore
-        private static object staticObj = new object();
+        private static object globalCenterLock = new object();
     }
 }
