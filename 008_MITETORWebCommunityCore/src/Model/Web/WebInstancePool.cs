@@ -17,7 +17,7 @@ namespace MITETOR.WebCommunity.Core.Model.Web
         /// The lock object and the exit handle are static, but the instance dictionary is not, so
         /// several pools share one lock and one handle.
         /// </summary>
-        private static object obj = new object();
+        private static object syncRoot = new object();
 
         /// <summary>
         /// Named system-wide event, so it is visible to other processes that open the same name.
@@ -121,7 +121,7 @@ namespace MITETOR.WebCommunity.Core.Model.Web
                 exitHandle.Set();
             }
 
-            lock (obj)
+            lock (syncRoot)
             {
                 MitetorWebInstancePool.Clear();
             }
@@ -129,7 +129,7 @@ namespace MITETOR.WebCommunity.Core.Model.Web
 
         private MITETORWebClass CreateThreadBasedUniqueWebClass()
         {
-            lock (obj)
+            lock (syncRoot)
             {
                 // Keyed by ManagedThreadId; once a thread ends, its id can be reused by a new
                 // thread, which then inherits that entry's object and its state.
