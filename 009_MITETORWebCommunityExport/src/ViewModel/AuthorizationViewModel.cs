@@ -121,10 +121,10 @@ namespace MITETOR.WebCommunity.Export.ViewModel
 
         #region Private Methods
         /// <summary>
-        /// obj must be an ICommand. It is executed with the community id once sign-in has been
+        /// didLoginCommand must be an ICommand. It is executed with the community id once sign-in has been
         /// committed.
         /// </summary>
-        private void DoAuthorization(object obj)
+        private void DoAuthorization(object didLoginCommand)
         {
             // Every handled path resets this to Arrow: on failure, or when the web window closes.
             Cursor = Cursors.Wait;
@@ -167,7 +167,7 @@ namespace MITETOR.WebCommunity.Export.ViewModel
                                                                                  // the final address and page title.
                                                                                  if (DidUserAuthorizeUs(webAddress.OriginalString, webTitle))
                                                                                  {
-                                                                                    (obj as ICommand).Execute(Community.Id);
+                                                                                    (didLoginCommand as ICommand).Execute(Community.Id);
                                                                                  }
                                                                              };
                                                              var window = ViewFactory.CreateWebView(viewModel);

@@ -218,11 +218,11 @@ namespace MITETOR.WebCommunity.Export.ViewModel
 
         #region Private Methods
         /// <summary>
-        /// obj must be an ICommand. It is executed with the community id after sign-out succeeds.
+        /// didLogoutCommand must be an ICommand. It is executed with the community id after sign-out succeeds.
         /// ApplicationException shows the sign-out failure message. Any other exception is reported
         /// on the main thread.
         /// </summary>
-        private void DoLogout(object obj)
+        private void DoLogout(object didLogoutCommand)
         {
             Cursor = Cursors.Wait;
             ThreadPool.QueueUserWorkItem(x =>
@@ -233,7 +233,7 @@ namespace MITETOR.WebCommunity.Export.ViewModel
                     MainThread.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
                                                                               {
                                                                                   Cursor = Cursors.Arrow;
-                                                                                  (obj as ICommand).Execute(Community.Id);
+                                                                                  (didLogoutCommand as ICommand).Execute(Community.Id);
                                                                               }));
                 }
                 catch (ApplicationException )

@@ -131,9 +131,9 @@ namespace MITETOR.WebCommunity.Export.ViewModel
 
         #region Private Methods
         /// <summary>
-        /// obj must be an ICommand. It is executed with the community id after sign-in succeeds.
+        /// didLoginCommand must be an ICommand. It is executed with the community id after sign-in succeeds.
         /// </summary>
-        private void DoLogin(object obj)
+        private void DoLogin(object didLoginCommand)
         {
             // The values are captured on the UI thread before the worker starts, so edits made
             // during sign-in are not sent. A field that was never set is sent as null.
@@ -157,7 +157,7 @@ namespace MITETOR.WebCommunity.Export.ViewModel
                                                                               {
                                                                                   Cursor = Cursors.Arrow;
                                                                                   //lets close the login window
-                                                                                  (obj as ICommand).Execute(Community.Id);
+                                                                                  (didLoginCommand as ICommand).Execute(Community.Id);
                                                                               }));
                 }
                 catch (ApplicationException )
