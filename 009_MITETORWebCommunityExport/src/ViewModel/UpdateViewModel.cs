@@ -62,12 +62,12 @@ namespace MITETOR.WebCommunity.Export.ViewModel
 
 		#endregion
 
-        private void DoUpdate(object obj)
+        private void DoUpdate(object window)
         {
             // The progress message and wait cursor are set before the work item is queued, so they
             // show during the update.
             Message = Strings.IDS_COMMON_UPDATE_PROGRESS;
-            (obj as IWindow).Cursor = Cursors.Wait;
+            (window as IWindow).Cursor = Cursors.Wait;
 
             ThreadPool.QueueUserWorkItem(x =>
             {
@@ -84,7 +84,7 @@ namespace MITETOR.WebCommunity.Export.ViewModel
                 DidUpdate = true;
                 
 				MainThread.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() => {
-                    (obj as IWindow).Close();
+                    (window as IWindow).Close();
                 }));
             });
         }
