@@ -63,8 +63,8 @@ namespace MITETOR.WebCommunity.Export.View
             // A DataContext that is not an IViewModel gets no load or close notice.
             if (this.DataContext is IViewModel)
             {
-                IViewModel vmBehavior = this.DataContext as IViewModel;
-                vmBehavior.ViewDidLoad();
+                IViewModel viewModel = this.DataContext as IViewModel;
+                viewModel.ViewDidLoad();
             }
         }
 
@@ -82,8 +82,8 @@ namespace MITETOR.WebCommunity.Export.View
 
             if (this.DataContext is IViewModel)
             {
-                IViewModel vmBehavior = this.DataContext as IViewModel;
-                vmBehavior.ViewDidClose();
+                IViewModel viewModel = this.DataContext as IViewModel;
+                viewModel.ViewDidClose();
             }
         }
     }
