@@ -35,7 +35,7 @@ namespace MITETOR.WebCommunity.Export.Model
         private readonly INotificationCenter _notificationCenter;
         private ICommunityExportCommunicator _communicator;
 
-        private readonly IThumbnailProvider _thumnailProvider;
+        private readonly IThumbnailProvider _thumbnailProvider;
 
         private static readonly string ResourcesFile = "/ValbeNix.Core;component/Resources/Export.xaml";
         private readonly IValidator _connectionValidator;
@@ -54,7 +54,7 @@ namespace MITETOR.WebCommunity.Export.Model
             _coreFactory = coreFactory;
             _notificationCenter = new NotificationCenter();
 
-            _thumnailProvider = new ThumbnailProvider(ResourcesFile);
+            _thumbnailProvider = new ThumbnailProvider(ResourcesFile);
 
             // The connection probe sends a HEAD request with a 5000 ms timeout, so an offline
             // machine is reported within about five seconds.
@@ -100,7 +100,7 @@ namespace MITETOR.WebCommunity.Export.Model
                     throw new WebException("Required updates weren't performed.");
 
                 var viewFactory = CreateViewFactory(communityProvider, webCommunityInfoProvider);
-                var viewModelFactory = new ViewModelFactory(viewFactory, _thumnailProvider, _notificationCenter);
+                var viewModelFactory = new ViewModelFactory(viewFactory, _thumbnailProvider, _notificationCenter);
                 var notificationDataConverter = new NotificationDataConverter();
 
                 _director = new CommunityExportDirector(webUploadManager, communityProvider, viewModelFactory,
@@ -133,7 +133,7 @@ namespace MITETOR.WebCommunity.Export.Model
         public IExportMediaItemFactory CreateMediaItemFactory()
         {
             var mediaFileInfoProvider = new MediaFileInfoProvider();
-            var thumbnailProvider = _thumnailProvider;
+            var thumbnailProvider = _thumbnailProvider;
 
             return new ExportMediaItemFactory(mediaFileInfoProvider, thumbnailProvider);
         }
@@ -151,7 +151,7 @@ namespace MITETOR.WebCommunity.Export.Model
             // The update dialog shows no community settings, so its view factory gets no settings
             // map.
             var updateViewFactory = new ViewFactory(null);
-            var updateViewModelFactory = new ViewModelFactory(updateViewFactory, _thumnailProvider, _notificationCenter);
+            var updateViewModelFactory = new ViewModelFactory(updateViewFactory, _thumbnailProvider, _notificationCenter);
             var updateViewModel = updateViewModelFactory.CreateUpdateViewModel(updateManager);
             var updateView = updateViewFactory.CreateUpdateView(updateViewModel);
             updateView.ShowDialog();
