@@ -439,8 +439,8 @@ namespace MITETOR.WebCommunity.Export.ViewModel
                 }
                 else
                 {
-                    var str = mediaItem.MimeType.Split('/')[0];
-                    mediaType = (MediaType)Enum.Parse(typeof(MediaType), str, true);
+                    var stringMediaType = mediaItem.MimeType.Split('/')[0];
+                    mediaType = (MediaType)Enum.Parse(typeof(MediaType), stringMediaType, true);
                 }
 			}
             catch (Exception)
