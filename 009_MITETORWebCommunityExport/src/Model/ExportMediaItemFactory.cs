@@ -31,7 +31,7 @@ namespace MITETOR.WebCommunity.Export.Model
             
             if (fileMediaItem.Thumbnail == null)
             {
-                mediaItem = base.CreateMediaItem(fileMediaItem.FileName, fileMediaItem.Title, fileMediaItem.Description, (Stream)null, fileMediaItem.Duration, fileMediaItem.NeedsTranscoding);
+                mediaItem = base.CreateMediaItem(fileMediaItem.FileName, fileMediaItem.Title, fileMediaItem.Description, null, fileMediaItem.Duration, fileMediaItem.NeedsTranscoding);
             }
             else
             {
