@@ -101,7 +101,6 @@ namespace MITETOR.WebCommunity.Export.Model
 
                 var viewFactory = CreateViewFactory(communityProvider, webCommunityInfoProvider);
                 var viewModelFactory = new ViewModelFactory(viewFactory, _thumbnailProvider, _notificationCenter);
-                var notificationDataConverter = new NotificationDataConverter();
 
                 _director = new CommunityExportDirector(webUploadManager, communityProvider, viewModelFactory,
                     viewFactory, _notificationCenter);
@@ -133,9 +132,8 @@ namespace MITETOR.WebCommunity.Export.Model
         public IExportMediaItemFactory CreateMediaItemFactory()
         {
             var mediaFileInfoProvider = new MediaFileInfoProvider();
-            var thumbnailProvider = _thumbnailProvider;
 
-            return new ExportMediaItemFactory(mediaFileInfoProvider, thumbnailProvider);
+            return new ExportMediaItemFactory(mediaFileInfoProvider, _thumbnailProvider);
         }
         
 
@@ -222,8 +220,7 @@ namespace MITETOR.WebCommunity.Export.Model
                 }
             }
 
-            var viewFactory = new ViewFactory(displaySettingsForCommunities);
-            return viewFactory;
+            return new ViewFactory(displaySettingsForCommunities);
         }
     }
 }
