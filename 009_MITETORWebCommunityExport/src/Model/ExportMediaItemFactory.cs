@@ -46,7 +46,7 @@ namespace MITETOR.WebCommunity.Export.Model
         /// </summary>
         public IFileMediaItem ConvertToFileMediaItem(IMediaItem mediaItem)
         {
-            var fileMediaItem = new FileMediaItem
+            return new FileMediaItem
             {
                 FileName = mediaItem.URI,
                 Duration = mediaItem.Duration,
@@ -54,7 +54,6 @@ namespace MITETOR.WebCommunity.Export.Model
                 Description = mediaItem.Description,
                 NeedsTranscoding = mediaItem.NeedsTranscoding
             };
-            return fileMediaItem;
         }
     }
 }
