@@ -68,8 +68,7 @@ namespace MITETOR.WebCommunity.Core.Model.Web
                     cats = this.WebInstancePool.MITETORWebInfo.AvailableCategories;
                     if (cats != null)
                     {
-                        var availableCategories = NMCoFoundationConverter.StringStringDictionaryToCSDictionary(cats);
-                        return availableCategories;
+                        return NMCoFoundationConverter.StringStringDictionaryToCSDictionary(cats);
                     }
                 }
                 catch (Exception)
@@ -129,8 +128,7 @@ namespace MITETOR.WebCommunity.Core.Model.Web
 
                 if (enumerator != null)
                 {
-                    var supportedTypes = NMCoFoundationConverter.StringEnumeratorToStringList(enumerator);
-                    return supportedTypes;
+                    return NMCoFoundationConverter.StringEnumeratorToStringList(enumerator);
                 }
 
                 return new List<string>();
