@@ -20,10 +20,8 @@ namespace MITETOR.Utils.Client.NotificationCenter
 
         private T ConstructObject<T>() where T : new()
         {
-            T model;
             ConstructorInfo defaultConstructor = typeof(T).GetConstructor(Type.EmptyTypes);
-            model = (T)defaultConstructor.Invoke(null);
-            return model;
+            return (T)defaultConstructor.Invoke(null);
         }
         private void SetProperties<T>(T obj, IDictionary<string, object> data)
         {
