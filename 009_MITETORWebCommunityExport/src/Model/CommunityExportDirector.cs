@@ -192,7 +192,7 @@ namespace MITETOR.WebCommunity.Export.Model
         {
             if (MediaItems == null) return new List<ITransferResultItem>();
 
-            List<ITransferResultItem> results = MediaItems.Select<IMediaItem, ITransferResultItem>((IMediaItem item) =>
+            return MediaItems.Select<IMediaItem, ITransferResultItem>((IMediaItem item) =>
                                                                                                         {
                                                                                                             // Only FinishedTransfer counts as success; every
                                                                                                             // other result state, including one that never
@@ -201,7 +201,6 @@ namespace MITETOR.WebCommunity.Export.Model
                                                                                                             bool successful = item.Result == Core.Model.Data.ResultType.FinishedTransfer;
                                                                                                             return new TransferResultItem(item.URI, successful, item.Result.ToString());
                                                                                                         }).ToList();
-            return results;
         }
 
         public override void CloseView()
