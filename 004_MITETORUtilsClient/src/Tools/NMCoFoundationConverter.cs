@@ -63,13 +63,13 @@ namespace MITETOR.Utils.Client.Tools
             if (null == stringVariantDictionary)
                 return dic;
 
-            INMCFStringVariantDictionaryEnumerator enumrator = stringVariantDictionary.GetEnumerator();
+            INMCFStringVariantDictionaryEnumerator enumerator = stringVariantDictionary.GetEnumerator();
 
-            while (enumrator.MoveNext())
+            while (enumerator.MoveNext())
             {
                 // As above, a repeated key keeps its last value. Values are stored exactly as
                 // GetValue returns them.
-                dic[enumrator.GetKey()] = enumrator.GetValue();
+                dic[enumerator.GetKey()] = enumerator.GetValue();
             }
 
             return dic;
