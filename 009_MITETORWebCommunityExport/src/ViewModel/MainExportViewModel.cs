@@ -498,9 +498,9 @@ namespace MITETOR.WebCommunity.Export.ViewModel
                 if ((sender as ICommunityPlaceholderViewModel).PropertyViewModel == null) return;
                 UpdateUploadEnabledProperty(sender as ICommunityPlaceholderViewModel);
 
-                (sender as ICommunityPlaceholderViewModel).PropertyViewModel.PropertyChanged += (sender2, e2) =>
+                (sender as ICommunityPlaceholderViewModel).PropertyViewModel.PropertyChanged += (propertySender, propertyArgs) =>
                 {
-                    IsUploadEnabled = (sender2 as IPropertyViewModel).AreAllRequiredPropertiesSet;
+                    IsUploadEnabled = (propertySender as IPropertyViewModel).AreAllRequiredPropertiesSet;
                };
             };
         }
