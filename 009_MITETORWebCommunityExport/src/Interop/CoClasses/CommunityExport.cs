@@ -232,8 +232,8 @@ namespace MITETOR.WebCommunity.Export.Interop.CoClasses
                 Communicator.DoWhenDone += () => FireCommunityExportDidClose();
                 Communicator.DoBeforeUpload += () => FireUploadWillStart();
                 Communicator.DoAfterUpload += () => FireUploadDidFinish();
-                Communicator.DoWhenUploadProgressIsAvailable += (obj) => FireUploadProgressCallback(obj);
-                Communicator.DoIfMediaItemsNeedTranscoding +=(obj) => FireMediaItemsNeedTranscoding(obj);
+                Communicator.DoWhenUploadProgressIsAvailable += (progressInfo) => FireUploadProgressCallback(progressInfo);
+                Communicator.DoIfMediaItemsNeedTranscoding +=(mediaItems) => FireMediaItemsNeedTranscoding(mediaItems);
             }
         }
     }
