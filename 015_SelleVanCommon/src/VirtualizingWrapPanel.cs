@@ -20,17 +20,17 @@ namespace SelleVan.Common
 		/// before it is stored. Changing either length re-runs measure, because per-run counts and
 		/// the extent depend on it.
 		/// </summary>
-		public static readonly DependencyProperty ItemWidthProperty = DependencyProperty.Register("ItemWidth", typeof(double), typeof(VirtualizingWrapPanel), new FrameworkPropertyMetadata((object)70.0, FrameworkPropertyMetadataOptions.AffectsMeasure), IsValidLength);
+		public static readonly DependencyProperty ItemWidthProperty = DependencyProperty.Register("ItemWidth", typeof(double), typeof(VirtualizingWrapPanel), new FrameworkPropertyMetadata(70.0, FrameworkPropertyMetadataOptions.AffectsMeasure), IsValidLength);
 
-		public static readonly DependencyProperty ItemHeightProperty = DependencyProperty.Register("ItemHeight", typeof(double), typeof(VirtualizingWrapPanel), new FrameworkPropertyMetadata((object)70.0, FrameworkPropertyMetadataOptions.AffectsMeasure), IsValidLength);
+		public static readonly DependencyProperty ItemHeightProperty = DependencyProperty.Register("ItemHeight", typeof(double), typeof(VirtualizingWrapPanel), new FrameworkPropertyMetadata(70.0, FrameworkPropertyMetadataOptions.AffectsMeasure), IsValidLength);
 
 		/// <summary>
 		/// The public offsets are dependency properties so that changes reach OnOffsetChanged,
 		/// which re-runs measure. The private fields below hold the last clamped value.
 		/// </summary>
-		public static readonly DependencyProperty HorizontalOffsetProperty = DependencyProperty.Register("HorizontalOffset", typeof(double), typeof(VirtualizingWrapPanel), new PropertyMetadata((object)0.0, OnOffsetChanged));
+		public static readonly DependencyProperty HorizontalOffsetProperty = DependencyProperty.Register("HorizontalOffset", typeof(double), typeof(VirtualizingWrapPanel), new PropertyMetadata(0.0, OnOffsetChanged));
 
-		public static readonly DependencyProperty VerticalOffsetProperty = DependencyProperty.Register("VerticalOffset", typeof(double), typeof(VirtualizingWrapPanel), new PropertyMetadata((object)0.0, OnOffsetChanged));
+		public static readonly DependencyProperty VerticalOffsetProperty = DependencyProperty.Register("VerticalOffset", typeof(double), typeof(VirtualizingWrapPanel), new PropertyMetadata(0.0, OnOffsetChanged));
 
 		private ItemsControl itemsOwner;
 
@@ -157,8 +157,7 @@ namespace SelleVan.Common
 		/// if there is none.</returns>
 		protected ItemsControl GetOwnerItemsControl()
 		{
-			ItemsControl itemsOwner = ItemsControl.GetItemsOwner(this);
-			return itemsOwner;
+			return ItemsControl.GetItemsOwner(this);
 		}
 
 		/// <summary>
@@ -316,7 +315,7 @@ namespace SelleVan.Common
 			lastVisibleColumn++;
 			firstItemIndex = firstVisibleColumn * itemsPerRun;
 			lastItemIndex = Math.Max(lastVisibleColumn * itemsPerRun - 1, 0);
-			if ((object)ItemsOwner != null && ItemsOwner.Items.Count > 0)
+			if (ItemsOwner != null && ItemsOwner.Items.Count > 0)
 			{
 				GenerateVisuals(ItemsOwner, firstItemIndex, lastItemIndex);
 				// The first and last items always stay realized, and CleanUpItems keeps them too.
@@ -459,7 +458,7 @@ namespace SelleVan.Common
 		/// </summary>
 		private void InvalidateScrollInfo()
 		{
-			if ((object)ScrollOwner != null)
+			if (ScrollOwner != null)
 			{
 				ScrollOwner.InvalidateScrollInfo();
 			}
@@ -505,8 +504,7 @@ namespace SelleVan.Common
 		/// <returns>Size.</returns>
 		private Size CalculateExtent(Size availableSize, Size itemSize, int itemCount)
 		{
-			Size result = ((!CanHorizontallyScroll) ? CalculateExtentVerticalScrollMode(availableSize.Width, itemSize, itemCount) : CalculateExtentHorizontalScrollMode(availableSize.Height, itemSize, itemCount));
-			return result;
+			return (!CanHorizontallyScroll) ? CalculateExtentVerticalScrollMode(availableSize.Width, itemSize, itemCount) : CalculateExtentHorizontalScrollMode(availableSize.Height, itemSize, itemCount);
 		}
 
 		/// <summary>
@@ -598,7 +596,7 @@ namespace SelleVan.Common
 			VirtualizingWrapPanel virtualizingWrapPanel = d as VirtualizingWrapPanel;
 			// d is always a VirtualizingWrapPanel here, because the callback is only registered on
 			// this type's properties.
-			if ((object)virtualizingWrapPanel.ScrollOwner != null)
+			if (virtualizingWrapPanel.ScrollOwner != null)
 			{
 				virtualizingWrapPanel.ScrollOwner.InvalidateScrollInfo();
 			}
