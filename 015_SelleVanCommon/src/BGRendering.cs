@@ -522,9 +522,7 @@ namespace SelleVan.Common
             // thread.
             var dispatcher = DispatcherHelper.CreateDispatcher("NVBGRenderDispather");
 
-            var instance = DispatcherHelper.CreateDispatcherObject<SelleVan.Common.BGRendering>(dispatcher);
-
-            return instance;
+            return DispatcherHelper.CreateDispatcherObject<SelleVan.Common.BGRendering>(dispatcher);
         }
     }
 }

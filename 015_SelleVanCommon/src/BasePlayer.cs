@@ -307,8 +307,7 @@ namespace SelleVan.Common
                     return new Size(0, 0);
                 }
 
-                Size size = _builder.Resolution;              
-                return size;
+                return _builder.Resolution;
             }
         }
 

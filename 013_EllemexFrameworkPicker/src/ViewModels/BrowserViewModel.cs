@@ -72,13 +72,11 @@ namespace Ellemex.Framework.Picker.ViewModels
         /// </summary>
         private IList CreateViewModelTree(IFile fileData)
         {
-            FolderItemDataModel model = null;
-            model = new FolderItemDataModel(fileData);
+            FolderItemDataModel model = new FolderItemDataModel(fileData);
             FolderItemViewModel fivm = 
                 new FolderItemViewModel(this, model);
             // The returned list, not the view model itself, goes into the composite collection.
-            IList children = fivm.FoldersTree;
-            return children;
+            return fivm.FoldersTree;
         }
 
         private ObservableCompositeCollection<FolderItemViewModel> _fileSystemTree =
