@@ -748,10 +748,10 @@ namespace SelleVan
                 if (numPixelsOnscreen >= (0.9 * desiredStartupRectangle.Width * desiredStartupRectangle.Height))
                 {
                     this.WindowStartupLocation = WindowStartupLocation.Manual;
-                    this.Left = NativeMethods.ConvertPixelToDIU((int)desiredStartupRectangle.Left);
-                    this.Top = NativeMethods.ConvertPixelToDIU((int)desiredStartupRectangle.Top);
-                    this.Width = NativeMethods.ConvertPixelToDIU((int)desiredStartupRectangle.Width);
-                    this.Height = NativeMethods.ConvertPixelToDIU((int)desiredStartupRectangle.Height);
+                    this.Left = NativeMethods.ConvertPixelToDIU(desiredStartupRectangle.Left);
+                    this.Top = NativeMethods.ConvertPixelToDIU(desiredStartupRectangle.Top);
+                    this.Width = NativeMethods.ConvertPixelToDIU(desiredStartupRectangle.Width);
+                    this.Height = NativeMethods.ConvertPixelToDIU(desiredStartupRectangle.Height);
                     bestFit = false;
                 }
             }

@@ -103,7 +103,7 @@ namespace SelleVan
 			// status 0 to the engine.
 			Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, new Action(() =>
 			{
-				AMCMethods.CommandHandler(AMCCommandId.ctLoadStatusChanged, new IntPtr((int)0), IntPtr.Zero);
+				AMCMethods.CommandHandler(AMCCommandId.ctLoadStatusChanged, new IntPtr(0), IntPtr.Zero);
 			}));
 		}
 
