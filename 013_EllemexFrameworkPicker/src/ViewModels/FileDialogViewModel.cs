@@ -58,43 +58,43 @@ namespace Ellemex.Framework.Picker.ViewModels
 				// FileNotFound, DirectoryNotFound and PathTooLong derive from IOException. Their
 				// catch clauses must stay above the IOException catch, which treats any remaining
 				// IO failure as a possible drive.
-				FileAttributes FA = File.GetAttributes(path);
+				FileAttributes fileAttributes = File.GetAttributes(path);
 
 				// This is a file, so convert the attributes
 				// to the file's format
-				if ((FA & FileAttributes.Archive) != 0)
+				if ((fileAttributes & FileAttributes.Archive) != 0)
 					_attrib |= Framework.Toolkit.TreeProvider.NodeAttributes.Archive;
 
-				if ((FA & FileAttributes.Compressed) != 0)
+				if ((fileAttributes & FileAttributes.Compressed) != 0)
 					_attrib |= Framework.Toolkit.TreeProvider.NodeAttributes.Compressed;
 
-				if ((FA & FileAttributes.Encrypted) != 0)
+				if ((fileAttributes & FileAttributes.Encrypted) != 0)
 					_attrib |= Framework.Toolkit.TreeProvider.NodeAttributes.Encrypted;
 
-				if ((FA & FileAttributes.Hidden) != 0)
+				if ((fileAttributes & FileAttributes.Hidden) != 0)
 					_attrib |= Framework.Toolkit.TreeProvider.NodeAttributes.Hidden;
 
-				if ((FA & FileAttributes.ReadOnly) != 0)
+				if ((fileAttributes & FileAttributes.ReadOnly) != 0)
 					_attrib |= Framework.Toolkit.TreeProvider.NodeAttributes.ReadOnly;
 
-				if ((FA & FileAttributes.System) != 0)
+				if ((fileAttributes & FileAttributes.System) != 0)
 					_attrib |= Framework.Toolkit.TreeProvider.NodeAttributes.System;
 
-				if ((FA & FileAttributes.Directory) != 0)
+				if ((fileAttributes & FileAttributes.Directory) != 0)
 					_attrib |= Framework.Toolkit.TreeProvider.NodeAttributes.Folder;
 
 				// Now try to cast this to the drive
-				var di = new System.IO.DriveInfo(path);
-				var di_rootDir = di.RootDirectory;
+				var driveInfo = new System.IO.DriveInfo(path);
+				var rootDir = driveInfo.RootDirectory;
 
 				// Only a path that equals its drive's root gets drive flags. A folder such as
 				// "c:\docs" keeps only its file attributes.
-				if (di_rootDir != null)
+				if (rootDir != null)
 				{
-					string rootDirFullName = di_rootDir.FullName.ToLower();
+					string rootDirFullName = rootDir.FullName.ToLower();
 					if (rootDirFullName == path)
 						// so it is a disk
-						GrabDriveInfoAttribs(di);
+						GrabDriveInfoAttribs(driveInfo);
 				}
 			}
 			catch (ArgumentException x)
@@ -128,11 +128,11 @@ namespace Ellemex.Framework.Picker.ViewModels
 
 				foreach (var drive in DriveInfo.GetDrives())
 				{
-					var di_rootDir = drive.RootDirectory;
+					var rootDir = drive.RootDirectory;
 
-					if (di_rootDir != null)
+					if (rootDir != null)
 					{
-						string rootDirFullName = di_rootDir.FullName.ToLower();
+						string rootDirFullName = rootDir.FullName.ToLower();
 						if (rootDirFullName == path)
 						{
 							// so it is a disk
