@@ -252,7 +252,7 @@ namespace Ellemex.Framework.Picker.ViewModels
 			// A location whose PIDL cannot be obtained is left out of the map, so nodes at that
 			// place report None.
 			Dictionary<NativeMethods.CSIDL, Framework.Toolkit.TreeProvider.SpecialPlace> 
-				_Helper = new Dictionary<NativeMethods.CSIDL,Framework.Toolkit.TreeProvider.SpecialPlace>
+				placesByCsidl = new Dictionary<NativeMethods.CSIDL,Framework.Toolkit.TreeProvider.SpecialPlace>
 				{
 					{ NativeMethods.CSIDL.APPDATA, Framework.Toolkit.TreeProvider.SpecialPlace.AppData },
 					{ NativeMethods.CSIDL.DESKTOP, Framework.Toolkit.TreeProvider.SpecialPlace.Desktop },
@@ -265,7 +265,7 @@ namespace Ellemex.Framework.Picker.ViewModels
 					{ NativeMethods.CSIDL.NETWORK, Framework.Toolkit.TreeProvider.SpecialPlace.Network },
 				};
 
-			foreach (var kvp in _Helper)
+			foreach (var kvp in placesByCsidl)
 			{
 				var tryPidl = PIDLFromCSIDL(kvp.Key);
 				if (tryPidl != null)
