@@ -2082,12 +2082,12 @@ namespace SelleVan.Common
             {                
                 // Frames of zero size, or at least 5000 wide or 3000 high, are reported as opened
                 // without a present helper, which marks them as unsupported for display.
-                bool notSuppored = (_presentHelper.Resolution.Width <= 0 ||
+                bool notSupported = (_presentHelper.Resolution.Width <= 0 ||
                                     _presentHelper.Resolution.Height <= 0 ||
                                     _presentHelper.Resolution.Width >= 5000 ||
                                     _presentHelper.Resolution.Height >= 3000);
 
-                eventHappened(this, new PlaybackEventArgs(PlaybackEvent.MediaOpened,  notSuppored ? null : _presentHelper ));
+                eventHappened(this, new PlaybackEventArgs(PlaybackEvent.MediaOpened,  notSupported ? null : _presentHelper ));
             }
         }
 
