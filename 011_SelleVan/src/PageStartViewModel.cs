@@ -81,7 +81,7 @@ namespace SelleVan
 
       DropZoneDragDrop = new DropZoneDragDrop( );
       DetermineDropLabel();
-      CheckContentIntalled();
+      CheckContentInstalled();
     }
 
     public string ProjectName
@@ -546,14 +546,14 @@ namespace SelleVan
           _writeToBlueRayDiscCommand = new CompositeCommand();
           _writeToBlueRayDiscCommand.RegisterCommand( GetHashCode( ), new DelegateCommand<object>(
                 param => StartProject( ProjectType.Type_BDMV, AVCHDMedium_Mode.AVCHDMM_None ),
-                param => CanWrtiteToBlueRayDisc( ) ) );
+                param => CanWriteToBlueRayDisc( ) ) );
         }
 
         return _writeToBlueRayDiscCommand;
       }
     }
 
-    private bool CanWrtiteToBlueRayDisc()
+    private bool CanWriteToBlueRayDisc()
     {
         return _canWriteToBlueRayDisc;
     }
@@ -1428,7 +1428,7 @@ namespace SelleVan
       }
     }
 
-    private void CheckContentIntalled()
+    private void CheckContentInstalled()
     {
       // This is checked once in the constructor and not refreshed afterwards.
       IsContentInstalled = AMCMethods.CommandHandler(AMCCommandId.REQUEST_IS_FOLDERS_INSTALLED, IntPtr.Zero, IntPtr.Zero);
