@@ -167,7 +167,7 @@ namespace Ellemex.Framework.Picker.DataModel
                                 {
                                     bool bCanMoniker = ((flags & NativeMethods.SFGAO.CANMONIKER) != 0);
                                     bool bFileSystem = ((flags & NativeMethods.SFGAO.FILESYSTEM) != 0);
-                                    bool bFileOrFolder = ((flags & NativeMethods.SFGAO.FOLDER) != 0);
+                                    bool bFolder = ((flags & NativeMethods.SFGAO.FOLDER) != 0);
 
                                     ItemIdentifierCollection pidlComb = new ItemIdentifierCollection(ItemIdentifierCollection.ILCombine(_pidl.Ptr, rgelt));
 
@@ -181,7 +181,7 @@ namespace Ellemex.Framework.Picker.DataModel
                                     // Non-folders, and folders that can be bound to a moniker (for
                                     // example zip archives), are listed as files. Other folders
                                     // are only listed when a file system folder lies below them.
-                                    if (!bFileOrFolder || bCanMoniker)
+                                    if (!bFolder || bCanMoniker)
                                     {
                                         string strDisplayName = null;
 
