@@ -257,8 +257,8 @@ namespace Ellemex.Framework.Picker.DataModel
             // The lock stops two scans of the same folder from running at once.
             lock (_lock)
             {
-                IShellFolder worker = CreateShellFolder();
-                if (worker == null)
+                IShellFolder shellFolder = CreateShellFolder();
+                if (shellFolder == null)
                 {
                     Trace.Fail("Error creating shell folder", TraceHelper.CurrentCallFrame);
                     return;
@@ -267,17 +267,17 @@ namespace Ellemex.Framework.Picker.DataModel
                                 NativeMethods.SHCONTF.NONFOLDERS | NativeMethods.SHCONTF.INCLUDEHIDDEN;
 
                 IntPtr itemsEnumPtr = IntPtr.Zero;
-                int hr = worker.EnumObjects(IntPtr.Zero, includeFilter, out itemsEnumPtr);
+                int hr = shellFolder.EnumObjects(IntPtr.Zero, includeFilter, out itemsEnumPtr);
                 // Watching starts before the scan, so files created while the scan runs are still
                 // reported.
                 if (hr == NativeMethods.S_OK && itemsEnumPtr != IntPtr.Zero)
                 {
                     StartWatchingAsync();
-                    ScanFolder(callback, itemsEnumPtr, worker);
+                    ScanFolder(callback, itemsEnumPtr, shellFolder);
                 }
-                // This branch is also reached when EnumObjects fails, so the worker is always
+                // This branch is also reached when EnumObjects fails, so the shell folder is always
                 // released.
-                Marshal.ReleaseComObject(worker);
+                Marshal.ReleaseComObject(shellFolder);
             }
         }
 
