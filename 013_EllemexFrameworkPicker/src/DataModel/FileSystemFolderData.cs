@@ -323,8 +323,7 @@ namespace Ellemex.Framework.Picker.DataModel
                         NativeMethods.SFGAO.FILESYSANCESTOR | NativeMethods.SFGAO.FILESYSTEM | NativeMethods.SFGAO.FOLDER;
 
             // On success, the caller owns the returned relative item ID and must free it.
-            const int S_OK = 0;
-            if (shellFolder.ParseDisplayName(IntPtr.Zero, IntPtr.Zero, name, ref pchEaten, out pidl, ref attrs) == S_OK)
+            if (shellFolder.ParseDisplayName(IntPtr.Zero, IntPtr.Zero, name, ref pchEaten, out pidl, ref attrs) == NativeMethods.S_OK)
             {
                 isFolder = ((attrs & NativeMethods.SFGAO.FOLDER) != 0);
                 return pidl;
