@@ -899,7 +899,7 @@ namespace SelleVan.Common
                 // Only a successful SetPositions marks a seek as pending. The pending flag is what
                 // makes later SetPositionAsync calls queue instead of seeking. It is cleared when
                 // a frame is presented or playback completes, through SeekLastPending.
-                if (hr == 0)
+                if (hr == DsError.S_OK)
                 {
                     _pendingSeeking = true;
 
@@ -1998,7 +1998,7 @@ namespace SelleVan.Common
             // the windowless VMR.
             int hr= _graph.FindFilterByName( VIDEORENDERNAME,out fltX);
 
-            if(hr == 0 && fltX != null )
+            if(hr == DsError.S_OK && fltX != null )
             {
 
                 IVMRWindowlessControl9 windowlessControl9 = fltX as IVMRWindowlessControl9;
@@ -2025,7 +2025,7 @@ namespace SelleVan.Common
             IBaseFilter fltX  = null ;
             int hr = _graph.FindFilterByName(VIDEORENDERNAME, out fltX);
 
-            if (hr == 0 && fltX != null)
+            if (hr == DsError.S_OK && fltX != null)
             {
                 try
                 {
@@ -2053,7 +2053,7 @@ namespace SelleVan.Common
             IBaseFilter fltX = null;
             int hr = _graph.FindFilterByName(VIDEORENDERNAME, out fltX);
 
-            if (hr == 0 && fltX != null)
+            if (hr == DsError.S_OK && fltX != null)
             {                
                 IVMRWindowlessControl9 windowlessControl9 = fltX as IVMRWindowlessControl9;
                 windowlessControl9.DisplayModeChanged();
