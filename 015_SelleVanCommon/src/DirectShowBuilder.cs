@@ -54,18 +54,18 @@ namespace SelleVan.Common
 
         #region process memory controlor
 
-        private static INeMemoryControl _neMemeoryControl;
-        public static INeMemoryControl NeMemeoryControl
+        private static INeMemoryControl _neMemoryControl;
+        public static INeMemoryControl NeMemoryControl
         {
             get
             {
-                if (_neMemeoryControl == null)
+                if (_neMemoryControl == null)
                 {
                     // Created lazily and shared by all builders in the process.
-                    _neMemeoryControl = new NeMemoryControlCenterClass();
+                    _neMemoryControl = new NeMemoryControlCenterClass();
                 }
 
-                return _neMemeoryControl;
+                return _neMemoryControl;
             }
         }
 
@@ -79,7 +79,7 @@ namespace SelleVan.Common
         {
             try
             {
-                INeMemoryControl ctrl = NeMemeoryControl;
+                INeMemoryControl ctrl = NeMemoryControl;
                 if (ctrl != null)
                 {
                     int ret = 0;
@@ -103,9 +103,9 @@ namespace SelleVan.Common
             {
                 try
                 {
-                    if (NeMemeoryControl != null)
+                    if (NeMemoryControl != null)
                     {
-                        NeMemeoryControl.AdjustThresholdByTimeLine(timeline);
+                        NeMemoryControl.AdjustThresholdByTimeLine(timeline);
                     }
                 }
                 catch (COMException e)
