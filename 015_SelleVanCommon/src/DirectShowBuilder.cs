@@ -270,14 +270,14 @@ namespace SelleVan.Common
                             return 0d;
                         }
 
-                        int iTemp = 0;
-                        (_graph as IBasicAudio).get_Volume(out iTemp);
+                        int volume = 0;
+                        (_graph as IBasicAudio).get_Volume(out volume);
                         // DirectShow volume runs from -10000 (silence) to 0 (full), in hundredths
                         // of a decibel. It is mapped linearly onto 0..1; for example, -2500
                         // becomes 7500 / 10000 = 0.75.
-                        iTemp -= DSHOW_VOLUME_SILENCE;
+                        volume -= DSHOW_VOLUME_SILENCE;
 
-                        return iTemp / (double)(DSHOW_VOLUME_MAX - DSHOW_VOLUME_SILENCE);
+                        return volume / (double)(DSHOW_VOLUME_MAX - DSHOW_VOLUME_SILENCE);
                     }));
             }
             set
@@ -303,8 +303,8 @@ namespace SelleVan.Common
                         }
                         else
                         {
-                            int iTemp = (int)((1 - value) * (double)DSHOW_VOLUME_SILENCE);
-                            (_graph as IBasicAudio).put_Volume(iTemp);
+                            int volume = (int)((1 - value) * (double)DSHOW_VOLUME_SILENCE);
+                            (_graph as IBasicAudio).put_Volume(volume);
                         }
                     }));
             }
@@ -351,11 +351,11 @@ namespace SelleVan.Common
                                 return 0d;
                             }
 
-                            int iTemp = 0;
-                            (_graph as IBasicAudio).get_Balance(out iTemp);
+                            int balance = 0;
+                            (_graph as IBasicAudio).get_Balance(out balance);
                             // DirectShow balance runs from -10000 (left) to 10000 (right). It is
                             // exposed as -1..1, so 5000 reads as 0.5.
-                            return iTemp / (double)DSHOW_BALACE_MAX_ABS;
+                            return balance / (double)DSHOW_BALACE_MAX_ABS;
                         }));
             }
             set
