@@ -873,10 +873,10 @@ namespace SelleVan.Common
             //adjust parameter
             if (_graph != null)
             {
-                long iCurr = item.Current;
-                if( iCurr < 0 )
+                long currentPosition = item.Current;
+                if( currentPosition < 0 )
                 {
-                    iCurr = 0;
+                    currentPosition = 0;
                 }
 
                 // Clamps a seek at or past the end to one frame before the end, so a frame can
@@ -884,14 +884,14 @@ namespace SelleVan.Common
                 // FrameDuration 400,000, the target becomes 999,600,000. With no known frame
                 // duration it backs off 4 s (40,000,000 units). A Duration of 0 means unknown, and
                 // then no upper clamp is applied.
-                if (_presentHelper.Duration > 0 && iCurr >= _presentHelper.Duration)
+                if (_presentHelper.Duration > 0 && currentPosition >= _presentHelper.Duration)
                 {
                     // FrameDuration is only set from a positive AvgTimePerFrame in the connect
                     // methods; otherwise it stays at its default.
-                    iCurr = _presentHelper.Duration - (_presentHelper.FrameDuration <= 0 ? DSHOW_ONE_SECOND_UNIT * 4 : _presentHelper.FrameDuration);
+                    currentPosition = _presentHelper.Duration - (_presentHelper.FrameDuration <= 0 ? DSHOW_ONE_SECOND_UNIT * 4 : _presentHelper.FrameDuration);
                 }
 
-                int hr = (_graph as IMediaSeeking).SetPositions((DsLong)iCurr,
+                int hr = (_graph as IMediaSeeking).SetPositions((DsLong)currentPosition,
                                 item.CurrentFlags,
                                 (DsLong)item.Stop,
                                 item.StopFlags);
