@@ -105,8 +105,8 @@ namespace SelleVan
             if (_getMediaInfoWorker == null)
             {
                 _getMediaInfoWorker = new BackgroundWorker();
-                _getMediaInfoWorker.RunWorkerCompleted += GetMeidaInfo_RunWorkerCompleted;
-                _getMediaInfoWorker.DoWork += GetMeidaInfo_DoWork;
+                _getMediaInfoWorker.RunWorkerCompleted += GetMediaInfo_RunWorkerCompleted;
+                _getMediaInfoWorker.DoWork += GetMediaInfo_DoWork;
                 _getMediaInfoWorker.WorkerSupportsCancellation = true;
             }
             // The worker runs before the dialog is posted because ShowProgressDialog blocks in
@@ -146,8 +146,8 @@ namespace SelleVan
             if (_getMediaInfoWorker == null)
             {
                 _getMediaInfoWorker = new BackgroundWorker();
-                _getMediaInfoWorker.RunWorkerCompleted += GetMeidaInfo_RunWorkerCompleted;
-                _getMediaInfoWorker.DoWork += GetMeidaInfo_DoWork;
+                _getMediaInfoWorker.RunWorkerCompleted += GetMediaInfo_RunWorkerCompleted;
+                _getMediaInfoWorker.DoWork += GetMediaInfo_DoWork;
                 _getMediaInfoWorker.WorkerSupportsCancellation = true;
             }
             _getMediaInfoWorker.RunWorkerAsync();
@@ -178,13 +178,13 @@ namespace SelleVan
             _droppedFiles = null;
             if (_getMediaInfoWorker != null)
             {
-                _getMediaInfoWorker.RunWorkerCompleted -= GetMeidaInfo_RunWorkerCompleted;
-                _getMediaInfoWorker.DoWork -= GetMeidaInfo_DoWork;
+                _getMediaInfoWorker.RunWorkerCompleted -= GetMediaInfo_RunWorkerCompleted;
+                _getMediaInfoWorker.DoWork -= GetMediaInfo_DoWork;
                 _getMediaInfoWorker = null;
             }
         }
 
-        private void GetMeidaInfo_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private void GetMediaInfo_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // Marshalled to the UI thread because dialogs and project switching below touch WPF
             // objects.
@@ -287,7 +287,7 @@ namespace SelleVan
                 }));
         }
 
-        private void GetMeidaInfo_DoWork(object sender, DoWorkEventArgs e)
+        private void GetMediaInfo_DoWork(object sender, DoWorkEventArgs e)
         {
             OnDropped(e);
         }
