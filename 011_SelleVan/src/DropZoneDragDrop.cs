@@ -220,8 +220,8 @@ namespace SelleVan
                     else if (AppSolution.Configuration.DropZone.DropZoneProjectType == DropZoneProjectType.None)
                     {
                         var projTypeSelectionDlg = new ProjectTypeSelectionDlg();
-                        bool? rightBtn = projTypeSelectionDlg.ShowDialog();
-                        if (rightBtn.HasValue && rightBtn.Value)
+                        bool? dialogResult = projTypeSelectionDlg.ShowDialog();
+                        if (dialogResult.HasValue && dialogResult.Value)
                         {
                             dropzoneProjectType = projTypeSelectionDlg.DropZoneProjectType;
                         }
@@ -358,10 +358,10 @@ namespace SelleVan
 
                     if ((assetId.Type & AssetType.Video) != 0)
                     {
-                        double fr = assetId.MediaAsset.FrameRate.DoubleValue;
-                        if (fr > _maxFrameRate)
+                        double frameRate = assetId.MediaAsset.FrameRate.DoubleValue;
+                        if (frameRate > _maxFrameRate)
                         {
-                            _maxFrameRate = fr;
+                            _maxFrameRate = frameRate;
                         }
                         if (assetId.MediaAsset.Resolution > _maxResolution)
                         {
@@ -405,8 +405,8 @@ namespace SelleVan
             AMCMethods.CommandHandler(AMCCommandId.HomeAdd, System.Runtime.InteropServices.Marshal.StringToHGlobalUni(dropFiles), IntPtr.Zero);
                                     
             var discFormatSltDlg = new DiscFormatSelectionDlg(DiscFormatDlgType.NewProject);
-            bool? rightBtn = discFormatSltDlg.ShowDialog();
-            if (rightBtn.HasValue && rightBtn.Value)
+            bool? dialogResult = discFormatSltDlg.ShowDialog();
+            if (dialogResult.HasValue && dialogResult.Value)
             {
                 
             }
