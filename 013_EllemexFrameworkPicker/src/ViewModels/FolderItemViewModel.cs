@@ -410,7 +410,6 @@ namespace Ellemex.Framework.Picker.ViewModels
             }
             catch (Exception ex)
             {
-                ex.ToString();
                 ex.Assert();
                 throw;
             }
