@@ -17,7 +17,7 @@ namespace SelleVan.Common
     {
         protected Border _border = null;
         protected Image _videoImage = null;
-        protected BitmapSource _bitmapSouce = null;
+        protected BitmapSource _bitmapSource = null;
         protected bool _isUpdated = false;
 
         public bool IsKeepFrame
@@ -70,9 +70,9 @@ namespace SelleVan.Common
         protected override void Uninit()
         {
             base.Uninit();
-            if (_bitmapSouce != null)
+            if (_bitmapSource != null)
             {
-                _bitmapSouce = null;
+                _bitmapSource = null;
             }
             if (_videoImage != null)
             {
@@ -192,18 +192,18 @@ namespace SelleVan.Common
                     int width = (int)size.Width;
                     int height = (int)size.Height;
 
-                    if (_bitmapSouce != null)
+                    if (_bitmapSource != null)
                     {
-                        _bitmapSouce = null;
+                        _bitmapSource = null;
                     }
-                    if (_bitmapSouce == null)
+                    if (_bitmapSource == null)
                     {
                         if (width <= 0 || height <= 0)
                         {
                             return;
                         }
 
-                        _bitmapSouce = helper.CreateBitmap(size);
+                        _bitmapSource = helper.CreateBitmap(size);
 
                         double ratio = 1;
                         if (_source != null && aspectRatio != Size.Empty)
@@ -226,10 +226,10 @@ namespace SelleVan.Common
                         }
                         else
                         {
-                            _videoImage.Source = _bitmapSouce;
+                            _videoImage.Source = _bitmapSource;
                             if (Container != null)
                             {
-                                Container.VideoImage.Source = _bitmapSouce;
+                                Container.VideoImage.Source = _bitmapSource;
                             }
                         }
                     }
@@ -239,22 +239,22 @@ namespace SelleVan.Common
             {
                 try
                 {
-                    if (_bitmapSouce != null)
+                    if (_bitmapSource != null)
                     {
                         // An interop bitmap shares memory with the grabber, so Invalidate makes
                         // WPF pick up the new pixels.
-                        if (_bitmapSouce is InteropBitmap)
+                        if (_bitmapSource is InteropBitmap)
                         {
-                            (_bitmapSouce as InteropBitmap).Invalidate();
+                            (_bitmapSource as InteropBitmap).Invalidate();
                         }
 
                         if (IsKeepFrame && _isUpdated)
                         {//视频会闪，但是音频文件却需要这个
 
-                            _videoImage.Source = _bitmapSouce;
+                            _videoImage.Source = _bitmapSource;
                             if (Container != null)
                             {
-                                Container.VideoImage.Source = _bitmapSouce;
+                                Container.VideoImage.Source = _bitmapSource;
                             }
                             _isUpdated = false;
                         }
@@ -264,9 +264,9 @@ namespace SelleVan.Common
             }
             else if (e.Event == PlaybackEvent.MediaClosed)
             {
-                if (_bitmapSouce != null)
+                if (_bitmapSource != null)
                 {
-                    _bitmapSouce = null;
+                    _bitmapSource = null;
                 }
                 // With IsKeepFrame the last frame stays on screen after closing, and only the
                 // bitmap reference is dropped.
@@ -349,10 +349,10 @@ namespace SelleVan.Common
                 // The graph was still being built when the first seek was asked for.
                 Seek(_twinPositions[_twinIndex], false);
             }
-            else if (e.Event == PlaybackEvent.ImageUpdated && _bitmapSouce != null)
+            else if (e.Event == PlaybackEvent.ImageUpdated && _bitmapSource != null)
             {
                 Image target = _twinIndex == 0 ? LeftImage : RightImage;
-                WriteableBitmap frame = new WriteableBitmap(_bitmapSouce);
+                WriteableBitmap frame = new WriteableBitmap(_bitmapSource);
                 frame.Freeze();
                 target.LayoutTransform = _videoImage.LayoutTransform;
                 target.Source = frame;
