@@ -133,40 +133,40 @@ namespace SelleVan.Common
         }
 
         /// <summary>
-        /// Returns true when the format changed. As a side effect it always forces t2's first group
-        /// output to RGB32 for the grabber, so formats are compared before that write. Group 0 is
-        /// assumed to be video.
+        /// Returns true when the format changed. As a side effect it always forces newTimeline's
+        /// first group output to RGB32 for the grabber, so formats are compared before that write.
+        /// Group 0 is assumed to be video.
         /// </summary>
-        private bool CompareVideoFormat(Ne.NeTimeline t1, Ne.NeTimeline t2)
+        private bool CompareVideoFormat(Ne.NeTimeline oldTimeline, Ne.NeTimeline newTimeline)
         {
-            if (t2 == null || t2.Duration <= 0)
+            if (newTimeline == null || newTimeline.Duration <= 0)
             {
                 return true;
             }
             bool result = true;
 
-            // tv1 is a copy of the format (it is written back through ot below), so the colour
-            // change only lands once it is assigned back.
-            Ne.TLVideoFormat tv1 = t2.GetGroup(0).OutputFormat.VideoFormat;
-            if (t1 != null && t1.Duration > 0)
+            // newFormat is a copy of the format (it is written back through outputFormat below), so
+            // the colour change only lands once it is assigned back.
+            Ne.TLVideoFormat newFormat = newTimeline.GetGroup(0).OutputFormat.VideoFormat;
+            if (oldTimeline != null && oldTimeline.Duration > 0)
             {
-                Ne.TLVideoFormat tv0 = t1.GetGroup(0).OutputFormat.VideoFormat;
+                Ne.TLVideoFormat oldFormat = oldTimeline.GetGroup(0).OutputFormat.VideoFormat;
 
-                if (tv0.AspectRatio == tv1.AspectRatio
-                    && tv0.Height == tv1.Height
-                    && tv0.Width == tv1.Width
-                    && tv0.PreviewQuality == tv1.PreviewQuality
-                    && tv0.FrameDuration == tv1.FrameDuration
+                if (oldFormat.AspectRatio == newFormat.AspectRatio
+                    && oldFormat.Height == newFormat.Height
+                    && oldFormat.Width == newFormat.Width
+                    && oldFormat.PreviewQuality == newFormat.PreviewQuality
+                    && oldFormat.FrameDuration == newFormat.FrameDuration
                     )
                 {
                     result = false;
                 }
             }
 
-            Ne.TLOutputFormat ot = t2.GetGroup(0).OutputFormat;
-            tv1.Color = Ne.TLColorSpace.RGB32;
-            ot.VideoFormat = tv1;
-            t2.GetGroup(0).OutputFormat = ot;
+            Ne.TLOutputFormat outputFormat = newTimeline.GetGroup(0).OutputFormat;
+            newFormat.Color = Ne.TLColorSpace.RGB32;
+            outputFormat.VideoFormat = newFormat;
+            newTimeline.GetGroup(0).OutputFormat = outputFormat;
 
             return result;
         }
