@@ -18,7 +18,7 @@ namespace SelleVan.Editing
 
 		private IntPtr LeftPlayWnd = IntPtr.Zero;
 
-		private PreTrimType2 TrimType = PreTrimType2.Video;
+		private PreTrimType TrimType = PreTrimType.Video;
 
 		private long CurrentPositionByFrame;
 
@@ -136,11 +136,11 @@ namespace SelleVan.Editing
 					AssetType mediaType = AssetType.DvdTitle;
 					// Video and Audio map directly, and any other trim type opens as AudioVideo,
 					// so the initial value is always replaced.
-					if (this.TrimType == PreTrimType2.Video)
+					if (this.TrimType == PreTrimType.Video)
 					{
 						mediaType = AssetType.Video;
 					}
-					else if (this.TrimType == PreTrimType2.Audio)
+					else if (this.TrimType == PreTrimType.Audio)
 					{
 						mediaType = AssetType.Audio;
 					}
@@ -161,9 +161,9 @@ namespace SelleVan.Editing
 			{
 				bool result = false;
 				FileName = name;
-				// Separate audio is opened only for PreTrimType2.All. Otherwise this returns
+				// Separate audio is opened only for PreTrimType.All. Otherwise this returns
 				// false, but FileName is still updated.
-				if (this.TrimType == PreTrimType2.All)
+				if (this.TrimType == PreTrimType.All)
 				{
 					if (FileType == AssetType.Image || FileType == AssetType.Slideshow)
 					{
@@ -200,7 +200,7 @@ namespace SelleVan.Editing
 		/// Must run before the other player methods, which return false or do nothing while
 		/// TrimPlayer is null.
 		/// </summary>
-		public void ConfigurePlayer(PreTrimType2 type, double framerate, AssetType mediatype)
+		public void ConfigurePlayer(PreTrimType type, double framerate, AssetType mediatype)
 		{
 			TrimType = type;
 			ClipFramerate = framerate;
@@ -333,7 +333,7 @@ namespace SelleVan.Editing
 			{
 				// Switches to two previews only when not already in them, separate preview is on
 				// and the trim type shows video. Any other call returns to the single preview.
-				if (!IsTwoPreview && SeparatePreview && (TrimType == PreTrimType2.Video || TrimType == PreTrimType2.All))
+				if (!IsTwoPreview && SeparatePreview && (TrimType == PreTrimType.Video || TrimType == PreTrimType.All))
 				{
 					// The main player is paused before both sides open FileName, so OpenMovie must
 					// already have run.
@@ -362,7 +362,7 @@ namespace SelleVan.Editing
 		public void UpdatePreivewFrame(long leftframe, long rightframe)
 		{
 			// Does nothing until UpdatePreviewWindow has created both side players.
-			if (SeparatePreview && (TrimType == PreTrimType2.Video || TrimType == PreTrimType2.All) && LeftTrimPlayer != null && RightTrimPlayer != null)
+			if (SeparatePreview && (TrimType == PreTrimType.Video || TrimType == PreTrimType.All) && LeftTrimPlayer != null && RightTrimPlayer != null)
 			{
 				long leftPosition = TimelineHelper.FrameCountToDuration(leftframe, ClipFramerate);
 				long rightPosition = TimelineHelper.FrameCountToDuration(rightframe, ClipFramerate);
