@@ -31,7 +31,7 @@ namespace SelleVan.EditingUI
         /// Initial capacity 64. The stack top is always the newest requested seek.
         /// </summary>
         private Stack<SeekItem> _pendingSeeks = new Stack<SeekItem>(0x40);
-        private static NEE.INeMemoryControl _neMemeoryControl; 
+        private static NEE.INeMemoryControl _neMemoryControl; 
 		private static Dispatcher _dispatcher;
         protected static string NECOLORCONVERTFILTERNAME = "Editing NeColorConvert Filter";
         protected static string NEESOURCEFILTERNAME = "Editing NEE Source Filter";
@@ -228,9 +228,9 @@ namespace SelleVan.EditingUI
                 return;
             try
             {
-                if (NeMemeoryControl != null)
+                if (NeMemoryControl != null)
                 {
-                    NeMemeoryControl.AdjustThresholdByTimeLine(timeline);
+                    NeMemoryControl.AdjustThresholdByTimeLine(timeline);
                 }
             }
             catch (COMException comEx)
@@ -879,15 +879,15 @@ namespace SelleVan.EditingUI
         /// <summary>
         /// One memory control object is shared by every instance and created on first use.
         /// </summary>
-        public static NEE.INeMemoryControl NeMemeoryControl
+        public static NEE.INeMemoryControl NeMemoryControl
         {
             get
             {
-                if (_neMemeoryControl == null)
+                if (_neMemoryControl == null)
                 {
-                    _neMemeoryControl = new NEE.NeMemoryControlCenterClass();
+                    _neMemoryControl = new NEE.NeMemoryControlCenterClass();
                 }
-                return _neMemeoryControl;
+                return _neMemoryControl;
             }
         }
 
