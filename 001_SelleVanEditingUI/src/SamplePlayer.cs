@@ -171,7 +171,7 @@ namespace SelleVan.EditingUI
                         // The section and bitmap are rebuilt only when none exists yet or the
                         // engine's frame size has changed. Otherwise every frame reuses the same
                         // memory.
-                        if (null == _bitmapSouce || (_bitmapSouce.Width != _playback.Width || _bitmapSouce.Height != _playback.Height))
+                        if (null == _bitmapSource || (_bitmapSource.Width != _playback.Width || _bitmapSource.Height != _playback.Height))
                         {
                             // Bgr32 is 4 bytes per pixel, so 1920x1080 needs 1920*1080*32/8 =
                             // 8,294,400 bytes.
@@ -191,11 +191,11 @@ namespace SelleVan.EditingUI
 
                             // The stride is width * 4 bytes, with no row padding, to match the
                             // size computed above.
-                            _bitmapSouce = Imaging.CreateBitmapSourceFromMemorySection(ptr,
+                            _bitmapSource = Imaging.CreateBitmapSourceFromMemorySection(ptr,
                                     _playback.Width, _playback.Height,
                                     PixelFormats.Bgr32,
                                     _playback.Width * PixelFormats.Bgr32.BitsPerPixel / 8, 0) as InteropBitmap;
-                            this.Source = _bitmapSouce;
+                            this.Source = _bitmapSource;
                             ReleaseSection(oldView, oldMapping);
                         }
 
@@ -207,9 +207,9 @@ namespace SelleVan.EditingUI
                     // WPF read the pixels again.
                     this.Dispatcher.TryInvoke(DispatcherPriority.Render, new Action(() =>
                     {
-                        if (null != _bitmapSouce)
+                        if (null != _bitmapSource)
                         {
-                            _bitmapSouce.Invalidate();
+                            _bitmapSource.Invalidate();
                         }
                     }));
                 }
@@ -393,7 +393,7 @@ namespace SelleVan.EditingUI
             ReleaseSection(_mapView, _mapHandle);
             _mapView = IntPtr.Zero;
             _mapHandle = IntPtr.Zero;
-            _bitmapSouce = null;
+            _bitmapSource = null;
         }
 
         private static void ReleaseSection(IntPtr view, IntPtr mapping)
@@ -456,7 +456,7 @@ namespace SelleVan.EditingUI
         static extern bool CloseHandle(IntPtr hObject);
 
         private SamplePlayback _playback = null;
-        InteropBitmap _bitmapSouce = null;
+        InteropBitmap _bitmapSource = null;
         private IntPtr _mapHandle = IntPtr.Zero;
         private IntPtr _mapView = IntPtr.Zero;
 
