@@ -99,7 +99,7 @@ namespace Ellemex.Recode.ViewModels
         private ICollectionView _outputFitToTargetSizes;
         private List<object> _listOutputFitToTargetSizes;
         private ICollectionView _outputSplitSizes;
-        private int _previousValue;
+        private int _previousSplitSizeValue;
 
         /// <summary>
         /// Static, so the expanded state is shared by every job list.
@@ -1122,11 +1122,11 @@ namespace Ellemex.Recode.ViewModels
             {
                 // Min with 0 is rejected, and the size used before splitting was switched off is
                 // restored.
-                CurrentBaseProfileInfo.OutputSplitSizeID.ID = _previous;
+                CurrentBaseProfileInfo.OutputSplitSizeID.ID = _previousSplitSize;
 
-                if (_previous == OutputSplitSize.Min)
+                if (_previousSplitSize == OutputSplitSize.Min)
                 {
-                    CurrentBaseProfileInfo.OutputSplitSizeID.NumValue = _previousValue;
+                    CurrentBaseProfileInfo.OutputSplitSizeID.NumValue = _previousSplitSizeValue;
                 }
                 ReportPropertyChanged("OutputSplitSizeText");
             }
@@ -1143,22 +1143,22 @@ namespace Ellemex.Recode.ViewModels
                     {
                         // Turning splitting on restores the saved size. A numeric Min size also
                         // gets back its saved number.
-                        CurrentBaseProfileInfo.OutputSplitSizeID.ID = _previous;
+                        CurrentBaseProfileInfo.OutputSplitSizeID.ID = _previousSplitSize;
 
-                        if (_previous == OutputSplitSize.Min)
+                        if (_previousSplitSize == OutputSplitSize.Min)
                         {
-                            CurrentBaseProfileInfo.OutputSplitSizeID.NumValue = _previousValue;
+                            CurrentBaseProfileInfo.OutputSplitSizeID.NumValue = _previousSplitSizeValue;
                         }
                     }
                     else
                     {
                         // The size is saved before switching to DoNotSplit so that it can be
                         // restored later.
-                        _previous = CurrentBaseProfileInfo.OutputSplitSizeID.ID;
+                        _previousSplitSize = CurrentBaseProfileInfo.OutputSplitSizeID.ID;
 
-                        if (_previous == OutputSplitSize.Min)
+                        if (_previousSplitSize == OutputSplitSize.Min)
                         {
-                            _previousValue = CurrentBaseProfileInfo.OutputSplitSizeID.NumValue;
+                            _previousSplitSizeValue = CurrentBaseProfileInfo.OutputSplitSizeID.NumValue;
                         }
                         CurrentBaseProfileInfo.OutputSplitSizeID.ID = OutputSplitSize.DoNotSplit;
                     }
@@ -1188,7 +1188,7 @@ namespace Ellemex.Recode.ViewModels
             {
                 // With splitting off, the text still shows the last size, so the field keeps the
                 // user's choice.
-                return _previous.GetLocalizedDescription();
+                return _previousSplitSize.GetLocalizedDescription();
             }
 
 
@@ -1198,7 +1198,7 @@ namespace Ellemex.Recode.ViewModels
         /// <summary>
         /// DVDDL is used when splitting is switched on before any size was saved.
         /// </summary>
-        private OutputSplitSize _previous = OutputSplitSize.DVDDL;
+        private OutputSplitSize _previousSplitSize = OutputSplitSize.DVDDL;
 
         public string OutputSplitSizeText
         {
