@@ -994,7 +994,7 @@ namespace Ellemex.Recode.ViewModels
                 // The text shown for Min is remembered so that typing it again selects "none".
                 if (CurrentBaseProfileInfo.OutputFitToTargetSizeID.ID == OutputFitToTargetSize.Min)
                 {
-                    _noneOutputFitToTargetSizeID = defaultText;
+                    _noneOutputFitToTargetSizeText = defaultText;
                 }
 
                 OutputFitToTargetSizeText = defaultText;
@@ -1020,7 +1020,7 @@ namespace Ellemex.Recode.ViewModels
             return outputFitToTargetSizeId.NumValue.ToString();
         }
 
-        private string _noneOutputFitToTargetSizeID = String.Empty;
+        private string _noneOutputFitToTargetSizeText = String.Empty;
 
         private System.Timers.Timer _timerUpdateOutputFitToTargetSize;
 
@@ -1052,12 +1052,12 @@ namespace Ellemex.Recode.ViewModels
                             // && binds tighter than ||. The value falls back to "none" when the
                             // text matches the stored none caption, or when it parsed to
                             // ProfileMin with NumValue -2.
-                            if (string.Compare(_outputFitToTargetSizeValue, _noneOutputFitToTargetSizeID,
+                            if (string.Compare(_outputFitToTargetSizeValue, _noneOutputFitToTargetSizeText,
                                     StringComparison.CurrentCultureIgnoreCase) == 0 ||
                                 (CurrentBaseProfileInfo.OutputFitToTargetSizeID.ID == OutputFitToTargetSize.ProfileMin) &&
                                 (CurrentBaseProfileInfo.OutputFitToTargetSizeID.NumValue == -2))
                             {
-                                _outputFitToTargetSizeValue = _noneOutputFitToTargetSizeID;
+                                _outputFitToTargetSizeValue = _noneOutputFitToTargetSizeText;
                                 CurrentBaseProfileInfo.OutputFitToTargetSizeID.ID = OutputFitToTargetSize.Min;
                                 if (CurrentBaseProfileInfo.OutputSizeTypeID.ID != OutputSizeTypes.Quality)
                                 {
