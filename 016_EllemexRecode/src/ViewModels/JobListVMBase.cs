@@ -585,8 +585,8 @@ namespace Ellemex.Recode.ViewModels
             // Merging only counts when more than one file is active.
             if (this is TranscodeFileJobListVM)
             {
-                var job = this as TranscodeFileJobListVM;
-                if (job.IsMergingFiles && JobStack.ActiveJobs.Items.Count > 1)
+                var fileJobList = this as TranscodeFileJobListVM;
+                if (fileJobList.IsMergingFiles && JobStack.ActiveJobs.Items.Count > 1)
                 {
                     isMergeVCD = true;
                 }
@@ -640,8 +640,8 @@ namespace Ellemex.Recode.ViewModels
                         {
                             // The dialog receives the quiet-warnings option by reference, so the
                             // user can turn these warnings off for later starts.
-                            var selectionLocation = RecodeMessageBox.ShowYesNo(StringLoader.Load("idsNoChaptersOrSubtitlesMessage"), StringLoader.Load("idsNoChaptersOrSubtitlesCaption"), ref Locator.Options.Warnings.QuietIncompatibleSettings, null);
-                            if (selectionLocation)
+                            var proceed = RecodeMessageBox.ShowYesNo(StringLoader.Load("idsNoChaptersOrSubtitlesMessage"), StringLoader.Load("idsNoChaptersOrSubtitlesCaption"), ref Locator.Options.Warnings.QuietIncompatibleSettings, null);
+                            if (proceed)
                             {
                                 return true;
                             }
@@ -1325,8 +1325,8 @@ namespace Ellemex.Recode.ViewModels
                 // The getter has side effects. With ATI acceleration and no interlaced support, an
                 // Interlace deinterlace setting is switched to AdaptiveHQ, and all job view models
                 // are updated every time the title is read.
-                bool newFromInterlacedForATI = HWAMode != HardwareAccelerationMode.ATI || TranscodeHelper.IsInterlacedForATI;
-                if (!newFromInterlacedForATI && CurrentBaseProfileInfo.DeinterlaceID.ID == Deinterlacing.Interlace)
+                bool interlacedSupported = HWAMode != HardwareAccelerationMode.ATI || TranscodeHelper.IsInterlacedForATI;
+                if (!interlacedSupported && CurrentBaseProfileInfo.DeinterlaceID.ID == Deinterlacing.Interlace)
                 {
                     CurrentBaseProfileInfo.DeinterlaceID.ID = Deinterlacing.AdaptiveHQ;
                 }
@@ -1508,10 +1508,10 @@ namespace Ellemex.Recode.ViewModels
 
         public virtual void BrowseForTargetPath()
         {
-            string fileName = RecodePickerDialog.SelectFolder(CurrentTargetPath);
-            if (!string.IsNullOrEmpty(fileName))
+            string folder = RecodePickerDialog.SelectFolder(CurrentTargetPath);
+            if (!string.IsNullOrEmpty(folder))
             {
-                CurrentTargetPath = DefaultPaths.AddTrailingSlash(fileName);
+                CurrentTargetPath = DefaultPaths.AddTrailingSlash(folder);
             }
         }
 
