@@ -1051,11 +1051,11 @@ namespace Ellemex.Recode.ViewModels
 
                             // && binds tighter than ||. The value falls back to "none" when the
                             // text matches the stored none caption, or when it parsed to
-                            // ProfileMin with NumValue -2.
+                            // ProfileMin with the NumValue of None.
                             if (string.Compare(_outputFitToTargetSizeValue, _noneOutputFitToTargetSizeText,
                                     StringComparison.CurrentCultureIgnoreCase) == 0 ||
                                 (CurrentBaseProfileInfo.OutputFitToTargetSizeID.ID == OutputFitToTargetSize.ProfileMin) &&
-                                (CurrentBaseProfileInfo.OutputFitToTargetSizeID.NumValue == -2))
+                                (CurrentBaseProfileInfo.OutputFitToTargetSizeID.NumValue == (int)OutputFitToTargetSize.None))
                             {
                                 _outputFitToTargetSizeValue = _noneOutputFitToTargetSizeText;
                                 CurrentBaseProfileInfo.OutputFitToTargetSizeID.ID = OutputFitToTargetSize.Min;
