@@ -353,10 +353,10 @@ namespace Ellemex.Recode.ViewModels
 					CurrentBaseProfileInfo.OutputSizeTypeID.ID = OutputSizeTypes.UserDefined;
 					ReportPropertyChanged("HasCustomVideoQuality");
 
-					JobListVMBase jlVM = Locator.Instance.MasterVM.CurrentViewModel as JobListVMBase;
-					if (jlVM != null)
+					JobListVMBase jobListVM = Locator.Instance.MasterVM.CurrentViewModel as JobListVMBase;
+					if (jobListVM != null)
 					{
-						jlVM.UpdateJobViewModels(true);
+						jobListVM.UpdateJobViewModels(true);
 					}
 				}
 			}
@@ -538,19 +538,19 @@ namespace Ellemex.Recode.ViewModels
 
 		protected void PreviewOrEditVideo(string mode, bool edit)
 		{
-			MasterPlaybackVM m = PlaybackVM;
-			if (MediaSource == null || m == null)
+			MasterPlaybackVM playbackVM = PlaybackVM;
+			if (MediaSource == null || playbackVM == null)
 			{
 				return;
 			}
 
 			// The source is handed to the playback view model before the view switch. The edit
 			// mode is set after the view is selected.
-			m.MediaSource = MediaSource;
+			playbackVM.MediaSource = MediaSource;
 
 			Locator.Instance.MasterVM.CurrentJobViewModel = this;
 			Locator.Instance.MasterVM.TrySelectView(mode);
-			m.IsEditMode = edit;
+			playbackVM.IsEditMode = edit;
 		}
 
 		private void StartPreviewOrEditVideo(bool edit)
@@ -627,15 +627,15 @@ namespace Ellemex.Recode.ViewModels
 			EmbeddedJobs = null;
 
 			JobStack.DeleteStackItem(this, false, true);
-			var jlVM = Locator.Instance.MasterVM.CurrentViewModel as JobListVMBase;
-			if (jlVM != null)
+			var jobListVM = Locator.Instance.MasterVM.CurrentViewModel as JobListVMBase;
+			if (jobListVM != null)
 			{
-				jlVM.ReportPropertyChanged("IsStartJobsButtonEnabled");
+				jobListVM.ReportPropertyChanged("IsStartJobsButtonEnabled");
 			}
 
 			// The total sizes are recomputed later on the dispatcher, and only for the audio or
 			// video transcode job lists.
-			UpdateTotalSizesCore(jlVM);			
+			UpdateTotalSizesCore(jobListVM);			
 		}
 
 		private void UpdateTotalSizesCore(JobListVMBase jobListVM)
@@ -844,10 +844,10 @@ namespace Ellemex.Recode.ViewModels
 		public override RecodeCanStart CanStart()
 		{
 			// The base checks run first, and any result other than Yes is returned unchanged.
-			RecodeCanStart rcs = base.CanStart();
-			if (rcs != RecodeCanStart.Yes)
+			RecodeCanStart baseResult = base.CanStart();
+			if (baseResult != RecodeCanStart.Yes)
 			{
-				return rcs;
+				return baseResult;
 			}
 
 			// The selection check may show dialogs and remove streams before the encoder is
