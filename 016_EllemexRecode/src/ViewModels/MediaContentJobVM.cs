@@ -813,7 +813,7 @@ namespace Ellemex.Recode.ViewModels
 
 					// The allowance is 5% of the target, but at least 1 MiB. For 700 MiB that is
 					// 36700160 bytes, so an estimate up to 770703360 bytes passes.
-					int percentage5 = (int)Math.Max(1048576, ((long) targetSize*5)/100);
+					int percentage5 = (int)Math.Max(1048576, (targetSize*5)/100);
 
 					return sizeEstimation > (targetSize + percentage5);
 				}
@@ -866,7 +866,7 @@ namespace Ellemex.Recode.ViewModels
 			{
 				double lengthInMilliseconds = MediaSource.Descendants().Where(i => i is IAudioStream && i.Enabled)
 					.Select(i => new { parent = i, audio = i as IAudioStream })
-				.Max(a => (((IItem)a.audio).Parent as IMediaItem).Trim.GetTrimmedDuration(((IMediaItem)a.audio).Duration).TotalMilliseconds);
+				.Max(a => (a.audio.Parent as IMediaItem).Trim.GetTrimmedDuration(a.audio.Duration).TotalMilliseconds);
 
 				if (lengthInMilliseconds > 2700000 /* = 45 min in ms */)
 				{

@@ -72,7 +72,7 @@ namespace Ellemex.Recode.ViewModels
                     // Default: 1 copy
                     jobViewModel.Job.Copies = 1;
 
-                    jobViewModel.Job.RecorderSpeed = (int)Locator.Options.DiscRipping.LastSelectedBurnSpeed;
+                    jobViewModel.Job.RecorderSpeed = Locator.Options.DiscRipping.LastSelectedBurnSpeed;
                     jobViewModel.Job.RecoderID = Locator.Options.DiscRipping.LastSelectedRecorder;
                     jobViewModel.Job.BaseProfile.TargetTypeID.ID = Locator.Options.DiscRipping.LastSelectedTargetType;
                 }
