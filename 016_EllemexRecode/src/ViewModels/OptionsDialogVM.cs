@@ -119,13 +119,13 @@ namespace Ellemex.Recode.ViewModels
 		/// </summary>
 		private void AddAudioLanguage()
 		{
-			Window DvdLang = new DVDLanguageSelection();
-			((DVDLanguageSelection)DvdLang).PreselectedStrings = Options.OutputOptions.ListOfPreselectedLanguagesForAudio;
-			((DVDLanguageSelection)DvdLang).Owner = Application.Current.MainWindow;
-			bool? res = DvdLang.ShowDialog();
+			DVDLanguageSelection languageDialog = new DVDLanguageSelection();
+			languageDialog.PreselectedStrings = Options.OutputOptions.ListOfPreselectedLanguagesForAudio;
+			languageDialog.Owner = Application.Current.MainWindow;
+			bool? res = languageDialog.ShowDialog();
 			if (res.HasValue && res.Value)
 			{
-				Options.OutputOptions.ListOfPreselectedLanguagesForAudio = ((DVDLanguageSelection)DvdLang).GetSelectionList();
+				Options.OutputOptions.ListOfPreselectedLanguagesForAudio = languageDialog.GetSelectionList();
 				ReportPropertyChanged("ListOfPreselectedLanguagesForAudio");
 				RegisterAudioListeItems(true);
 			}
@@ -166,13 +166,13 @@ namespace Ellemex.Recode.ViewModels
 		/// </summary>
 		private void AddSubtitleLanguage()
 		{
-			Window DvdLang = new DVDLanguageSelection();
-			((DVDLanguageSelection)DvdLang).PreselectedStrings = Options.OutputOptions.ListOfPreselectedLanguagesForSubtitle;
-			((DVDLanguageSelection)DvdLang).Owner = Application.Current.MainWindow;
-			bool? res = DvdLang.ShowDialog();
+			DVDLanguageSelection languageDialog = new DVDLanguageSelection();
+			languageDialog.PreselectedStrings = Options.OutputOptions.ListOfPreselectedLanguagesForSubtitle;
+			languageDialog.Owner = Application.Current.MainWindow;
+			bool? res = languageDialog.ShowDialog();
 			if (res.HasValue && res.Value)
 			{
-				Options.OutputOptions.ListOfPreselectedLanguagesForSubtitle = ((DVDLanguageSelection)DvdLang).GetSelectionList();
+				Options.OutputOptions.ListOfPreselectedLanguagesForSubtitle = languageDialog.GetSelectionList();
 				RegisterSubtitleLanguageListeItems(true);
 				ReportPropertyChanged("ListOfPreselectedLanguagesForSubtitle");
 			}
