@@ -38,7 +38,7 @@ namespace Ellemex.Recode.ViewModels
 		// Path properties
 		public static readonly DependencyProperty DefaultTempPathProperty =
 			DependencyProperty.Register("DefaultTempPath", typeof(string), typeof(OptionsDialogVM), new FrameworkPropertyMetadata(null, new PropertyChangedCallback(DefaultTempPathPropertyChanged)));
-		private MiniRecodeDevice _recodeDev;
+		private MiniRecodeDevice _selectedDeviceForCustomProfile;
 		private ProfileListItemWithDeleteButton _selectedCustomProfile;
 		private bool _profileAndDeviceDirty = false;
 		private Window _dialog;
@@ -557,16 +557,16 @@ namespace Ellemex.Recode.ViewModels
 			{
 				AutoPlayInfos infos = new AutoPlayInfos(AutoPlayType.Video, StringLoader.Load("idsDefaultPlayer"));
 				int defaultPlayerIndex = 0;
-				foreach (AutoPlayInfo pi in infos.Players)
+				foreach (AutoPlayInfo player in infos.Players)
 				{
-					if (null != pi)
+					if (null != player)
 					{
-						string description = pi.Description;
-						string fileName = pi.AppFullPath;
+						string description = player.Description;
+						string fileName = player.AppFullPath;
 						AutoPlayers.Add(description);
 						// The Ellemex player is the default entry. It also becomes the selected
 						// player when none has been chosen yet.
-						if (pi.IsEllemexPlayer())
+						if (player.IsEllemexPlayer())
 						{
 							defaultPlayerIndex = AutoPlayers.Count - 1;
 							if (string.IsNullOrEmpty(Options.GeneralOptions.SelectedMediaPlayer))
@@ -832,10 +832,10 @@ namespace Ellemex.Recode.ViewModels
 		/// </summary>
 		public MiniRecodeDevice SelectedDeviceForCustomProfile
 		{
-			get { return _recodeDev; }
+			get { return _selectedDeviceForCustomProfile; }
 			set
 			{
-				_recodeDev = value;
+				_selectedDeviceForCustomProfile = value;
 				SetCustomProfiles();
 			}
 		}
