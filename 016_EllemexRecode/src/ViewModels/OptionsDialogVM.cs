@@ -562,7 +562,6 @@ namespace Ellemex.Recode.ViewModels
 					if (null != player)
 					{
 						string description = player.Description;
-						string fileName = player.AppFullPath;
 						AutoPlayers.Add(description);
 						// The Ellemex player is the default entry. It also becomes the selected
 						// player when none has been chosen yet.
