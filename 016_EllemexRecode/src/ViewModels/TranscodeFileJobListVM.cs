@@ -528,9 +528,9 @@ namespace Ellemex.Recode.ViewModels
 
       // get only the jobs, that have no MediaSource defined that can be shown.
       // The others are already ready.
-      var imoprtRelevantJobViewModels = jobViewModelsList.Where(a => a.MediaSource == null).ToArray();
+      var importRelevantJobViewModels = jobViewModelsList.Where(a => a.MediaSource == null).ToArray();
 
-      if (imoprtRelevantJobViewModels.Any())
+      if (importRelevantJobViewModels.Any())
       {
         try
         {
@@ -556,16 +556,16 @@ namespace Ellemex.Recode.ViewModels
             }
 
             this._listOfTasks.Clear();
-            _countOfTasks = imoprtRelevantJobViewModels.Count();
+            _countOfTasks = importRelevantJobViewModels.Count();
             _failedTasks = null;
           }
 
-          int count_for_text = (this._countOfTasks > 0) ? this._countOfTasks : imoprtRelevantJobViewModels.Count();
+          int count_for_text = (this._countOfTasks > 0) ? this._countOfTasks : importRelevantJobViewModels.Count();
           int counter_for_text = (this._finishedTasksCounter < this._countOfTasks) ? this._finishedTasksCounter + 1 : this._countOfTasks;
 
           this.ImportFilesText = string.Format(StringLoader.Load("idsImportingProgress"), counter_for_text, count_for_text);
 
-          foreach (var jobViewModel in imoprtRelevantJobViewModels)
+          foreach (var jobViewModel in importRelevantJobViewModels)
           {
             var newItemTask = new FileImportTask(1.0, jobViewModel as TranscodeFileJobVM);
             lock (_runningImportTasksSyncObject)
