@@ -420,17 +420,17 @@ namespace Ellemex.Recode.ViewModels
 
         if (Locator.Options.ImportOptions.LimitAmountOfImportingMediaFiles && e.FoundPaths.Length > Locator.Options.ImportOptions.AmountOfImportingFiles)
         {
-          bool bCancel = false;
+          bool limitImport = false;
           // Dispatcher.Invoke waits for the dialog, so the answer is known before any job is
           // added.
           Dispatcher.Invoke(new Action(() =>
           {
             string message = StringLoader.Load("idsLimitImportingFiles");
             string text = string.Format(message, e.FoundPaths.Length, Locator.Options.ImportOptions.AmountOfImportingFiles);
-            bCancel = !RecodeMessageBox.ShowYesNo(text, StringLoader.Load("idsImportingMediaFiles"));
+            limitImport = !RecodeMessageBox.ShowYesNo(text, StringLoader.Load("idsImportingMediaFiles"));
           }));
 
-          if (bCancel)
+          if (limitImport)
           {
             // When the user declines the full import, only the first configured number of paths is
             // imported, and the expected task count is lowered to match.
