@@ -76,11 +76,11 @@ namespace Ellemex.Recode.ViewModels
         private void OnTitleSelected(PttItem selectedTitle)
         {
             //ellemex lost all user settings when playing other title
-            var play = !_masterVM.Controller.IsPaused;
+            var wasPlaying = !_masterVM.Controller.IsPaused;
             _masterVM.CurrentlyPlayingTitle = selectedTitle;
             // If playback was paused, the new title is started with StartPaused set, so it loads
             // but stays paused.
-            if (!play)
+            if (!wasPlaying)
             {
                 _masterVM.Controller.IsPaused = false;
                 _masterVM.Controller.StartPaused = true;
