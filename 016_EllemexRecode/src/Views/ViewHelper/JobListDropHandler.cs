@@ -48,10 +48,10 @@ namespace Ellemex.Recode.Views.ViewHelper
             {
                 // Files go to whichever job list view is current, not to the control that got the
                 // drop; nothing is imported if that view is not a job list.
-                JobListVMBase playlist = Locator.Instance.MasterVM.CurrentViewModel as JobListVMBase;
-                if (playlist != null)
+                JobListVMBase jobList = Locator.Instance.MasterVM.CurrentViewModel as JobListVMBase;
+                if (jobList != null)
                 {
-                    playlist.StartImport(fileNames, insertionIndex);
+                    jobList.StartImport(fileNames, insertionIndex);
                 }
             }
         }
