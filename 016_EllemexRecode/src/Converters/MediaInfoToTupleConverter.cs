@@ -1,8 +1,5 @@
 using System;
-using System;
 using System.Globalization;
-using System.Collections.Generic;
-using System.Linq;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Data;
