@@ -56,10 +56,10 @@ namespace Ellemex.Recode.Converters
             // empty string so binding never throws.
             try
             {
-                string tmp = string.Empty;
-                if (_dictionary.TryGetValue((Property)value, out tmp))
+                string resourceKey = string.Empty;
+                if (_dictionary.TryGetValue((Property)value, out resourceKey))
                 {
-                    ret = StringLoader.Load(tmp);
+                    ret = StringLoader.Load(resourceKey);
                 }
             }
             catch (Exception)
