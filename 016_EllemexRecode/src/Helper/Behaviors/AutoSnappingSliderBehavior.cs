@@ -79,11 +79,11 @@ namespace Ellemex.Recode.Helper.Behaviors
 
 			foreach (string value in snapValues.Split(','))
 			{
-				double temp = 0.0;
+				double snapValue = 0.0;
 
-                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out temp))
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out snapValue))
 				{
-                    this._snapValues.Add(temp);
+                    this._snapValues.Add(snapValue);
 				}
 			}
 		}
@@ -94,17 +94,17 @@ namespace Ellemex.Recode.Helper.Behaviors
 		/// </summary>
 		private bool DoSliderAutoSnap(double value)
 		{
-			double comp;
+			double snapValue;
 
 			foreach (var item in this._snapValues)
 			{
-				comp = (double)item;
+				snapValue = (double)item;
 
-				if (Math.Abs(value - comp) <= this.SnapThreshold &&  !Keyboard.Modifiers.HasFlag(ModifierKeys.Shift))
+				if (Math.Abs(value - snapValue) <= this.SnapThreshold &&  !Keyboard.Modifiers.HasFlag(ModifierKeys.Shift))
 				{
 					// Setting Value raises ValueChanged again, which re-enters this method; the
-					// new value equals comp, so the snap settles there.
-					this.AssociatedObject.Value = comp;
+					// new value equals snapValue, so the snap settles there.
+					this.AssociatedObject.Value = snapValue;
 					return true;
 				}
 			}
