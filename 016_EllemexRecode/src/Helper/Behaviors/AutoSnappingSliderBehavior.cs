@@ -98,7 +98,7 @@ namespace Ellemex.Recode.Helper.Behaviors
 
 			foreach (var item in this._snapValues)
 			{
-				snapValue = (double)item;
+				snapValue = item;
 
 				if (Math.Abs(value - snapValue) <= this.SnapThreshold &&  !Keyboard.Modifiers.HasFlag(ModifierKeys.Shift))
 				{
