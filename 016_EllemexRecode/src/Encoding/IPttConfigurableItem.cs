@@ -254,11 +254,11 @@ namespace Ellemex.Recode.Encoding
         /// </summary>
         public CommonContracts.IItem GetRoot()
         {
-            CommonContracts.IItem tmp = this;
-            while (null != tmp.Parent)
-                tmp = tmp.Parent;
+            CommonContracts.IItem root = this;
+            while (null != root.Parent)
+                root = root.Parent;
 
-            return tmp;
+            return root;
         }
 
         public long Duration { get; protected set; }
