@@ -20,7 +20,7 @@ namespace Ellemex.Recode.Encoding
         /// Construction links this item into the tree, so siblings must be created in order after
         /// their parent; only the first child created becomes the parent's FirstChild.
         /// </summary>
-        public PttItem(NMTTranscoderLib.INMTranscoderItemConfigurator _configurator, PttItem parent, PttItem previous)
+        public PttItem(NMTTranscoderLib.INMTranscoderItemConfigurator configurator, PttItem parent, PttItem previous)
         {
             this._parent = parent;
             if ((null != _parent) && (null == _parent.FirstChild))
@@ -30,7 +30,7 @@ namespace Ellemex.Recode.Encoding
                 _previous._next = this;
             // The configurator must be assigned before the use-item option is pushed, because that
             // step reads it.
-            PttConfigurator = _configurator;
+            PttConfigurator = configurator;
             try
             {
                 // Pushes the initial enabled state to the configurator so the two agree from the
@@ -406,8 +406,8 @@ namespace Ellemex.Recode.Encoding
 
     class PttBdItem : PttItem
     {
-        public PttBdItem(NMTTranscoderLib.INMTranscoderItemConfigurator _configurator, PttItem parent, PttItem previous, int internalIndex)
-            : base(_configurator, parent, previous)
+        public PttBdItem(NMTTranscoderLib.INMTranscoderItemConfigurator configurator, PttItem parent, PttItem previous, int internalIndex)
+            : base(configurator, parent, previous)
         {
             InternalIndex = internalIndex;
             // Set the meta information from the configurator:
