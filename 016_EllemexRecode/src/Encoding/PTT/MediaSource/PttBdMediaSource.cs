@@ -163,7 +163,7 @@ namespace Ellemex.Recode.Encoding.PTT.MediaSource
                 return;
             }
 
-            PttItem previousTitle = null;
+            PttItem previousItem = null;
             // Audio streams are numbered 0, 1, 2 among their siblings; the other kinds get their
             // position among all children, skipped entries included.
             int audioStreamCounter = 0;
@@ -182,24 +182,24 @@ namespace Ellemex.Recode.Encoding.PTT.MediaSource
                     // A BD-type entry creates no item, so its children are never visited.
                     case TranscoderItemMetaInfoParameter.ItemMetaInfo.BD.TypeBd: break;
                     case TranscoderItemMetaInfoParameter.ItemMetaInfo.BD.TypeStreamAudio:
-                        newItem = new PttBdAudioStream(childConfigurator, item, previousTitle, audioStreamCounter++);
+                        newItem = new PttBdAudioStream(childConfigurator, item, previousItem, audioStreamCounter++);
                         newItem.Enabled = item.Enabled;
                         break;
                     case TranscoderItemMetaInfoParameter.ItemMetaInfo.BD.TypeStreamVideo:
-                        newItem = new PttBdVideoStream(childConfigurator, item, previousTitle, index);
+                        newItem = new PttBdVideoStream(childConfigurator, item, previousItem, index);
                         newItem.Enabled = item.Enabled;
                         break;
                     case TranscoderItemMetaInfoParameter.ItemMetaInfo.BD.TypeTitle:
-                        newItem = new PttBdTitle(childConfigurator, item, previousTitle, index);
+                        newItem = new PttBdTitle(childConfigurator, item, previousItem, index);
                         // Only the title at position 0 starts enabled.
                         newItem.Enabled = (index == 0);
                         break;
                     case TranscoderItemMetaInfoParameter.ItemMetaInfo.BD.TypeTitleMultiAngle:
-                        newItem = new PttBdMultiangleTitle(childConfigurator, item, previousTitle, index);
+                        newItem = new PttBdMultiangleTitle(childConfigurator, item, previousItem, index);
                         newItem.Enabled = (newItem.InternalIndex == 0);
                         break;
                     case TranscoderItemMetaInfoParameter.ItemMetaInfo.BD.TypeAngle:
-                        newItem = new PttBdAngle(childConfigurator, item, previousTitle, index);
+                        newItem = new PttBdAngle(childConfigurator, item, previousItem, index);
                         // An angle starts enabled only if it is the first child of a parent whose
                         // InternalIndex is 0.
                         newItem.Enabled = ((index == 0) && (item.InternalIndex == 0));
@@ -211,7 +211,7 @@ namespace Ellemex.Recode.Encoding.PTT.MediaSource
                     newItem.PostConstruct();
                     this.AddChildren(newItem, newItem.PttConfigurator);
                     // Holds the last created sibling of any kind, not only titles.
-                    previousTitle = newItem;
+                    previousItem = newItem;
 
                     if (newItem is PttBdTitle || newItem is PttBdAngle)
                     {
