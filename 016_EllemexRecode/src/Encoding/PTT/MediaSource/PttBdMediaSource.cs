@@ -140,12 +140,12 @@ namespace Ellemex.Recode.Encoding.PTT.MediaSource
                 else if (child is PttBdMultiangleTitle)
                 {
                     child.Name = String.Format("{0} {1} {2}", StringLoader.Load("idsMultiangle"), StringLoader.Load("idsDvdJobTitle"), titleIndex++);
-                    int j = 1;
+                    int angleNumber = 1;
                     foreach (IItem subChild in child.ImmediateChildren())
                     {
                         if (subChild is PttBdAngle)
                         {
-                            subChild.Name = String.Format("{0} {1}", StringLoader.Load("idsAngle"), j++);
+                            subChild.Name = String.Format("{0} {1}", StringLoader.Load("idsAngle"), angleNumber++);
                         }
                     }
                 }
