@@ -29,11 +29,11 @@ namespace Ellemex.Recode.Encoding.PTT.MediaSource
         {
             // Registration is optional: if the option is absent, _callbackId stays -1 and no
             // change callbacks arrive.
-            var o = Transcoder.GetTranscoderOptions().GetOption("NMT.Option.CallbackRegistry..{14D14527-AE75-4DC2-ABC0-08B0FAC0DED7}")
+            var callbackRegistry = Transcoder.GetTranscoderOptions().GetOption("NMT.Option.CallbackRegistry..{14D14527-AE75-4DC2-ABC0-08B0FAC0DED7}")
                     as INMTranscoderOptionCallbackRegistry;
 
-            if (o != null)
-                _callbackId = o.Register(this);
+            if (callbackRegistry != null)
+                _callbackId = callbackRegistry.Register(this);
 
             // Maps unique ids to items so callback ids can be resolved; the source itself is
             // included, and a later duplicate id overwrites an earlier entry.
