@@ -16,19 +16,19 @@ namespace Ellemex.Recode.Encoding.PTT.MediaSource
         {
             // The stream is assumed to also be an audio stream whenever a value is Unknown;
             // otherwise the fallback dereferences null.
-            var manipulatedStream = stream as CC.IAudioStream;
+            var audioStream = stream as CC.IAudioStream;
             Encoding = (stream.AudioAttributes.AudioFormatID.ID == CC.Encoding.AudioEncoding.Unknown)
-                    ? manipulatedStream.Format
+                    ? audioStream.Format
                     : stream.AudioAttributes.AudioFormatID.ID;
             BitRate = (stream.AudioAttributes.AudioBitRateID.ID == CC.Encoding.AudioBitRate.Unknown)
-                ? GetNearestEnumValue<CC.Encoding.AudioBitRate>((int)manipulatedStream.BitRate)
+                ? GetNearestEnumValue<CC.Encoding.AudioBitRate>((int)audioStream.BitRate)
                 : stream.AudioAttributes.AudioBitRateID.ID;
             BitRateMode = stream.AudioAttributes.AudioBitRateModeID.ID;
             Channels = (stream.AudioAttributes.AudioChannelID.ID == CC.Encoding.AudioChannel.Unknown)
-                ? GetNearestEnumValue<CC.Encoding.AudioChannel>(manipulatedStream.Channels)
+                ? GetNearestEnumValue<CC.Encoding.AudioChannel>(audioStream.Channels)
                 : stream.AudioAttributes.AudioChannelID.ID;
             SamplingRate = (stream.AudioAttributes.AudioSamplingRateID.ID == CC.Encoding.AudioSamplingRate.Unknown)
-                ? GetNearestEnumValue<CC.Encoding.AudioSamplingRate>(manipulatedStream.SampleRate)
+                ? GetNearestEnumValue<CC.Encoding.AudioSamplingRate>(audioStream.SampleRate)
                 : stream.AudioAttributes.AudioSamplingRateID.ID;
         }
 
