@@ -21,7 +21,7 @@ namespace Ellemex.Recode.Encoding.PTT.MediaSource
                     ? audioStream.Format
                     : stream.AudioAttributes.AudioFormatID.ID;
             BitRate = (stream.AudioAttributes.AudioBitRateID.ID == CC.Encoding.AudioBitRate.Unknown)
-                ? GetNearestEnumValue<CC.Encoding.AudioBitRate>((int)audioStream.BitRate)
+                ? GetNearestEnumValue<CC.Encoding.AudioBitRate>(audioStream.BitRate)
                 : stream.AudioAttributes.AudioBitRateID.ID;
             BitRateMode = stream.AudioAttributes.AudioBitRateModeID.ID;
             Channels = (stream.AudioAttributes.AudioChannelID.ID == CC.Encoding.AudioChannel.Unknown)
