@@ -19,8 +19,8 @@ namespace Ellemex.Recode.Encoding.PTT.MediaSource
         {
             this.InternalIndex = internalIndex;
             this.retrievedMetaData = streamMetaData;
-            string str = MetadataHelper.GetMetaInfoStringValue(configurator, "NMT.MetaData.StreamLanguage");
-            Helpers.LanguageHelper.Language language = Helpers.LanguageHelper.LanguageFromThreeLetterCode(str);
+            string languageCode = MetadataHelper.GetMetaInfoStringValue(configurator, "NMT.MetaData.StreamLanguage");
+            Helpers.LanguageHelper.Language language = Helpers.LanguageHelper.LanguageFromThreeLetterCode(languageCode);
             this.Name = this.Language = language.DisplayName;
             this.TwoLetterLC = language.Iso639Alpha2;
             string codec = this.retrievedMetaData.GetString(PropertyKeyFactory.Create(PredefinedPropertyKey.StreamCodec));
