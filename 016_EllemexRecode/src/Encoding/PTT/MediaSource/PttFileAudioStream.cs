@@ -27,8 +27,8 @@ namespace Ellemex.Recode.Encoding.PTT.MediaSource
 
             // The three-letter stream language is converted to a display name and an ISO 639
             // two-letter code.
-            var StreamLanguage = MetadataHelper.GetMetaInfoStringValue(configurator, "NMT.MetaData.StreamLanguage");
-            var lang = LanguageHelper.LanguageFromThreeLetterCode(StreamLanguage);
+            var languageCode = MetadataHelper.GetMetaInfoStringValue(configurator, "NMT.MetaData.StreamLanguage");
+            var lang = LanguageHelper.LanguageFromThreeLetterCode(languageCode);
             Language = lang.DisplayName;
             TwoLetterLC = lang.Iso639Alpha2;
 
