@@ -121,13 +121,13 @@ namespace Ellemex.Recode.Encoding
             this.IsUltraHD = false;
             if (this.MainTitle != null)
             {
-                IVideoStream vStream = this.MainTitle.VideoStreams.FirstOrDefault();
+                IVideoStream videoStream = this.MainTitle.VideoStreams.FirstOrDefault();
 
-                if (vStream != null)
+                if (videoStream != null)
                 {
                     // 8294400 is 3840 x 2160; any resolution with at least that many pixels counts
                     // as ultra HD, e.g. 4096 x 2160 also qualifies.
-                    this.IsUltraHD = vStream.VideoResolution.Horizontal * vStream.VideoResolution.Vertical >= 8294400;
+                    this.IsUltraHD = videoStream.VideoResolution.Horizontal * videoStream.VideoResolution.Vertical >= 8294400;
                 }
             }
             this.Duration = ((PttFileItem)(this.FirstChild)).Duration;
