@@ -149,7 +149,7 @@ namespace MediaSuite.Tests
         /// <summary>
         /// Import (convert files): FileImportTask hands the file to the transcoder and to
         /// PttFileMediaSource.Create, whose source takes its length from its first title (and the
-        /// file's length for an audio title without one), the title AddFirstChild makes of the
+        /// file's length for an audio title without one), the title AddTitles makes of the
         /// transcoder's first item and the file's first stream. The title is made so here (Create
         /// itself names the streams with the WPF string resources, which don't load here): it has
         /// the file's length in milliseconds and its stream's kind, which the job list sums into

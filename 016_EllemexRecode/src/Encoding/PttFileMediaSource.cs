@@ -115,7 +115,7 @@ namespace Ellemex.Recode.Encoding
             this.Size = new FileInfo(path).Length;
             // Each title's AddChildren sets Duration, SourceType and SingleAudioTrack on this
             // object, so with several titles the last one processed wins.
-            this.AddFirstChild(this, base.PttConfigurator);
+            this.AddTitles(this, base.PttConfigurator);
             this.MainTitle = this.MediaTitles(false).FirstOrDefault() as IStreamContainer;
             
             this.IsUltraHD = false;
@@ -235,7 +235,7 @@ namespace Ellemex.Recode.Encoding
         /// One stream container per configurator child, named RootTitleName plus index, e.g.
         /// "Title0", "Title1"; each is chained to the previous sibling and enabled.
         /// </summary>
-        private void AddFirstChild(PttFileItem item, INMTranscoderItemConfigurator configurator)
+        private void AddTitles(PttFileItem item, INMTranscoderItemConfigurator configurator)
         {
             if (item != null)
             {
