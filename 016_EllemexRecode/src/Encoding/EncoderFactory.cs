@@ -411,9 +411,7 @@ namespace Ellemex.Recode.Encoding
 
       // CompressedSize is converted to whole megabytes, truncating any remainder, to match the
       // unit of targetSize.
-      int estimatedMediaSizeAtModeratedSize = (int)(mediaSource.CompressedSize / 1024 / 1024);
-
-      return estimatedMediaSizeAtModeratedSize;
+      return (int)(mediaSource.CompressedSize / 1024 / 1024);
     }
 
     public static void SetFitToTargetBitrate(this EncoderContainer encoderContainer, int targetSize, IMediaSource mediaSource)
