@@ -88,21 +88,21 @@ namespace Ellemex.Recode.Helper
           ProfileAttribute<T> attribute,
           ViewFactory.ViewSortingMode sorting = ViewFactory.ViewSortingMode.DontCare)
         {
-            CollectionViewSource local;
+            CollectionViewSource viewSource;
             if (attribute == null)
             {
-                local = new CollectionViewSource();
+                viewSource = new CollectionViewSource();
             }
             else
             {
-                local = new CollectionViewSource()
+                viewSource = new CollectionViewSource()
                 {
                     Source = attribute.SupportedItems
                 };
                 if (sorting != ViewSortingMode.DontCare)
-                    local.SortDescriptions.Add(new SortDescription("NumValue", sorting == ViewSortingMode.Descending ? ListSortDirection.Descending : ListSortDirection.Ascending));
+                    viewSource.SortDescriptions.Add(new SortDescription("NumValue", sorting == ViewSortingMode.Descending ? ListSortDirection.Descending : ListSortDirection.Ascending));
             }
-            return local.View;
+            return viewSource.View;
         }
 
         public static ICollectionView EncoderIndependantView<T>(
