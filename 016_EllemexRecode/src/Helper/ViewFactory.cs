@@ -216,9 +216,9 @@ namespace Ellemex.Recode.Helper
                 // Each step is divided by till, so the defaults 0..10 step 2 test 0.0, 0.2, 0.4,
                 // 0.6, 0.8 and 1.0. A till of zero gives NaN for index 0, and step must be
                 // positive or the loop never ends.
-                double num = (double)index / till;
-                if (encoderProperty.SupportsValue(num))
-                    doubleList.Add(num);
+                double fraction = (double)index / till;
+                if (encoderProperty.SupportsValue(fraction))
+                    doubleList.Add(fraction);
             }
             CollectionViewSource viewSource = new CollectionViewSource();
             viewSource.Source = doubleList;
