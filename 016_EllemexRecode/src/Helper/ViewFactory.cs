@@ -160,11 +160,11 @@ namespace Ellemex.Recode.Helper
                 }
                 // The 32, 48 and 64 entries are added whether or not the attribute lists them; the
                 // filter below still drops any the encoder rejects.
-                ProfileAttributeItem<AudioBitRate> attributeItem1 = ProfileAttributeItem<AudioBitRate>.Create((AudioBitRate)32000);
+                ProfileAttributeItem<AudioBitRate> attributeItem1 = ProfileAttributeItem<AudioBitRate>.Create(AudioBitRate.BitRate_32000);
                 attributeItem1.Caption = "32";
-                ProfileAttributeItem<AudioBitRate> attributeItem2 = ProfileAttributeItem<AudioBitRate>.Create((AudioBitRate)48000);
+                ProfileAttributeItem<AudioBitRate> attributeItem2 = ProfileAttributeItem<AudioBitRate>.Create(AudioBitRate.BitRate_48000);
                 attributeItem2.Caption = "48";
-                ProfileAttributeItem<AudioBitRate> attributeItem3 = ProfileAttributeItem<AudioBitRate>.Create((AudioBitRate)64000);
+                ProfileAttributeItem<AudioBitRate> attributeItem3 = ProfileAttributeItem<AudioBitRate>.Create(AudioBitRate.BitRate_64000);
                 attributeItem3.Caption = "64";
                 profileAttributeItemList.Add(attributeItem1);
                 profileAttributeItemList.Add(attributeItem2);
