@@ -160,15 +160,15 @@ namespace Ellemex.Recode.Helper
                 }
                 // The 32, 48 and 64 entries are added whether or not the attribute lists them; the
                 // filter below still drops any the encoder rejects.
-                ProfileAttributeItem<AudioBitRate> attributeItem1 = ProfileAttributeItem<AudioBitRate>.Create(AudioBitRate.BitRate_32000);
-                attributeItem1.Caption = "32";
-                ProfileAttributeItem<AudioBitRate> attributeItem2 = ProfileAttributeItem<AudioBitRate>.Create(AudioBitRate.BitRate_48000);
-                attributeItem2.Caption = "48";
-                ProfileAttributeItem<AudioBitRate> attributeItem3 = ProfileAttributeItem<AudioBitRate>.Create(AudioBitRate.BitRate_64000);
-                attributeItem3.Caption = "64";
-                profileAttributeItemList.Add(attributeItem1);
-                profileAttributeItemList.Add(attributeItem2);
-                profileAttributeItemList.Add(attributeItem3);
+                ProfileAttributeItem<AudioBitRate> bitRate32Item = ProfileAttributeItem<AudioBitRate>.Create(AudioBitRate.BitRate_32000);
+                bitRate32Item.Caption = "32";
+                ProfileAttributeItem<AudioBitRate> bitRate48Item = ProfileAttributeItem<AudioBitRate>.Create(AudioBitRate.BitRate_48000);
+                bitRate48Item.Caption = "48";
+                ProfileAttributeItem<AudioBitRate> bitRate64Item = ProfileAttributeItem<AudioBitRate>.Create(AudioBitRate.BitRate_64000);
+                bitRate64Item.Caption = "64";
+                profileAttributeItemList.Add(bitRate32Item);
+                profileAttributeItemList.Add(bitRate48Item);
+                profileAttributeItemList.Add(bitRate64Item);
                 List<ProfileAttributeItem<AudioBitRate>> list = profileAttributeItemList;
                 // The final order comes from this sort by NumValue, not from the reversed loop
                 // above.
