@@ -169,10 +169,9 @@ namespace Ellemex.Recode.Helper
                 profileAttributeItemList.Add(bitRate32Item);
                 profileAttributeItemList.Add(bitRate48Item);
                 profileAttributeItemList.Add(bitRate64Item);
-                List<ProfileAttributeItem<AudioBitRate>> list = profileAttributeItemList;
                 // The final order comes from this sort by NumValue, not from the reversed loop
                 // above.
-                IEnumerable<ProfileAttributeItem<AudioBitRate>> source = list.Where(a => masterItems.Contains(a.ID.ToString().ToLower()) || encoderProperty.SupportsValue(a.NumValue)).OrderBy(a => a.NumValue);
+                IEnumerable<ProfileAttributeItem<AudioBitRate>> source = profileAttributeItemList.Where(a => masterItems.Contains(a.ID.ToString().ToLower()) || encoderProperty.SupportsValue(a.NumValue)).OrderBy(a => a.NumValue);
                 CollectionViewSource viewSource = new CollectionViewSource();
                 viewSource.Source = source.ToArray();
                 return viewSource.View;
