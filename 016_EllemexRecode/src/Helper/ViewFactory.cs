@@ -50,8 +50,7 @@ namespace Ellemex.Recode.Helper
                 return value;
             foreach (ProfileAttributeItem<T> attributeItem in view)
             {
-                T t = attributeItem.ID;
-                if (t.Equals(value))
+                if (attributeItem.ID.Equals(value))
                 {
                     view.MoveCurrentTo(attributeItem);
                     break;
