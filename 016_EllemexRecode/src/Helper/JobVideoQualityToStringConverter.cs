@@ -35,9 +35,9 @@ namespace Ellemex.Recode.Helper
             // the mode name with the bitrate text.
             if (job.OutputIsDVD == false)
             {
-                BitrateMode _bitrateMode = job.CurrentBaseProfileInfo.VideoBitRateModeID.ID;
+                BitrateMode bitrateMode = job.CurrentBaseProfileInfo.VideoBitRateModeID.ID;
 
-                if (_bitrateMode == BitrateMode.CQP)
+                if (bitrateMode == BitrateMode.CQP)
                 {
                     if (defaultEncoder != null && defaultEncoder.Video.Quality.IsSupported)
                         videoQualityText = String.Format("{0:0.##}", defaultEncoder.Video.Quality.Value);
@@ -46,7 +46,7 @@ namespace Ellemex.Recode.Helper
                 {
                     if (defaultEncoder != null && defaultEncoder.Video.Bitrate.IsSupported)
                     {
-                        videoQualityText = _bitrateMode.GetLocalizedDescription();
+                        videoQualityText = bitrateMode.GetLocalizedDescription();
                         videoQualityText += ", ";
                         videoQualityText += (string)new BitrateToStringConverter().Convert(defaultEncoder.Video.Bitrate.Value,
                             typeof(string), null, culture);
