@@ -25,10 +25,10 @@ namespace Ellemex.Recode.Helper
                 case RecodeJobState.Done:
                     return StringLoader.Load("idsJobStateDone");
                 case RecodeJobState.InProgress:
-                    string str = (string)values[1];
-                    if (!String.IsNullOrEmpty(str))
+                    string progressText = (string)values[1];
+                    if (!String.IsNullOrEmpty(progressText))
                     {
-                        return str;
+                        return progressText;
                     }
                     return StringLoader.Load("idsJobStateInProgress");
                 case RecodeJobState.Paused:
