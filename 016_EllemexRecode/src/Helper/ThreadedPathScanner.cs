@@ -40,7 +40,7 @@ namespace Ellemex.Recode.Helper
         /// <summary>
         /// Scanner thread
         /// </summary>
-        Thread _scan;
+        Thread _scanThread;
 
         /// <summary>
         /// Progress Dialog
@@ -154,7 +154,7 @@ namespace Ellemex.Recode.Helper
                         case ImportScanerStatus.Aborted:
                             // Aborting raises ThreadAbortException inside the scan thread, which
                             // Scan catches to report a Failure result.
-                            _scan.Abort();
+                            _scanThread.Abort();
                             _timer.Stop();
                             break;
 
@@ -384,7 +384,7 @@ namespace Ellemex.Recode.Helper
 
             // Both paths raise OnFinish on the scan thread, so handlers that touch the UI must
             // marshal to the dispatcher themselves.
-            _scan = new Thread(() =>
+            _scanThread = new Thread(() =>
             {
                 try
                 {
@@ -414,7 +414,7 @@ namespace Ellemex.Recode.Helper
                 // Skipped if OnFinish throws, which would leave the timer undisposed.
                 _timer.Dispose();
             });
-            _scan.Start();
+            _scanThread.Start();
         }
 
         /// <summary>
