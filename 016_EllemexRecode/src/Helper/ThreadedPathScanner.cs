@@ -229,16 +229,16 @@ namespace Ellemex.Recode.Helper
 
             int foundTypesCount = 0;
             MediaSourceType foundTypes = 0;
-            foreach (var el in this._importScanner.FoundTypes)
+            foreach (var foundType in this._importScanner.FoundTypes)
             {
                 // A type counts only when at least one item was found, it is not Unsupported, and
                 // it is among the requested flags.
-                if (el.Value > 0
-                    && el.Key != MediaSourceType.Unsupported
-                    && (this._importScanner.RequestedSouceTypes & el.Key) != 0)
+                if (foundType.Value > 0
+                    && foundType.Key != MediaSourceType.Unsupported
+                    && (this._importScanner.RequestedSouceTypes & foundType.Key) != 0)
                 {
                     foundTypesCount++;
-                    foundTypes = foundTypes | el.Key;
+                    foundTypes = foundTypes | foundType.Key;
                 }
             }
 
