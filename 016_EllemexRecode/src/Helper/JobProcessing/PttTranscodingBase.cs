@@ -109,27 +109,27 @@ namespace Ellemex.Recode.Helper.JobProcessing
 			int i = 1;
 			foreach (var item in items)
 			{
-				string i_path = path;
+				string itemPath = path;
 				if (multipleItems)
 				{
 					// With several items each one gets a 1-based suffix before the extension. For
 					// example, "C:\Out\Movie.mp4" with three items gives Movie_1.mp4, Movie_2.mp4
 					// and Movie_3.mp4. A single item keeps the plain name.
-					i_path = DefaultPaths.AddTrailingSlash(System.IO.Path.GetDirectoryName(path)) +
+					itemPath = DefaultPaths.AddTrailingSlash(System.IO.Path.GetDirectoryName(path)) +
 						System.IO.Path.GetFileNameWithoutExtension(path) + "_" + i.ToString() + System.IO.Path.GetExtension(path);
 					i++;
 				}
 
-				string _new_file;
+				string uniquePath;
 				// Each name is made unique against existing files, trying up to 200 candidates. If
 				// none is free, the item's output name is not set and nothing is added to
 				// _addedFiles for it.
-				if (DefaultPaths.GetUniqueFilePath(i_path, out _new_file, 200))
+				if (DefaultPaths.GetUniqueFilePath(itemPath, out uniquePath, 200))
 				{
-					_addedFiles.Add(_new_file);
+					_addedFiles.Add(uniquePath);
 					INMTranscoderOptions options = item.PttConfigurator.GetItemOptions();
 					if (options != null)
-						OptionsHelper.SetOutputFileName(options, _new_file, false);
+						OptionsHelper.SetOutputFileName(options, uniquePath, false);
 				}
 			}
 		}
