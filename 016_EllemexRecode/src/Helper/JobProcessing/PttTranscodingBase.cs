@@ -106,7 +106,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 			// GetItemsForTranscoding is expected to return a sequence that yields the same items
 			// each time.
 			bool multipleItems = items.Count() > 1;
-			int i = 1;
+			int itemNumber = 1;
 			foreach (var item in items)
 			{
 				string itemPath = path;
@@ -116,8 +116,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
 					// example, "C:\Out\Movie.mp4" with three items gives Movie_1.mp4, Movie_2.mp4
 					// and Movie_3.mp4. A single item keeps the plain name.
 					itemPath = DefaultPaths.AddTrailingSlash(System.IO.Path.GetDirectoryName(path)) +
-						System.IO.Path.GetFileNameWithoutExtension(path) + "_" + i.ToString() + System.IO.Path.GetExtension(path);
-					i++;
+						System.IO.Path.GetFileNameWithoutExtension(path) + "_" + itemNumber.ToString() + System.IO.Path.GetExtension(path);
+					itemNumber++;
 				}
 
 				string uniquePath;
