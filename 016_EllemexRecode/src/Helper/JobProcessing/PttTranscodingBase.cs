@@ -281,8 +281,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
 				if (progress.GetChildProgressCount() > 0)
 					progress = progress.GetChildProgress(0);
 
-				NMT_ErrorCode e_code = OptionsHelper.GetErrorCode(progress.GetProgressOptions());
-				switch (e_code)
+				NMT_ErrorCode errorCode = OptionsHelper.GetErrorCode(progress.GetProgressOptions());
+				switch (errorCode)
 				{
 					case NMT_ErrorCode.NMT_Err_Cannot_Load_Encoder_Interface:
 					case NMT_ErrorCode.NMT_Err_Cannot_Encode:
@@ -320,7 +320,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 					default:
 						// Codes without a resource string are shown by their enum name rather than
 						// hidden.
-						return e_code.ToString();
+						return errorCode.ToString();
 				}
 			}
 			catch (Exception)
