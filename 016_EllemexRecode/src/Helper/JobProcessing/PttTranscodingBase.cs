@@ -610,8 +610,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
 
 				for (int i = 0; i < count; ++i)
 				{
-					INMTranscoderProgress c_p = progress.GetChildProgress(i);
-					Locator.Instance.SimpleLogger.WriteLine(string.Format("      Item{0} = {1}%", i , c_p.GetProgress()), true);
+					INMTranscoderProgress childProgress = progress.GetChildProgress(i);
+					Locator.Instance.SimpleLogger.WriteLine(string.Format("      Item{0} = {1}%", i , childProgress.GetProgress()), true);
 				}
 			}
 			catch
