@@ -338,7 +338,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 		/// <returns>true to restart PTT transcoder, false - to let it go.</returns>
 		private bool StartAndWaitTranscoder(AdvertisingSessionWrapper session = null)
 		{
-			var tprogress = _transcoder.GetTranscoderProgress();
+			var transcoderProgress = _transcoder.GetTranscoderProgress();
 			
 			// The statistics block is wrapped in its own catch, so a missing profile or device or
 			// a tracking failure never stops the transcoder from starting.
@@ -495,7 +495,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 			{
 				// When starting the transcoder throws, the message is taken from the progress
 				// object captured before the start.
-				ErrorMessage = GetTranscoderError(tprogress);
+				ErrorMessage = GetTranscoderError(transcoderProgress);
 				this.TaskState = TaskState.Failed;
 				return false;
 			}
@@ -522,8 +522,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
 					ReportPropertyChanged("CanPause");
 				}
 
-				double progress = tprogress.GetProgress();
-				NMT_PROGRESS_JOBSTATE state = tprogress.GetJobState();
+				double progress = transcoderProgress.GetProgress();
+				NMT_PROGRESS_JOBSTATE state = transcoderProgress.GetJobState();
 
 				switch (state)
 				{
@@ -539,7 +539,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 						break;
 					case NMT_PROGRESS_JOBSTATE.NMT_Progress_Aborted:
 						Locator.Instance.SimpleLogger.WriteLine(string.Format("    Transcoding aborted at {0}%", progress), true);
-						ReportChildItemsProgress(tprogress);
+						ReportChildItemsProgress(transcoderProgress);
 						// After an abort, the first produced file is handed over for cleanup.
 						_jobViewModel.Job.CleanUpTargetPath = _addedFiles[0];
 						this.TaskState = TaskState.Aborted;
@@ -548,8 +548,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
 						// The transcoder is cancelled before reporting the failure.
 						_transcoder.CancelTranscoder();
 						Locator.Instance.SimpleLogger.WriteLine(string.Format("    Transcoding failed in {0} at {1}%", DateTime.Now.Subtract(startTime).ToString(), progress), true);
-						ReportChildItemsProgress(tprogress);
-						string errorMessage = GetTranscoderError(tprogress);
+						ReportChildItemsProgress(transcoderProgress);
+						string errorMessage = GetTranscoderError(transcoderProgress);
 						// A failure that follows Stop() is reported as an abort, not an error, and
 						// the session is not asked to show messages for it.
 						TaskState _state = _isStopped ? TaskState.Aborted : TaskState.Failed;
