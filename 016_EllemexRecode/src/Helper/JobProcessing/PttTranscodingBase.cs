@@ -505,7 +505,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 				EncodingJobsLog.GetJobBriefInfo(_jobViewModel.Job), true);
 			DateTime startTime = DateTime.Now;
 
-			bool isNeedToApplyCPUPerformance = false;
+			bool cpuPerformanceApplied = false;
 
 			while (true)
 			{
@@ -530,10 +530,10 @@ namespace Ellemex.Recode.Helper.JobProcessing
 					case NMT_PROGRESS_JOBSTATE.NMT_Progress_Running:
                         // The CPU performance values are applied once per run, on the first poll
                         // that shows real progress while running.
-                        if (!isNeedToApplyCPUPerformance && progress > 0)
+                        if (!cpuPerformanceApplied && progress > 0)
                         {
                             RecodeOptionsPerformance.ApplyCPUPerformanceValues();
-                            isNeedToApplyCPUPerformance = true;
+                            cpuPerformanceApplied = true;
                         }
 						TaskProgress = progress;
 						break;
