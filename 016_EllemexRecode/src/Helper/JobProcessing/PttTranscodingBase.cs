@@ -460,7 +460,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 							GAnalyticsHelper.Instance.TrackEvent("Level 1", "Rip DVD to DVD", "General", "Global Output Settings screen");
 							GAnalyticsHelper.Instance.TrackEvent("Level 2", "Rip DVD to DVD disc", "Rip DVD to DVD", "Global Output Settings screen");
 							OutputFitToTargetSize outputSize = ((ProfileAttribute<OutputFitToTargetSize>)_jobViewModel.Job.BaseProfile.OutputFitToTargetSizeID).ID;
-							if ((int)outputSize == 8089)
+							if (outputSize == OutputFitToTargetSize.DVD9)
 							{
 								GAnalyticsHelper.Instance.TrackEvent("Level 3", "Rip DVD to DVD 9", "Rip DVD to DVD disc", "Global Output Settings screen");
 							}
