@@ -318,7 +318,7 @@ namespace Ellemex.Recode.Helper
 
                     mediaPlayback.RunSetupInterface<INMPCSetupEventQueue>(setupEventQueue =>
                     {
-                        setupEventQueue.SetupEventQueue(this as INMCFEventQueue, null);
+                        setupEventQueue.SetupEventQueue(this, null);
                     });
 
                     // no special functions for timeline
