@@ -640,8 +640,8 @@ namespace Ellemex.Recode.Helper
             // FileShare.Delete lets other processes rename or delete the file while it is open.
             // The adapter is kept in sourceToCleanup so ReleaseSource can close the handle at
             // teardown.
-            var hFile = File.Open(uri.LocalPath, FileMode.Open, FileAccess.Read, FileShare.Read | FileShare.Delete);
-            var streamAdapter = new StreamAdapter(hFile, uri.LocalPath);
+            var fileStream = File.Open(uri.LocalPath, FileMode.Open, FileAccess.Read, FileShare.Read | FileShare.Delete);
+            var streamAdapter = new StreamAdapter(fileStream, uri.LocalPath);
 
             sourceToCleanup = streamAdapter;
 
