@@ -70,13 +70,13 @@ namespace Ellemex.Recode.Controls
                 Point currentPoint = e.GetPosition(parentGrid);
                 // New right width grows as the pointer moves left: 400 wide, start 300, now 290
                 // gives 410.
-                double diffOfset = ccol[2].ActualWidth + _startPoint.X - currentPoint.X;
+                double newRightWidth = ccol[2].ActualWidth + _startPoint.X - currentPoint.X;
                 // Rejects a step that would push either outer column below its MinWidth;
                 // _startPoint then stays put, so the total offset is applied once the pointer
                 // comes back into range.
-                if (diffOfset >= ccol[2].MinWidth && (this.parentGrid.ActualWidth - diffOfset - ccol[1].ActualWidth) >= ccol[0].MinWidth)
+                if (newRightWidth >= ccol[2].MinWidth && (this.parentGrid.ActualWidth - newRightWidth - ccol[1].ActualWidth) >= ccol[0].MinWidth)
                 {
-                    ccol[2].Width = new GridLength(diffOfset);
+                    ccol[2].Width = new GridLength(newRightWidth);
                     _startPoint = currentPoint;
                 }
             }
