@@ -28,11 +28,11 @@ namespace Ellemex.Recode.Dialogs
         public SelectOpticalDiscDlg(MediaSourceType mediaType = MediaSourceType.Disc)
             : base(string.Empty)
         {
-            TextBlock textBlockToAddButtomMargin = new TextBlock();
-            textBlockToAddButtomMargin.Text = StringLoader.Load("idsNoDiscInDrive");
-            textBlockToAddButtomMargin.FontWeight = FontWeights.Bold;
-            textBlockToAddButtomMargin.Margin = new Thickness(0, 10, 0, 30);
-            AlternativeContentGrid.Children.Add(textBlockToAddButtomMargin);
+            TextBlock noDiscTextBlock = new TextBlock();
+            noDiscTextBlock.Text = StringLoader.Load("idsNoDiscInDrive");
+            noDiscTextBlock.FontWeight = FontWeights.Bold;
+            noDiscTextBlock.Margin = new Thickness(0, 10, 0, 30);
+            AlternativeContentGrid.Children.Add(noDiscTextBlock);
 
             _taskListVM = DataContext as TaskListVM;
            
