@@ -25,10 +25,10 @@ namespace Ellemex.Recode.Encoding
         /// </summary>
         public virtual bool SupportsValue(T value)
         {
-            var rest = Restriction;
-            if (rest == PropertyRestriction.Free)
+            var restriction = Restriction;
+            if (restriction == PropertyRestriction.Free)
                 return true;
-            if (rest == PropertyRestriction.Discrete)
+            if (restriction == PropertyRestriction.Discrete)
                 foreach (var val in SupportedValues)
                     if (val.Equals(value))
                         return true;
