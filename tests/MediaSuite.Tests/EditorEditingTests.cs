@@ -13,7 +13,7 @@ using Xunit;
 namespace MediaSuite.Tests
 {
     /// <summary>
-    /// The editor (001), editing in both modes (issue 13): a movie of three clips made as a drop from
+    /// The editor (001), editing in both modes: a movie of three clips made as a drop from
     /// the library makes them (TimelineHelper.CreateVisualItemFromAssetID) over the engine stand-in;
     /// a clip split and undone, the storyboard's cut, copy and paste (EasyModeClipboard). The view
     /// models that run these on a click or a menu (ItemEventHelper.DoCutting, EasyModeViewModel)

@@ -11,7 +11,7 @@ using Xunit;
 namespace MediaSuite.Tests
 {
     /// <summary>
-    /// The editor (001) on a movie opened as the editing page opens it (issue 20): the loader
+    /// The editor (001) on a movie opened as the editing page opens it: the loader
     /// (EditingViewManager.StartMovieLoad → LoadAsync) over the engine stand-in, then the jobs a
     /// user starts on it through the editor's own helpers and view models that load here.
     /// </summary>

@@ -11,7 +11,7 @@ using Xunit;
 namespace MediaSuite.Tests
 {
     /// <summary>
-    /// The editor (001), the jobs of issue 6 the other editor tests leave open, in the parts that load
+    /// The editor (001), the editor jobs the other editor tests leave open, in the parts that load
     /// without WPF: the rhythm rules of the timeline over the engine stand-in (clips laid on the beats
     /// of the music, the narration track), the grouped sort of the media library, the subtitle time
     /// strings, the key-frame lane's time and audio-level arithmetic, the licence refusing 5.1 audio

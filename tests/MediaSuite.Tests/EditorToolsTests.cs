@@ -16,7 +16,7 @@ using Xunit;
 namespace MediaSuite.Tests
 {
     /// <summary>
-    /// The editor's tools, subtitles and settings (001, issue 14), in the parts that load without
+    /// The editor's tools, subtitles and settings (001), in the parts that load without
     /// WPF: the library's asset view models, DurationSettingViewModel, the settings (Configuration
     /// holds WPF values) and the dialogs do not load here.
     /// </summary>

@@ -49,7 +49,7 @@ namespace MediaSuite.Tests
     }
 
     /// <summary>
-    /// Job 7 (queue and run jobs): when the transcoder reports a failed run, the job's error text
+    /// Queue and run jobs: when the transcoder reports a failed run, the job's error text
     /// comes from the error code of the run's first item (else of the run).
     /// </summary>
     public class RecodeRunJobTests
@@ -72,7 +72,7 @@ namespace MediaSuite.Tests
     }
 
     /// <summary>
-    /// Job 11 (disc dialogs): the window hands WM_DEVICECHANGE to Recode's DeviceDetector, which
+    /// Disc dialogs: the window hands WM_DEVICECHANGE to Recode's DeviceDetector, which
     /// the optical disc dialog follows to add and drop drives.
     /// </summary>
     public class RecodeDiscDialogTests

@@ -8,7 +8,7 @@ using Xunit;
 namespace MediaSuite.Tests
 {
     /// <summary>
-    /// Job 4 (convert files): a video file imported into the job list takes the device list of
+    /// Convert files: a video file imported into the job list takes the device list of
     /// its media type, the device chosen last (else the first) and that device's profiles, as
     /// the job list's Initialize does. The job list and job view models derive from WPF types
     /// and don't load here, so the devices come from the job manager through the selector.

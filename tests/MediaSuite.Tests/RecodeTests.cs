@@ -65,7 +65,7 @@ namespace MediaSuite.Tests
     }
 
     /// <summary>
-    /// Job 1: a second start hands a launch-info file (or a Kwik media list) to the running copy,
+    /// Single instance: a second start hands a launch-info file (or a Kwik media list) to the running copy,
     /// whose LaunchInfoManager reads the view to open and the files to import.
     /// </summary>
     public class RecodeLaunchInfoTests : IDisposable
@@ -151,7 +151,7 @@ namespace MediaSuite.Tests
     }
 
     /// <summary>
-    /// Job 9: the jobs' sources go to the video editor in a launch file it reads like a hand-over.
+    /// Hand-over to the editor: the jobs' sources go to the video editor in a launch file it reads like a hand-over.
     /// </summary>
     public class RecodeSendToEditorTests : IDisposable
     {
@@ -179,7 +179,7 @@ namespace MediaSuite.Tests
     }
 
     /// <summary>
-    /// Job 3: the import scan walks the dropped or chosen paths and sorts what it finds by media
+    /// Import: the import scan walks the dropped or chosen paths and sorts what it finds by media
     /// type, so that each type goes to its job list.
     /// </summary>
     public class RecodeImportScanTests : IDisposable
@@ -292,7 +292,7 @@ namespace MediaSuite.Tests
     }
 
     /// <summary>
-    /// Job 10: MasterVM loads the options at start, the options dialog changes a copy and saves it.
+    /// Options: MasterVM loads the options at start, the options dialog changes a copy and saves it.
     /// </summary>
     public class RecodeOptionsTests : IDisposable
     {
@@ -381,7 +381,7 @@ namespace MediaSuite.Tests
     }
 
     /// <summary>
-    /// Jobs 2, 4 to 6: the licence refuses, so no feature, codec or profile passes its check.
+    /// Licence: the licence refuses, so no feature, codec or profile passes its check.
     /// </summary>
     public class RecodeLicenceTests
     {
@@ -427,7 +427,7 @@ namespace MediaSuite.Tests
     }
 
     /// <summary>
-    /// Job 8: basic editing of a job's source, trimming and turning the video.
+    /// Editing: basic editing of a job's source, trimming and turning the video.
     /// </summary>
     public class RecodeEditingTests
     {
@@ -505,7 +505,7 @@ namespace MediaSuite.Tests
     }
 
     /// <summary>
-    /// Job 4: the target audio of a conversion takes the profile's values and falls back to the
+    /// Convert files: the target audio of a conversion takes the profile's values and falls back to the
     /// source stream's values where the profile leaves them open.
     /// </summary>
     public class RecodeTargetAudioTests

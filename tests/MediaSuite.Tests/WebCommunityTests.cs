@@ -235,7 +235,7 @@ namespace MediaSuite.Tests
             };
         }
 
-        #region Job 1: the communities' limits and links
+        #region The communities' limits and links
 
         [Fact]
         public void WebCommunityInfoProvider_ReportsTheCommunitysLimitsAndLinks()
@@ -293,7 +293,7 @@ namespace MediaSuite.Tests
 
         #endregion
 
-        #region Job 4: check the items against the community's limits
+        #region Check the items against the community's limits
 
         [Theory]
         [InlineData("video/mp4", 500, 30, false, ResultType.Ready)]
@@ -347,7 +347,7 @@ namespace MediaSuite.Tests
 
         #endregion
 
-        #region Job 2: sign in with user name and password, sign out
+        #region Sign in with user name and password, sign out
 
         [Fact]
         public void WebLogin_GoodCredentialsSignInAndAreKeptForTheNextSession()
@@ -424,7 +424,7 @@ namespace MediaSuite.Tests
 
         #endregion
 
-        #region Job 3: sign in through a web page
+        #region Sign in through a web page
 
         [Theory]
         [InlineData(Community.Flickr, AuthType.Token, "http://localhost/done", true)]
@@ -463,7 +463,7 @@ namespace MediaSuite.Tests
 
         #endregion
 
-        #region Job 6: upload with progress
+        #region Upload with progress
 
         private static Community SignedInCommunity(IWebInstancePool pool)
         {
@@ -597,7 +597,7 @@ namespace MediaSuite.Tests
 
         #endregion
 
-        #region Job 6 and 4: what the host is told through CommunityExportCommunicator
+        #region Upload and item check: what the host is told through CommunityExportCommunicator
 
         private ExportMediaItemFactory ExportItemFactory()
         {

@@ -8,7 +8,7 @@ using Xunit;
 namespace MediaSuite.Tests
 {
     /// <summary>
-    /// Job 7 of the web-community export: a required update of the web plug-in. ExportFactory.HandleUpdates
+    /// The web-community export's update: a required update of the web plug-in. ExportFactory.HandleUpdates
     /// asks the WebUpdateManager that CoreFactory.CreateWebUpdateManager builds on the web instance pool
     /// whether an update is required; if so it shows UpdateView, whose UpdateViewModel.DoUpdate runs
     /// WebUpdateManager.Update and sets DidUpdate only when Update returns. The dialog, its view model and
