@@ -1,13 +1,17 @@
+using System;
+
 namespace DTTextEdit
 {
     /// <summary>
-    /// Handler for progress notices; ProgressState marks only start and completion.
+    /// A progress notice: its start or its completion.
     /// </summary>
-    public delegate void ProgressEventHandler(object sender, ProgressEventArgs e);
-
-    public enum ProgressState
+    public class ProgressEventArgs : EventArgs
     {
-        Start,
-        Complete
+        public ProgressEventArgs(ProgressState state)
+        {
+            State = state;
+        }
+
+        public ProgressState State { get; private set; }
     }
 }
