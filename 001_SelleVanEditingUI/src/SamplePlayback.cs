@@ -31,7 +31,7 @@ namespace SelleVan.EditingUI
         /// Initial capacity 64. The stack top is always the newest requested seek.
         /// </summary>
         private Stack<SeekItem> _pendingSeeks = new Stack<SeekItem>(0x40);
-        private static NEE.INeMemoryControl _neMemeoryControl; 
+        private static NEE.INeMemoryControl _neMemoryControl; 
 		private static Dispatcher _dispatcher;
         protected static string NECOLORCONVERTFILTERNAME = "Editing NeColorConvert Filter";
         protected static string NEESOURCEFILTERNAME = "Editing NEE Source Filter";
@@ -72,13 +72,13 @@ namespace SelleVan.EditingUI
             {
                 _graph = new FilterGraph() as IGraphBuilder;
                 IBaseFilter neeSourceFilter = new NeEditingEngineFilter() as IBaseFilter;
-                NeEditingEngineFilter neeSourceFilter1 = neeSourceFilter as NeEditingEngineFilter; 
+                NeEditingEngineFilter editingEngineFilter = neeSourceFilter as NeEditingEngineFilter; 
 
                 // The memory threshold is adjusted before the timeline is loaded into the source
                 // filter.
                 AdjustMemoryThresholdByTimeLine(timeline);
 
-                neeSourceFilter1.LoadTimeline(timeline);
+                editingEngineFilter.LoadTimeline(timeline);
 
                 hr = _graph.AddFilter(neeSourceFilter, NEESOURCEFILTERNAME);
                 DsError.ThrowExceptionForHR(hr);
@@ -228,9 +228,9 @@ namespace SelleVan.EditingUI
                 return;
             try
             {
-                if (NeMemeoryControl != null)
+                if (NeMemoryControl != null)
                 {
-                    NeMemeoryControl.AdjustThresholdByTimeLine(timeline);
+                    NeMemoryControl.AdjustThresholdByTimeLine(timeline);
                 }
             }
             catch (COMException comEx)
@@ -482,8 +482,8 @@ namespace SelleVan.EditingUI
             }
             else
             {
-                SeekItem item2 = new SeekItem(position, AMSeekingSeekingFlags.AbsolutePositioning, -1L, AMSeekingSeekingFlags.NoPositioning);
-                SetPosition(item2);
+                SeekItem item = new SeekItem(position, AMSeekingSeekingFlags.AbsolutePositioning, -1L, AMSeekingSeekingFlags.NoPositioning);
+                SetPosition(item);
             }
         }
 
@@ -879,15 +879,15 @@ namespace SelleVan.EditingUI
         /// <summary>
         /// One memory control object is shared by every instance and created on first use.
         /// </summary>
-        public static NEE.INeMemoryControl NeMemeoryControl
+        public static NEE.INeMemoryControl NeMemoryControl
         {
             get
             {
-                if (_neMemeoryControl == null)
+                if (_neMemoryControl == null)
                 {
-                    _neMemeoryControl = new NEE.NeMemoryControlCenterClass();
+                    _neMemoryControl = new NEE.NeMemoryControlCenterClass();
                 }
-                return _neMemeoryControl;
+                return _neMemoryControl;
             }
         }
 

@@ -19,7 +19,7 @@ namespace Ellemex.Framework.SmmContracts
         private static readonly char[] SeparatorCharAsArray = new[] { ':' };
         public static readonly string SeparatorCharAsString = new string(SeparatorCharAsArray);
 
-        private string mystring;
+        private string cachedString;
         public const char SeparatorChar = ':';
         /// <summary>
         /// A cached value of 0 means "not computed yet", so the hash getters never store 0 as a
@@ -73,7 +73,7 @@ namespace Ellemex.Framework.SmmContracts
         /// Builds ids for special object kinds, where the enum value of the type is stored as the
         /// folder id.
         /// </summary>
-        internal MediaObjectId(MediaObjectIdType t, string baseName)
+        internal MediaObjectId(MediaObjectIdType idType, string baseName)
         {
             if (baseName == null)
             {
@@ -85,7 +85,7 @@ namespace Ellemex.Framework.SmmContracts
                 throw new ArgumentException("Base name contains a colon", "baseName");
             }
 
-            FolderId = (int)t;
+            FolderId = (int)idType;
             BaseName = baseName;
         }
 
@@ -105,16 +105,16 @@ namespace Ellemex.Framework.SmmContracts
             {
                 throw new ArgumentNullException("serializedId");
             }
-            string[] s = serializedId.Split(SeparatorCharAsArray);
-            if (s.Length != 2)
+            string[] parts = serializedId.Split(SeparatorCharAsArray);
+            if (parts.Length != 2)
             {
                 throw new ArgumentException("Separator not found", "serializedId");
             }
 
             // long.Parse throws FormatException or OverflowException when the folder part is not a
             // valid 64-bit integer.
-            FolderId = long.Parse(s[0], System.Globalization.CultureInfo.InvariantCulture);
-            BaseName = s[1];
+            FolderId = long.Parse(parts[0], System.Globalization.CultureInfo.InvariantCulture);
+            BaseName = parts[1];
         }
 
         public override string ToString()
@@ -122,7 +122,7 @@ namespace Ellemex.Framework.SmmContracts
             // Locks so that concurrent callers build the cached string only once.
             lock (this)
             {
-                if (mystring == null)
+                if (cachedString == null)
                 {
                     StringBuilder ret = new StringBuilder(10 + BaseName.Length);
                     if (IsNewWifiDevice)
@@ -135,11 +135,11 @@ namespace Ellemex.Framework.SmmContracts
                     ret.Append(FolderId);
                     ret.Append(SeparatorChar);
                     ret.Append(BaseName);
-                    mystring = ret.ToString();
+                    cachedString = ret.ToString();
                 }
             }
 
-            return mystring;
+            return cachedString;
         }
 
         public string BaseName { get; protected set; }

@@ -269,7 +269,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
                 queryList.Add(query);
             }
 
-            IEnumerable<IObjectMetadata> resultList = new List<IObjectMetadata>();
+            List<IObjectMetadata> resultList = new List<IObjectMetadata>();
             
             IDictionary<MediaObjectId, IObjectMetadata> resultDict = this.globalMetadataStore.GetMetadataForRange(queryList, keySet);
 
@@ -279,7 +279,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
             {
                 IObjectMetadata metadata = null;
                 resultDict.TryGetValue(objId, out metadata);
-                ((List<IObjectMetadata>)resultList).Add(metadata);
+                resultList.Add(metadata);
             }
 
             return resultList;
@@ -1141,7 +1141,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
                     return info;
                 }
 
-                var info2 = new List<PropertyAssignmentInfo>();
+                var assignmentInfos = new List<PropertyAssignmentInfo>();
                 foreach (PropertyInfo propInfo in type.GetProperties(propertyBindingFlags))
                 {
                     var att = propInfo.GetCustomAttributes(typeof(BasicMetadataIdentifierAttribute), false)
@@ -1149,11 +1149,11 @@ namespace Ellemex.Framework.GlobalMetadataProvider
 
                     if (att != null)
                     {
-                        info2.Add(new PropertyAssignmentInfo(propInfo, att));
+                        assignmentInfos.Add(new PropertyAssignmentInfo(propInfo, att));
                     }
                 }
-                this.propertyInformationCache.Add(type, info2);
-                return info2;
+                this.propertyInformationCache.Add(type, assignmentInfos);
+                return assignmentInfos;
             }
         }
 
@@ -1167,7 +1167,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
                     return info;
                 }
 
-                var info2 = new List<MethodInvocationInfo>();
+                var invocationInfos = new List<MethodInvocationInfo>();
                 // Only public methods are scanned, unlike properties, which also include
                 // non-public ones.
                 foreach (MethodInfo methodInfo in type.GetMethods())
@@ -1177,12 +1177,12 @@ namespace Ellemex.Framework.GlobalMetadataProvider
 
                     if (att != null)
                     {
-                        info2.Add(new MethodInvocationInfo(methodInfo, att));
+                        invocationInfos.Add(new MethodInvocationInfo(methodInfo, att));
                     }
                 }
 
-                this.methodInformationCache.Add(type, info2);
-                return info2;
+                this.methodInformationCache.Add(type, invocationInfos);
+                return invocationInfos;
             }
         }
 
@@ -1249,14 +1249,14 @@ namespace Ellemex.Framework.GlobalMetadataProvider
 
                 // Keys are deduplicated, and the cached set is shared by all callers for this
                 // type.
-                keySet = new HashSet<IPropertyKey>(this.GetRequiredPropertyKeys2(type).Distinct());
+                keySet = new HashSet<IPropertyKey>(this.EnumerateRequiredPropertyKeys(type).Distinct());
 
                 this.requiredKeysCache.Add(type, keySet);
                 return keySet;
             }
         }
 
-        private IEnumerable<IPropertyKey> GetRequiredPropertyKeys2(Type typeOfDataReceiver)
+        private IEnumerable<IPropertyKey> EnumerateRequiredPropertyKeys(Type typeOfDataReceiver)
         {
             foreach (PropertyAssignmentInfo assignmentInfo in this.GetPropertyInformation(typeOfDataReceiver))
             {
@@ -1534,7 +1534,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
         private long StoreMetadata(IMediaPath mediaPath, MediaObjectId mediaObjectId, IPropertyContainer propertiesToStore, DateTime lastChangeTime, GmdpStoreOptions flags)
         {
-            long result = -1;
+            long result = InvalidChangeSet;
             {
                 if (mediaObjectId == null && mediaPath == null)
                 {
@@ -1720,7 +1720,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
             // An empty key list changes nothing and returns -1.
             if (!propertiesToDelete.Any())
             {
-                return -1;
+                return InvalidChangeSet;
             }
 
             if (propertiesToDelete.Intersect(PropertyKeyFactory.WritableProperties).Any()
@@ -1984,7 +1984,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
 
         public long Rename(IMediaPath oldPath, IMediaPath newPath)
         {
-            long result = -1;
+            long result = InvalidChangeSet;
 
             if (oldPath == null) throw new ArgumentNullException("oldPath");
             if (newPath == null) throw new ArgumentNullException("newPath");
@@ -2019,7 +2019,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
 
         public long Move(IMediaPath oldPath, IMediaPath newPath)
         {
-            long result = -1;
+            long result = InvalidChangeSet;
             if (oldPath == null) throw new ArgumentNullException("oldPath");
             if (newPath == null) throw new ArgumentNullException("newPath");
 
@@ -2052,7 +2052,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
 
         public long Delete(IMediaPath mediaPath)
         {
-            long result = -1;
+            long result = InvalidChangeSet;
             if (mediaPath == null) throw new ArgumentNullException("mediaPath");
 
             // Deleting a folder touches only the path mapper and returns -1.
@@ -2106,7 +2106,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
             // mediaPaths is enumerated twice, so a lazy sequence is evaluated twice. Object ids
             // are requested for folders as well, and folder entries are then removed from the path
             // mapper afterwards.
-            IEnumerable<long> tmp = globalMetadataStore.DeleteRange(pathMapper.GetObjectIds(mediaPaths));
+            IEnumerable<long> changeIndexes = globalMetadataStore.DeleteRange(pathMapper.GetObjectIds(mediaPaths));
 
             // Folders are handled separately
             foreach (var mediaPath in mediaPaths)
@@ -2116,7 +2116,7 @@ namespace Ellemex.Framework.GlobalMetadataProvider
                     pathMapper.DeleteFolder(mediaPath);
                 }
             }
-            return tmp;
+            return changeIndexes;
         }
 
         long ComGlobalMetadataProvider.LastChangeMetadataIndex
@@ -2142,9 +2142,9 @@ namespace Ellemex.Framework.GlobalMetadataProvider
 
         IDictionary ComGlobalMetadataProvider.GetChangedMetadata(long start, long end, IEnumerable keySet, IEnumerable parameters)
         {
-            IEnumerable<KeyValuePair<object, IObjectMetadata>> tmp = this.GetChangedMetadata(start, end, keySet.Cast<IPropertyKey>(), parameters.Cast<IMetadataParameter>());
+            IEnumerable<KeyValuePair<object, IObjectMetadata>> changedMetadata = this.GetChangedMetadata(start, end, keySet.Cast<IPropertyKey>(), parameters.Cast<IMetadataParameter>());
             var result = new Dictionary<object, IObjectMetadata>();
-            foreach (KeyValuePair<object, IObjectMetadata> kvp in tmp)
+            foreach (KeyValuePair<object, IObjectMetadata> kvp in changedMetadata)
             {
                 // Dictionary.Add throws ArgumentException if two parameters share an OwnerId.
                 result.Add(kvp.Key, kvp.Value);

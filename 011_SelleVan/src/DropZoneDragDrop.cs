@@ -105,8 +105,8 @@ namespace SelleVan
             if (_getMediaInfoWorker == null)
             {
                 _getMediaInfoWorker = new BackgroundWorker();
-                _getMediaInfoWorker.RunWorkerCompleted += GetMeidaInfo_RunWorkerCompleted;
-                _getMediaInfoWorker.DoWork += GetMeidaInfo_DoWork;
+                _getMediaInfoWorker.RunWorkerCompleted += GetMediaInfo_RunWorkerCompleted;
+                _getMediaInfoWorker.DoWork += GetMediaInfo_DoWork;
                 _getMediaInfoWorker.WorkerSupportsCancellation = true;
             }
             // The worker runs before the dialog is posted because ShowProgressDialog blocks in
@@ -146,8 +146,8 @@ namespace SelleVan
             if (_getMediaInfoWorker == null)
             {
                 _getMediaInfoWorker = new BackgroundWorker();
-                _getMediaInfoWorker.RunWorkerCompleted += GetMeidaInfo_RunWorkerCompleted;
-                _getMediaInfoWorker.DoWork += GetMeidaInfo_DoWork;
+                _getMediaInfoWorker.RunWorkerCompleted += GetMediaInfo_RunWorkerCompleted;
+                _getMediaInfoWorker.DoWork += GetMediaInfo_DoWork;
                 _getMediaInfoWorker.WorkerSupportsCancellation = true;
             }
             _getMediaInfoWorker.RunWorkerAsync();
@@ -178,13 +178,13 @@ namespace SelleVan
             _droppedFiles = null;
             if (_getMediaInfoWorker != null)
             {
-                _getMediaInfoWorker.RunWorkerCompleted -= GetMeidaInfo_RunWorkerCompleted;
-                _getMediaInfoWorker.DoWork -= GetMeidaInfo_DoWork;
+                _getMediaInfoWorker.RunWorkerCompleted -= GetMediaInfo_RunWorkerCompleted;
+                _getMediaInfoWorker.DoWork -= GetMediaInfo_DoWork;
                 _getMediaInfoWorker = null;
             }
         }
 
-        private void GetMeidaInfo_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private void GetMediaInfo_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // Marshalled to the UI thread because dialogs and project switching below touch WPF
             // objects.
@@ -220,8 +220,8 @@ namespace SelleVan
                     else if (AppSolution.Configuration.DropZone.DropZoneProjectType == DropZoneProjectType.None)
                     {
                         var projTypeSelectionDlg = new ProjectTypeSelectionDlg();
-                        bool? rightBtn = projTypeSelectionDlg.ShowDialog();
-                        if (rightBtn.HasValue && rightBtn.Value)
+                        bool? dialogResult = projTypeSelectionDlg.ShowDialog();
+                        if (dialogResult.HasValue && dialogResult.Value)
                         {
                             dropzoneProjectType = projTypeSelectionDlg.DropZoneProjectType;
                         }
@@ -287,7 +287,7 @@ namespace SelleVan
                 }));
         }
 
-        private void GetMeidaInfo_DoWork(object sender, DoWorkEventArgs e)
+        private void GetMediaInfo_DoWork(object sender, DoWorkEventArgs e)
         {
             OnDropped(e);
         }
@@ -358,10 +358,10 @@ namespace SelleVan
 
                     if ((assetId.Type & AssetType.Video) != 0)
                     {
-                        double fr = assetId.MediaAsset.FrameRate.DoubleValue;
-                        if (fr > _maxFrameRate)
+                        double frameRate = assetId.MediaAsset.FrameRate.DoubleValue;
+                        if (frameRate > _maxFrameRate)
                         {
-                            _maxFrameRate = fr;
+                            _maxFrameRate = frameRate;
                         }
                         if (assetId.MediaAsset.Resolution > _maxResolution)
                         {
@@ -405,8 +405,8 @@ namespace SelleVan
             AMCMethods.CommandHandler(AMCCommandId.HomeAdd, System.Runtime.InteropServices.Marshal.StringToHGlobalUni(dropFiles), IntPtr.Zero);
                                     
             var discFormatSltDlg = new DiscFormatSelectionDlg(DiscFormatDlgType.NewProject);
-            bool? rightBtn = discFormatSltDlg.ShowDialog();
-            if (rightBtn.HasValue && rightBtn.Value)
+            bool? dialogResult = discFormatSltDlg.ShowDialog();
+            if (dialogResult.HasValue && dialogResult.Value)
             {
                 
             }

@@ -54,18 +54,18 @@ namespace SelleVan.Common
 
         #region process memory controlor
 
-        private static INeMemoryControl _neMemeoryControl;
-        public static INeMemoryControl NeMemeoryControl
+        private static INeMemoryControl _neMemoryControl;
+        public static INeMemoryControl NeMemoryControl
         {
             get
             {
-                if (_neMemeoryControl == null)
+                if (_neMemoryControl == null)
                 {
                     // Created lazily and shared by all builders in the process.
-                    _neMemeoryControl = new NeMemoryControlCenterClass();
+                    _neMemoryControl = new NeMemoryControlCenterClass();
                 }
 
-                return _neMemeoryControl;
+                return _neMemoryControl;
             }
         }
 
@@ -79,7 +79,7 @@ namespace SelleVan.Common
         {
             try
             {
-                INeMemoryControl ctrl = NeMemeoryControl;
+                INeMemoryControl ctrl = NeMemoryControl;
                 if (ctrl != null)
                 {
                     int ret = 0;
@@ -103,9 +103,9 @@ namespace SelleVan.Common
             {
                 try
                 {
-                    if (NeMemeoryControl != null)
+                    if (NeMemoryControl != null)
                     {
-                        NeMemeoryControl.AdjustThresholdByTimeLine(timeline);
+                        NeMemoryControl.AdjustThresholdByTimeLine(timeline);
                     }
                 }
                 catch (COMException e)
@@ -270,14 +270,14 @@ namespace SelleVan.Common
                             return 0d;
                         }
 
-                        int iTemp = 0;
-                        (_graph as IBasicAudio).get_Volume(out iTemp);
+                        int volume = 0;
+                        (_graph as IBasicAudio).get_Volume(out volume);
                         // DirectShow volume runs from -10000 (silence) to 0 (full), in hundredths
                         // of a decibel. It is mapped linearly onto 0..1; for example, -2500
                         // becomes 7500 / 10000 = 0.75.
-                        iTemp -= DSHOW_VOLUME_SILENCE;
+                        volume -= DSHOW_VOLUME_SILENCE;
 
-                        return iTemp / (double)(DSHOW_VOLUME_MAX - DSHOW_VOLUME_SILENCE);
+                        return volume / (double)(DSHOW_VOLUME_MAX - DSHOW_VOLUME_SILENCE);
                     }));
             }
             set
@@ -303,8 +303,8 @@ namespace SelleVan.Common
                         }
                         else
                         {
-                            int iTemp = (int)((1 - value) * (double)DSHOW_VOLUME_SILENCE);
-                            (_graph as IBasicAudio).put_Volume(iTemp);
+                            int volume = (int)((1 - value) * (double)DSHOW_VOLUME_SILENCE);
+                            (_graph as IBasicAudio).put_Volume(volume);
                         }
                     }));
             }
@@ -351,11 +351,11 @@ namespace SelleVan.Common
                                 return 0d;
                             }
 
-                            int iTemp = 0;
-                            (_graph as IBasicAudio).get_Balance(out iTemp);
+                            int balance = 0;
+                            (_graph as IBasicAudio).get_Balance(out balance);
                             // DirectShow balance runs from -10000 (left) to 10000 (right). It is
                             // exposed as -1..1, so 5000 reads as 0.5.
-                            return iTemp / (double)DSHOW_BALACE_MAX_ABS;
+                            return balance / (double)DSHOW_BALACE_MAX_ABS;
                         }));
             }
             set
@@ -873,10 +873,10 @@ namespace SelleVan.Common
             //adjust parameter
             if (_graph != null)
             {
-                long iCurr = item.Current;
-                if( iCurr < 0 )
+                long currentPosition = item.Current;
+                if( currentPosition < 0 )
                 {
-                    iCurr = 0;
+                    currentPosition = 0;
                 }
 
                 // Clamps a seek at or past the end to one frame before the end, so a frame can
@@ -884,14 +884,14 @@ namespace SelleVan.Common
                 // FrameDuration 400,000, the target becomes 999,600,000. With no known frame
                 // duration it backs off 4 s (40,000,000 units). A Duration of 0 means unknown, and
                 // then no upper clamp is applied.
-                if (_presentHelper.Duration > 0 && iCurr >= _presentHelper.Duration)
+                if (_presentHelper.Duration > 0 && currentPosition >= _presentHelper.Duration)
                 {
                     // FrameDuration is only set from a positive AvgTimePerFrame in the connect
                     // methods; otherwise it stays at its default.
-                    iCurr = _presentHelper.Duration - (_presentHelper.FrameDuration <= 0 ? DSHOW_ONE_SECOND_UNIT * 4 : _presentHelper.FrameDuration);
+                    currentPosition = _presentHelper.Duration - (_presentHelper.FrameDuration <= 0 ? DSHOW_ONE_SECOND_UNIT * 4 : _presentHelper.FrameDuration);
                 }
 
-                int hr = (_graph as IMediaSeeking).SetPositions((DsLong)iCurr,
+                int hr = (_graph as IMediaSeeking).SetPositions((DsLong)currentPosition,
                                 item.CurrentFlags,
                                 (DsLong)item.Stop,
                                 item.StopFlags);
@@ -899,7 +899,7 @@ namespace SelleVan.Common
                 // Only a successful SetPositions marks a seek as pending. The pending flag is what
                 // makes later SetPositionAsync calls queue instead of seeking. It is cleared when
                 // a frame is presented or playback completes, through SeekLastPending.
-                if (hr == 0)
+                if (hr == DsError.S_OK)
                 {
                     _pendingSeeking = true;
 
@@ -1998,7 +1998,7 @@ namespace SelleVan.Common
             // the windowless VMR.
             int hr= _graph.FindFilterByName( VIDEORENDERNAME,out fltX);
 
-            if(hr == 0 && fltX != null )
+            if(hr == DsError.S_OK && fltX != null )
             {
 
                 IVMRWindowlessControl9 windowlessControl9 = fltX as IVMRWindowlessControl9;
@@ -2025,7 +2025,7 @@ namespace SelleVan.Common
             IBaseFilter fltX  = null ;
             int hr = _graph.FindFilterByName(VIDEORENDERNAME, out fltX);
 
-            if (hr == 0 && fltX != null)
+            if (hr == DsError.S_OK && fltX != null)
             {
                 try
                 {
@@ -2053,7 +2053,7 @@ namespace SelleVan.Common
             IBaseFilter fltX = null;
             int hr = _graph.FindFilterByName(VIDEORENDERNAME, out fltX);
 
-            if (hr == 0 && fltX != null)
+            if (hr == DsError.S_OK && fltX != null)
             {                
                 IVMRWindowlessControl9 windowlessControl9 = fltX as IVMRWindowlessControl9;
                 windowlessControl9.DisplayModeChanged();
@@ -2082,12 +2082,12 @@ namespace SelleVan.Common
             {                
                 // Frames of zero size, or at least 5000 wide or 3000 high, are reported as opened
                 // without a present helper, which marks them as unsupported for display.
-                bool notSuppored = (_presentHelper.Resolution.Width <= 0 ||
+                bool notSupported = (_presentHelper.Resolution.Width <= 0 ||
                                     _presentHelper.Resolution.Height <= 0 ||
                                     _presentHelper.Resolution.Width >= 5000 ||
                                     _presentHelper.Resolution.Height >= 3000);
 
-                eventHappened(this, new PlaybackEventArgs(PlaybackEvent.MediaOpened,  notSuppored ? null : _presentHelper ));
+                eventHappened(this, new PlaybackEventArgs(PlaybackEvent.MediaOpened,  notSupported ? null : _presentHelper ));
             }
         }
 

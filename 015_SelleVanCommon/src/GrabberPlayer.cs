@@ -17,7 +17,7 @@ namespace SelleVan.Common
     {
         protected Border _border = null;
         protected Image _videoImage = null;
-        protected BitmapSource _bitmapSouce = null;
+        protected BitmapSource _bitmapSource = null;
         protected bool _isUpdated = false;
 
         public bool IsKeepFrame
@@ -70,9 +70,9 @@ namespace SelleVan.Common
         protected override void Uninit()
         {
             base.Uninit();
-            if (_bitmapSouce != null)
+            if (_bitmapSource != null)
             {
-                _bitmapSouce = null;
+                _bitmapSource = null;
             }
             if (_videoImage != null)
             {
@@ -133,40 +133,40 @@ namespace SelleVan.Common
         }
 
         /// <summary>
-        /// Returns true when the format changed. As a side effect it always forces t2's first group
-        /// output to RGB32 for the grabber, so formats are compared before that write. Group 0 is
-        /// assumed to be video.
+        /// Returns true when the format changed. As a side effect it always forces newTimeline's
+        /// first group output to RGB32 for the grabber, so formats are compared before that write.
+        /// Group 0 is assumed to be video.
         /// </summary>
-        private bool CompareVideoFormat(Ne.NeTimeline t1, Ne.NeTimeline t2)
+        private bool CompareVideoFormat(Ne.NeTimeline oldTimeline, Ne.NeTimeline newTimeline)
         {
-            if (t2 == null || t2.Duration <= 0)
+            if (newTimeline == null || newTimeline.Duration <= 0)
             {
                 return true;
             }
             bool result = true;
 
-            // tv1 is a copy of the format (it is written back through ot below), so the colour
-            // change only lands once it is assigned back.
-            Ne.TLVideoFormat tv1 = t2.GetGroup(0).OutputFormat.VideoFormat;
-            if (t1 != null && t1.Duration > 0)
+            // newFormat is a copy of the format (it is written back through outputFormat below), so
+            // the colour change only lands once it is assigned back.
+            Ne.TLVideoFormat newFormat = newTimeline.GetGroup(0).OutputFormat.VideoFormat;
+            if (oldTimeline != null && oldTimeline.Duration > 0)
             {
-                Ne.TLVideoFormat tv0 = t1.GetGroup(0).OutputFormat.VideoFormat;
+                Ne.TLVideoFormat oldFormat = oldTimeline.GetGroup(0).OutputFormat.VideoFormat;
 
-                if (tv0.AspectRatio == tv1.AspectRatio
-                    && tv0.Height == tv1.Height
-                    && tv0.Width == tv1.Width
-                    && tv0.PreviewQuality == tv1.PreviewQuality
-                    && tv0.FrameDuration == tv1.FrameDuration
+                if (oldFormat.AspectRatio == newFormat.AspectRatio
+                    && oldFormat.Height == newFormat.Height
+                    && oldFormat.Width == newFormat.Width
+                    && oldFormat.PreviewQuality == newFormat.PreviewQuality
+                    && oldFormat.FrameDuration == newFormat.FrameDuration
                     )
                 {
                     result = false;
                 }
             }
 
-            Ne.TLOutputFormat ot = t2.GetGroup(0).OutputFormat;
-            tv1.Color = Ne.TLColorSpace.RGB32;
-            ot.VideoFormat = tv1;
-            t2.GetGroup(0).OutputFormat = ot;
+            Ne.TLOutputFormat outputFormat = newTimeline.GetGroup(0).OutputFormat;
+            newFormat.Color = Ne.TLColorSpace.RGB32;
+            outputFormat.VideoFormat = newFormat;
+            newTimeline.GetGroup(0).OutputFormat = outputFormat;
 
             return result;
         }
@@ -192,18 +192,18 @@ namespace SelleVan.Common
                     int width = (int)size.Width;
                     int height = (int)size.Height;
 
-                    if (_bitmapSouce != null)
+                    if (_bitmapSource != null)
                     {
-                        _bitmapSouce = null;
+                        _bitmapSource = null;
                     }
-                    if (_bitmapSouce == null)
+                    if (_bitmapSource == null)
                     {
                         if (width <= 0 || height <= 0)
                         {
                             return;
                         }
 
-                        _bitmapSouce = helper.CreateBitmap(size);
+                        _bitmapSource = helper.CreateBitmap(size);
 
                         double ratio = 1;
                         if (_source != null && aspectRatio != Size.Empty)
@@ -226,10 +226,10 @@ namespace SelleVan.Common
                         }
                         else
                         {
-                            _videoImage.Source = _bitmapSouce;
+                            _videoImage.Source = _bitmapSource;
                             if (Container != null)
                             {
-                                Container.VideoImage.Source = _bitmapSouce;
+                                Container.VideoImage.Source = _bitmapSource;
                             }
                         }
                     }
@@ -239,22 +239,22 @@ namespace SelleVan.Common
             {
                 try
                 {
-                    if (_bitmapSouce != null)
+                    if (_bitmapSource != null)
                     {
                         // An interop bitmap shares memory with the grabber, so Invalidate makes
                         // WPF pick up the new pixels.
-                        if (_bitmapSouce is InteropBitmap)
+                        if (_bitmapSource is InteropBitmap)
                         {
-                            (_bitmapSouce as InteropBitmap).Invalidate();
+                            (_bitmapSource as InteropBitmap).Invalidate();
                         }
 
                         if (IsKeepFrame && _isUpdated)
                         {//视频会闪，但是音频文件却需要这个
 
-                            _videoImage.Source = _bitmapSouce;
+                            _videoImage.Source = _bitmapSource;
                             if (Container != null)
                             {
-                                Container.VideoImage.Source = _bitmapSouce;
+                                Container.VideoImage.Source = _bitmapSource;
                             }
                             _isUpdated = false;
                         }
@@ -264,9 +264,9 @@ namespace SelleVan.Common
             }
             else if (e.Event == PlaybackEvent.MediaClosed)
             {
-                if (_bitmapSouce != null)
+                if (_bitmapSource != null)
                 {
-                    _bitmapSouce = null;
+                    _bitmapSource = null;
                 }
                 // With IsKeepFrame the last frame stays on screen after closing, and only the
                 // bitmap reference is dropped.
@@ -349,10 +349,10 @@ namespace SelleVan.Common
                 // The graph was still being built when the first seek was asked for.
                 Seek(_twinPositions[_twinIndex], false);
             }
-            else if (e.Event == PlaybackEvent.ImageUpdated && _bitmapSouce != null)
+            else if (e.Event == PlaybackEvent.ImageUpdated && _bitmapSource != null)
             {
                 Image target = _twinIndex == 0 ? LeftImage : RightImage;
-                WriteableBitmap frame = new WriteableBitmap(_bitmapSouce);
+                WriteableBitmap frame = new WriteableBitmap(_bitmapSource);
                 frame.Freeze();
                 target.LayoutTransform = _videoImage.LayoutTransform;
                 target.Source = frame;

@@ -167,7 +167,7 @@ namespace Ellemex.Framework.Picker.DataModel
                                 {
                                     bool bCanMoniker = ((flags & NativeMethods.SFGAO.CANMONIKER) != 0);
                                     bool bFileSystem = ((flags & NativeMethods.SFGAO.FILESYSTEM) != 0);
-                                    bool bFileOrFolder = ((flags & NativeMethods.SFGAO.FOLDER) != 0);
+                                    bool bFolder = ((flags & NativeMethods.SFGAO.FOLDER) != 0);
 
                                     ItemIdentifierCollection pidlComb = new ItemIdentifierCollection(ItemIdentifierCollection.ILCombine(_pidl.Ptr, rgelt));
 
@@ -181,7 +181,7 @@ namespace Ellemex.Framework.Picker.DataModel
                                     // Non-folders, and folders that can be bound to a moniker (for
                                     // example zip archives), are listed as files. Other folders
                                     // are only listed when a file system folder lies below them.
-                                    if (!bFileOrFolder || bCanMoniker)
+                                    if (!bFolder || bCanMoniker)
                                     {
                                         string strDisplayName = null;
 
@@ -257,8 +257,8 @@ namespace Ellemex.Framework.Picker.DataModel
             // The lock stops two scans of the same folder from running at once.
             lock (_lock)
             {
-                IShellFolder worker = CreateShellFolder();
-                if (worker == null)
+                IShellFolder shellFolder = CreateShellFolder();
+                if (shellFolder == null)
                 {
                     Trace.Fail("Error creating shell folder", TraceHelper.CurrentCallFrame);
                     return;
@@ -267,17 +267,17 @@ namespace Ellemex.Framework.Picker.DataModel
                                 NativeMethods.SHCONTF.NONFOLDERS | NativeMethods.SHCONTF.INCLUDEHIDDEN;
 
                 IntPtr itemsEnumPtr = IntPtr.Zero;
-                int hr = worker.EnumObjects(IntPtr.Zero, includeFilter, out itemsEnumPtr);
+                int hr = shellFolder.EnumObjects(IntPtr.Zero, includeFilter, out itemsEnumPtr);
                 // Watching starts before the scan, so files created while the scan runs are still
                 // reported.
                 if (hr == NativeMethods.S_OK && itemsEnumPtr != IntPtr.Zero)
                 {
                     StartWatchingAsync();
-                    ScanFolder(callback, itemsEnumPtr, worker);
+                    ScanFolder(callback, itemsEnumPtr, shellFolder);
                 }
-                // This branch is also reached when EnumObjects fails, so the worker is always
+                // This branch is also reached when EnumObjects fails, so the shell folder is always
                 // released.
-                Marshal.ReleaseComObject(worker);
+                Marshal.ReleaseComObject(shellFolder);
             }
         }
 
@@ -323,8 +323,7 @@ namespace Ellemex.Framework.Picker.DataModel
                         NativeMethods.SFGAO.FILESYSANCESTOR | NativeMethods.SFGAO.FILESYSTEM | NativeMethods.SFGAO.FOLDER;
 
             // On success, the caller owns the returned relative item ID and must free it.
-            const int S_OK = 0;
-            if (shellFolder.ParseDisplayName(IntPtr.Zero, IntPtr.Zero, name, ref pchEaten, out pidl, ref attrs) == S_OK)
+            if (shellFolder.ParseDisplayName(IntPtr.Zero, IntPtr.Zero, name, ref pchEaten, out pidl, ref attrs) == NativeMethods.S_OK)
             {
                 isFolder = ((attrs & NativeMethods.SFGAO.FOLDER) != 0);
                 return pidl;

@@ -115,19 +115,19 @@ namespace Ellemex.Recode.Encoding
             this.Size = new FileInfo(path).Length;
             // Each title's AddChildren sets Duration, SourceType and SingleAudioTrack on this
             // object, so with several titles the last one processed wins.
-            this.AddFirstChild(this, base.PttConfigurator);
+            this.AddTitles(this, base.PttConfigurator);
             this.MainTitle = this.MediaTitles(false).FirstOrDefault() as IStreamContainer;
             
             this.IsUltraHD = false;
             if (this.MainTitle != null)
             {
-                IVideoStream vStream = this.MainTitle.VideoStreams.FirstOrDefault();
+                IVideoStream videoStream = this.MainTitle.VideoStreams.FirstOrDefault();
 
-                if (vStream != null)
+                if (videoStream != null)
                 {
                     // 8294400 is 3840 x 2160; any resolution with at least that many pixels counts
                     // as ultra HD, e.g. 4096 x 2160 also qualifies.
-                    this.IsUltraHD = vStream.VideoResolution.Horizontal * vStream.VideoResolution.Vertical >= 8294400;
+                    this.IsUltraHD = videoStream.VideoResolution.Horizontal * videoStream.VideoResolution.Vertical >= 8294400;
                 }
             }
             this.Duration = ((PttFileItem)(this.FirstChild)).Duration;
@@ -235,7 +235,7 @@ namespace Ellemex.Recode.Encoding
         /// One stream container per configurator child, named RootTitleName plus index, e.g.
         /// "Title0", "Title1"; each is chained to the previous sibling and enabled.
         /// </summary>
-        private void AddFirstChild(PttFileItem item, INMTranscoderItemConfigurator configurator)
+        private void AddTitles(PttFileItem item, INMTranscoderItemConfigurator configurator)
         {
             if (item != null)
             {

@@ -40,7 +40,7 @@ namespace Ellemex.Recode.Helper
         /// <summary>
         /// Scanner thread
         /// </summary>
-        Thread _scan;
+        Thread _scanThread;
 
         /// <summary>
         /// Progress Dialog
@@ -154,7 +154,7 @@ namespace Ellemex.Recode.Helper
                         case ImportScanerStatus.Aborted:
                             // Aborting raises ThreadAbortException inside the scan thread, which
                             // Scan catches to report a Failure result.
-                            _scan.Abort();
+                            _scanThread.Abort();
                             _timer.Stop();
                             break;
 
@@ -229,16 +229,16 @@ namespace Ellemex.Recode.Helper
 
             int foundTypesCount = 0;
             MediaSourceType foundTypes = 0;
-            foreach (var el in this._importScanner.FoundTypes)
+            foreach (var foundType in this._importScanner.FoundTypes)
             {
                 // A type counts only when at least one item was found, it is not Unsupported, and
                 // it is among the requested flags.
-                if (el.Value > 0
-                    && el.Key != MediaSourceType.Unsupported
-                    && (this._importScanner.RequestedSouceTypes & el.Key) != 0)
+                if (foundType.Value > 0
+                    && foundType.Key != MediaSourceType.Unsupported
+                    && (this._importScanner.RequestedSouceTypes & foundType.Key) != 0)
                 {
                     foundTypesCount++;
-                    foundTypes = foundTypes | el.Key;
+                    foundTypes = foundTypes | foundType.Key;
                 }
             }
 
@@ -384,7 +384,7 @@ namespace Ellemex.Recode.Helper
 
             // Both paths raise OnFinish on the scan thread, so handlers that touch the UI must
             // marshal to the dispatcher themselves.
-            _scan = new Thread(() =>
+            _scanThread = new Thread(() =>
             {
                 try
                 {
@@ -414,7 +414,7 @@ namespace Ellemex.Recode.Helper
                 // Skipped if OnFinish throws, which would leave the timer undisposed.
                 _timer.Dispose();
             });
-            _scan.Start();
+            _scanThread.Start();
         }
 
         /// <summary>

@@ -50,8 +50,7 @@ namespace Ellemex.Recode.Helper
                 return value;
             foreach (ProfileAttributeItem<T> attributeItem in view)
             {
-                T t = attributeItem.ID;
-                if (t.Equals(value))
+                if (attributeItem.ID.Equals(value))
                 {
                     view.MoveCurrentTo(attributeItem);
                     break;
@@ -88,21 +87,21 @@ namespace Ellemex.Recode.Helper
           ProfileAttribute<T> attribute,
           ViewFactory.ViewSortingMode sorting = ViewFactory.ViewSortingMode.DontCare)
         {
-            CollectionViewSource local;
+            CollectionViewSource viewSource;
             if (attribute == null)
             {
-                local = new CollectionViewSource();
+                viewSource = new CollectionViewSource();
             }
             else
             {
-                local = new CollectionViewSource()
+                viewSource = new CollectionViewSource()
                 {
                     Source = attribute.SupportedItems
                 };
                 if (sorting != ViewSortingMode.DontCare)
-                    local.SortDescriptions.Add(new SortDescription("NumValue", sorting == ViewSortingMode.Descending ? ListSortDirection.Descending : ListSortDirection.Ascending));
+                    viewSource.SortDescriptions.Add(new SortDescription("NumValue", sorting == ViewSortingMode.Descending ? ListSortDirection.Descending : ListSortDirection.Ascending));
             }
-            return local.View;
+            return viewSource.View;
         }
 
         public static ICollectionView EncoderIndependantView<T>(
@@ -160,19 +159,18 @@ namespace Ellemex.Recode.Helper
                 }
                 // The 32, 48 and 64 entries are added whether or not the attribute lists them; the
                 // filter below still drops any the encoder rejects.
-                ProfileAttributeItem<AudioBitRate> attributeItem1 = ProfileAttributeItem<AudioBitRate>.Create((AudioBitRate)32000);
-                attributeItem1.Caption = "32";
-                ProfileAttributeItem<AudioBitRate> attributeItem2 = ProfileAttributeItem<AudioBitRate>.Create((AudioBitRate)48000);
-                attributeItem2.Caption = "48";
-                ProfileAttributeItem<AudioBitRate> attributeItem3 = ProfileAttributeItem<AudioBitRate>.Create((AudioBitRate)64000);
-                attributeItem3.Caption = "64";
-                profileAttributeItemList.Add(attributeItem1);
-                profileAttributeItemList.Add(attributeItem2);
-                profileAttributeItemList.Add(attributeItem3);
-                List<ProfileAttributeItem<AudioBitRate>> list = profileAttributeItemList;
+                ProfileAttributeItem<AudioBitRate> bitRate32Item = ProfileAttributeItem<AudioBitRate>.Create(AudioBitRate.BitRate_32000);
+                bitRate32Item.Caption = "32";
+                ProfileAttributeItem<AudioBitRate> bitRate48Item = ProfileAttributeItem<AudioBitRate>.Create(AudioBitRate.BitRate_48000);
+                bitRate48Item.Caption = "48";
+                ProfileAttributeItem<AudioBitRate> bitRate64Item = ProfileAttributeItem<AudioBitRate>.Create(AudioBitRate.BitRate_64000);
+                bitRate64Item.Caption = "64";
+                profileAttributeItemList.Add(bitRate32Item);
+                profileAttributeItemList.Add(bitRate48Item);
+                profileAttributeItemList.Add(bitRate64Item);
                 // The final order comes from this sort by NumValue, not from the reversed loop
                 // above.
-                IEnumerable<ProfileAttributeItem<AudioBitRate>> source = list.Where(a => masterItems.Contains(a.ID.ToString().ToLower()) || encoderProperty.SupportsValue(a.NumValue)).OrderBy(a => a.NumValue);
+                IEnumerable<ProfileAttributeItem<AudioBitRate>> source = profileAttributeItemList.Where(a => masterItems.Contains(a.ID.ToString().ToLower()) || encoderProperty.SupportsValue(a.NumValue)).OrderBy(a => a.NumValue);
                 CollectionViewSource viewSource = new CollectionViewSource();
                 viewSource.Source = source.ToArray();
                 return viewSource.View;
@@ -216,9 +214,9 @@ namespace Ellemex.Recode.Helper
                 // Each step is divided by till, so the defaults 0..10 step 2 test 0.0, 0.2, 0.4,
                 // 0.6, 0.8 and 1.0. A till of zero gives NaN for index 0, and step must be
                 // positive or the loop never ends.
-                double num = (double)index / till;
-                if (encoderProperty.SupportsValue(num))
-                    doubleList.Add(num);
+                double fraction = (double)index / till;
+                if (encoderProperty.SupportsValue(fraction))
+                    doubleList.Add(fraction);
             }
             CollectionViewSource viewSource = new CollectionViewSource();
             viewSource.Source = doubleList;

@@ -99,7 +99,7 @@ namespace Ellemex.Recode.ViewModels
         private ICollectionView _outputFitToTargetSizes;
         private List<object> _listOutputFitToTargetSizes;
         private ICollectionView _outputSplitSizes;
-        private int _previousValue;
+        private int _previousSplitSizeValue;
 
         /// <summary>
         /// Static, so the expanded state is shared by every job list.
@@ -585,8 +585,8 @@ namespace Ellemex.Recode.ViewModels
             // Merging only counts when more than one file is active.
             if (this is TranscodeFileJobListVM)
             {
-                var job = this as TranscodeFileJobListVM;
-                if (job.IsMergingFiles && JobStack.ActiveJobs.Items.Count > 1)
+                var fileJobList = this as TranscodeFileJobListVM;
+                if (fileJobList.IsMergingFiles && JobStack.ActiveJobs.Items.Count > 1)
                 {
                     isMergeVCD = true;
                 }
@@ -640,8 +640,8 @@ namespace Ellemex.Recode.ViewModels
                         {
                             // The dialog receives the quiet-warnings option by reference, so the
                             // user can turn these warnings off for later starts.
-                            var selectionLocation = RecodeMessageBox.ShowYesNo(StringLoader.Load("idsNoChaptersOrSubtitlesMessage"), StringLoader.Load("idsNoChaptersOrSubtitlesCaption"), ref Locator.Options.Warnings.QuietIncompatibleSettings, null);
-                            if (selectionLocation)
+                            var proceed = RecodeMessageBox.ShowYesNo(StringLoader.Load("idsNoChaptersOrSubtitlesMessage"), StringLoader.Load("idsNoChaptersOrSubtitlesCaption"), ref Locator.Options.Warnings.QuietIncompatibleSettings, null);
+                            if (proceed)
                             {
                                 return true;
                             }
@@ -994,7 +994,7 @@ namespace Ellemex.Recode.ViewModels
                 // The text shown for Min is remembered so that typing it again selects "none".
                 if (CurrentBaseProfileInfo.OutputFitToTargetSizeID.ID == OutputFitToTargetSize.Min)
                 {
-                    _noneOutputFitToTargetSizeID = defaultText;
+                    _noneOutputFitToTargetSizeText = defaultText;
                 }
 
                 OutputFitToTargetSizeText = defaultText;
@@ -1020,7 +1020,7 @@ namespace Ellemex.Recode.ViewModels
             return outputFitToTargetSizeId.NumValue.ToString();
         }
 
-        private string _noneOutputFitToTargetSizeID = String.Empty;
+        private string _noneOutputFitToTargetSizeText = String.Empty;
 
         private System.Timers.Timer _timerUpdateOutputFitToTargetSize;
 
@@ -1051,13 +1051,13 @@ namespace Ellemex.Recode.ViewModels
 
                             // && binds tighter than ||. The value falls back to "none" when the
                             // text matches the stored none caption, or when it parsed to
-                            // ProfileMin with NumValue -2.
-                            if (string.Compare(_outputFitToTargetSizeValue, _noneOutputFitToTargetSizeID,
+                            // ProfileMin with the NumValue of None.
+                            if (string.Compare(_outputFitToTargetSizeValue, _noneOutputFitToTargetSizeText,
                                     StringComparison.CurrentCultureIgnoreCase) == 0 ||
                                 (CurrentBaseProfileInfo.OutputFitToTargetSizeID.ID == OutputFitToTargetSize.ProfileMin) &&
-                                (CurrentBaseProfileInfo.OutputFitToTargetSizeID.NumValue == -2))
+                                (CurrentBaseProfileInfo.OutputFitToTargetSizeID.NumValue == (int)OutputFitToTargetSize.None))
                             {
-                                _outputFitToTargetSizeValue = _noneOutputFitToTargetSizeID;
+                                _outputFitToTargetSizeValue = _noneOutputFitToTargetSizeText;
                                 CurrentBaseProfileInfo.OutputFitToTargetSizeID.ID = OutputFitToTargetSize.Min;
                                 if (CurrentBaseProfileInfo.OutputSizeTypeID.ID != OutputSizeTypes.Quality)
                                 {
@@ -1122,11 +1122,11 @@ namespace Ellemex.Recode.ViewModels
             {
                 // Min with 0 is rejected, and the size used before splitting was switched off is
                 // restored.
-                CurrentBaseProfileInfo.OutputSplitSizeID.ID = _previous;
+                CurrentBaseProfileInfo.OutputSplitSizeID.ID = _previousSplitSize;
 
-                if (_previous == OutputSplitSize.Min)
+                if (_previousSplitSize == OutputSplitSize.Min)
                 {
-                    CurrentBaseProfileInfo.OutputSplitSizeID.NumValue = _previousValue;
+                    CurrentBaseProfileInfo.OutputSplitSizeID.NumValue = _previousSplitSizeValue;
                 }
                 ReportPropertyChanged("OutputSplitSizeText");
             }
@@ -1143,22 +1143,22 @@ namespace Ellemex.Recode.ViewModels
                     {
                         // Turning splitting on restores the saved size. A numeric Min size also
                         // gets back its saved number.
-                        CurrentBaseProfileInfo.OutputSplitSizeID.ID = _previous;
+                        CurrentBaseProfileInfo.OutputSplitSizeID.ID = _previousSplitSize;
 
-                        if (_previous == OutputSplitSize.Min)
+                        if (_previousSplitSize == OutputSplitSize.Min)
                         {
-                            CurrentBaseProfileInfo.OutputSplitSizeID.NumValue = _previousValue;
+                            CurrentBaseProfileInfo.OutputSplitSizeID.NumValue = _previousSplitSizeValue;
                         }
                     }
                     else
                     {
                         // The size is saved before switching to DoNotSplit so that it can be
                         // restored later.
-                        _previous = CurrentBaseProfileInfo.OutputSplitSizeID.ID;
+                        _previousSplitSize = CurrentBaseProfileInfo.OutputSplitSizeID.ID;
 
-                        if (_previous == OutputSplitSize.Min)
+                        if (_previousSplitSize == OutputSplitSize.Min)
                         {
-                            _previousValue = CurrentBaseProfileInfo.OutputSplitSizeID.NumValue;
+                            _previousSplitSizeValue = CurrentBaseProfileInfo.OutputSplitSizeID.NumValue;
                         }
                         CurrentBaseProfileInfo.OutputSplitSizeID.ID = OutputSplitSize.DoNotSplit;
                     }
@@ -1188,7 +1188,7 @@ namespace Ellemex.Recode.ViewModels
             {
                 // With splitting off, the text still shows the last size, so the field keeps the
                 // user's choice.
-                return _previous.GetLocalizedDescription();
+                return _previousSplitSize.GetLocalizedDescription();
             }
 
 
@@ -1198,7 +1198,7 @@ namespace Ellemex.Recode.ViewModels
         /// <summary>
         /// DVDDL is used when splitting is switched on before any size was saved.
         /// </summary>
-        private OutputSplitSize _previous = OutputSplitSize.DVDDL;
+        private OutputSplitSize _previousSplitSize = OutputSplitSize.DVDDL;
 
         public string OutputSplitSizeText
         {
@@ -1325,8 +1325,8 @@ namespace Ellemex.Recode.ViewModels
                 // The getter has side effects. With ATI acceleration and no interlaced support, an
                 // Interlace deinterlace setting is switched to AdaptiveHQ, and all job view models
                 // are updated every time the title is read.
-                bool newFromInterlacedForATI = HWAMode != HardwareAccelerationMode.ATI || TranscodeHelper.IsInterlacedForATI;
-                if (!newFromInterlacedForATI && CurrentBaseProfileInfo.DeinterlaceID.ID == Deinterlacing.Interlace)
+                bool interlacedSupported = HWAMode != HardwareAccelerationMode.ATI || TranscodeHelper.IsInterlacedForATI;
+                if (!interlacedSupported && CurrentBaseProfileInfo.DeinterlaceID.ID == Deinterlacing.Interlace)
                 {
                     CurrentBaseProfileInfo.DeinterlaceID.ID = Deinterlacing.AdaptiveHQ;
                 }
@@ -1508,10 +1508,10 @@ namespace Ellemex.Recode.ViewModels
 
         public virtual void BrowseForTargetPath()
         {
-            string fileName = RecodePickerDialog.SelectFolder(CurrentTargetPath);
-            if (!string.IsNullOrEmpty(fileName))
+            string folder = RecodePickerDialog.SelectFolder(CurrentTargetPath);
+            if (!string.IsNullOrEmpty(folder))
             {
-                CurrentTargetPath = DefaultPaths.AddTrailingSlash(fileName);
+                CurrentTargetPath = DefaultPaths.AddTrailingSlash(folder);
             }
         }
 

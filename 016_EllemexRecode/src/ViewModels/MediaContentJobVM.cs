@@ -353,10 +353,10 @@ namespace Ellemex.Recode.ViewModels
 					CurrentBaseProfileInfo.OutputSizeTypeID.ID = OutputSizeTypes.UserDefined;
 					ReportPropertyChanged("HasCustomVideoQuality");
 
-					JobListVMBase jlVM = Locator.Instance.MasterVM.CurrentViewModel as JobListVMBase;
-					if (jlVM != null)
+					JobListVMBase jobListVM = Locator.Instance.MasterVM.CurrentViewModel as JobListVMBase;
+					if (jobListVM != null)
 					{
-						jlVM.UpdateJobViewModels(true);
+						jobListVM.UpdateJobViewModels(true);
 					}
 				}
 			}
@@ -538,19 +538,19 @@ namespace Ellemex.Recode.ViewModels
 
 		protected void PreviewOrEditVideo(string mode, bool edit)
 		{
-			MasterPlaybackVM m = PlaybackVM;
-			if (MediaSource == null || m == null)
+			MasterPlaybackVM playbackVM = PlaybackVM;
+			if (MediaSource == null || playbackVM == null)
 			{
 				return;
 			}
 
 			// The source is handed to the playback view model before the view switch. The edit
 			// mode is set after the view is selected.
-			m.MediaSource = MediaSource;
+			playbackVM.MediaSource = MediaSource;
 
 			Locator.Instance.MasterVM.CurrentJobViewModel = this;
 			Locator.Instance.MasterVM.TrySelectView(mode);
-			m.IsEditMode = edit;
+			playbackVM.IsEditMode = edit;
 		}
 
 		private void StartPreviewOrEditVideo(bool edit)
@@ -627,15 +627,15 @@ namespace Ellemex.Recode.ViewModels
 			EmbeddedJobs = null;
 
 			JobStack.DeleteStackItem(this, false, true);
-			var jlVM = Locator.Instance.MasterVM.CurrentViewModel as JobListVMBase;
-			if (jlVM != null)
+			var jobListVM = Locator.Instance.MasterVM.CurrentViewModel as JobListVMBase;
+			if (jobListVM != null)
 			{
-				jlVM.ReportPropertyChanged("IsStartJobsButtonEnabled");
+				jobListVM.ReportPropertyChanged("IsStartJobsButtonEnabled");
 			}
 
 			// The total sizes are recomputed later on the dispatcher, and only for the audio or
 			// video transcode job lists.
-			UpdateTotalSizesCore(jlVM);			
+			UpdateTotalSizesCore(jobListVM);			
 		}
 
 		private void UpdateTotalSizesCore(JobListVMBase jobListVM)
@@ -813,7 +813,7 @@ namespace Ellemex.Recode.ViewModels
 
 					// The allowance is 5% of the target, but at least 1 MiB. For 700 MiB that is
 					// 36700160 bytes, so an estimate up to 770703360 bytes passes.
-					int percentage5 = (int)Math.Max(1048576, ((long) targetSize*5)/100);
+					int percentage5 = (int)Math.Max(1048576, (targetSize*5)/100);
 
 					return sizeEstimation > (targetSize + percentage5);
 				}
@@ -844,10 +844,10 @@ namespace Ellemex.Recode.ViewModels
 		public override RecodeCanStart CanStart()
 		{
 			// The base checks run first, and any result other than Yes is returned unchanged.
-			RecodeCanStart rcs = base.CanStart();
-			if (rcs != RecodeCanStart.Yes)
+			RecodeCanStart baseResult = base.CanStart();
+			if (baseResult != RecodeCanStart.Yes)
 			{
-				return rcs;
+				return baseResult;
 			}
 
 			// The selection check may show dialogs and remove streams before the encoder is
@@ -866,7 +866,7 @@ namespace Ellemex.Recode.ViewModels
 			{
 				double lengthInMilliseconds = MediaSource.Descendants().Where(i => i is IAudioStream && i.Enabled)
 					.Select(i => new { parent = i, audio = i as IAudioStream })
-				.Max(a => (((IItem)a.audio).Parent as IMediaItem).Trim.GetTrimmedDuration(((IMediaItem)a.audio).Duration).TotalMilliseconds);
+				.Max(a => (a.audio.Parent as IMediaItem).Trim.GetTrimmedDuration(a.audio.Duration).TotalMilliseconds);
 
 				if (lengthInMilliseconds > 2700000 /* = 45 min in ms */)
 				{

@@ -420,17 +420,17 @@ namespace Ellemex.Recode.ViewModels
 
         if (Locator.Options.ImportOptions.LimitAmountOfImportingMediaFiles && e.FoundPaths.Length > Locator.Options.ImportOptions.AmountOfImportingFiles)
         {
-          bool bCancel = false;
+          bool limitImport = false;
           // Dispatcher.Invoke waits for the dialog, so the answer is known before any job is
           // added.
           Dispatcher.Invoke(new Action(() =>
           {
             string message = StringLoader.Load("idsLimitImportingFiles");
             string text = string.Format(message, e.FoundPaths.Length, Locator.Options.ImportOptions.AmountOfImportingFiles);
-            bCancel = !RecodeMessageBox.ShowYesNo(text, StringLoader.Load("idsImportingMediaFiles"));
+            limitImport = !RecodeMessageBox.ShowYesNo(text, StringLoader.Load("idsImportingMediaFiles"));
           }));
 
-          if (bCancel)
+          if (limitImport)
           {
             // When the user declines the full import, only the first configured number of paths is
             // imported, and the expected task count is lowered to match.
@@ -528,9 +528,9 @@ namespace Ellemex.Recode.ViewModels
 
       // get only the jobs, that have no MediaSource defined that can be shown.
       // The others are already ready.
-      var imoprtRelevantJobViewModels = jobViewModelsList.Where(a => a.MediaSource == null).ToArray();
+      var importRelevantJobViewModels = jobViewModelsList.Where(a => a.MediaSource == null).ToArray();
 
-      if (imoprtRelevantJobViewModels.Any())
+      if (importRelevantJobViewModels.Any())
       {
         try
         {
@@ -556,16 +556,16 @@ namespace Ellemex.Recode.ViewModels
             }
 
             this._listOfTasks.Clear();
-            _countOfTasks = imoprtRelevantJobViewModels.Count();
+            _countOfTasks = importRelevantJobViewModels.Count();
             _failedTasks = null;
           }
 
-          int count_for_text = (this._countOfTasks > 0) ? this._countOfTasks : imoprtRelevantJobViewModels.Count();
+          int count_for_text = (this._countOfTasks > 0) ? this._countOfTasks : importRelevantJobViewModels.Count();
           int counter_for_text = (this._finishedTasksCounter < this._countOfTasks) ? this._finishedTasksCounter + 1 : this._countOfTasks;
 
           this.ImportFilesText = string.Format(StringLoader.Load("idsImportingProgress"), counter_for_text, count_for_text);
 
-          foreach (var jobViewModel in imoprtRelevantJobViewModels)
+          foreach (var jobViewModel in importRelevantJobViewModels)
           {
             var newItemTask = new FileImportTask(1.0, jobViewModel as TranscodeFileJobVM);
             lock (_runningImportTasksSyncObject)

@@ -106,30 +106,30 @@ namespace Ellemex.Recode.Helper.JobProcessing
 			// GetItemsForTranscoding is expected to return a sequence that yields the same items
 			// each time.
 			bool multipleItems = items.Count() > 1;
-			int i = 1;
+			int itemNumber = 1;
 			foreach (var item in items)
 			{
-				string i_path = path;
+				string itemPath = path;
 				if (multipleItems)
 				{
 					// With several items each one gets a 1-based suffix before the extension. For
 					// example, "C:\Out\Movie.mp4" with three items gives Movie_1.mp4, Movie_2.mp4
 					// and Movie_3.mp4. A single item keeps the plain name.
-					i_path = DefaultPaths.AddTrailingSlash(System.IO.Path.GetDirectoryName(path)) +
-						System.IO.Path.GetFileNameWithoutExtension(path) + "_" + i.ToString() + System.IO.Path.GetExtension(path);
-					i++;
+					itemPath = DefaultPaths.AddTrailingSlash(System.IO.Path.GetDirectoryName(path)) +
+						System.IO.Path.GetFileNameWithoutExtension(path) + "_" + itemNumber.ToString() + System.IO.Path.GetExtension(path);
+					itemNumber++;
 				}
 
-				string _new_file;
+				string uniquePath;
 				// Each name is made unique against existing files, trying up to 200 candidates. If
 				// none is free, the item's output name is not set and nothing is added to
 				// _addedFiles for it.
-				if (DefaultPaths.GetUniqueFilePath(i_path, out _new_file, 200))
+				if (DefaultPaths.GetUniqueFilePath(itemPath, out uniquePath, 200))
 				{
-					_addedFiles.Add(_new_file);
+					_addedFiles.Add(uniquePath);
 					INMTranscoderOptions options = item.PttConfigurator.GetItemOptions();
 					if (options != null)
-						OptionsHelper.SetOutputFileName(options, _new_file, false);
+						OptionsHelper.SetOutputFileName(options, uniquePath, false);
 				}
 			}
 		}
@@ -281,8 +281,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
 				if (progress.GetChildProgressCount() > 0)
 					progress = progress.GetChildProgress(0);
 
-				NMT_ErrorCode e_code = OptionsHelper.GetErrorCode(progress.GetProgressOptions());
-				switch (e_code)
+				NMT_ErrorCode errorCode = OptionsHelper.GetErrorCode(progress.GetProgressOptions());
+				switch (errorCode)
 				{
 					case NMT_ErrorCode.NMT_Err_Cannot_Load_Encoder_Interface:
 					case NMT_ErrorCode.NMT_Err_Cannot_Encode:
@@ -320,7 +320,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 					default:
 						// Codes without a resource string are shown by their enum name rather than
 						// hidden.
-						return e_code.ToString();
+						return errorCode.ToString();
 				}
 			}
 			catch (Exception)
@@ -338,7 +338,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 		/// <returns>true to restart PTT transcoder, false - to let it go.</returns>
 		private bool StartAndWaitTranscoder(AdvertisingSessionWrapper session = null)
 		{
-			var tprogress = _transcoder.GetTranscoderProgress();
+			var transcoderProgress = _transcoder.GetTranscoderProgress();
 			
 			// The statistics block is wrapped in its own catch, so a missing profile or device or
 			// a tracking failure never stops the transcoder from starting.
@@ -460,7 +460,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 							GAnalyticsHelper.Instance.TrackEvent("Level 1", "Rip DVD to DVD", "General", "Global Output Settings screen");
 							GAnalyticsHelper.Instance.TrackEvent("Level 2", "Rip DVD to DVD disc", "Rip DVD to DVD", "Global Output Settings screen");
 							OutputFitToTargetSize outputSize = ((ProfileAttribute<OutputFitToTargetSize>)_jobViewModel.Job.BaseProfile.OutputFitToTargetSizeID).ID;
-							if ((int)outputSize == 8089)
+							if (outputSize == OutputFitToTargetSize.DVD9)
 							{
 								GAnalyticsHelper.Instance.TrackEvent("Level 3", "Rip DVD to DVD 9", "Rip DVD to DVD disc", "Global Output Settings screen");
 							}
@@ -495,7 +495,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 			{
 				// When starting the transcoder throws, the message is taken from the progress
 				// object captured before the start.
-				ErrorMessage = GetTranscoderError(tprogress);
+				ErrorMessage = GetTranscoderError(transcoderProgress);
 				this.TaskState = TaskState.Failed;
 				return false;
 			}
@@ -505,7 +505,7 @@ namespace Ellemex.Recode.Helper.JobProcessing
 				EncodingJobsLog.GetJobBriefInfo(_jobViewModel.Job), true);
 			DateTime startTime = DateTime.Now;
 
-			bool isNeedToApplyCPUPerformance = false;
+			bool cpuPerformanceApplied = false;
 
 			while (true)
 			{
@@ -522,24 +522,24 @@ namespace Ellemex.Recode.Helper.JobProcessing
 					ReportPropertyChanged("CanPause");
 				}
 
-				double progress = tprogress.GetProgress();
-				NMT_PROGRESS_JOBSTATE state = tprogress.GetJobState();
+				double progress = transcoderProgress.GetProgress();
+				NMT_PROGRESS_JOBSTATE state = transcoderProgress.GetJobState();
 
 				switch (state)
 				{
 					case NMT_PROGRESS_JOBSTATE.NMT_Progress_Running:
                         // The CPU performance values are applied once per run, on the first poll
                         // that shows real progress while running.
-                        if (!isNeedToApplyCPUPerformance && progress > 0)
+                        if (!cpuPerformanceApplied && progress > 0)
                         {
                             RecodeOptionsPerformance.ApplyCPUPerformanceValues();
-                            isNeedToApplyCPUPerformance = true;
+                            cpuPerformanceApplied = true;
                         }
 						TaskProgress = progress;
 						break;
 					case NMT_PROGRESS_JOBSTATE.NMT_Progress_Aborted:
 						Locator.Instance.SimpleLogger.WriteLine(string.Format("    Transcoding aborted at {0}%", progress), true);
-						ReportChildItemsProgress(tprogress);
+						ReportChildItemsProgress(transcoderProgress);
 						// After an abort, the first produced file is handed over for cleanup.
 						_jobViewModel.Job.CleanUpTargetPath = _addedFiles[0];
 						this.TaskState = TaskState.Aborted;
@@ -548,8 +548,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
 						// The transcoder is cancelled before reporting the failure.
 						_transcoder.CancelTranscoder();
 						Locator.Instance.SimpleLogger.WriteLine(string.Format("    Transcoding failed in {0} at {1}%", DateTime.Now.Subtract(startTime).ToString(), progress), true);
-						ReportChildItemsProgress(tprogress);
-						string errorMessage = GetTranscoderError(tprogress);
+						ReportChildItemsProgress(transcoderProgress);
+						string errorMessage = GetTranscoderError(transcoderProgress);
 						// A failure that follows Stop() is reported as an abort, not an error, and
 						// the session is not asked to show messages for it.
 						TaskState _state = _isStopped ? TaskState.Aborted : TaskState.Failed;
@@ -610,8 +610,8 @@ namespace Ellemex.Recode.Helper.JobProcessing
 
 				for (int i = 0; i < count; ++i)
 				{
-					INMTranscoderProgress c_p = progress.GetChildProgress(i);
-					Locator.Instance.SimpleLogger.WriteLine(string.Format("      Item{0} = {1}%", i , c_p.GetProgress()), true);
+					INMTranscoderProgress childProgress = progress.GetChildProgress(i);
+					Locator.Instance.SimpleLogger.WriteLine(string.Format("      Item{0} = {1}%", i , childProgress.GetProgress()), true);
 				}
 			}
 			catch
