@@ -90,9 +90,10 @@ namespace Ellemex.Framework.GlobalMetadataStore
                 }
                 catch (AbandonedMutexException)
                 {
-                    // The abandoned handle is closed and a new one is opened on the same name, so
-                    // later waits in this process use it. The wait is then retried to take
-                    // ownership.
+                    // The abandoned wait already took ownership: it is released, the handle is
+                    // closed and a new one is opened on the same name, so later waits in this
+                    // process use it. The wait is then retried to take ownership once.
+                    SQLiteConnector.accessorLock.ReleaseMutex();
                     SQLiteConnector.accessorLock.Close();
                     SQLiteConnector.accessorLock = new System.Threading.Mutex(false, databaseLockId);
                     SQLiteConnector.accessorLock.WaitOne();

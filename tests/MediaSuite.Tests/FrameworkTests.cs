@@ -323,6 +323,46 @@ namespace MediaSuite.Tests
             }
         }
 
+        private static void RunOnAThreadThatEnds(Action action)
+        {
+            var thread = new Thread(() => action());
+            thread.Start();
+            thread.Join();
+        }
+
+        [Fact]
+        public void StoreAction_TakesOverALockWhoseHolderEndedAndLeavesItFree()
+        {
+            const string databaseLockId = "0B794B25-8F78-45CB-ADA1-E3A668C97693";
+            RunOnAThreadThatEnds(() => new Mutex(false, databaseLockId).WaitOne());
+            RunOnAThreadThatEnds(() =>
+            {
+                using (var store = new GlobalMetadataStoreCore(channel, Path.Combine(directory, "gmds.db")))
+                {
+                    store.Store(new MediaObjectId(1, "a.jpg"), Titled(store, "A"));
+                }
+            });
+
+            bool abandoned = false;
+            RunOnAThreadThatEnds(() =>
+            {
+                using (var mutex = new Mutex(false, databaseLockId))
+                {
+                    try
+                    {
+                        mutex.WaitOne();
+                    }
+                    catch (AbandonedMutexException)
+                    {
+                        abandoned = true;
+                    }
+                    mutex.ReleaseMutex();
+                }
+            });
+
+            Assert.False(abandoned);
+        }
+
         [Fact]
         public void Store_ReportsAFileThatIsNoDatabaseAsFatal()
         {
