@@ -8,6 +8,6 @@ namespace Ellemex.Framework.GlobalMetadataStore
     [Flags]
     enum BeginActionTypes
     {
-        None = 0, StartTransaction = 1, BroadcastChanges = 2, AddListener = 4, CommitResult = 8, CatchUpdateObject = 16, InformOthers = 32, All = StartTransaction | BroadcastChanges | AddListener | CommitResult | CatchUpdateObject | InformOthers
+        None = 0, StartTransaction = 1, BroadcastChanges = 2, AddListener = 4, CommitResult = 8, All = StartTransaction | BroadcastChanges | AddListener | CommitResult, CatchUpdateObject = AddListener, InformOthers = BroadcastChanges
     }
 }
