@@ -651,7 +651,7 @@ namespace SelleVan.EditingUI
             }
             else
             {
-                TransitionItem t = TimelineHelper.CreateFadeOutTransition(FrameRate);
+                TransitionItem t = TimelineHelper.CreateFadeInTransition(FrameRate);
                 // A default fade longer than the clip is shortened to half the clip's duration.
                 if (t.Duration > music.Duration)
                 {
