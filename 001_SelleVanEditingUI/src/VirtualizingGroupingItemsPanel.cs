@@ -66,7 +66,7 @@ namespace SelleVan.EditingUI
 			obj.SetValue( VirtualizingGroupingItemsPanel.GroupingItemsPanelProperty, value );
 		}
 
-		public static void SetItemMargin( DependencyObject obj, Size value )
+		public static void SetItemMargin( DependencyObject obj, Rect value )
 		{
 			if( obj == null )
 				throw new ArgumentNullException( "obj" );
