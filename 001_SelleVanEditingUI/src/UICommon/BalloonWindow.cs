@@ -188,17 +188,19 @@ namespace SelleVan.EditingUI.UICommon
                 double top = 0.0;
                 double left = 0.0;
                 // Right placements subtract the window width and bottom placements subtract its
-                // height. For TopLeft with the anchor at (300,200), VerticalOffset 10,
-                // HorizontalArrowOffset 20 and HorizontalOffset 0, the result is top 190 and left
-                // 280.
+                // height; Left and None place as TopLeft, Right as TopRight. For TopLeft with the
+                // anchor at (300,200), VerticalOffset 10, HorizontalArrowOffset 20 and
+                // HorizontalOffset 0, the result is top 190 and left 280.
                 switch (this.hostingControl.ArrowPlacement)
                 {
                     case BalloonTipArrowPlacement.TopLeft:
+                    default:
                         top = point2.Y - this.hostingControl.VerticalOffset;
                         left = (point2.X - this.hostingControl.HorizontalArrowOffset) + this.hostingControl.HorizontalOffset;
                         break;
 
                     case BalloonTipArrowPlacement.TopRight:
+                    case BalloonTipArrowPlacement.Right:
                         top = point2.Y - this.hostingControl.VerticalOffset;
                         left = ((point2.X - base.ActualWidth) - this.hostingControl.HorizontalArrowOffset) + this.hostingControl.HorizontalOffset;
                         break;
