@@ -21,10 +21,10 @@ namespace Ellemex.Framework.Picker
         /// </summary>
         private void OnOK(object sender, RoutedEventArgs e)
         {
-            var path = System.IO.Path.Combine(_ParentFolder, FolderName.Text);
             Exception error = null;
             try
             {
+                var path = System.IO.Path.Combine(_ParentFolder, FolderName.Text);
                 // CreateDirectory also succeeds when the folder already exists, so the dialog then
                 // closes with a true result.
                 System.IO.Directory.CreateDirectory(path);
