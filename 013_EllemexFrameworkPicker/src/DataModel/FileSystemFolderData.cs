@@ -185,10 +185,10 @@ namespace Ellemex.Framework.Picker.DataModel
                                     {
                                         string strDisplayName = null;
 
-                                        // File system items ask for the parsing name, which keeps
-                                        // the file extension. Other items ask for the normal
-                                        // display name.
-                                        hr = shellFolder.GetDisplayNameOf(rgelt, NativeMethods.SHGNO.NORMAL | (bFileSystem ? NativeMethods.SHGNO.FORPARSING : 0x00), strPtr);
+                                        // File system items ask for the in-folder parsing name,
+                                        // which keeps the file extension. Other items ask for the
+                                        // normal display name.
+                                        hr = shellFolder.GetDisplayNameOf(rgelt, NativeMethods.SHGNO.NORMAL | (bFileSystem ? NativeMethods.SHGNO.INFOLDER | NativeMethods.SHGNO.FORPARSING : 0x00), strPtr);
                                         if (hr == NativeMethods.S_OK)
                                         {
                                             StringBuilder curStr = new StringBuilder(NativeMethods.MAX_PATH);

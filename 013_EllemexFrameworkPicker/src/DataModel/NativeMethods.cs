@@ -45,6 +45,7 @@ namespace Ellemex.Framework.Picker.DataModel
         public enum SHGNO : uint
         {
             NORMAL = 0x0000,
+            INFOLDER = 0x0001,
             FORPARSING = 0x8000
         }
 
